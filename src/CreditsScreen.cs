@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CreditsScreen : View {
+
+    public void OnCloseClicked() {
+        this.Hide();
+    }
+}

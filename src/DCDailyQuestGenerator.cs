@@ -1,0 +1,5 @@
+public class DCDailyQuestGenerator {
+	public DCQuestData GiveMeADailyQuest() {
+		return null;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using PathologicalGames;
+
+
+public class FlurryTestController : MonoBehaviour
+{
+    public FlurryTestController()
+    {
+    }
+	public void OnSendEventClick ()
+	{
+		AnalyticsManager.GetInstance().GetAnalytics().OpenAppFresh();
+		Debug.Log("Send Event Clicked!");
+	}
+}

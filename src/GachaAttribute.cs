@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GachaAttribute : PropertyAttribute {
+	public GachaAttribute () {
+	}
+
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Answers whether another app, given by its bundle identifier, is installed.
+/// </summary>
+public interface IAppDetection
+{
+	bool IsInstalled(string bundleIdentifier);
+}

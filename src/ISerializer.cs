@@ -1,0 +1,5 @@
+public interface ISerializer
+{
+	string Encode(object obj);
+	T Decode<T>(string serializedData);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Tells whether an item, given by its id, is unlocked.
+/// </summary>
+public interface IUnlockedItemChecker
+{
+	bool IsItemUnlocked(string itemID);
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Holoville.HOTween;
+using TeamUtility.IO;
+
+/// <summary>
+/// Represents a list of IngameBoardItems.
+/// </summary>
+public class IngameBoosterBoard : MonoBehaviour
+{
+    [SerializeField]
+    private List<IngameBoardItem> boardItems;
+
+    /// <summary>
+    /// Use this for initialization
+    /// </summary>
+    void Start ()
+    {
+    }
+
+    void OnDestroy()
+    {
+        boardItems.Clear();
+        boardItems = null;
+    }
+}

@@ -1,0 +1,7 @@
+namespace NorneRel.Data
+{
+    public class DefaultMerger<T> : DataMergerAbstract<T> where T : new()
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace NorneRel.Data
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
+	public class ForceParse : System.Attribute
+	{
+		public ForceParse()
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+
+namespace NorneRel.Request
+{
+	public class RequestData
+	{
+		public string requestId;
+		public string fromSocialId;
+		public int levelId;
+		public ItemType itemType;
+		public RequestActionType actionType;
+		public string[] duplcatedRequestIds;
+        public string extra;
+
+		public enum ItemType
+		{
+			MoreMove,
+			Heart,
+			MapPiece,
+			Invite,
+            General,
+            Pearls
+		}
+
+		public enum RequestActionType
+		{
+			Ask,
+			Send
+		}
+
+		public static ItemType GetItemType(string data)
+		{
+			if(data.Contains("MoreMove"))
+			{
+				return ItemType.MoreMove;
+			}
+			else if(data.Contains("Ticket"))
+			{
+				return ItemType.Heart;
+			}
+			else if(data.Contains("Passport"))
+			{
+				return ItemType.MapPiece;
+			}
+            else if(data.Contains("General"))
+            {
+                return ItemType.General;
+            }
+
+			return ItemType.Heart;
+		}
+
+		public static RequestActionType GetActionType(string data)
+		{
+			if(data.Contains("Ask"))
+			{
+				return RequestActionType.Ask;
+			}
+			else if(data.Contains("Send"))
+			{
+				return RequestActionType.Send;
+			}
+
+			return RequestActionType.Ask;
+		}
+
+		public static string GetItemTypeRequestString(ItemType item)
+		{
+			if(item == ItemType.Heart)
+			{
+				return "Ticket";
+			}
+			else if(item == ItemType.MapPiece)
+			{
+				return "Passport";
+			}
+
+			return item.ToString();
+		}
+
+		public static string GetRequestString(RequestActionType action, ItemType item)
+		{
+			string itemStr = GetItemTypeRequestString(item);
+			string actionStr = action.ToString();
+
+			return actionStr + itemStr;
+		}
+
+	}
+}

@@ -1,0 +1,4 @@
+public class PurchaseVerificationResponse
+{
+	public bool valid;
+}

@@ -1,0 +1,7 @@
+/*
+ * An empty component with no fields or methods.
+ */
+using UnityEngine;
+
+public class RendererLayer : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SettlersEngine
+{
+    public interface IIndexedObject
+    {
+        Int32 Index { get; set; }
+    }
+}

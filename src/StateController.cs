@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// state handling class per layer.
+public class StateController : MonoBehaviour
+{
+
+}

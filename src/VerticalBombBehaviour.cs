@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class VerticalBombBehaviour : GenericBombBehaviour
+{
+	public VerticalBombBehaviour()
+	{
+	}
+
+	public override int BombGenerationScore()
+	{
+		return 100;
+	}
+
+	public override int BombExplosionScore()
+	{
+		return 200;
+	}
+
+	public override void DetermineTargets(GameTile<Transform> focus, IRemovalBehaviour.DetermineTargetCheck targetChecker = null)
+	{
+		if (!(DiggyCubesGameScene.Instance == null))
+		{
+			DCGameBoard<Transform> dCGameBoardProperty = DiggyCubesGameScene.Instance.DCGameBoardProperty;
+			base.DetermineTargets(focus, targetChecker);
+			targets = new List<GameTile<Transform>>();
+			targets.Add(focus);
+			foreach (GameTile<Transform> item in dCGameBoardProperty.TilesInColumn((int)focus.X))
+			{
+				if (item != focus && !DCDetermineRemovables.IsCubeInTileAnItem(item))
+				{
+					targets.Add(item);
+				}
+			}
+		}
+		else
+		{
+			Debug.LogError("Determining Vertical Bomb Targets without Game Scene instance");
+		}
+	}
+
+	public override float GetMaxExplosionTime()
+	{
+		float num = 0f;
+		foreach (GameTile<Transform> target in targets)
+		{
+			if (target != Focus)
+			{
+				DCCube dCCube = GameScene.GetCubeFromGameTile(target, 1) as DCCube;
+				if (!(dCCube == null) && dCCube.CubeStatusProperty == CubeStatus.Normal)
+				{
+					int y = (int)Focus.Y;
+					int y2 = (int)target.Y;
+					int num2 = Mathf.Abs(y2 - y);
+					float num3 = num2 * 0.2f;
+					if (num3 > num)
+					{
+						num = num3;
+					}
+				}
+			}
+		}
+		return num;
+	}
+
+	public override void ExplosionEffect(DCPreDetermineCollections preCollection)
+	{
+		foreach (GameTile<Transform> target in targets)
+		{
+			bool flag = target == Focus;
+			GameTileCollection gameTileCollectionData = preCollection.GetGameTileCollectionData(target);
+			if (gameTileCollectionData == null)
+			{
+				continue;
+			}
+			int y = (int)Focus.Y;
+			int y2 = (int)target.Y;
+			int num = Mathf.Abs(y2 - y);
+			float num2 = num * 0.2f + 0.1f;
+			DCBlocker blockerFromGameTile = DiggyCubesGameScene.GetBlockerFromGameTile(target);
+			if (blockerFromGameTile != null && gameTileCollectionData.BlockerDamage > 0)
+			{
+				gameTileCollectionData.DealBlockerDamage();
+				DiggyCubesGameScene.Instance.StartCoroutine(DelayBlockerDamage(target, blockerFromGameTile, num2));
+			}
+			DCCube dCCube = GameScene.GetCubeFromGameTile(target, 1) as DCCube;
+			if (!flag && dCCube != null && dCCube.CubeStatusProperty == CubeStatus.Normal && gameTileCollectionData.CollectCube)
+			{
+				DiggyCubesGameScene.Instance.StartCoroutine(DelayCollection(dCCube, num2));
+			}
+			DCTile dCTile = GameScene.GetTileFromObject(target.UserData) as DCTile;
+			if (gameTileCollectionData.TileDamage > 0 && dCTile != null && dCTile is DCBreakableTile)
+			{
+				DCBreakableTile dCBreakableTile = dCTile as DCBreakableTile;
+				if (dCBreakableTile != null)
+				{
+					gameTileCollectionData.DealTileDamage();
+					DiggyCubesGameScene.Instance.StartCoroutine(DelayTileDamage(dCBreakableTile, num2));
+				}
+			}
+		}
+		CheckForBasicBlastParticles();
+	}
+}

@@ -56,7 +56,7 @@ public static class StringCipher {
 	CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 	                                     //This reads the decrypted bytes out of the stream
 	byte[] plainTextBytes = new byte[cipherTextBytes.Length];
-	int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+	int decryptedByteCount = cryptoStream.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
 	memoryStream.Close();
 	cryptoStream.Close();
 	                                     // This Returns the decrypted value passed into the function.
@@ -109,7 +109,7 @@ public static class StringCipher {
 		using(MemoryStream memoryStream = new MemoryStream(cipherTextBytes)) {
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 			plainTextBytes = new byte[cipherTextBytes.Length];
-			decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+			decryptedByteCount = cryptoStream.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
 			cryptoStream.Close();
 		}
 

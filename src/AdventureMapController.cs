@@ -50,6 +50,10 @@ public class AdventureMapController : MonoBehaviour {
         get { return mapMarkers; }
     }
 
+    public DCMapResourcesController MapResources {
+        get { return mapResourcesController; }
+    }
+
     public MapCamera MapCameraProperty {
         get { return mapCamera; }
     }
@@ -228,6 +232,9 @@ public class AdventureMapController : MonoBehaviour {
         }
 
         DCMapCanvas.GetInstance().StatusLayer.ShowStatusLayer();
+
+        if (!TutorialSystem.Instance.HasActiveTutorial && DailyRewardsManager.Instance.CheckDailyRewards())
+            ViewHandler.Instance.Show("DailyRewardsScreen");
 
         // This information will be used in the Splash Screen to go back to
         // the Map Screen when the game is restarted.
@@ -554,6 +561,7 @@ public class AdventureMapController : MonoBehaviour {
     /// </summary>
     private void SubscribeToEvents() 
     {
+        UnsubscribeToEvents();
         DCUIManager.OnShowUI += OnChangeUI;
         DCUIManager.OnHideUI += OnChangeUI;
     }
@@ -693,7 +701,7 @@ public class AdventureMapController : MonoBehaviour {
     private IEnumerator RefreshRoutine()
     {
         UserProgress progress = new UserProgress();
-        progress.GenerateFromPlayerProgress(CYROTO.PlayerProgressStore.GetPlayerProgress());
+        progress.GenerateFromPlayerProgress(PPLSDK.PlayerProgressStore.GetPlayerProgress());
         UserProgressHandler.GetInstance().Controller.SetUserDataModel(progress);
         yield return 0;
         RefreshMarkers();
@@ -707,7 +715,7 @@ public class AdventureMapController : MonoBehaviour {
         }
      
 
-        if (CYROTO.IsLoggedIn) {
+        if (PPLSDK.IsLoggedIn) {
             float offsetY = playerIcon.gameObject.transform.localPosition.y;
             Vector3 targetPos = playerIcon.gameObject.transform.localPosition;
             targetPos.z = mapCamera.transform.localPosition.z;

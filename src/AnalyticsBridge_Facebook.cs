@@ -17,7 +17,7 @@ public class AnalyticsBridge_Facebook : IAnalyticsBridge
 
     public void logEvent(string eventName, bool isTimed) {
         if(!isTimed) {
-            CYROTO.SocialHelper.LogEvent(eventName);
+            PPLSDK.SocialHelper.LogEvent(eventName);
         }
     }
 
@@ -33,7 +33,7 @@ public class AnalyticsBridge_Facebook : IAnalyticsBridge
         }
 
         if(!isTimed) {
-            CYROTO.SocialHelper.LogEvent(eventName, newDict);
+            PPLSDK.SocialHelper.LogEvent(eventName, newDict);
         }
     }
 

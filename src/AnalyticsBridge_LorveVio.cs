@@ -98,6 +98,10 @@ public class AnalyticsBridge_LorveVio : IAnalyticsBridge
                                           string applicationEnvironment,
                                           bool debugMode = false)
     {
+        // GAME_SERVER_URL (e.g. http://127.0.0.1:5000) points the events and the connectivity check at that server.
+        string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (!string.IsNullOrEmpty(gameServer)) { netCheckURL = gameServer; eventsURL = gameServer + "/analytics/events"; }
+
         // Debug mode adds a "?debug" query string to every post URL.
         if (debugMode)
         {

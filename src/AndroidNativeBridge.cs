@@ -1,5 +1,4 @@
 using UnityEngine;
-using NorneRel.LocalAPI;
 
 public class AndroidNativeBridge : MonoBehaviour {
 

@@ -63,7 +63,7 @@ public class BCGameSceneUtility
 
     public static int GetRandomCommonCubeType(List<int> exclude = null)
     {
-        DCLevelData dcLevelData = DiggyCubesGameScene.Instance.DCLevelDataProperty;
+        DiggyCubesGameScene.DCLevelData dcLevelData = DiggyCubesGameScene.Instance.DCLevelDataProperty;
         List<int> possibleTypes = new List<int>();
 
         for (int i = 0; i < dcLevelData.cubesDropChance.Length; i++)

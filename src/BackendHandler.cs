@@ -133,7 +133,7 @@ public class BackendHandler : IBackendHandler {
                 if (isReloginNeeded(www))
                 {
                     Debug.LogError("Token Error Code:" + www.XErrorCode + " Relogin");
-                    CYROTO.CYROTO.Relogin();
+                    PPLSDK.Relogin();
                 }
 
                 result.Success = false;
@@ -191,6 +191,11 @@ public class BackendHandler : IBackendHandler {
 	public string GetUserItemID()
 	{
 		return userItemId;
+	}
+
+	public bool HasInternetConnectivity()
+	{
+		return new NorneRel.BackendHandler().HasInternetConnectivity();
 	}
 
     private bool isReloginNeeded(IWWW2 www)

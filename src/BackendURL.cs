@@ -1,5 +1,4 @@
 using System;
-using CYROTO;
 
 public class BackendURL
 {
@@ -67,10 +66,13 @@ public class BackendURL
 	{
 		get { 
 			string url = "https://scrooge-{0}.purchases.example/{1}";
+			// GAME_SERVER_URL (e.g. http://127.0.0.1:5000) points purchase verification at another server.
+			string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			if (!string.IsNullOrEmpty(gameServer)) url = gameServer + "/purchases/{0}/{1}";
 
 				String env = "prod";
 
-                if (CYROTOConfig.inst.TargetServer == CYROTOConfigData.Environment.Production)
+                if (PPLSDKConfig.inst.TargetServer == PPLSDKConfigData.Environment.Production)
                 {
 					env = "prod";
 				}

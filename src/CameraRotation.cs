@@ -11,7 +11,7 @@ public class CameraRotation : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		if (gameManager.GetComponent<GameManager>().menuState == GameManager.MenuState.S_GAME_MENU && Input.touches.Length >= 1) {
+		if (gameManager.GetComponent<GameManager>().menuState == GameManager.Menus.map && Input.touches.Length >= 1) {
 			if (Input.GetTouch(0).phase == TouchPhase.Began) {
 				velocityX = 0;
 				velocityY = 0;

@@ -35,7 +35,7 @@ public class ColorLineBombBehaviour : GenericBombBehaviour {
 							focus, normalBoard, cube.Type,
 								() => { // Line Bomb choosen orientation here
 									bool isVertical = Random.Range(0, 2) == 0;
-									cube.SetCubeStatus(isVertical ? CubeStatus.BombVert : CubeStatus.BombHorz, true);
+									cube.SetCubeStatus(isVertical ? CubeStatus.BombLineVertical : CubeStatus.BombLineHorizontal, true);
 								},
 								() => { cube.AssignParticle(); });
 					targets.Add(item);

@@ -63,8 +63,10 @@ public class CoreDataTester : MonoBehaviour
                 DataCenterInitialized = true;
             };
             
-            CYROTO.Init("JewelCubes", "YOUR_GAME_TOKEN", "00.00.00",
-                "https://game-test.example", ppSDKInitCompleteCallback, null);
+            // GAME_SERVER_URL (e.g. http://127.0.0.1:5000) points the tester at another server.
+            string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            PPLSDK.Init("JewelCubes", "YOUR_GAME_TOKEN", "00.00.00",
+                string.IsNullOrEmpty(gameServer) ? "https://game-test.example" : gameServer, ppSDKInitCompleteCallback, null);
         };
 
         dtu.GetDate(DateTimeUtil.TimeStandard.UTCServer, "dd/MM/yyyy", initCompletedCallback);

@@ -3,6 +3,11 @@ using System;
 
 public class Cube : MonoBehaviour {
 
+	public static class CubeType {
+		// a cube type of the base engine that no cube of this game has
+		public const int CAKE = -1;
+	}
+
 	public const float DEFAULT_MOVE_SPEED = 2;
 	public const float DEFAULT_COMBINE_DELAY = 0.5f;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using PathologicalGames;
 
 /*
  * Special Patterns and other fancy elements for Color Bombs and Eels

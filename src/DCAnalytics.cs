@@ -403,11 +403,54 @@ public class DCAnalytics : Analytics
 	}
 
 
+	// Log the DailyRewards event: the day claimed, what it gave and whether it was bought back.
+	public void DailyRewardsEvent(DailyRewardsData reward, bool catchUp)
+	{
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		if (reward != null)
+		{
+			eventParameters.Add("day", reward.dayOfReward.ToString());
+			eventParameters.Add("type", reward.rewardType.ToString());
+			eventParameters.Add("amount", reward.amtOfReward.ToString());
+		}
+		eventParameters.Add("catch_up", catchUp.ToString());
+		AnalyticsCenter.getInstance().logEventWithParameters("DailyRewards", eventParameters);
+	}
+
+	// Log the AchievementCompleted event.
+	public void CompletedAchievementEvent(LocalAchievement localAchievement)
+	{
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		eventParameters.Add("AchievementID", localAchievement.GetLocalID());
+		AnalyticsCenter.getInstance().logEventWithParameters("AchievementCompleted", eventParameters);
+	}
+
+	// Log the AchievementClaimed event.
+	public void ClaimedAchievementEvent(string localId)
+	{
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		eventParameters.Add("AchievementID", localId);
+		AnalyticsCenter.getInstance().logEventWithParameters("AchievementClaimed", eventParameters);
+	}
+
+	// Log the ViewAchievements event.
+	public void ViewAchievementsEvent()
+	{
+		AnalyticsCenter.getInstance().logEventWithParameters("ViewAchievements", getDefaultParameters());
+	}
+
+	// Log the GameCenterTap event.
+	public void GameCenterTapEvent()
+	{
+		AnalyticsCenter.getInstance().logEventWithParameters("GameCenterTap", getDefaultParameters());
+	}
+
 	public enum PearlSource
 	{
 		Chest,
 		LevelObjective,
-		Combo
+		Combo,
+		DailyReward
 	}
 
 	// Log the 408_PearlGain event.
@@ -444,7 +487,8 @@ public class DCAnalytics : Analytics
 		Chest,
 		GoldStore,
 		ThreeStars,
-		FbLogin
+		FbLogin,
+		DailyReward
 	}
 
 	// Log the 410_GoldGain event.
@@ -507,7 +551,7 @@ public class DCAnalytics : Analytics
 
 		switch(rewardType)
 		{
-			case UnityAdsVideoRewardTypes.Heart:
+			case UnityAdsVideoRewardTypes.heart:
 				rewardTypeString = "heart";
 				break;
 			default:
@@ -521,7 +565,7 @@ public class DCAnalytics : Analytics
 		AnalyticsCenter.getInstance().logEventWithParameters("414_VideoRewards", eventParameters);
 	}
 
-	public void ShareEvent()
+	public void ShareEvent(string shareType)
 	{
 	}
 
@@ -549,7 +593,7 @@ public class DCAnalytics : Analytics
 		string zoneName = string.Empty;
 		switch (zone)
 		{
-			case UnityAdsZones.OutOfHeart:
+			case UnityAdsZones.outOfHearts:
 				zoneName = "outOfHearts";
 				break;
 			default:
@@ -572,7 +616,7 @@ public class DCAnalytics : Analytics
 		string zoneName = string.Empty;
 		switch (zone)
 		{
-			case UnityAdsZones.OutOfHeart:
+			case UnityAdsZones.outOfHearts:
 				zoneName = "outOfHearts";
 				break;
 			default:

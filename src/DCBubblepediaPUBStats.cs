@@ -65,7 +65,7 @@ public class DCBubblepediaPUBStats : MonoBehaviour {
 
 		//determine AOE
 		int targetTypeIdx = Mathf.Clamp(currentLevel-1, 0, data.targetTypes.Count);
-		PubTargetType aoeType = (PubTargetType)data.targetTypes[targetTypeIdx];
+		GachaponTargetType aoeType = (GachaponTargetType)data.targetTypes[targetTypeIdx];
 		textAoe.text = DCGachapon.PUBTargetTypeStringifier(aoeType);
 
 		//Check dmg and stun

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Game.Shared;
-using LionFramework.Analytics;
 
 public class DCBuildScreen : uGUIScreen {
 

@@ -88,7 +88,7 @@ public class DCChapterGateScreen : DCTweenBundledDCUIComponent {
 				this.requestMapPieceFromFriendsButton.SetActive(false);
 			}
 
-			if (this.lottoResult.Status == LottoResult.LottoStatus.None) {
+			if (this.lottoResult.Status == LottoResult.LottoStatus.NoLotto) {
 				this.searchForMapPieceButtonView.SetActive(true);
 				this.mapPieceSearchTimerView.SetActive(false);
 				SetNumberOfPassports();

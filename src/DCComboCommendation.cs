@@ -1,4 +1,3 @@
-using GameUtils;
 using UnityEngine;
 
 public class DCComboCommendation : DCBaseState

@@ -5,7 +5,6 @@ using System.Linq;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine;
-using UnityEngine.iOS;
 
 
 /// <summary>
@@ -23,6 +22,16 @@ public class DCCube : Cube
     public delegate void OnCubeTranslated(GameTile<Transform> gTile, Tile tile, DCCube cube);
 
     #endregion
+
+    // cube type numbers the code names (see GameConstants.RESOURCE_CUBE_PEARL and CUBE_KEY)
+    public enum CubeTypes { PEARL = GameConstants.RESOURCE_CUBE_PEARL, KEY = GameConstants.CUBE_KEY }
+    // the tile layers a cube or its cage sits in (GameScene.TILE_LAYER_CUBE and TILE_LAYER_TOP)
+    public enum CubeLayers { Cage = GameScene.TILE_LAYER_TOP, Cubes = GameScene.TILE_LAYER_CUBE }
+    public static class DCCubeType
+    {
+        // the one type number left between the item cubes (7-9) and the resource cubes (11, 12)
+        public const int SeaShell = 10;
+    }
 
     #region Variables
     [SerializeField] private bool isAnItem;

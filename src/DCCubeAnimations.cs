@@ -16,7 +16,7 @@ public class DCCubeAnimations : MonoBehaviour
 
 	private void Start()
 	{
-		loadBoard = DiggyCubesGameScene.Instance.DiggyGameFlow.GetBaseState((int)GameFlowState.LoadBoard) as DCLoadBoardState;
+		loadBoard = DiggyCubesGameScene.Instance.DiggyGameFlow.GetBaseState((int)DiggyCubesFlow.GameState.LoadBoard) as DCLoadBoardState;
 	}
 
 	private void Play(string stateName)

@@ -137,7 +137,7 @@ public class DCDetermineRemovables : DCBaseState {
                     {
                         if (gameScene.UGuiHUD.GetGachaponView(i).Gachapon != null
                             && gameScene.UGuiHUD.GetGachaponView(i).Gachapon.IsManaRequirementMet
-                            && gameScene.UGuiHUD.GetGachaponView(i).Gachapon.GetCurrentTargetType() != TargetType.NONE)
+                            && gameScene.UGuiHUD.GetGachaponView(i).Gachapon.GetCurrentTargetType() != GachaponTargetType.None)
                         {
                             hasGachaponReqmetAndReady = true;
                         }
@@ -184,7 +184,7 @@ public class DCDetermineRemovables : DCBaseState {
 
 			
             if(previousState.Id == (int)DiggyCubesFlow.GameState.SwapCubes ||
-                previousState.Id == (int)DiggyCubesFlow.GameState.UseBooster) {
+                previousState.Id == (int)DiggyCubesFlow.GameState.GachaExecuteAction) {
                 
                 if(gameScene.DCLevelDataProperty.isLitter) {
                     return GetGameFlow().GetState(DiggyCubesFlow.GameState.SpawnCubes);

@@ -92,7 +92,6 @@ public class DCEndGameState : DCBaseState {
     public override GameFlow.State OnUpdate() {
         if(gameScene.StandAlone) {
             gameScene.VPSaveStats();
-            gameScene.Restart();
             return null;
         }
         return GetGameFlow().CurrentState;

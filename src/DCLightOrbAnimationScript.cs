@@ -4,7 +4,6 @@ using Holoville.HOTween.Core;
 using Holoville.HOTween.Core.Easing;
 using Holoville.HOTween.Plugins;
 
-using TM = TileMatch;
 
 
 public class DCLightOrbAnimationScript : DCGachaponAnimation
@@ -52,7 +51,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
         fishViewObject.transform.localScale = new Vector3(1.75f, 1.75f, 1.75f);
         combinedSequenceAnimation.Append(HOTween.To(fishViewObject.transform, 1.0f, new TweenParms().Prop("rotation", fishViewObject.transform.rotation).OnStart(() =>
         {
-            TM.GameTile<Transform> rightMiddleTile = dcGameScene.DCGameBoardProperty[dcGameScene.BoardWidth / 2, 0];
+            GameTile<Transform> rightMiddleTile = dcGameScene.DCGameBoardProperty[dcGameScene.BoardWidth / 2, 0];
             Vector3 newFishPos = rightMiddleTile.UserData.position;
             newFishPos = dcGameScene.UGuiHUD.UGuiCamera.ScreenToWorldPoint(dcGameScene.MainCamera.WorldToScreenPoint(newFishPos));
             newFishPos.z = 0.0f;
@@ -82,7 +81,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
 
         combinedSequenceAnimation.Append(HOTween.To(fishViewObject.transform, 0.25f, new TweenParms().Prop("rotation", fishViewObject.transform.rotation).OnStart(() =>
         {
-            TM.GameTile<Transform> rightMiddleTile = dcGameScene.DCGameBoardProperty[dcGameScene.BoardWidth / 2, dcGameScene.BoardHeight / 2];
+            GameTile<Transform> rightMiddleTile = dcGameScene.DCGameBoardProperty[dcGameScene.BoardWidth / 2, dcGameScene.BoardHeight / 2];
             Vector3 newFishPos = rightMiddleTile.UserData.position;
             newFishPos = dcGameScene.UGuiHUD.UGuiCamera.ScreenToWorldPoint(dcGameScene.MainCamera.WorldToScreenPoint(newFishPos));
             newFishPos.z = 0.0f;
@@ -113,7 +112,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
         {
             for (int i = 0; i < gachapon.targets.Count; i++)
             {
-                TM.GameTile<Transform> targetTile = gachapon.targets[i];
+                GameTile<Transform> targetTile = gachapon.targets[i];
 
                 // avoid blank tiles
                 if (IsTargetBlank(targetTile))

@@ -74,7 +74,7 @@ public class DCLoadBoardState : DCBaseState
             
             if (tile is DCTile)
             {
-                ((DCTile) tile).UpdateCheckeredTile((int)gameTile.Y, (int)gameTile.X);
+                ((DCTile) tile).UpdateCheckeredTile(gameTile.Y, gameTile.X);
             }
         }        
     }

@@ -11,6 +11,7 @@ public class DCPlayerSaveData : IUserData
 
     public int maxMana = 4;
     public string timeStamp = string.Empty;
+    public string unliHeartsEnd = string.Empty;
 
     public void GenerateDefaultData()
     {

@@ -41,7 +41,7 @@ public class DCPreDetermineCollections : DCBaseState
 	
 	public override GameFlow.State OnUpdate() 
 	{
-		return GetGameFlow().GetState(DiggyCubesFlow.GameState.PreDetermineInfluence);
+		return GetGameFlow().GetState(DiggyCubesFlow.GameState.BombAnimation);
 	}
 	
 	public override void OnExit() 

@@ -21,7 +21,7 @@ public class DCProfilePicManager {
     }
 
     public Texture LoadProfilePicture(string socialId, RawImage target = null, Action<string, Texture> onLoadComplete = null) {
-		int dimensionSize = CYROTOConfig.inst.FacebookProfileSize;
+		int dimensionSize = PPLSDKConfig.inst.FacebookProfileSize;
 		Texture pic = pictureProfileDics.ContainsKey(socialId) ? pictureProfileDics[socialId] : null;
 
 		// Get from Persistent Data Path
@@ -42,7 +42,7 @@ public class DCProfilePicManager {
 	}
 
     public Texture QuickLoadProfilePicture(string socialId) {
-		int dimensionSize = CYROTOConfig.inst.FacebookProfileSize;
+		int dimensionSize = PPLSDKConfig.inst.FacebookProfileSize;
 		Texture pic = pictureProfileDics.ContainsKey(socialId) ? pictureProfileDics[socialId] : null;
 
 		// Get from Persistent Data Path
@@ -69,7 +69,7 @@ public class DCProfilePicManager {
 				if(onLoadComplete != null) {
 					onLoadComplete(socialId, friendPic);
 				}
-				CYROTO.StartCoroutine(UserProfilePicManager.SavePicture(socialId + ".jpg", friendPic));
+				PPLSDK.StartCoroutine(UserProfilePicManager.SavePicture(socialId + ".jpg", friendPic));
 			} else {
 				Debug.Log("DCProfilePicManager: Error fetching profile pic on FB");
 			}

@@ -7,7 +7,7 @@ public class DCPurchasingHelper {
 	}
 
 	private static void SpendGold(int amount, Action<bool> callback) {
-		if(CYROTO.GoldStore.SpendGold(amount)) {
+		if(PPLSDK.GoldStore.SpendGold(amount)) {
 			callback(true);
 		}else {
 			callback(false);
@@ -17,7 +17,7 @@ public class DCPurchasingHelper {
 	public static void BuyHeart(int goldAmount, int heartCount, Action<bool> callback) {
 		SpendGold(goldAmount, (success) => {
 			if(success) {
-				CYROTO.GoldStore.GoldSyncController.reportBuyHearts(heartCount);
+				PPLSDK.GoldStore.GoldSyncController.reportBuyHearts(heartCount);
 				callback(true);
 				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(goldAmount, "heartFill", PlayerProfile.GetInstance().GetGold() + goldAmount);
 			}else {
@@ -29,7 +29,7 @@ public class DCPurchasingHelper {
 	public static void BuyChapterUnlocking(int levelId, int amount, Action<bool> callback) {
 		SpendGold(amount, (success) => {
 			if(success) {
-				CYROTO.GoldStore.GoldSyncController.reportUnlockChapter(levelId);
+				PPLSDK.GoldStore.GoldSyncController.reportUnlockChapter(levelId);
 				callback(true);
                 AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, "unlock_" + levelId, PlayerProfile.GetInstance().GetGold() + amount);
             }else {
@@ -44,7 +44,7 @@ public class DCPurchasingHelper {
 		};
 		SpendGold(5, (success) => {
 			if(success) {
-				CYROTO.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
+				PPLSDK.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
 				callback(true);
 				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(5, boosterName[0], PlayerProfile.GetInstance().GetGold() + 5);
 			}else {
@@ -59,7 +59,7 @@ public class DCPurchasingHelper {
 		};
 		SpendGold(amount, (success) => {
 			if(success) {
-				CYROTO.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
+				PPLSDK.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
 				callback(true);
 				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, boosterName[0], PlayerProfile.GetInstance().GetGold() + amount);
 			}else {
@@ -74,7 +74,7 @@ public class DCPurchasingHelper {
 				string[] boosterName = new string[1]{
 					"pubSlot_" + slotNumber
 				};
-                CYROTO.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
+                PPLSDK.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
 				callback (true);
 				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, boosterName[0], PlayerProfile.GetInstance().GetGold() + amount);
             } else {
@@ -89,7 +89,7 @@ public class DCPurchasingHelper {
 				string[] boosterName = new string[]{
 					"manaSlot_" + manaNumber
 				};
-				CYROTO.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
+				PPLSDK.GoldStore.GoldSyncController.reportBuyInGameBooster(boosterName);
 				callback(true);
 				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, boosterName[0], PlayerProfile.GetInstance().GetGold() + amount);
             }
@@ -103,10 +103,10 @@ public class DCPurchasingHelper {
 		int amount = 25;
 		SpendGold(amount, (success) => {
 			if(success) {
-				CYROTO.GoldStore.GoldSyncController.reportBuyPermanentBooster(CYROTOConfig.inst.PlusMaxHeartBoosterName);
-				CYROTO.PlayerProgressStore.AddPermanentBooster(CYROTOConfig.inst.PlusMaxHeartBoosterName);
+				PPLSDK.GoldStore.GoldSyncController.reportBuyPermanentBooster(PPLSDKConfig.inst.PlusMaxHeartBoosterName);
+				PPLSDK.PlayerProgressStore.AddPermanentBooster(PPLSDKConfig.inst.PlusMaxHeartBoosterName);
 				callback(true);
-				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, CYROTOConfig.inst.PlusMaxHeartBoosterName, PlayerProfile.GetInstance().GetGold() + amount);
+				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, PPLSDKConfig.inst.PlusMaxHeartBoosterName, PlayerProfile.GetInstance().GetGold() + amount);
 			}
 			else {
 				callback(false);
@@ -118,7 +118,7 @@ public class DCPurchasingHelper {
 		string purchaseId = pubName + "_SPEEDUP";
 		SpendGold(amount, (success) => {
 			if(success) {
-				CYROTO.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, purchaseId);
+				PPLSDK.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, purchaseId);
 				callback(true);
 				AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, purchaseId, PlayerProfile.GetInstance().GetGold() + amount);
 			}
@@ -131,7 +131,7 @@ public class DCPurchasingHelper {
 		string purchaseId = structureName + "_SPEEDUP";
 		SpendGold (amount, (success) => {
 			if (success) {
-				CYROTO.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, purchaseId);
+				PPLSDK.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, purchaseId);
 				callback (true);
 				AnalyticsManager.GetInstance ().GetAnalytics ().GoldLoss (amount, purchaseId, PlayerProfile.GetInstance ().GetGold () + amount);
 			} else {
@@ -142,7 +142,7 @@ public class DCPurchasingHelper {
 	public static void BuyStructureConstruction(int amount, string structureName, Action<bool> callback) {
 		SpendGold(amount, (success) => {
 			if (success) {
-				CYROTO.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, structureName);
+				PPLSDK.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, structureName);
 				callback (true);
 				AnalyticsManager.GetInstance ().GetAnalytics ().GoldLoss (amount, structureName, PlayerProfile.GetInstance ().GetGold () + amount);
 			} else {
@@ -152,10 +152,23 @@ public class DCPurchasingHelper {
 		});
 	}
 
+	public static void BuyCatchUpDailyRewards(int amount, Action<bool> callback) {
+		string purchaseId = "dailyRewardsCatchUp";
+		SpendGold(amount, (success) => {
+			if (success) {
+				PPLSDK.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, purchaseId);
+				callback (true);
+				AnalyticsManager.GetInstance ().GetAnalytics ().GoldLoss (amount, purchaseId, PlayerProfile.GetInstance ().GetGold () + amount);
+			} else {
+				callback (false);
+			}
+		});
+	}
+
 	public static void BuyPubUpgrade(int amount, string pubUpgradeName, Action<bool> callback) {
 		SpendGold(amount, (success) => {
 			if (success) {
-				CYROTO.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, pubUpgradeName);
+				PPLSDK.GoldStore.GoldSyncController.reportSpendGoldByAmount(amount, pubUpgradeName);
 				callback (true);
 				AnalyticsManager.GetInstance ().GetAnalytics ().GoldLoss (amount, pubUpgradeName, PlayerProfile.GetInstance ().GetGold () + amount);
 			} else {

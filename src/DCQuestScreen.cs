@@ -20,10 +20,10 @@ public class DCQuestScreen : uGUIScreen {
 
         AnalyticsManager.GetInstance().GetAnalytics().DCViewScreen(Analytics.ScreenType.QuestScreen,AnalyticsManager.GetInstance().GetAnalytics().lastScreenType);
 
-        GoToMainQuests();
-
         dailyQuestTab.didSetUp = false;
         mainQuestTab.didSetUp = false;
+
+        GoToMainQuests();
     }
 
     public void CloseWindow()

@@ -3,7 +3,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Core.Easing;
 
-using TM = TileMatch;
 
 
 public class DCRainbowAnimationScript : DCGachaponAnimation

@@ -10,7 +10,7 @@ public class DCRateUs : uGUIScreen
 
 	void Awake()
 	{
-		acd = 802.0f;
+		yOffsetAmount = 802.0f;
 		showOrHideSpeed = 0.5f;
 		base.Awake();
 	}
@@ -36,7 +36,7 @@ public class DCRateUs : uGUIScreen
 		rectTransform.offsetMin = rectTransform.offsetMax = Vector2.zero;
 		rectTransform.pivot		= new Vector2( 0.5f, 0.5f );
 		
-		Vector3 newPos = new Vector3(screenPosition.x, screenPosition.y + acd, screenPosition.z);
+		Vector3 newPos = new Vector3(screenPosition.x, screenPosition.y + yOffsetAmount, screenPosition.z);
 		rectTransform.anchoredPosition3D = newPos;
 
 		base.Show();
@@ -51,7 +51,7 @@ public class DCRateUs : uGUIScreen
 		
 		Vector3 offsetParams = Vector3.zero;
 		
-		offsetParams.y += acd;
+		offsetParams.y += yOffsetAmount;
 		
 		rectTransform.anchoredPosition3D = offsetParams;
 		
@@ -77,7 +77,7 @@ public class DCRateUs : uGUIScreen
 		isAnimating = true;
 		
 		TweenParms hideParms = new TweenParms();
-		Vector3 position = new Vector3(screenPosition.x, screenPosition.y + acd, screenPosition.z);
+		Vector3 position = new Vector3(screenPosition.x, screenPosition.y + yOffsetAmount, screenPosition.z);
 		
 		hideParms.Prop("anchoredPosition3D", position);
 		hideParms.Ease( EaseType.EaseInBack );

@@ -120,7 +120,7 @@ public class DCResourcePaidChapterGateScreen : uGUIScreen
 
 	private void OnMapPurchaseComplete(){
 
-        for(int i = 0; i < PlayerProfile.GetInstance().GetMapPieceNeededToPassGate(gateIdSelected); i++)
+        for(int i = PlayerProfile.GetInstance().GetMapPieceNeededToPassGate(gateIdSelected); i > 0; i--)
         {
             PlayerProfile.GetInstance().AddOneBoughtMapPieceToGate(gateIdSelected);
         }

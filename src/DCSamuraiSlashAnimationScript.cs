@@ -4,7 +4,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Core.Easing;
 
-using TM = TileMatch;
 
 
 public class DCSamuraiSlashAnimationScript : DCGachaponAnimation
@@ -48,7 +47,7 @@ public class DCSamuraiSlashAnimationScript : DCGachaponAnimation
 
         for (int i = 0; i < loopLength; i++)
         {
-            TM.GameTile<Transform> targetTile = gachapon.targets[i];
+            GameTile<Transform> targetTile = gachapon.targets[i];
 
             // avoid blank tiles
             if (IsTargetBlank(targetTile))

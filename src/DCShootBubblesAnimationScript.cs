@@ -3,7 +3,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Core.Easing;
 
-using TM = TileMatch;
 
 
 public class DCShootBubblesAnimationScript : DCGachaponAnimation
@@ -39,7 +38,7 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
     {
         for (int i = 0; i < gachapon.targets.Count; i++)
         {
-            TM.GameTile<Transform> targetTile = gachapon.targets[i];
+            GameTile<Transform> targetTile = gachapon.targets[i];
 
             // avoid blank tiles
             if (IsTargetBlank(targetTile))

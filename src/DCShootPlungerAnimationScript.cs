@@ -3,7 +3,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Core.Easing;
 
-using TM = TileMatch;
 using System.Linq;
 
 
@@ -38,7 +37,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
 
     public override void PlayAnimation()
     {
-        TM.GameTile<Transform> firstTile = gachapon.targets[0];
+        GameTile<Transform> firstTile = gachapon.targets[0];
         Vector3 firstObjPos = ConvertWorldPosToHudCamWorldPos(firstTile.UserData.position);
 
         // fish animation
@@ -50,7 +49,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
         {
             for (int i = 0; i < gachapon.targets.Count; i++)
             {
-                TM.GameTile<Transform> targetTile = gachapon.targets[i];
+                GameTile<Transform> targetTile = gachapon.targets[i];
 
                 // avoid blank tiles
                 if (IsTargetBlank(targetTile))

@@ -5,7 +5,6 @@ using Holoville.HOTween.Core;
 using Holoville.HOTween.Core.Easing;
 using Holoville.HOTween.Plugins;
 
-using TM = TileMatch;
 
 
 public class DCShootShurikenAnimationScript : DCGachaponAnimation
@@ -69,7 +68,7 @@ public class DCShootShurikenAnimationScript : DCGachaponAnimation
         List<DCGachaponAnimationEffect> usedEffects = new List<DCGachaponAnimationEffect>();
         for (int i = 0; i < gachapon.targets.Count; i++)
         {
-            TM.GameTile<Transform> targetTile = gachapon.targets[i];
+            GameTile<Transform> targetTile = gachapon.targets[i];
 
             // avoid blank tiles
             if (IsTargetBlank(targetTile))
@@ -121,7 +120,7 @@ public class DCShootShurikenAnimationScript : DCGachaponAnimation
             }
 
             // retrieve text mesh moving object
-            TM.GameTile<Transform> firstTile = gachapon.targets[0];
+            GameTile<Transform> firstTile = gachapon.targets[0];
             Vector3 startPos = ConvertWorldPosToHudCamWorldPos(firstTile.UserData.position);
             Vector3 destPos = dcGameScene.UGuiHUD.InGameMovesUi.LabelMoves.transform.position;
 

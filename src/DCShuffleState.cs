@@ -22,12 +22,12 @@ public class DCShuffleState : DCBaseState
 		if( !DiggyCubesGameScene.DISABLE_LOGS )
 			UnityEngine.Debug.Log("SHUFFLING BOARD");
 
-		fromTriggerExecute = fromState.Id == DiggyCubesFlow.GameState.TriggerExecute;
+		fromTriggerExecute = fromState.Id == (int)DiggyCubesFlow.GameState.GachaExecuteAction;
 		allTheFishiesWereKilled = false;
 		fishKillAnimIsComplete = false;
 		fromAreaShuffle = false;
 
-		if( fromState.Id == DiggyCubesFlow.GameState.TriggerExecute ) // just an automatic shuffle
+		if( fromState.Id == (int)DiggyCubesFlow.GameState.GachaExecuteAction ) // just an automatic shuffle
 		{
 			List<GameTile<UnityEngine.Transform>> targetList = gameScene.usedGachaponView.Gachapon.targets;
 			gameScene.usedGachaponView.RemoveAllHighlights();
@@ -83,7 +83,7 @@ public class DCShuffleState : DCBaseState
 			}
 			else if( !allTheFishiesWereKilled )
 			{
-				return GetGameFlow().GetState(DiggyCubesFlow.GameState.Combine);
+				return GetGameFlow().GetState(DiggyCubesFlow.GameState.DetermineRemovables);
 			}
 			else
 			{

@@ -15,6 +15,8 @@ public class DCStatusLayer : MonoBehaviour
     private Text pearlText;
     [SerializeField]
     private Text goldText;
+    [SerializeField]
+    private ResourceAnimations resourceAnim;
 
 
     #region Status Layer
@@ -30,6 +32,7 @@ public class DCStatusLayer : MonoBehaviour
     public Image PearlImage { get { return pearlImage; } }
     public Text PearlText { get { return pearlText; } }
     public Text GoldText { get { return goldText; } }
+    public ResourceAnimations ResourceAnim { get { return resourceAnim; } }
     private bool enableButtons = true;
 
     public void DisableButtons()
@@ -55,6 +58,14 @@ public class DCStatusLayer : MonoBehaviour
         UIDataManager.Instance.ChangeValue("PEARLS", PlayerProfile.GetInstance().Pearls.ToString());
         UpdateHearts();
     }
+    /// <summary>
+    /// Shows the gold left after amount gold was spent.
+    /// </summary>
+    public void OnGoldSpent(int amount)
+    {
+        UIDataManager.Instance.ChangeValue("gold", PlayerProfile.GetInstance().GetGold().ToString());
+    }
+
     public void UpdateHearts()
     {
         mapHearts.RefreshHearts();

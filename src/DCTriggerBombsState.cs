@@ -34,7 +34,7 @@ public class DCTriggerBombsState : DCBaseState
 			DCSoundManager.GetInstance().PlaySfx("Bubbletime",true,0);
 			firstEnter =false;
 			if((bombsInBoard!=null && bombsInBoard.Length>0) || (gameScene!=null && gameScene.GetRemainingMoves() >0) 
-				|| (gameScene!=null && gameScene.usedGachaponView.Gachapon.IsManaRequirementMet)){
+				|| (gameScene!=null && gameScene.usedGachaponView != null && gameScene.usedGachaponView.Gachapon.IsManaRequirementMet)){
 				commendationComplete = false;
 				var val = gameScene.GetRemainingMoves();
 				CommendationManager.CommendationType commType = CommendationManager.CommendationType.BubbleTimeCombo;
@@ -84,7 +84,7 @@ public class DCTriggerBombsState : DCBaseState
 					if (gameScene.UGuiHUD.GetGachaponView(i).Gachapon != null
 					    && gameScene.UGuiHUD.GetGachaponView(i).Gachapon.IsManaRequirementMet) 
 					{
-						if(gameScene.UGuiHUD.GetGachaponView(i).Gachapon.GetCurrentTargetType() != DCGachapon.TargetTypes.None
+						if(gameScene.UGuiHUD.GetGachaponView(i).Gachapon.GetCurrentTargetType() != GachaponTargetType.None
 						   && gameScene.UGuiHUD.GetGachaponView(i).Gachapon.GachaponActionProperty != GachaponAction.ForceShuffle ) 
 						{
 							return GetGameFlow().GetState(DiggyCubesFlow.GameState.TriggerGacha);	

@@ -39,7 +39,7 @@ public class DCTriggerGachaState : DCBaseState
 				{
 					gameScene.usedGachaponView = gameScene.UGuiHUD.GetGachaponView(j);
 					
-					if(gameScene.UGuiHUD.GetGachaponView(j).Gachapon.GetCurrentTargetType() != DCGachapon.TargetTypes.None
+					if(gameScene.UGuiHUD.GetGachaponView(j).Gachapon.GetCurrentTargetType() != GachaponTargetType.None
 					   && gameScene.UGuiHUD.GetGachaponView(j).Gachapon.GachaponActionProperty != GachaponAction.ForceShuffle ) 
 					{
 						gameScene.usedGachaponView.Gachapon.targets = new List<GameTile<Transform>>();
@@ -77,7 +77,7 @@ public class DCTriggerGachaState : DCBaseState
 			DCGachapon gachapon = gameScene.UGuiHUD.GetGachaponView(i).Gachapon;
 			if (gachapon != null
 			    && gachapon.IsManaRequirementMet
-			    && gachapon.GetCurrentTargetType() != DCGachapon.TargetTypes.None
+			    && gachapon.GetCurrentTargetType() != GachaponTargetType.None
 			    && gachapon.GachaponActionProperty != GachaponAction.ForceShuffle) 
 			{
 				return true;

@@ -124,6 +124,7 @@ public class DCUnderConstructionButton : MonoBehaviour
     /// </summary>
     public void CompleteBuildNow(bool fromTimer, int forceProgressCount = 0)
     {
+        if (PlayerProfile.GetInstance().IsStructureBuilt(mapStructButt.Structure.StructureData.structureId)) return;
         // Set as Tutorial ignoring Tutorial if User ran-out-of-time and the tutorial depends on this...
         if (TutorialSystem.Instance.IsInTutorial && TutorialSystem.Instance.TutorialTarget == "BuildPufferHome" && fromTimer)
         {
@@ -240,7 +241,7 @@ public class DCUnderConstructionButton : MonoBehaviour
     {
         try
         {
-            LoadTimeFillFromSave();
+            if (isShown) LoadTimeFillFromSave();
         }
         catch (Exception)
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using NorneRel.LocalAPI;
 
 public class DCUnlimitedHeartsManager 
 {

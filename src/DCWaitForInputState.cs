@@ -150,7 +150,7 @@ public class DCWaitForInputState : DCBaseState
 
 			if (atGoal == true)
 			{
-				ParticleManager.Instance.PlayParticle(ParticleData.ParticleType.Goal_Hint, (int)gameTile.X, (int)(gameTile.Y * -1), gameScene.BoardYOffset, null);
+				ParticleManager.Instance.PlayParticle(ParticleData.ParticleType.Goal_Hint, (int)gameTile.X, (int)(gameTile.Y * -1), gameScene.BoardYOffset, (Transform)null);
 			}
 		});
 	}

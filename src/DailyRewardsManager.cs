@@ -118,7 +118,7 @@ public class DailyRewardsManager
             // moved to the last element.
             int TRY_KEY = Mathf.Clamp(DAY - 1, 0, config.catchUpValues.Length - 1);
             
-            if (TRY_KEY == 0) // If try key is 0, we are in the end of a cycle.
+            if (DAY == 0) // If try key is 0, we are in the end of a cycle.
             {
                 // This means the previous cycle was already done, unlock the last element as the catch up cost.
                 TRY_KEY = config.catchUpValues.Length - 1;
@@ -323,8 +323,8 @@ public class DailyRewardsManager
     {
         // The balance is read before AddGold runs, so analytics record the amount held before this
         // reward.
-        DCAnalytics.GetAnalytics().PearlGain(amount,
-    	                                     DCAnalytics.PearlSource.DailyReward,
+        DCAnalytics.GetAnalytics().GoldGain(amount,
+    	                                     DCAnalytics.GoldSource.DailyReward,
     	                                     PlayerProfile.GetInstance().GetGold());
         PlayerProfile.GetInstance().AddGold(amount, "Daily Reward Gold");
         UIDataManager.Instance.ChangeValue("gold", PlayerProfile.GetInstance().GetGold().ToString());

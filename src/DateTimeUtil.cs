@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using CoreLib.ExtentionMethods;
 
 public class DateTimeUtil:MonoBehaviour {
     
@@ -9,7 +8,7 @@ public class DateTimeUtil:MonoBehaviour {
         public enum TimeStandard { UTCServer=0, Local=1}
 
         const string responseHeaderDateFormat = "ddd, dd MMM yyyy HH:mm:ss";
-        const string timeServerURL = "http://www.google.com";
+        static readonly string timeServerURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://www.google.com"; // GAME_SERVER_URL: read the time from that server
         const string dateFormat = "dd/MM/yyyy";
         const string WEB_SERVICE_SUCCESS = "success";
 

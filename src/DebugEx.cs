@@ -35,7 +35,8 @@ public enum Channel
 	HomeBuilding		= 1 << 27,
 	CustomAnalytics		= 1 << 28,
 	NotificationManager = 1 << 29,
-	GameScoreManager		= 1 << 30
+	GameScoreManager		= 1 << 30,
+	PPLSDKCallbacks		= 1 << 31
 }
 
 public static class DebugEx

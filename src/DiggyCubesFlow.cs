@@ -207,6 +207,11 @@ public class DiggyCubesFlow : GameFlow
         return base.GetState((int)state);
     }
 
+    public DCBaseState GetBaseState(GameState state)
+    {
+        return GetBaseState((int)state);
+    }
+
     public void SetUpdateDelegate(GameFlow.State.UpdateDelegate update, GameState state)
     {
         base.SetUpdateDelegate(update, (int)state);

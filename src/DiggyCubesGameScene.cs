@@ -10,6 +10,10 @@ public class DiggyCubesGameScene : GameScene
 {
 	public const float NEW_CUBE_SPAWN_SPEED = 0.3f;
 	public const string FILE_EXT = ".json";
+	public const int LAYER_CUBE = TILE_LAYER_CUBE;
+
+	// the tile layers that hold a cube and its cage (blocker)
+	public enum TileObject { BLOCKER = TILE_LAYER_TOP, CUBE = TILE_LAYER_CUBE }
 
 	public int gachaponUseCounter;
 	public int totalCubesOnCollect;
@@ -255,6 +259,8 @@ public class DiggyCubesGameScene : GameScene
         BeatScore,
 		CollectLitter,
 		Rescue,
+		CollectBonus,
+		NoObjective,
 	};
 	
 	private LevelObjectiveType levelObjType = LevelObjectiveType.BeatScore;
@@ -503,11 +509,11 @@ public class DiggyCubesGameScene : GameScene
 		{
 			if (this.DCLevelDataProperty.cubesDropChance[i] > 0)
 			{
-                return this.cubeTypes[i];
+                return i;
 			}
 		}
 
-		return this.cubeTypes[UnityEngine.Random.Range(1, 7)];
+		return UnityEngine.Random.Range(0, this.cubeTypes.Length);
 	}
 	
 	//bool that contains whether or not the board has valid moves
@@ -593,6 +599,11 @@ public class DiggyCubesGameScene : GameScene
 		}
 	}
 	
+	public DCCube GetCubePrefab(int index)
+	{
+		return this.cubePrefabs[index].GetComponent<DCCube>();
+	}
+
 	public GameObject GetCubePrefabOfType(int cubeType)
 	{
 		foreach (Transform transform in this.cubePrefabs)
@@ -613,7 +624,7 @@ public class DiggyCubesGameScene : GameScene
 			DCCube dcCube = GameScene.GetCubeFromGameTile(current, 1) as DCCube;
 			if (dcCube != null)
 			{
-				if (dcCube.CubeStatusProperty != CubeStatus.NotSpecial || dcCube.IsEel())
+				if (dcCube.CubeStatusProperty != CubeStatus.Normal || dcCube.IsEel())
 				{
 					return current;
 				}
@@ -1004,7 +1015,7 @@ public class DiggyCubesGameScene : GameScene
 				return false;
 			}
 			DCCube dcCube = cubeFromGameTile as DCCube;
-			if (dcCube.CubeStatusProperty != CubeStatus.NotSpecial || dcCube.IsEel())
+			if (dcCube.CubeStatusProperty != CubeStatus.Normal || dcCube.IsEel())
 			{
 				return true;
 			}
@@ -1041,7 +1052,7 @@ public class DiggyCubesGameScene : GameScene
 				return false;
 			}
 			DCCube dcCube = cubeFromGameTile as DCCube;
-			if (dcCube.CubeStatusProperty != CubeStatus.NotSpecial || dcCube.IsEel())
+			if (dcCube.CubeStatusProperty != CubeStatus.Normal || dcCube.IsEel())
 			{
 				return true;
 			}
@@ -2195,7 +2206,7 @@ public class DiggyCubesGameScene : GameScene
                 bool hasPUFFERFISHEquipped = false;
                 foreach(string pubs in currentPubs)
                 {
-                    if(pubs.Contains(DCGachapon.GACHA_TYPE.PUFFER_FISH.ToString()))
+                    if(pubs.Contains(GameConstants.FIRST_PUB_ID))
                     {
                        hasPUFFERFISHEquipped = true;
                        break;
@@ -2758,8 +2769,8 @@ public class DiggyCubesGameScene : GameScene
 			DCGachapon gacha = this.UGuiHUD.GetGachaponView(i).Gachapon;
 			
 			//if target behavior is ON_EVERY_CUBE... and PassiveBehavior is passive...
-			if(gacha.GetCurrentTargetType() == PubTargetType.ON_EVERY_CUBE
-			   && gacha.PassiveBehavior == PubPassiveBehavior.PASSIVE)
+			if(gacha.GetCurrentTargetType() == GachaponTargetType.None
+			   && gacha.PassiveBehavior == PassiveGachaponBehavior.AddCubeScore)
 			{
 				//add the cube points
 				scoreBonus += gacha.GetCurrentActionModifier();
@@ -2775,14 +2786,14 @@ public class DiggyCubesGameScene : GameScene
     
 	public override bool CanMakeMove()
     {
-        return (diggyFlow.CurrentState.Id == (int)DiggyCubesFlow.GameState.PlayerDidSomething);            
+        return (diggyFlow.CurrentState.Id == (int)DiggyCubesFlow.GameState.WaitForUserInput);            
     }
     
     public override bool EmulatePlayerMove(IGameTile SwapFrom, IGameTile SwapTo)
     {
         tileToSwap = SwapTo as GameTile<Transform>;
         pickedGameTile = SwapFrom as GameTile<Transform>;
-        diggyFlow.ChangeToState((int) DiggyCubesFlow.GameState.SwitchCubesState);
+        diggyFlow.ChangeToState((int) DiggyCubesFlow.GameState.SwapCubes);
 		return true;
     }
     

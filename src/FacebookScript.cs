@@ -1,6 +1,5 @@
 using Facebook;
 using JsonFx.Json;
-using PPLSDK;
 using Soomla.Store;
 using System;
 using System.Collections;

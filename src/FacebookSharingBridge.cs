@@ -43,17 +43,17 @@ public class FacebookSharingBridge
 	/// </summary>
 	private static string baseUrl
 	{
-		get { return CYROTO.HostName + "/open_graph/stories/bubblecubes/"; }
+		get { return PPLSDK.HostName + "/open_graph/stories/bubblecubes/"; }
 	}
 
 	private static string playerName
 	{
 		get
 		{
-			if (!CYROTO.IsLoggedIn) return string.Empty;
+			if (!PPLSDK.IsLoggedIn) return string.Empty;
 			// Keeps only the first word: "Ana Maria Cruz" gives "Ana", and a name with no space is
 			// returned whole.
-			string[] splittedNames = CYROTO.SocialName.Split(' ');
+			string[] splittedNames = PPLSDK.SocialName.Split(' ');
 			return splittedNames[0];
 		}
 	}
@@ -198,7 +198,7 @@ public class FacebookSharingBridge
 				// Reads the selected level before the assignment further down replaces it; the
 				// rescue and boss checks later reuse this value.
 				levelCount = PlayerProfile.GetInstance().SelectedLevel;
-				if (candidateForBeatScore && CYROTO.IsLoggedIn)
+				if (candidateForBeatScore && PPLSDK.IsLoggedIn)
 				{
 					candidateForBeatScore = false;
 
@@ -209,7 +209,7 @@ public class FacebookSharingBridge
 						string defeatedFriendName = string.Empty;
 						bool isTopScorer = true;
 						
-						FriendScoreList friendScoreList = CYROTO.FriendStore.GetFriendScoreList();
+						FriendScoreList friendScoreList = PPLSDK.FriendStore.GetFriendScoreList();
 						if (friendScoreList != null && levelCount -1 < friendScoreList.Count)
 						{
 							FriendScoreLevel friendScoreLevel = friendScoreList[levelCount - 1];
@@ -225,7 +225,7 @@ public class FacebookSharingBridge
 								{
 									if (defeatedFriendName == string.Empty)
 									{
-										FriendData friendData = CYROTO.FriendStore.GetFriendDataBySocialId(friendScoreData.SocialId);
+										FriendData friendData = PPLSDK.FriendStore.GetFriendDataBySocialId(friendScoreData.SocialId);
 										if (friendData != null)
 										{
 											defeatedFriendName = friendData.Name;
@@ -336,7 +336,7 @@ public class FacebookSharingBridge
 		
 		if (!string.IsNullOrEmpty(rescuedPUB))
 		{
-			DCGachaponData dcgachapon = DCGachaponDataManager.GetInstance().GetPubData(rescuedPUB);
+			DCGachaponData dcgachapon = DCGachaponDataManager.GetInstance().GetGachaponData(rescuedPUB);
 			
 			// The pet id itself must name an FB_SHARE_ICON member, or Enum.Parse throws.
 			FB_SHARE_ICON fbShareIconToDisplay = (FB_SHARE_ICON)Enum.Parse(typeof(FB_SHARE_ICON), rescuedPUB, true);
@@ -380,7 +380,7 @@ public class FacebookSharingBridge
 					continue;
 				}
 				
-				DCGachaponData dcgachapon = DCGachaponDataManager.GetInstance().GetPubData(pub);
+				DCGachaponData dcgachapon = DCGachaponDataManager.GetInstance().GetGachaponData(pub);
 				int playerPubLevel = PlayerProfile.GetInstance().GetGachaponLevel(pub);
 				
 				if (playerPubLevel >= dcgachapon.maxLevel)
@@ -394,7 +394,7 @@ public class FacebookSharingBridge
 		if (!string.IsNullOrEmpty(pubMaxed))
 		{
 			PlayerProfile.GetInstance().SetIsShared(pubMaxed + "_MAX");
-			DCGachaponData dcgachapon = DCGachaponDataManager.GetInstance().GetPubData(pubMaxed);
+			DCGachaponData dcgachapon = DCGachaponDataManager.GetInstance().GetGachaponData(pubMaxed);
 			
 			FB_SHARE_ICON fbShareIconToDisplay = (FB_SHARE_ICON)Enum.Parse(typeof(FB_SHARE_ICON), pubMaxed + "_MAX", true);
 			onShareCallback = delegate(bool success) {
@@ -453,7 +453,7 @@ public class FacebookSharingBridge
 	{	
 		// Logged out, a missing action or null parameters count as a failed share, so the stored
 		// callback still runs, with false.
-		if (!CYROTO.IsLoggedIn
+		if (!PPLSDK.IsLoggedIn
 			|| string.IsNullOrEmpty(actionString)
 			|| parameters == null)
 		{
@@ -464,7 +464,7 @@ public class FacebookSharingBridge
 		
 		// The result comes back through OnShareCompleted, which forwards it to the callback
 		// CheckAndShareEvent stored.
-		CYROTO.SocialHelper.PostActivityFeed(actionString, parameters, OnShareCompleted);
+		PPLSDK.SocialHelper.PostActivityFeed(actionString, parameters);
 	}
 	
 	/// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PathologicalGames;
 
 
 public class FlurryTestController : MonoBehaviour

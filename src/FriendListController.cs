@@ -1,6 +1,3 @@
-using ListView;
-using PP;
-using PP.Scripts.Service;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

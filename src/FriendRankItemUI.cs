@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using PP.Scripts.Service;
-using PP;
 
-public class FriendRankItemUI : ListView.ContinuousListItemAbstract<FriendRankData>
+public class FriendRankItemUI : ContinuousListItemAbstract<FriendRankData>
 {
     public enum DisplayType
     {

@@ -232,7 +232,7 @@ public class GameBoard<T> : IGameBoard
         return IsPositionValid(newX, newY) ? tiles[newY][newX] : null;
     }
 
-    public override IEnumerable AdjacentTiles(int x, int y)
+    public override IEnumerable<GameTile<T>> AdjacentTiles(int x, int y)
     {
         //we will return them in this order for now: Up/Right/Down/Left
         //       [U]
@@ -260,7 +260,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable CornerTiles(int x, int y)
+    public IEnumerable<GameTile<T>> CornerTiles(int x, int y)
     {
         //clockwise from top left
         // [tl][ ][tr]
@@ -289,7 +289,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable SurroundingTiles(int x, int y)
+    public IEnumerable<GameTile<T>> SurroundingTiles(int x, int y)
     {
         GameTile<T> tile = GetTopTile(tiles[y][x]);
         if (tile != null)
@@ -333,7 +333,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable AllTilesByRow()
+    public IEnumerable<GameTile<T>> AllTilesByRow()
     {
         int height = tiles.Length;
         for (int y = 0; y < height; y++)
@@ -346,7 +346,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable AllTilesByColumn()
+    public IEnumerable<GameTile<T>> AllTilesByColumn()
     {
         int height = tiles.Length;
         int width = tiles[0].Length;
@@ -359,7 +359,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable AllTilesByRowFromBottom()
+    public IEnumerable<GameTile<T>> AllTilesByRowFromBottom()
     {
         int height = tiles.Length;
         for (int y = height - 1; y >= 0; y--)
@@ -372,7 +372,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable AllTilesByColumnFromBottom()
+    public IEnumerable<GameTile<T>> AllTilesByColumnFromBottom()
     {
         int height = tiles.Length;
         int width = tiles[0].Length;
@@ -385,7 +385,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable TilesInRow(int row)
+    public IEnumerable<GameTile<T>> TilesInRow(int row)
     {
         int width = tiles[row].Length;
         for (int x = 0; x < width; x++)
@@ -394,7 +394,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable TilesInColumn(int column)
+    public IEnumerable<GameTile<T>> TilesInColumn(int column)
     {
         int height = tiles.Length;
         for (int y = 0; y < height; y++)
@@ -403,7 +403,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable TilesToLeft(int x, int y)
+    public IEnumerable<GameTile<T>> TilesToLeft(int x, int y)
     {
         for (int i = x - 1; i >= 0; i--)
         {
@@ -411,7 +411,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable TilesToRight(int x, int y)
+    public IEnumerable<GameTile<T>> TilesToRight(int x, int y)
     {
         int width = tiles[y].Length;
         for (int i = x + 1; i < width; i++)
@@ -420,7 +420,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable TilesAbove(int x, int y)
+    public IEnumerable<GameTile<T>> TilesAbove(int x, int y)
     {
         for (int i = y - 1; i >= 0; i--)
         {
@@ -428,7 +428,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable TilesBelow(int x, int y)
+    public IEnumerable<GameTile<T>> TilesBelow(int x, int y)
     {
         int height = tiles.Length;
         for (int i = y + 1; i < height; i++)

@@ -172,6 +172,12 @@ public class GameConstants
     public const int MAX_CONVERSION_BEFORE_DETONATION = 5;
 
     /// <summary>
+    /// Score for each remaining move turned into a bomb (or a collected cube) at the end of a level:
+    /// the score of making an area bomb (AreaBombBehaviour.BombGenerationScore).
+    /// </summary>
+    public const int CONVERT_MOVE_PTS = 150;
+
+    /// <summary>
     /// Gets the flurry API key.
     /// </summary>
     /// <returns>The flurry API key.</returns>
@@ -190,6 +196,12 @@ public class GameConstants
     /// <returns>The server URL.</returns>
     public static string GetServerUrl()
     {
+        // GAME_SERVER_URL (e.g. http://127.0.0.1:5000) points the game at another server.
+        string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (!string.IsNullOrEmpty(gameServer))
+        {
+            return gameServer;
+        }
         if (Debug.isDebugBuild)
         {
             return "https://game-server-test.example";
@@ -230,6 +242,21 @@ public class GameConstants
                 return 1 * 60 * 60;
 
             }
+        }
+    }
+
+    /// <summary>
+    /// How long a promo pack stays on offer once shown.
+    /// </summary>
+    public static int GetPromoSecondsDuration()
+    {
+        if (Debug.isDebugBuild)
+        {
+            return 5 * 60;
+        }
+        else
+        {
+            return 24 * 60 * 60;
         }
     }
 

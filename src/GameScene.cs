@@ -2257,6 +2257,11 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 		return GetCubeFromGameTile(gameTile, tileLayer, out tile);
 	}
 
+	// the cube on the tile itself (no direction): its cube layer
+	public static Cube GetCubeFromGameTile(GameTile<Transform> gameTile, Constants.Direction direction = Constants.Direction.NONE) {
+		return GetCubeFromGameTile(gameTile, TILE_LAYER_CUBE);
+	}
+
 	public static Wall GetWallFromObject(Transform wallObject) {
 		return wallObject.GetComponent<Wall>();
 	}

@@ -162,8 +162,8 @@ public class GetGold : DCUIComponent {
 		Soomla.Store.PurchaseWithMarket purchaseWithMarket = currencyPack.PurchaseType as Soomla.Store.PurchaseWithMarket;
 		string productItemId = currencyPack.ItemId;
 		
-		CYROTO.GoldStore.BuyItem(productItemId, delegate(PurchaseResult purchaseResult) {
-			if(purchaseResult.status == GoldStore.PurchaseStatus.SUCCESS)
+		PPLSDK.GoldStore.BuyItem(productItemId, delegate(PurchaseResult purchaseResult) {
+			if(purchaseResult.status == PurchaseStatus.SUCCESS)
 			{
 				this.UpdatePlayerGold();
 				AnalyticsManager.GetInstance().GetAnalytics().AppsFlyerGoldPurchaseEvent(purchaseResult.goldItem.OrderId, purchaseResult.goldItem.ProductId, purchaseResult.goldItem.Price);
@@ -172,7 +172,7 @@ public class GetGold : DCUIComponent {
 			}
 			else
 			{
-				Debug.LogError("Error during CYROTO.GoldStore.BuyItem()");
+				Debug.LogError("Error during PPLSDK.GoldStore.BuyItem()");
 			}
 			
 		}, null);

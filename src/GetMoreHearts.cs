@@ -89,8 +89,8 @@ public class GetMoreHearts : DCUIComponent {
 	
 	public void OnFBClick()
 	{
-		if(!CYROTO.IsLoggedIn) return;
-		CYROTO.RequestCenter.AskFromFriend(Request.ItemType.Heart, delegate(bool success){
+		if(!PPLSDK.IsLoggedIn) return;
+		PPLSDK.RequestCenter.AskFromFriend(Request.ItemType.Heart, delegate(bool success){
 			if(success)
 			{
 				Debug.Log("Successfully Sent!");

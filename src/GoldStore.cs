@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Soomla.Store;
 using Soomla;
 using System.Linq;
-using PrimaryPicross;
 
 public class GoldStore
 {
@@ -77,7 +76,7 @@ public class GoldStore
     {
       if (!success)
       {
-        onInitCallback(false);
+        if (onInitCallback != null) onInitCallback(false);
         return;
       }
       goldSyncController.init(onInitCallback, persistentStoreForPreviousPlayer);

@@ -28,6 +28,6 @@ public class GoldStoreItemUI : MonoBehaviour {
 		Soomla.Store.PurchaseWithMarket purchaseWithMarket = currencyPack.PurchaseType as Soomla.Store.PurchaseWithMarket;
 		
 		this.goldValue.text = "" + currencyPack.CurrencyAmount;
-		this.goldCost.text = CYROTO.GoldStore.GetProductPrice(currencyPack);
+		this.goldCost.text = PPLSDK.GoldStore.GetProductPrice(currencyPack);
 	}
 }

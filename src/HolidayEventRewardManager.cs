@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using CYROTO.GoldStore;
 
 /// <summary>
 /// This manager validates and retrieves rewards that are part of holiday event campaigns.
@@ -365,7 +364,7 @@ public class HolidayEventRewardManager
 
             if(reward.rewardType == freeGold)
             {
-                reward.rewardAmount = CYROTO.GoldStore.RewardManager.RedeemReward(reward.rewardId, 0);
+                reward.rewardAmount = PPLSDK.GoldStore.RewardManager.RedeemReward(reward.rewardId, 0);
             }
             else if (reward.rewardType == freeBooster)
             {

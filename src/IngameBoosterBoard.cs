@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using TeamUtility.IO;
 
 /// <summary>
 /// Represents a list of IngameBoardItems.

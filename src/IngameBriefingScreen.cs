@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using JsonFx.Json;
-using TeamUtility.IO;
 
 public class IngameBriefingScreen : MonoBehaviour
 {

@@ -24,6 +24,7 @@ public class IxrarexGameCenter : MonoBehaviour {
 
 	void Awake(){
 		sharedInstance=this;
+		Initialize();
     }
 
 	public static void Initialize(){

@@ -1,4 +1,3 @@
-using PrimaryPicross;
 
 public class LevelProgressData
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using JsonFx.Json;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using PSDK_JSONUtils;
-using TeamUtility.IO;
 
 public class LoseResultUI : MonoBehaviour
 {
@@ -73,7 +71,7 @@ public class LoseResultUI : MonoBehaviour
     public bool IsAnimating
     {
         get {
-            string animSeqName = CYROTO.IsLoggedIn ? "POPUP" : "POPUP_SOLO";
+            string animSeqName = PPLSDK.IsLoggedIn ? "POPUP" : "POPUP_SOLO";
             TweenCreator seq = this.tweenBundle.GetSequence(animSeqName);
             return seq.IsPlaying;
         }
@@ -108,7 +106,7 @@ public class LoseResultUI : MonoBehaviour
         friendsListUI.LoadUserFriends(PlayerProfile.GetInstance().SelectedLevel);
         yield return 0;
 
-        string animSeqName = CYROTO.IsLoggedIn ? "POPUP" : "POPUP_SOLO";
+        string animSeqName = PPLSDK.IsLoggedIn ? "POPUP" : "POPUP_SOLO";
         this.tweenBundle.GetSequence(animSeqName)
             .BeginSequence(
                 delegate() {

@@ -69,7 +69,7 @@ public class MapCentralFB : DCUIComponent		   {
 	{
 		// Only a login with a valid session counts as done; a session that is not valid goes
 		// through login again.
-		if(CYROTO.IsLoggedIn && CYROTO.IsLoggedInWithValidSession)
+		if(PPLSDK.IsLoggedIn && PPLSDK.IsLoggedInWithValidSession)
 		{
 			Debug.Log("Player is already logged in.");
 			return;
@@ -98,7 +98,7 @@ public class MapCentralFB : DCUIComponent		   {
 		
 		this.labelForLogInToRestoreSession.SetActive(false);
 		
-		CYROTO.Login(delegate(bool success)
+		PPLSDK.Login(delegate(bool success)
 		{
 			if(this.panelConnecting != null)
 			{
@@ -129,13 +129,13 @@ public class MapCentralFB : DCUIComponent		   {
 	
 	public void LogOut()
 	{
-		if(!CYROTO.IsLoggedIn)
+		if(!PPLSDK.IsLoggedIn)
 		{
 			Debug.Log("Player is already logged out.");
 			return;
 		}
 		
-		CYROTO.Logout();
+		PPLSDK.Logout();
 		AnalyticsManager.GetInstance().GetAnalytics().DCFBLogout();
 		
 		// The map is refreshed before the start loading scene replaces the current scene.
@@ -173,7 +173,7 @@ public class MapCentralFB : DCUIComponent		   {
 		
 		// Logged out with a valid session matches no branch, so the panels keep their previous
 		// state.
-		if(CYROTO.IsLoggedIn && CYROTO.IsLoggedInWithValidSession)
+		if(PPLSDK.IsLoggedIn && PPLSDK.IsLoggedInWithValidSession)
 		{
 			this.panelLogin.SetActive(false);
 			this.panelLogout.SetActive(true);
@@ -183,7 +183,7 @@ public class MapCentralFB : DCUIComponent		   {
 			this.loginToRestoreSessionCloseButton.SetActive(false);
 			this.labelForLogInToRestoreSession.SetActive(false);
 		}
-		else if(CYROTO.IsLoggedIn && !(CYROTO.IsLoggedInWithValidSession))
+		else if(PPLSDK.IsLoggedIn && !(PPLSDK.IsLoggedInWithValidSession))
 		{
 			this.panelLogin.SetActive(true);
 			this.panelLogout.SetActive(false);
@@ -195,7 +195,7 @@ public class MapCentralFB : DCUIComponent		   {
 			
 			this.labelForLogInToRestoreSession.SetActive(true);
 		}
-		else if(!CYROTO.IsLoggedIn && !(CYROTO.IsLoggedInWithValidSession))
+		else if(!PPLSDK.IsLoggedIn && !(PPLSDK.IsLoggedInWithValidSession))
 		{
 			this.panelLogin.SetActive(true);
 			this.panelLogout.SetActive(false);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DiggyCubesGameScene;
+using static DiggyCubesGameScene;
 using Holoville.HOTween;
 
 public class MapCube : MonoBehaviour

@@ -91,6 +91,7 @@ public class MapMarkersManager : MonoBehaviour
 		int lastUnlockedLevel = inst.GetLastUnlockedLevel();
         if (PlayerProfile.IsNodeAGate(lastUnlockedLevel) && PlayerProfile.GetInstance().DoesGateHaveEnoughMapPieces(lastUnlockedLevel))
         {
+			inst.SelectedLevel = lastUnlockedLevel;
 			PlayerProfile.GetInstance().UnlockNextlevel();
 			lastUnlockedLevel = inst.GetLastUnlockedLevel();
 		}

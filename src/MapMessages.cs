@@ -78,7 +78,7 @@ public class MapMessages : DCUIComponent {
 	/// </summary>
 	public void OnAcceptMessages()
 	{
-		if(!CYROTO.IsLoggedIn)
+		if(!PPLSDK.IsLoggedIn)
 		{ return; }
 		
 		if(checkAll)
@@ -101,11 +101,11 @@ public class MapMessages : DCUIComponent {
 		int totalCountRequest = askRequests.Count + sendRequest.Count;
 		if(totalCountRequest == dataList.Count)
 		{
-			AnalyticsManager.GetInstance().GetAnalytics().AcceptMessage(true);
+			AnalyticsManager.GetInstance().GetAnalytics().AcceptMessageAll();
 		}
 		else
 		{	
-			AnalyticsManager.GetInstance().GetAnalytics().AcceptMessage(false);
+			AnalyticsManager.GetInstance().GetAnalytics().AcceptMessageSome();
 		}
 		
 		ProcessSendRequests(sendRequest, ()=>{
@@ -118,12 +118,12 @@ public class MapMessages : DCUIComponent {
 	/// </summary>
 	private void Initialize()
 	{
-		if(CYROTO.IsLoggedIn)
+		if(PPLSDK.IsLoggedIn)
 		{
 			messagesInfo.text = "Loading Messages...";
 			isInputEnabled = false;
 			
-			CYROTO.RequestCenter.GetMessage((List<Request> msgRequests)=>{
+			PPLSDK.RequestCenter.GetMessage((List<Request> msgRequests)=>{
 				isInputEnabled = true;
 				if(msgRequests == null || msgRequests.Count <= 0)
 				{
@@ -136,7 +136,7 @@ public class MapMessages : DCUIComponent {
 					msgListController.ParseInitialData(msgRequests);
 					messagesInfo.text = "You have " + msgRequests.Count + " messages.";
 					UpdateMapHUDMessageCount(msgRequests.Count);
-					AnalyticsManager.GetInstance().GetAnalytics().ViewMessage();
+					AnalyticsManager.GetInstance().GetAnalytics().ViewMessages();
 				}
 			});
 		}
@@ -243,7 +243,7 @@ public class MapMessages : DCUIComponent {
 			return;
 		}
 		
-		CYROTO.RequestCenter.AcceptSendRequest(sendRequests, (bool success)=>{
+		PPLSDK.RequestCenter.AcceptSendRequest(sendRequests, (bool success)=>{
 			if(success)
 			{
 				Debug.Log ("Send Requests accepted.");
@@ -270,7 +270,7 @@ public class MapMessages : DCUIComponent {
 		
 		// Need a copy of this object. Will execute later on when requests have been accepted and sent!
 		List<Request> copyAskRequests = new List<Request>(askRequests);
-		CYROTO.RequestCenter.AcceptAskRequest(askRequests, (bool success)=>{
+		PPLSDK.RequestCenter.AcceptAskRequest(askRequests, (bool success)=>{
 			if(success)
 			{
 				Debug.Log ("Ask Requests accepted.");

@@ -144,7 +144,7 @@ public class MapOptions : DCUIComponent {
 
 	private void UpdateFBButton()
 	{
-		if(CYROTO.IsLoggedIn)
+		if(PPLSDK.IsLoggedIn)
 		{
 			fbLogoutIcon.gameObject.SetActive(true);
 		}
@@ -231,7 +231,7 @@ public class MapOptions : DCUIComponent {
 	{
 		if(panelConnecting.alpha == 1){ return; }
 		
-		if(CYROTO.IsLoggedIn)
+		if(PPLSDK.IsLoggedIn)
 		{
 			PerformLogout();
 		}
@@ -256,7 +256,7 @@ public class MapOptions : DCUIComponent {
 	
 	private void PerformLogout()
 	{
-		CYROTO.Logout();
+		PPLSDK.Logout();
 		AnalyticsManager.GetInstance().GetAnalytics().DCFBLogout();
 		AdventureMapController.GetInstance().RefreshOnAccountChange();
 		

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PLGamification;
 
 public class MapTutorialRewards : MonoBehaviour {
 

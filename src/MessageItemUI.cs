@@ -82,7 +82,7 @@ public class MessageItemUI : MonoBehaviour
 			return;
 		}
 		
-		uMapMessages mapMsg = msgListCont.GetComponent<uMapMessages>();
+		MapMessages mapMsg = msgListCont.GetComponent<MapMessages>();
 		if (mapMsg == null)
 		{
 			return;

@@ -121,4 +121,6 @@ public class MiscFlagsIDS
 {
     public static string SHARE_FLAG = "IS_SHARED_";
     public static string FOCUS_FLAG = "MAP_FOCUS_";
+    public static string PROMO_FLAG = "PROMO_REDEEMED_";
+    public static string ACHIEVEMENT_CLAIMED_FLAG = "ACHIEVEMENT_CLAIMED_";
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using Facebook;
-using FB;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -30,12 +30,12 @@ public class OptionsMenu : MonoBehaviour {
 	void Start () {
 
 		// A key that was never saved counts as on, through the default of 1.
-		if(PlayerPrefs.GetInt("SfxBool",1)==1)
+		if(PlayerProfile.GetInstance().SFXEnabled)
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 		else
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
 
-		if(PlayerPrefs.GetInt("MusicBool",1)==1)
+		if(PlayerProfile.GetInstance().MusicEnabled)
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 		else
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
@@ -103,17 +103,17 @@ public class OptionsMenu : MonoBehaviour {
 
 		// GetInt without a default returns 0 for a key that was never saved, so this branch is
 		// taken; a stored value other than 0 or 1 changes nothing except the bounce.
-		if(PlayerPrefs.GetInt("MusicBool")==0) {
+		if(!PlayerProfile.GetInstance().MusicEnabled) {
 
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
-			PlayerPrefs.SetInt("MusicBool",1);
+			PlayerProfile.GetInstance().MusicEnabled = true; PlayerProfile.GetInstance().SaveSettings();
 			DCSoundManager.GetInstance().PlayInGameBGM();
 
 		}
-		else if(PlayerPrefs.GetInt("MusicBool")==1) {
+		else {
 
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
-			PlayerPrefs.SetInt("MusicBool",0);
+			PlayerProfile.GetInstance().MusicEnabled = false; PlayerProfile.GetInstance().SaveSettings();
 			DCSoundManager.GetInstance().StopOceanCubesBGM();
 		}
 	}
@@ -124,15 +124,15 @@ public class OptionsMenu : MonoBehaviour {
 		HOTween.To(sfxButton.transform,0.1f,new TweenParms().Prop("localScale",new Vector3(0.7f,0.7f,0)).Delay(0.1f));
 
 		// Works like ToggleMusic, but only the flag and the sprite change here.
-		if(PlayerPrefs.GetInt("SfxBool")==0) {
+		if(!PlayerProfile.GetInstance().SFXEnabled) {
 			
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
-			PlayerPrefs.SetInt("SfxBool",1);
+			PlayerProfile.GetInstance().SFXEnabled = true; PlayerProfile.GetInstance().SaveSettings();
 		}
-		else if(PlayerPrefs.GetInt("SfxBool")==1) {
+		else {
 			
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
-			PlayerPrefs.SetInt("SfxBool",0);
+			PlayerProfile.GetInstance().SFXEnabled = false; PlayerProfile.GetInstance().SaveSettings();
 		}
 	}
 }

@@ -247,7 +247,7 @@ public class PPLSDK
     
     public static void Relogin()
     {
-        if (accountManager.LogStatus == LoginType.NotLoggedIn)
+        if (accountManager.LogStatus == LoginType.Offline)
         {
             Debug.LogError("You cannot relogin if you have not logged in before");
             return;
@@ -420,7 +420,7 @@ public class PPLSDK
             goldStore = new GoldStore();
             // To ensure data is not deleted if user does login or logout that session
             goldStore.UseLocalData = SaveUserDataLocally;
-            goldStore.InitStore(localStorage, backendHandler, null);
+            goldStore.InitStore(localStorage, backendHandler, null, null);
 
             giftManager = new GiftManager(localStorage, backendHandler, null);
             holidayRewardManager = new HolidayEventRewardManager(goldStore.RewardManager, giftManager);
@@ -458,7 +458,7 @@ public class PPLSDK
     static void onAccountInit (bool success)
     {
         initUserData();
-        if (accountManager.LogStatus == LoginType.NotLoggedIn)
+        if (accountManager.LogStatus == LoginType.Offline)
         {
             previousPPLLocalStroage = playerProgressStore.GetLocalStorage();
             prevAccountId = accountManager.AccountId;

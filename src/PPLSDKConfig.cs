@@ -57,7 +57,9 @@ public class PPLSDKConfig : ScriptableObject
                 if (_inst == null)
                 {
                     _inst = ScriptableObject.CreateInstance<PPLSDKConfig>();
+                    GenerateDefaults();
                 }
+                ResolveAnomalies();
                 if (_inst.ThreadedFBPictureSave)
                 {
                     ThreadPool.SetMaxThreads(1, 1);
@@ -164,6 +166,7 @@ public class PPLSDKConfig : ScriptableObject
     {
         _inst.RequestItemConfigList = new List<RequestItemConfig>();
         _inst.StagingRequestItemConfigList = new List<RequestItemConfig>();
+        _inst.AdsInfo = new List<AdsInfoItem>();
 
         ResolveAnomalies();
     }

@@ -42,6 +42,9 @@ public class PPLSDKConfigData
     }
 
     private static Endpoint CreateEndpoint (Server id, Environment type, string url)    {
+        // GAME_SERVER_URL (e.g. http://127.0.0.1:5000) points every endpoint at one server: the game API at its root, the others under their name.
+        string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (!string.IsNullOrEmpty(gameServer)) url = id == Server.Game ? gameServer : gameServer + "/" + id.ToString().ToLower();
         return new Endpoint(id, type, url);
     }
 

@@ -21,6 +21,7 @@ public class PlayerProfile
     private const string STRUCTURE_FILL_SUFFIX = "_FILL";
 
     private PlayerSaveDataModule saveDataModule;
+    private MiscFlagsSaveDataModule miscFlagsModule;
     IDataCenter storage;
     bool StandAloneMode = false;
 
@@ -51,6 +52,7 @@ public class PlayerProfile
         }
         Debug.Log("Constructing the PlayerProfile()");
         saveDataModule = new PlayerSaveDataModule(storage);
+        miscFlagsModule = new MiscFlagsSaveDataModule(storage);
     }
 
     private static PlayerProfile SINGLE_INSTANCE = null;
@@ -235,6 +237,8 @@ public class PlayerProfile
         this.GenerateDefaultSaveData();
         saveDataModule.Data.timeStamp = string.Empty;
         saveDataModule.Save();
+        miscFlagsModule.GenerateDefaultData();
+        miscFlagsModule.Save();
     }
 
     public void ResetAllLevels()
@@ -422,7 +426,7 @@ public class PlayerProfile
         if (IsNodeAGate(selectedLevel))
         {
             nextUnlockedLevelId = UserProgressHandler.GetInstance().Controller.GetNextLevelId(selectedLevel);
-            UserProgressHandler.GetInstance().Controller.UnlockNextLevel(nextUnlockedLevelId);
+            UserProgressHandler.GetInstance().Controller.UnlockNextLevel(selectedLevel);
         }
         else
         {
@@ -1146,6 +1150,7 @@ public class PlayerProfile
                 pubList[i].upgradeEndDate = dateEnd.ToString(PlayerProfile.TimeFormat);
                 pubList[i].isAvailable = true;
                 pubList[i].pubLevel++;    // here we increment 
+                Save();
                 return;
             }
         }
@@ -1165,6 +1170,145 @@ public class PlayerProfile
         return numberOfSlots;
     }
     #endregion
+
+    #region Misc Flags
+    private MiscFlagsSaveData MiscFlags
+    {
+        get
+        {
+            if (miscFlagsModule.Data == null)
+            {
+                miscFlagsModule.GenerateDefaultData();
+            }
+            if (miscFlagsModule.Data.gameFlags == null)
+            {
+                miscFlagsModule.Data.gameFlags = new Dictionary<string, bool>();
+            }
+            return miscFlagsModule.Data;
+        }
+    }
+
+    public bool GetMiscFlag(string flagId)
+    {
+        bool flag;
+        return MiscFlags.gameFlags.TryGetValue(flagId, out flag) && flag;
+    }
+
+    public void SetMiscFlag(string flagId, bool value)
+    {
+        MiscFlags.gameFlags[flagId] = value;
+        miscFlagsModule.Save();
+    }
+
+    public bool WasSharedAlready(string shareId)
+    {
+        return GetMiscFlag(MiscFlagsIDS.SHARE_FLAG + shareId);
+    }
+
+    public void SetIsShared(string shareId)
+    {
+        SetMiscFlag(MiscFlagsIDS.SHARE_FLAG + shareId, true);
+    }
+
+    public bool IsPromoRedeemed(string promoCode)
+    {
+        return GetMiscFlag(MiscFlagsIDS.PROMO_FLAG + promoCode);
+    }
+
+    public void RedeemedPromo(string promoCode)
+    {
+        SetMiscFlag(MiscFlagsIDS.PROMO_FLAG + promoCode, true);
+    }
+
+    public string[] GetAchievementsClaimed()
+    {
+        List<string> claimed = new List<string>();
+        foreach (KeyValuePair<string, bool> flag in MiscFlags.gameFlags)
+        {
+            if (flag.Value && flag.Key.StartsWith(MiscFlagsIDS.ACHIEVEMENT_CLAIMED_FLAG))
+            {
+                claimed.Add(flag.Key.Substring(MiscFlagsIDS.ACHIEVEMENT_CLAIMED_FLAG.Length));
+            }
+        }
+        return claimed.ToArray();
+    }
+
+    /// <summary>
+    /// Replaces the list of achievements whose reward was claimed.
+    /// </summary>
+    public void SetAchievementsClaimed(string[] achievementIds)
+    {
+        List<string> keys = new List<string>(MiscFlags.gameFlags.Keys);
+        foreach (string key in keys)
+        {
+            if (key.StartsWith(MiscFlagsIDS.ACHIEVEMENT_CLAIMED_FLAG))
+            {
+                MiscFlags.gameFlags[key] = false;
+            }
+        }
+        foreach (string achievementId in achievementIds)
+        {
+            MiscFlags.gameFlags[MiscFlagsIDS.ACHIEVEMENT_CLAIMED_FLAG + achievementId] = true;
+        }
+        miscFlagsModule.Save();
+    }
+    #endregion
+
+    #region Daily Rewards
+    /// <summary>
+    /// Number of daily rewards claimed in the current streak.
+    /// </summary>
+    public int GetPlayerRewardCount()
+    {
+        return MiscFlags.dailyRewardsCount;
+    }
+
+    public void ProgressDailyRewards()
+    {
+        MiscFlags.dailyRewardsCount++;
+        miscFlagsModule.Save();
+    }
+
+    public void ResetDailyRewardsProgress()
+    {
+        MiscFlags.dailyRewardsCount = 0;
+        miscFlagsModule.Save();
+    }
+
+    /// <summary>
+    /// Records this login and returns the number of calendar days since the previous one
+    /// (0 when the player already logged in today).
+    /// </summary>
+    public int GetDaysFromLastLogin()
+    {
+        DateTime now = DateTime.Now;
+        DateTime lastLogin;
+        int days = 1;
+        if (DateTime.TryParse(MiscFlags.lastRewardDate, out lastLogin))
+        {
+            days = (now.Date - lastLogin.Date).Days;
+        }
+
+        MiscFlags.lastRewardDate = now.ToString();
+        miscFlagsModule.Save();
+        return days;
+    }
+    #endregion
+
+    /// <summary>
+    /// End of the unlimited hearts time ("O" format), empty when none was bought.
+    /// </summary>
+    public string UnliHeartsEnd
+    {
+        get
+        {
+            return saveDataModule.Data.unliHeartsEnd;
+        }
+        set
+        {
+            saveDataModule.Data.unliHeartsEnd = value;
+        }
+    }
 
     #region Focus System
     public bool IsFocusCompleted(string id)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Soomla.Store;
 using System.Linq;
-using PrimaryPicross;
 
 public class PlayerProgress : IUserData
 {

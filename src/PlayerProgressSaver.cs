@@ -106,7 +106,7 @@ public class PlayerProgressSaver
     #region callback
     private void backendCallback(BackendResult backendResult) {
         try {
-            if (backendResult.Success && backendResult.StatusCode == 200) {
+            if (backendResult.Success && (int)backendResult.StatusCode == 200) {
                 requestCallback(true);
                 return;
             }

@@ -1,4 +1,3 @@
-using PrimaryPicross;
 using System;
 using UnityEngine;
 

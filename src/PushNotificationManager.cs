@@ -98,7 +98,7 @@ public class PushNotificationManager : MonoBehaviour
                         DebugEx.Print(Channel.NotificationManager, "Fail to send devicetoken ");
                     }
                 },
-            body);
+            body, IWWW2_HttpMethod.POST);
     }
 
     internal class requestBody : IJsonSerializable

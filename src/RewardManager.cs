@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using JsonFx.Json;
-using EZFramework;
 
 public class RewardManager
 {

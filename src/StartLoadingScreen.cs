@@ -71,6 +71,8 @@ public class StartLoadingScreen : MonoBehaviour
 		NPCDataManager.Instance.LoadNPCs();
 		yield return 0;
 
+		DailyRewardsManager.Instance.LoadDailyRewards();
+
 		if (PlayerProfile.GetInstance().GetLastUnlockedLevel() == 1)
 		{
 			DCStructureDataManager.GetInstance().ForEach((_id, data) =>

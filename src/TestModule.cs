@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JsonFx.Json;
-using EZFramework;
 
 public class TestModule : AbstractModule<TestGiftDataList>
 {

@@ -98,7 +98,7 @@ public class TutorialConditions
 
         foreach (var pubID in pubsInInventory)
         {
-            DCGachaponData gachaponData = DCGachaponDataManager.GetInstance().GetPubData(pubID);
+            DCGachaponData gachaponData = DCGachaponDataManager.GetInstance().GetGachaponData(pubID);
 
             int pubLvl = PlayerProfile.GetInstance().GetGachaponLevel(pubID);
 
@@ -179,7 +179,7 @@ public class TutorialConditions
 
         foreach (var pubID in pubsInInventory)
         {
-            DCGachaponData gachaponData = DCGachaponDataManager.GetInstance().GetPubData(pubID);
+            DCGachaponData gachaponData = DCGachaponDataManager.GetInstance().GetGachaponData(pubID);
 
             int pubLvl = PlayerProfile.GetInstance().GetGachaponLevel(pubID);        
             pubLvl = Mathf.Clamp(pubLvl + 1, 0, gachaponData.chargeUpTime.Count - 1);

@@ -99,7 +99,7 @@ public class TutorialSpecialConditions
 		
 		if(gachaponLevel > 1)
 		{
-			PlayerProfile.GetInstance().IsTutorialComplete(bubblePediaId);
+			PlayerProfile.GetInstance().SetTutorialComplete(bubblePediaId);
 			return false;
 		}
 		
@@ -108,7 +108,7 @@ public class TutorialSpecialConditions
 		// Before boosting max mana
 		if(playerSavedData.Data.maxMana > 4)
 		{
-			PlayerProfile.GetInstance().IsTutorialComplete(bubblePediaId);
+			PlayerProfile.GetInstance().SetTutorialComplete(bubblePediaId);
 			return false;
 		}
 		

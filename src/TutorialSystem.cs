@@ -380,7 +380,7 @@ public class TutorialSystem : MonoBehaviour
 			//Tutorial complete
 			PlayerProfile.GetInstance ().SetTutorialComplete (tutoId);
 			//Check if we are at the target level
-			int targetLevel = int.Parse (tuto.target);
+			int targetLevel = tType == TutorialType.LEVEL ? int.Parse (tuto.target) : 0;
 			switch (targetLevel) {
 			case 1:
 				AnalyticsManager.GetInstance ().GetAnalytics ().FunnelLevel1Tutorial ();
@@ -665,7 +665,7 @@ public class TutorialSystem : MonoBehaviour
 		}
 
 		//Double bomb check
-		if(pickedCube.CubeStatusProperty != CubeStatus.None && tileToSwapCube != null && tileToSwapCube.CubeStatusProperty != CubeStatus.None)
+		if(pickedCube.CubeStatusProperty != CubeStatus.Normal && tileToSwapCube != null && tileToSwapCube.CubeStatusProperty != CubeStatus.Normal)
 		{
 			Debug.LogError("Both cubes are bombs");
 			return true;

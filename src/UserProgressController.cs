@@ -1,4 +1,3 @@
-using CYROTO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,7 +84,7 @@ public class UserProgressController
             if (!CanPassGate(gateIdCanPass))
             {
                 SetLevelUnlocked(gateIdCanPass, true);
-                BuyMapPiece(gateIdCanPass, 3);
+                BuyMapPiece(gateIdCanPass, GetMapPieceNeededToPass(gateIdCanPass));
             }
         }
 
@@ -310,7 +309,7 @@ public class UserProgressController
 		if (gate != null)
 		{
 			gate.BuyMapPieces(mapPieces);
-            PlayerProgressStore.BuyMapPieces(gateId, mapPieces, reportToServer);
+            PPLSDK.PlayerProgressStore.BuyMapPieces(gateId, mapPieces, reportToServer);
 		}
 		else
 		{
@@ -328,7 +327,7 @@ public class UserProgressController
                 return;
             }
 
-            if (PlayerProgressStore.AddFriendMapPiece(gateId, friendId))
+            if (PPLSDK.PlayerProgressStore.AddFriendMapPiece(gateId, friendId))
             {
                 gate.AddMapPiece(friendId); 
             }
@@ -474,7 +473,7 @@ public class UserProgressController
 		{
 			userProgress.PermanentBoosterList.Add(pBooster);
 		}
-		PlayerProgressStore.AddPermanentBooster(pBooster);
+		PPLSDK.PlayerProgressStore.AddPermanentBooster(pBooster);
 	}
 
 	public void UnlockAllLevel()

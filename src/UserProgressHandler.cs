@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CYROTO;
 
 public class UserProgressHandler : MonoBehaviour
 {
@@ -42,9 +41,9 @@ public class UserProgressHandler : MonoBehaviour
 	public void Initialize(AdventureData adventureData, List<LevelData> levelData)
 	{
 		userProgress = new UserProgress();
-        userProgress.GenerateFromPlayerProgress(PlayerProgressStore.GetPlayerProgress());
-        PlayerProgressStore.PlayerProgressChanged += PlayerProgressChangedCallback;
-        CYROTO.CYROTO.PlayerProgressStoreChangedEvent += PlayerProgressStoreChangedCallback;
+        userProgress.GenerateFromPlayerProgress(PPLSDK.PlayerProgressStore.GetPlayerProgress());
+        PPLSDK.PlayerProgressStore.PlayerProgressChanged += PlayerProgressChangedCallback;
+        PPLSDK.PlayerProgressStoreChangedEvent += PlayerProgressStoreChangedCallback;
         Controller = new UserProgressController(userProgress, adventureData, levelData);
 
 		Controller.LevelUnlockEvent += LevelUnlockCallback;
@@ -60,32 +59,32 @@ public class UserProgressHandler : MonoBehaviour
 
 	public void LevelUnlockCallback(int levelId)
 	{
-		PlayerProgressStore.UnlockLevel(levelId);
+		PPLSDK.PlayerProgressStore.UnlockLevel(levelId);
 	}
 
 	public void SetScoreCallback(int levelId, int score)
 	{
-		PlayerProgressStore.SetLevelScore(levelId, score);
+		PPLSDK.PlayerProgressStore.SetLevelScore(levelId, score);
 	}
 
 	public void GateUnlockCallback(int gateId)
 	{
-		PlayerProgressStore.UnlockGate(gateId);
+		PPLSDK.PlayerProgressStore.UnlockGate(gateId);
 	}
 
     private void PlayerProgressStoreChangedCallback()
     {
-        PlayerProgressStore.PlayerProgressChanged += PlayerProgressChangedCallback;
+        PPLSDK.PlayerProgressStore.PlayerProgressChanged += PlayerProgressChangedCallback;
     }
     private void PlayerProgressChangedCallback()
     {
         userProgress = new UserProgress();
-        userProgress.GenerateFromPlayerProgress(PlayerProgressStore.GetPlayerProgress());
+        userProgress.GenerateFromPlayerProgress(PPLSDK.PlayerProgressStore.GetPlayerProgress());
         Controller.SetUserDataModel(userProgress);
     }
 
     private void IncreasePlayCountCallback(int levelId)
 	{
-		PlayerProgressStore.IncreasePlayCount(levelId);
+		PPLSDK.PlayerProgressStore.IncreasePlayCount(levelId);
 	}
 }

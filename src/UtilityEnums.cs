@@ -13,22 +13,6 @@ public enum AttractorState
 	FINISH
 }
 
-/// <summary>
-/// Each value is a single bit, so channels combine, for example NextScreen | Errors is 2 | 0x20,
-/// which gives 34.
-/// </summary>
-[Flags]
-public enum Channel
-{
-	None = 0,
-	InternetChecker = 1,
-	NextScreen = 2,
-	GoldTransactionSyncWorker = 4,
-	NotificationManager = 8,
-	CYROTOCallbacks = 0x10,
-	Errors = 0x20
-}
-
 public enum GoldTransactionType
 {
 	BuyGold,
@@ -71,7 +55,8 @@ public enum ObjectiveId
 	Sand_Tiles,
 	Moss_Tiles,
 	Net,
-	Slime
+	Slime,
+	Amoeba
 }
 
 public enum OceanCurrentDirection

@@ -220,13 +220,13 @@ public class WallGrid<T>
         return Wall.Dir.None;
     }
 
-    public IEnumerable AllWallObjects()
+    public IEnumerable<T> AllWallObjects()
     {
         foreach (var wall in wallObjects)
             yield return wall;
     }
 
-    public IEnumerable WallsInBetween(List<GameTile<T>> tiles)
+    public IEnumerable<T> WallsInBetween(List<GameTile<T>> tiles)
     {
         for (int i = 0; i < tiles.Count - 1; i++)
         {
@@ -240,7 +240,7 @@ public class WallGrid<T>
         }
     }
 
-    public IEnumerable AllWallObjectsForDelete()
+    public IEnumerable<T> AllWallObjectsForDelete()
     {
         for (int i = wallObjects.Count - 1; i >= 0; i--)
             yield return wallObjects[i];

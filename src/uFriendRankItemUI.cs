@@ -78,11 +78,11 @@ public class uFriendRankItemUI : MonoBehaviour
 	// Methods for Button action'
 	public void OnSendHeartClick()
 	{
-		if(!CYROTO.CYROTO.IsLoggedIn)
+		if(!PPLSDK.IsLoggedIn)
 			return;
 		
 		string[] receiverIDs = new string[]{cachedSocialID};
-		CYROTO.CYROTO.RequestCenter.SendToFriend(Request.ItemType.Heart, (bool success)=>{
+		PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, (bool success)=>{
 			if(success)
 			{
 				Debug.Log("Send Heart success!");
@@ -97,7 +97,7 @@ public class uFriendRankItemUI : MonoBehaviour
 	
 	public void OnInviteFriendsClick()
 	{        
-		if (!CYROTO.CYROTO.IsLoggedIn)
+		if (!PPLSDK.IsLoggedIn)
 		{
 			Debug.Log("You are not logged in!");
 			return;
@@ -107,7 +107,7 @@ public class uFriendRankItemUI : MonoBehaviour
 		string title = "Bubble Cubes Invite";
 		
 		Debug.Log("Initiating Invite request to all!");
-		CYROTO.CYROTO.SocialHelper.Invite(msg, null, (bool success, string requestID, string[] friendIDs)=>
+		PPLSDK.SocialHelper.Invite(msg, null, (bool success, string requestID, string[] friendIDs)=>
 		{
 			if (success)
 				Debug.Log("INVITE SENT!");

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using Facebook.MiniJSON;
 
 public class uGachaponView : MonoBehaviour
 {
@@ -131,7 +130,7 @@ public class uGachaponView : MonoBehaviour
                                 {
                                     if (DiggyCubesGameScene.Instance.CheckIfCubesAreMoving() ||
                                         DiggyCubesGameScene.Instance.BoardSwitchAnimation.IsBoardMoving ||
-                                        DiggyCubesGameScene.Instance.DiggyGameFlow.CurrentState.Id != (int)DiggyCubesGameFlow.State.UserInput)
+                                        DiggyCubesGameScene.Instance.DiggyGameFlow.CurrentState.Id != (int)DiggyCubesFlow.GameState.WaitForUserInput)
                                     {
                                         this.inputState = PetInputState.NoInput;
                                     }
@@ -383,7 +382,7 @@ public class uGachaponView : MonoBehaviour
 					(int)targetGameTile.X, 
 					-(int)targetGameTile.Y, 
 					DiggyCubesGameScene.Instance.BoardYOffset, 
-					null);
+					(Transform)null);
                 particleInstances.Add(targetGameTile, instance);
                 highlightedTiles.Add(targetGameTile);
             }
@@ -565,7 +564,7 @@ public class uGachaponView : MonoBehaviour
         this.gachapon = pGachapon;
         LoadGachaponFishView(this.gachapon.GachaponId);
 
-        if (this.gachapon.GetCurrentTargetType() == DCGachapon.TargetType.None)
+        if (this.gachapon.GetCurrentTargetType() == GachaponTargetType.None)
         {
             manaCostParent.SetActive(false);
             SetDisplayToFull(false, false);
@@ -593,7 +592,7 @@ public class uGachaponView : MonoBehaviour
             return;
         }
 
-        if (this.gachapon.GetCurrentTargetType() != DCGachapon.TargetType.None)
+        if (this.gachapon.GetCurrentTargetType() != GachaponTargetType.None)
         {
             return;
         }
@@ -671,7 +670,7 @@ public class uGachaponView : MonoBehaviour
             return false;
         }
 
-        if (this.gachapon.GetCurrentTargetType() == DCGachapon.TargetType.None)
+        if (this.gachapon.GetCurrentTargetType() == GachaponTargetType.None)
         {
             return false;
         }
@@ -716,7 +715,7 @@ public class uGachaponView : MonoBehaviour
 
         this.collider.enabled = true;
 
-		if (this.gachapon.GetCurrentTargetType() != DCGachapon.TargetType.None)
+		if (this.gachapon.GetCurrentTargetType() != GachaponTargetType.None)
 		{
 			DCSoundManager.GetInstance().PlaySfx("PUBReady", false, 0f);
 		}

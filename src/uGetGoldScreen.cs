@@ -244,7 +244,7 @@ public class uGetGoldScreen: uGUIScreen {
 
 		bool showSlotUpgradeButton = savedData.Data.extraPUBSlot < 3;
 		bool showManaUpgradeButton = savedData.Data.maxMana < 8;
-		bool showHeartUpgradeButton = PlayerProfile.GetInstance().GetMaxHearts() < (CYROTOConfig.inst.ExtraHeartSlot);
+		bool showHeartUpgradeButton = PlayerProfile.GetInstance().GetMaxHearts() < (PPLSDKConfig.inst.ExtraHeartSlot);
 
 		//update image counts
 		int extraPUBSlotInt = 2 + savedData.Data.extraPUBSlot;
@@ -286,7 +286,7 @@ public class uGetGoldScreen: uGUIScreen {
 		slotCount.text = "(" + (2 + savedData.Data.extraPUBSlot)
 		                   + " / " + GameConstants.TotalMaximumSlotCount + ")";
 		manaCount.text = "(" + savedData.Data.maxMana + " / " + 8 + ")";
-		heartCount.text = "(" + PlayerProfile.GetInstance().GetMaxHearts()+ " / " + CYROTOConfig.inst.ExtraHeartSlot + ")";
+		heartCount.text = "(" + PlayerProfile.GetInstance().GetMaxHearts()+ " / " + PPLSDKConfig.inst.ExtraHeartSlot + ")";
 	}
 	#endregion //Common Update Operations
 
@@ -315,7 +315,7 @@ public class uGetGoldScreen: uGUIScreen {
 		
 		string productId = currPack.ItemId;
 		
-		CYROTO.GoldStore.BuyItem(productId, 
+		PPLSDK.GoldStore.BuyItem(productId, 
 		delegate(PurchaseResult pResult) {
 		if(pResult.status == 0){
 			//purchase success
@@ -497,7 +497,7 @@ public class uGetGoldScreen: uGUIScreen {
 		if (TutorialSystem.Instance == null
 			|| !TutorialSystem.Instance.IsInTutorial
 			|| (TutorialSystem.Instance.IsInTutorial && TutorialSystem.Instance.OnButtonClick("uGetGoldScreen", "BuyMaxHeartCap"))) {
-			bool show = PlayerProfile.GetInstance().GetMaxHearts() < CYROTOConfig.inst.ExtraHeartSlot;
+			bool show = PlayerProfile.GetInstance().GetMaxHearts() < PPLSDKConfig.inst.ExtraHeartSlot;
 			if (!show) {
 				return;
 			}

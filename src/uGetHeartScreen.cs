@@ -172,8 +172,8 @@ public class uGetHeartScreen : uGUIScreen {
 	
 	public void OnFBClick()
 	{
-		if(CYROTO.IsLoggedIn) {
-			CYROTO.RequestCenter.AskFromFriend (Request.ItemType.Heart, delegate(bool success) {
+		if(PPLSDK.IsLoggedIn) {
+			PPLSDK.RequestCenter.AskFromFriend (Request.ItemType.Heart, delegate(bool success) {
 				if (success) 
 				{
 					Debug.Log("Successfully Sent!");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYROTO;
 using Soomla.Store;
 using UnityEngine.UI;
 
@@ -27,7 +26,7 @@ public class uGoldStoreItem : MonoBehaviour
 		goldValue.text = string.Empty + currencyPack.CurrencyAmount;
 
 		// set the gold cost
-		goldCost.text = GoldStore.GetProductPrice(currencyPack);
+		goldCost.text = PPLSDK.GoldStore.GetProductPrice(currencyPack);
 	}
 
 	// USE WITH CAUTION

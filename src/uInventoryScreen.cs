@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Holoville.HOTween;
-using Bubble.Serialization.DocumentPath;
-using Bubble.Serialization.Json;
-using Bubble.Serialization.SaveData;
 using LitJson;
-using Prime31;
 
 public class uInventoryScreen : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
 using LitJson;
-using Bubble.Serialization.Json;
 
 public class uMapBriefing : uGUIScreen
 {

@@ -1,8 +1,6 @@
-using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.UI;
 using Holoville.HOTween;
-using CYROTO;
 
 public class uOptionScreen : uGUIScreen 
 {
@@ -212,7 +210,7 @@ public class uOptionScreen : uGUIScreen
 	// Update all FB Buttons
 	private void UpdateFBButton()
 	{
-		fbLogoutIcon.gameObject.SetActive(CYROTO.CYROTO.IsLoggedIn && !isInGame);
+		fbLogoutIcon.gameObject.SetActive(PPLSDK.IsLoggedIn && !isInGame);
 	}
 
 	private void UpdateMapButton()
@@ -243,7 +241,7 @@ public class uOptionScreen : uGUIScreen
 				return;
 			}
 			
-			if (CYROTO.CYROTO.IsLoggedIn)
+			if (PPLSDK.IsLoggedIn)
 			{
 				PerformLogout();
 				
@@ -263,7 +261,7 @@ public class uOptionScreen : uGUIScreen
 
 	private void PerformLogout()
 	{
-		CYROTO.CYROTO.Logout();
+		PPLSDK.Logout();
 
 		// Analytics Track FB Logout
 		AnalyticsManager.GetInstance().GetAnalytics().DCFBLogout();

@@ -11,7 +11,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using PPLSDK;
 using Soomla.Store;
 
 public class uPromoPacksScreen : View {
@@ -135,7 +134,7 @@ public class uPromoPacksScreen : View {
                 if(cur.ID == promoShown)
                     currPack = cur;
             }
-            promoPrice.text = GoldStore.GetProductPrice(currPack);
+            promoPrice.text = PPLSDK.GoldStore.GetProductPrice(currPack);
 		}
         catch(Exception)
         {
@@ -172,10 +171,10 @@ public class uPromoPacksScreen : View {
 		// again.
 		SetEnableBuyButtons(false);
 		string prodid = currPack.ItemId;
-		GoldStore.BuyItem(prodid
+		PPLSDK.GoldStore.BuyItem(prodid
 		, delegate (PurchaseResult pResult)
 		{
-			if (pResult.status == PurchaseResultStatus.Sucessful)
+			if (pResult.status == PurchaseStatus.SUCCESS)
 			{
 				SetEnableBuyButtons(true);
 				int purchaseAmount = pResult.goldItem.CurrencyAmount;

@@ -31,6 +31,7 @@ namespace NorneRel
 
         public event RequestNotification RequestStarted;
         public event RequestNotification RequestStopped;
+        public event Action OnUnauthorizedRequest;
 
         private MonoBehaviour engine;
         private string userId;
@@ -83,10 +84,12 @@ namespace NorneRel
 
         public bool HasInternetConnectivity()
         {
+            // GAME_SERVER_URL (e.g. http://127.0.0.1:5000) checks connectivity against that server instead.
+            string gameServer = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
             try
             {
                 using (var client = new WebClientInternetCheck())
-                using (client.OpenRead("http://www.google.com"))
+                using (client.OpenRead(string.IsNullOrEmpty(gameServer) ? "http://www.google.com" : gameServer))
                 {
                     return true;
                 }
@@ -188,7 +191,7 @@ namespace NorneRel
                         //if re-login needed
                         if (isReloginNeeded(www))
                         {        
-                            CYROTO.Relogin();
+                            PPLSDK.Relogin();
                             
                         }
 
@@ -204,7 +207,7 @@ namespace NorneRel
                     //if re-login needed
                     if (isReloginNeeded(www))
                     {
-                        CYROTO.Relogin();
+                        PPLSDK.Relogin();
                         
                     }
 
@@ -218,6 +221,11 @@ namespace NorneRel
             {
                 result.StatusCode = HttpStatusCode.RequestTimeout;
                 result.Success = false;
+            }
+
+            if (isReloginNeeded(www) && OnUnauthorizedRequest != null)
+            {
+                OnUnauthorizedRequest();
             }
 
             if (callback != null && !isReloginNeeded(www))

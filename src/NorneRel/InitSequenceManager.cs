@@ -83,7 +83,7 @@ namespace NorneRel
 		{
 			Debug.Log( result.GetSequenceID() + " " + result.ResultType );
 			
-			if( result.ResultType == ISequenceResult.SequenceResultType.Success )
+			if( result.ResultType == SequenceResult.Result.Handled )
 			{
 				if( !result.StartSuccessor() )
 				{

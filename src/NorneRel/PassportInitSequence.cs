@@ -1,12 +1,8 @@
-using JalteTix;
-
 using UnityEngine;
 using System;
-using DordaRo;
 using NorneRel.Account;
 using NorneRel.Request;
 using NorneRel.Gold;
-using NorneRel.Version;
 using NorneRel.Utilities.Mono;
 
 namespace NorneRel
@@ -39,7 +35,7 @@ namespace NorneRel
             
             MonoBehaviour mono = Services.GetService<MonoUtility>().MonoEngine;
             ISocialHelper socialHelper = Services.GetService<ISocialHelper>();
-            IBackendHandler backendHandler = new BackendHandler();
+            BackendHandler backendHandler = new BackendHandler();
             backendHandler.OnUnauthorizedRequest += handleOnUnauthorizedRequest;
             accountManager = new PassportManager(mono, socialHelper, new LocalStorage("Shared"),
                                                  backendHandler, null);
@@ -63,8 +59,7 @@ namespace NorneRel
 
             Services.RegisterService(typeof(IAccountManager), accountManager, false);
 
-			accountManager.Init(gameID, gameToken, gameVersion, UnityEngine.Application.isWebPlayer,
-			                    CYROTOConfig.inst.OfflineMode);
+			accountManager.Init(gameID, gameToken, gameVersion, UnityEngine.Application.isWebPlayer);
             
             EndSequence(true);
         }

@@ -29,6 +29,7 @@ public class ServicesConfig : ScriptableObject
 				{
 					_inst = ScriptableObject.CreateInstance<ServicesConfig>();
 				}
+				GenerateDefaults();
 			}
 
 			return _inst;

@@ -15,7 +15,8 @@ public class ServicesConfigData
 	{
 		Datacubes,
 		Passport,
-		Tiptop
+		Tiptop,
+		Artifact
 	}
 
 	[Serializable]
@@ -65,6 +66,9 @@ public class ServicesConfigData
 
 	static Endpoint CreateEndpoint(Server id, Environment type, string url)
 	{
+		// GAME_SERVER_URL (e.g. http://127.0.0.1:5000) points every endpoint at one server, each under its name.
+		string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		if (!string.IsNullOrEmpty(gameServer)) url = gameServer + "/" + id.ToString().ToLower();
 		return new Endpoint(id, type, url);
 	}
 }

@@ -48,7 +48,7 @@ namespace NorneRel.Data
 
             try
             {
-                bool shouldDoInThread = CYROTOConfig.inst.ThreadedSaveUserFileOperation;
+                bool shouldDoInThread = PPLSDKConfig.inst.ThreadedSaveUserFileOperation;
 
                 if(Debug.isDebugBuild == false)
                 {

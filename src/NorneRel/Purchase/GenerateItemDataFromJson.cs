@@ -4,7 +4,6 @@ using UnityEngine;
 
 using NorneRel;
 using NorneRel.Data;
-using JalteTix;
 
 namespace NorneRel.Purchase
 {

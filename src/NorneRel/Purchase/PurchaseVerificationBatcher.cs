@@ -23,7 +23,7 @@ namespace NorneRel.Purchase
 
                 backendHandler.MakeBackendRequest(string.Format(batchData[0].url, batchData[0].args ?? new string[0]), delegate(BackendResult result)
                 {
-                    if (result.Success || result.StatusCode == IWWW2_HttpStatusCode.BAD_REQUEST)
+                    if (result.Success || result.StatusCode == System.Net.HttpStatusCode.BadRequest)
                     {
                         if(VerificationComplete != null)
                         {

@@ -14,9 +14,9 @@ namespace NorneRel.Social
         List<Leaderboard> Collection { get; }
 
         void UpdateAllRankings(List<RankDataBoard> rankDataList, List<RawSocialData> userDataList);
-        void UpdateLevelRankings(RankDataBoard rankDataBoard, List<RawSocialData> userDataList, Leaderboard.RankingType rankingType = Leaderboard.RankingType.SOCIAL_RANKING);
+        void UpdateLevelRankings(RankDataBoard rankDataBoard, List<RawSocialData> userDataList, Leaderboard.RankingType rankingType = Leaderboard.RankingType.Dense);
         void UpdateParticipantRanking(int levelID, RankData rankData, List<RawSocialData> userData);
-        bool UpdateParticipantRanking(string ixraRexID, int levelID, int score, Leaderboard.RankingType rankingType = Leaderboard.RankingType.SOCIAL_RANKING);
+        bool UpdateParticipantRanking(string ixraRexID, int levelID, int score, Leaderboard.RankingType rankingType = Leaderboard.RankingType.Dense);
 
         void Cache();
         void LoadFromCache();
@@ -33,11 +33,11 @@ namespace NorneRel.Social
         Leaderboard.RankingType LastRankingTypeUsed { get; }
 
         void Initialize(string leaderboardsURL, string passportURL, ILeaderboardsController leaderboardsController, IBackendHandler backendHandler, System.Action<bool> onInitializeCallback);
-        void RefreshRankings(int offset, int limit, int length, Leaderboard.RankingType rankingType = Leaderboard.RankingType.SOCIAL_RANKING, System.Action<bool> callback = null);
+        void RefreshRankings(int offset, int limit, int length, Leaderboard.RankingType rankingType = Leaderboard.RankingType.Dense, System.Action<bool> callback = null);
         void RefreshLevelRanking(int levelID, int length, System.Action<bool> callback = null);
         void RefreshParticipantRanking(string ixraRexID, int levelID, System.Action<bool> callback = null); 
-        bool UpdateRanking(string ixraRexID, int levelID, int score, Leaderboard.RankingType rankingType = Leaderboard.RankingType.SOCIAL_RANKING);
-        bool UpdateRanking(int levelID, int score, Leaderboard.RankingType rankingType = Leaderboard.RankingType.SOCIAL_RANKING);
+        bool UpdateRanking(string ixraRexID, int levelID, int score, Leaderboard.RankingType rankingType = Leaderboard.RankingType.Dense);
+        bool UpdateRanking(int levelID, int score, Leaderboard.RankingType rankingType = Leaderboard.RankingType.Dense);
 
         void Dispose();
         void SetTestMode(bool enable);

@@ -11,11 +11,8 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using JsonFx.Json;
-using CymeVel.Json;
 using NorneRel; 
-using NorneRel.JsonModels;
 using NorneRel.Account;
-using NorneRel.Web;
 
 namespace NorneRel.Social
 {

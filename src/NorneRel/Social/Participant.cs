@@ -1,4 +1,4 @@
-using CustomSerializationDataModel;
+using static NorneRel.Social.CustomSerializationDataModel;
 
 namespace NorneRel.Social
 {

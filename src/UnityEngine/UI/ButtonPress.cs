@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

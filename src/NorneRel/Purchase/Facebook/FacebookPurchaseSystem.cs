@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using NorneRel.Account;
-using EasyWWW;
 
 namespace NorneRel.Purchase.Facebook
 {
@@ -179,7 +178,7 @@ namespace NorneRel.Purchase.Facebook
                                 }
                             }
                         },
-                        this
+                        this, IWWW2_HttpMethod.POST
                     );
             }
 

@@ -1,5 +1,4 @@
 using System;
-using EasyWWW;
 
 namespace NorneRel.Purchase.Soomla
 {

@@ -1,0 +1,69 @@
+using UnityEngine;
+
+/// <summary>
+/// Owns the game's analytics: the DCAnalytics that builds the events, the analytics bridges the
+/// events go to (set up by Initialize) and the ad-attribution trackers (set up by
+/// InitializeAdTrackers).
+/// </summary>
+public class AnalyticsManager
+{
+	private static AnalyticsManager instance;
+
+	private DCAnalytics analytics;
+	private bool isInitialized;
+	private bool areAdTrackersInitialized;
+
+	public static AnalyticsManager GetInstance()
+	{
+		if (instance == null)
+		{
+			instance = new AnalyticsManager();
+		}
+		return instance;
+	}
+
+	public DCAnalytics GetAnalytics()
+	{
+		if (analytics == null)
+		{
+			analytics = new DCAnalytics();
+		}
+		return analytics;
+	}
+
+	public void Initialize()
+	{
+		if (isInitialized)
+		{
+			return;
+		}
+		isInitialized = true;
+
+		AnalyticsCenter center = AnalyticsCenter.getInstance();
+		if (Application.isEditor)
+		{
+			center.addAnalyticsBridge(new AnalyticsBridge_Debug_Editor());
+		}
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			center.addAnalyticsBridge(new AnalyticsBridge_Flurry_Android());
+		}
+		center.addAnalyticsBridge(new AnalyticsBridge_Facebook());
+		center.addAnalyticsBridge(new AnalyticsBridge_LorveVio(PPLSDK.AccountId,
+		                                                       PPLSDK.GameId,
+		                                                       Debug.isDebugBuild ? "staging" : "production",
+		                                                       Debug.isDebugBuild));
+	}
+
+	public void InitializeAdTrackers()
+	{
+		if (areAdTrackersInitialized)
+		{
+			return;
+		}
+		areAdTrackersInitialized = true;
+
+		AdsEventCenter.GetInstance().AddTracker(new AppsFlyerAdsEventTracker());
+		AdsEventCenter.GetInstance().AddTracker(new FacebookAdsEventTracker());
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// An objective tile that takes several hits (its Level) before it breaks open. Breaking it fully
+/// gives bonusScoreOnFullBreak, and SwimmerPrefab (when set) is what swims to the HUD in its place.
+/// </summary>
+public class DCBreakableTile : DCTile
+{
+	public int bonusScoreOnFullBreak;
+
+	public GameObject SwimmerPrefab;
+
+	// vertical offset of the board, set when the board is laid out
+	private float yOffset;
+
+	public void SetYOffset(float offset)
+	{
+		yOffset = offset;
+	}
+}

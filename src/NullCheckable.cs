@@ -1,0 +1,6 @@
+/*
+ * Marks a type whose instances BCAssetUtils.AddToArray skips when they are null.
+ */
+public interface NullCheckable
+{
+}

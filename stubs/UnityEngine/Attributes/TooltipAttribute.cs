@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine: [Tooltip] inspector hint.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public class TooltipAttribute : PropertyAttribute
+    {
+        public readonly string tooltip;
+
+        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine: Application, played as the editor's play mode (paths, platform, scene loading, log callback).
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        internal static string persistentPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        internal static LogCallback logCallback;
+
+        public static bool isEditor { get { return true; } }
+
+        public static bool isPlaying { get { return true; } }
+
+        public static bool isWebPlayer { get { return false; } }
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
+
+        public static int targetFrameRate { get; set; }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
+        public static bool HasProLicense() { return false; }
+
+        public static string dataPath
+        {
+            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
+        }
+
+        public static string streamingAssetsPath
+        {
+            get { return dataPath + "/StreamingAssets"; }
+        }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(persistentPath);
+                return persistentPath;
+            }
+        }
+
+        public static string temporaryCachePath
+        {
+            get
+            {
+                string p = Path.Combine(persistentPath, "Cache");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+
+        public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
+
+        // Opening a page is left to the host: it is only logged.
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+        public static void Quit() { Engine.quitRequested = true; }
+
+        // Scenes -----------------------------------------------------------------------------
+        public static string loadedLevelName { get { return Engine.loadedSceneName; } }
+
+        public static void LoadLevel(string name) { Engine.RequestSceneLoad(name, false); }
+
+        public static void LoadLevelAdditive(string name) { Engine.RequestSceneLoad(name, true); }
+
+        public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestSceneLoad(name, false); }
+
+        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestSceneLoad(name, true); }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine: AsyncOperation, a scene load in progress that a coroutine can wait for.
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool done;
+
+        public bool isDone { get { return done; } }
+
+        public float progress { get { return done ? 1f : 0f; } }
+
+        public bool allowSceneActivation { get; set; } = true;
+    }
+}

@@ -1,0 +1,224 @@
+// Stand-in for the Unity engine: the host's handle on the engine (the game never calls it) —
+// scenes, frames, input, the screen's contents, paths and the log.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        // Log ----------------------------------------------------------------------------------
+        // Where log lines go; by default to standard error. Errors and exceptions are also kept in Errors.
+        public static Action<LogType, string> LogSink = (type, text) => Console.Error.WriteLine("[" + type + "] " + text);
+
+        public static readonly List<string> Errors = new List<string>();
+
+        static readonly object logLock = new object();
+
+        internal static void WriteLog(LogType type, string text)
+        {
+            lock (logLock)
+            {
+                if ((type == LogType.Error || type == LogType.Exception || type == LogType.Assert) && Errors.Count < 10000) Errors.Add(text);
+                var sink = LogSink;
+                if (sink != null) sink(type, text);
+            }
+        }
+
+        // Paths and screen ---------------------------------------------------------------------
+        public static string PersistentDataPath
+        {
+            get { return Application.persistentPath; }
+            set { Application.persistentPath = value; }
+        }
+
+        public static void SetScreenSize(int width, int height)
+        {
+            UnityEngine.Screen.screenWidth = width;
+            UnityEngine.Screen.screenHeight = height;
+        }
+
+        // Scenes -------------------------------------------------------------------------------
+        // Registers how to build a scene: the builder makes its root objects and scripts (Awake waits until
+        // it returns, then unassigned serialized references are wired).
+        public static void RegisterScene(string name, Action build)
+        {
+            if (!Engine.sceneOrder.Contains(name)) Engine.sceneOrder.Add(name);
+            Engine.sceneBuilders[name] = build;
+        }
+
+        public static IEnumerable<string> SceneNames { get { return Engine.sceneOrder.ToArray(); } }
+
+        // Loads a scene now (as the first scene is loaded when the game starts).
+        public static void LoadScene(string name)
+        {
+            Engine.LoadSceneNow(name, false);
+        }
+
+        public static string CurrentScene { get { return Engine.loadedSceneName; } }
+
+        // Frames -------------------------------------------------------------------------------
+        public static float FrameSeconds
+        {
+            get { return Time.step; }
+            set { Time.step = value; }
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count && !Engine.quitRequested; i++) Engine.RunFrame();
+        }
+
+        // Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.
+        public static bool RunUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return true;
+                if (Engine.quitRequested) return false;
+                Engine.RunFrame();
+            }
+            return condition();
+        }
+
+        public static bool QuitRequested { get { return Engine.quitRequested; } }
+
+        public static int FrameCount { get { return Time.frameCount; } }
+
+        // Sends OnApplicationPause / OnApplicationFocus / OnApplicationQuit to the scene's scripts.
+        public static void Pause(bool paused)
+        {
+            Engine.Broadcast("OnApplicationPause", paused);
+            Engine.Broadcast("OnApplicationFocus", !paused);
+        }
+
+        public static void Quit()
+        {
+            Engine.Broadcast("OnApplicationQuit", null);
+            Engine.quitRequested = true;
+        }
+
+        // Destroys everything and starts time again (a fresh start in the same process).
+        public static void Reset()
+        {
+            Engine.ResetAll();
+            Input.currentTouches = new Touch[0];
+            Input.EndFrame();
+            Errors.Clear();
+        }
+
+        // Input (for the next frame; a press or release lasts one frame) ------------------------
+        public static void MouseDown(Vector2 position)
+        {
+            Input.mousePos = new Vector3(position.x, position.y, 0f);
+            Input.mouseHeld[0] = true;
+            Input.mouseDown[0] = true;
+            SetTouch(TouchPhase.Began, position);
+        }
+
+        public static void MouseMove(Vector2 position)
+        {
+            Vector2 before = Input.mousePos;
+            Input.mousePos = new Vector3(position.x, position.y, 0f);
+            if (Input.mouseHeld[0]) SetTouch(TouchPhase.Moved, position, position - before);
+        }
+
+        public static void MouseUp(Vector2 position)
+        {
+            Input.mousePos = new Vector3(position.x, position.y, 0f);
+            Input.mouseHeld[0] = false;
+            Input.mouseUp[0] = true;
+            SetTouch(TouchPhase.Ended, position);
+        }
+
+        public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
+
+        public static void KeyUp(KeyCode key) { Input.keysUp.Add(key); }
+
+        // Sets the touches of the next frame directly.
+        public static void SetTouches(params Touch[] touches) { Input.currentTouches = touches ?? new Touch[0]; }
+
+        static void SetTouch(TouchPhase phase, Vector2 position, Vector2 delta = default(Vector2))
+        {
+            var t = new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = Time.step };
+            Input.currentTouches = new[] { t };
+        }
+
+        // The screen ---------------------------------------------------------------------------
+        public static GameObject[] ActiveObjects()
+        {
+            return Engine.SceneObjects().Where(g => g.activeInHierarchy).ToArray();
+        }
+
+        public static GameObject[] RootObjects()
+        {
+            return Engine.SceneRoots().ToArray();
+        }
+
+        // The path of an object in the hierarchy ("Root/Panel/Button").
+        public static string PathOf(GameObject go)
+        {
+            var parts = new List<string>();
+            for (Transform t = go.transform; !ReferenceEquals(t, null); t = t.parentTransform) parts.Add(t.owner.name);
+            parts.Reverse();
+            return string.Join("/", parts);
+        }
+
+        // The text a component shows: a public string "text" property or field (UI Text, NGUI labels, TextMesh...).
+        public static string TextOf(Component c)
+        {
+            if (c == null) return null;
+            var b = c as Behaviour;
+            if (!ReferenceEquals(b, null) && !b.enabledFlag) return null;
+            var type = c.GetType();
+            var p = type.GetProperty("text", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
+            if (p != null && p.CanRead)
+            {
+                try { return (string)p.GetValue(c); }
+                catch (TargetInvocationException) { return null; }
+            }
+            var f = type.GetField("text", BindingFlags.Instance | BindingFlags.Public);
+            if (f != null && f.FieldType == typeof(string)) return (string)f.GetValue(c);
+            return null;
+        }
+
+        // What is on screen: every active object with the texts of its labels.
+        public static List<ScreenItem> Screen()
+        {
+            var items = new List<ScreenItem>();
+            foreach (var go in ActiveObjects())
+            {
+                var texts = go.components.Select(TextOf).Where(s => s != null).ToArray();
+                items.Add(new ScreenItem(go, PathOf(go), texts));
+            }
+            return items;
+        }
+
+        // The texts shown on screen, in hierarchy order.
+        public static string[] ScreenTexts()
+        {
+            return Screen().SelectMany(i => i.Texts).Where(s => s.Length > 0).ToArray();
+        }
+
+        public sealed class ScreenItem
+        {
+            public ScreenItem(GameObject obj, string path, string[] texts)
+            {
+                Object = obj;
+                Path = path;
+                Texts = texts;
+            }
+
+            public GameObject Object { get; private set; }
+            public string Path { get; private set; }
+            public string[] Texts { get; private set; }
+
+            public override string ToString()
+            {
+                return Texts.Length == 0 ? Path : Path + ": " + string.Join(" | ", Texts);
+            }
+        }
+    }
+}

@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine: WWW, a web request done with HttpClient (or a file:// read); a coroutine can yield it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : YieldInstruction, IDisposable
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        readonly string requestUrl;
+        readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        volatile bool done;
+        string requestError;
+        byte[] responseBytes = new byte[0];
+        Dictionary<string, string> headersReceived = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        public WWW(string url) : this(url, null, null) { }
+
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            requestUrl = url;
+            var sent = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
+            Task.Run(() => Run(url, postData, sent));
+        }
+
+        async Task Run(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            try
+            {
+                if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    string path = Uri.UnescapeDataString(url.Substring("file://".Length));
+                    if (File.Exists(path)) responseBytes = File.ReadAllBytes(path);
+                    else requestError = "Couldn't open file " + path;
+                    return;
+                }
+                Uri uri;
+                if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
+                {
+                    requestError = "<url> malformed";
+                    return;
+                }
+                var message = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri);
+                if (postData != null)
+                {
+                    message.Content = new ByteArrayContent(postData);
+                    message.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
+                foreach (var h in headers)
+                {
+                    if (message.Content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                    {
+                        message.Content.Headers.Remove(h.Key);
+                        message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    }
+                    else message.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                }
+                using (var response = await client.SendAsync(message, cancel.Token).ConfigureAwait(false))
+                {
+                    var received = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    received["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                    foreach (var h in response.Headers) received[h.Key] = string.Join(", ", h.Value);
+                    foreach (var h in response.Content.Headers) received[h.Key] = string.Join(", ", h.Value);
+                    headersReceived = received;
+                    responseBytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    if (!response.IsSuccessStatusCode)
+                        requestError = (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
+            }
+            catch (TaskCanceledException)
+            {
+                requestError = cancel.IsCancellationRequested ? "aborted" : "Request timeout";
+            }
+            catch (Exception e)
+            {
+                requestError = e.InnerException != null ? e.InnerException.Message : e.Message;
+            }
+            finally
+            {
+                done = true;
+            }
+        }
+
+        public string url { get { return requestUrl; } }
+
+        public bool isDone { get { return done; } }
+
+        public float progress { get { return done ? 1f : 0f; } }
+
+        public string error { get { return done ? requestError : null; } }
+
+        public byte[] bytes { get { return done ? responseBytes : new byte[0]; } }
+
+        public string text { get { return done ? Encoding.UTF8.GetString(responseBytes) : ""; } }
+
+        public Dictionary<string, string> responseHeaders
+        {
+            get { return done ? headersReceived : new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); }
+        }
+
+        // The image itself is not decoded: a blank texture of the image's size.
+        public Texture2D texture
+        {
+            get
+            {
+                var t = new Texture2D(2, 2);
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
+
+        public static string EscapeURL(string s)
+        {
+            return Uri.EscapeDataString(s ?? "").Replace("%20", "+");
+        }
+
+        public void Dispose()
+        {
+            if (!done) cancel.Cancel();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine: TextureFormat (pixel layouts the game asks for).
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+    }
+}

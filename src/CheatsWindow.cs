@@ -1,4 +1,3 @@
-using GameState;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -88,7 +88,7 @@ public abstract class ContinuousListItemAbstract<TData> : MonoBehaviour, IContin
 		// panel must be set before Update can run a visibility check, since RunVisibilityCheck
 		// reads it.
 		this.itemDataIndex = itemDataIndex;
-		this.listManager = listManager;
+		this.listManager = listManager as ContinuousListAbstract<TData>;
 		this.panel = scrollViewPanel;
 	}
 	

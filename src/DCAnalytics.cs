@@ -15,6 +15,9 @@ public class DCAnalytics : Analytics
 	// Some event signatures require information about the previous screen that the user was on.
 	public Analytics.ScreenType lastScreenType;
 
+	// FirstAction logs only once per run.
+	private bool hasLoggedFirstAction;
+
 	// Constructor.
 	public DCAnalytics() : base()
 	{
@@ -443,6 +446,54 @@ public class DCAnalytics : Analytics
 	public void GameCenterTapEvent()
 	{
 		AnalyticsCenter.getInstance().logEventWithParameters("GameCenterTap", getDefaultParameters());
+	}
+
+	// Log the OpenAppFresh event: the app was started anew.
+	public void OpenAppFresh()
+	{
+		AnalyticsCenter.getInstance().logEventWithParameters("OpenAppFresh", getDefaultParameters());
+	}
+
+	// Log the FirstAction event: the first button the player presses after the app starts; later presses log nothing.
+	public void FirstAction()
+	{
+		if (this.hasLoggedFirstAction)
+		{
+			return;
+		}
+		this.hasLoggedFirstAction = true;
+
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		eventParameters.Add("FromScreen", this.lastScreenType.ToString());
+		AnalyticsCenter.getInstance().logEventWithParameters("FirstAction", eventParameters);
+	}
+
+	// Log the HeartOut event: the player lost a level with no hearts left.
+	public void HeartOut()
+	{
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		eventParameters.Add("LevelNumber", padZeroes(this._lastLevelStarted));
+		AnalyticsCenter.getInstance().logEventWithParameters("HeartOut", eventParameters);
+	}
+
+	// Log the VisitLink event: the player opened an outside link from the given screen.
+	public void VisitLink(ScreenType fromScreen)
+	{
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		eventParameters.Add("FromScreen", fromScreen.ToString());
+		AnalyticsCenter.getInstance().logEventWithParameters("VisitLink", eventParameters);
+	}
+
+	// Log the GetGold event: a gold purchase went through and granted goldAmount.
+	public void GetGold(int goldAmount, ScreenType fromScreen)
+	{
+		Dictionary<string, string> eventParameters = getDefaultParameters();
+		eventParameters.Add("GoldAmount", goldAmount.ToString());
+		eventParameters.Add("FromScreen", fromScreen.ToString());
+		eventParameters.Add("LevelNumber", padZeroes(this._lastLevelStarted));
+		string eventName = "GetGold";
+		AnalyticsCenter.getInstance().logEventWithParameters(eventName, eventParameters);
+		DCAnalyticsEventLogger.LogAnalyticsEvent(eventName, eventParameters);
 	}
 
 	public enum PearlSource

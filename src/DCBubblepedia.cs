@@ -30,7 +30,7 @@ public class DCBubblepedia : MonoBehaviour {
 				butt.onClick.AddListener(new UnityEngine.Events.UnityAction(this.ButtonTapSFX));
 			}
 		}
-		allPubIds = DCGachaponDataManager.GetInstance().GetPUBIds();
+		allPubIds = DCGachaponDataManager.GetInstance().GetGachaponIds();
 		Initialize();
 
 		DCAnalytics.GetAnalytics().DCViewScreen(Analytics.ScreenType.Bubblepedia,DCAnalytics.GetAnalytics().lastScreenType);

@@ -56,7 +56,7 @@ public class DCBubblepediaPUBInformation : MonoBehaviour
         Show();
     }
 
-    private void Hide()
+    public void Hide()
     {
         if (currentInfoDisplay != null)
         {
@@ -66,10 +66,16 @@ public class DCBubblepediaPUBInformation : MonoBehaviour
         textPubInformation.gameObject.SetActive(false);
     }
 
-    private void Show()
+    public void Show()
     {
         helperNamePanel.SetActive(true);
         textPubInformation.gameObject.SetActive(true);
+    }
+
+    // Shows the displayed PUB again at its current level, e.g. after an upgrade.
+    public void UpdateUpgradeButton()
+    {
+        DisplayedPub = displayedPub;
     }
 
     [System.Serializable]

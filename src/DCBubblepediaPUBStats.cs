@@ -15,9 +15,9 @@ public class DCBubblepediaPUBStats : MonoBehaviour {
 	int currentLevel;
 	string displayedPub;
 
-	public void UpdateDisplay(string pubId, int level){
+	public void UpdateDisplay(string pubId, int pLevel){
 		displayedPub = pubId;
-		currentLevel = level;
+		currentLevel = pLevel;
 		//reset the boss dmg view
 		bossDmgView.SetActive(false);
 		bossDmgStunView.SetActive(false);
@@ -35,7 +35,7 @@ public class DCBubblepediaPUBStats : MonoBehaviour {
 		}
 
 		//nothing here for a normal item. 
-		DCGachaponData data = DCGachaponDataManager.GetInstance().GetPubData(displayedPub);
+		DCGachaponData data = DCGachaponDataManager.GetInstance().GetGachaponData(displayedPub);
 		int maxLevel = data.maxLevel;
 		if(currentLevel > maxLevel){
 			textPUBLevel.text = string.Empty;

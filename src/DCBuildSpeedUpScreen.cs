@@ -144,7 +144,7 @@ public class DCBuildSpeedUpScreen : uGUIScreen
         {
             Hide();
             Vector3 pos = resourcesPosition;
-            pos.y = pos.y + this.visibleYoffset;
+            pos.y = pos.y + this.yOffsetAmount;
             uGUIScreenManager.GetInstance().Show("MapHUD");
         }
     }

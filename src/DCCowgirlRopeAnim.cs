@@ -5,7 +5,7 @@ using Holoville.HOTween;
 public class DCCowgirlRopeAnim : DCGachaponAnimation
 {
 	public DCCowgirlRopeAnim(Transform pGachaponViewTransform, DCGachapon pGachapon, GameObject pFishObjectView) :
-	base(pGachaponViewTransform, pGachapon, pFishObjectView)
+	base(pGachaponViewTransform, DiggyCubesGameScene.Instance, pGachapon, pFishObjectView)
 	{
 	}
 

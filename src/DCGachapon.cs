@@ -517,6 +517,42 @@ public class DCGachapon
         return false;
     }
 
+    // The area of effect of a target type as the Bubblepedia shows it, e.g. "3x3" (width x height).
+    public static string PUBTargetTypeStringifier(GachaponTargetType pTargetType)
+    {
+        switch(pTargetType)
+        {
+            case GachaponTargetType.OneByOne: return "1x1";
+            case GachaponTargetType.OneByTwo: return "1x2";
+            case GachaponTargetType.OneByThree: return "1x3";
+            case GachaponTargetType.OneByFour: return "1x4";
+            case GachaponTargetType.OneByFive: return "1x5";
+            case GachaponTargetType.OneBySix: return "1x6";
+            case GachaponTargetType.TwoByOne: return "2x1";
+            case GachaponTargetType.ThreeByOne: return "3x1";
+            case GachaponTargetType.FourByOne: return "4x1";
+            case GachaponTargetType.FiveByOne: return "5x1";
+            case GachaponTargetType.SixByOne: return "6x1";
+            case GachaponTargetType.SevenByOne: return "7x1";
+            case GachaponTargetType.TwoByTwo: return "2x2";
+            case GachaponTargetType.TwoByThree: return "2x3";
+            case GachaponTargetType.ThreeByTwo: return "3x2";
+            case GachaponTargetType.ThreeByThree: return "3x3";
+            case GachaponTargetType.FourByFour: return "4x4";
+            case GachaponTargetType.FiveByFour: return "5x4";
+            case GachaponTargetType.FiveByFive: return "5x5";
+            case GachaponTargetType.Row: return "ROW";
+            case GachaponTargetType.Column: return "COLUMN";
+            case GachaponTargetType.TripleRow: return "3 ROWS";
+            case GachaponTargetType.TripleColumn: return "3 COLUMNS";
+            case GachaponTargetType.EntireBoard: return "ALL";
+            case GachaponTargetType.AllCubesOfSelectedType: return "SAME COLOR";
+            case GachaponTargetType.CubeCluster: return "CLUSTER";
+        }
+
+        return "PASSIVE";
+    }
+
     public static bool IsSameOrSubclass(Type potentialBase, Type potentialDescendant)
     {
         return potentialDescendant.IsSubclassOf(potentialBase)

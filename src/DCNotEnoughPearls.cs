@@ -115,7 +115,7 @@ public class DCNotEnoughPearls : uGUIScreen
 	protected override void Awake()
 	{
 		base.Awake();
-		acd = 600.0f;
+		yOffsetAmount = 600.0f;
 	}
 
 	public override void Show ()
@@ -134,7 +134,7 @@ public class DCNotEnoughPearls : uGUIScreen
 		
 		Vector3 offsetParams = Vector3.zero;
 		
-		offsetParams.y += acd;
+		offsetParams.y += yOffsetAmount;
 		
 		rectTransform.anchoredPosition3D = offsetParams;
 		
@@ -160,7 +160,7 @@ public class DCNotEnoughPearls : uGUIScreen
 		isAnimating = true;
 		
 		TweenParms hideParms = new TweenParms();
-		Vector3 position = new Vector3(screenPosition.x, screenPosition.y + acd, screenPosition.z);
+		Vector3 position = new Vector3(screenPosition.x, screenPosition.y + yOffsetAmount, screenPosition.z);
 		
 		hideParms.Prop("anchoredPosition3D", position);
 		hideParms.Ease( EaseType.EaseInBack );

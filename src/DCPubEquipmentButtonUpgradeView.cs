@@ -74,7 +74,7 @@ public class DCPubEquipmentButtonUpgradeView : MonoBehaviour {
 	}
 	public void Evolve(){
 		//confirm :)
-		DCGachaponData dataForLevelUp = DCGachaponDataManager.GetInstance().GetPubData(pubId);
+		DCGachaponData dataForLevelUp = DCGachaponDataManager.GetInstance().GetGachaponData(pubId);
 		TwoChoiceDialog dialogUpdate = (TwoChoiceDialog)DialogBuilder.Create(DialogBuilder.DialogType.CHOICE_DIALOG);
 		dialogUpdate.SetOnConfirmListener(OnEvolveConfirm);
 		dialogUpdate.SetMessage("Would you like to evolve " + dataForLevelUp.displayName + " now?");
@@ -83,7 +83,7 @@ public class DCPubEquipmentButtonUpgradeView : MonoBehaviour {
 	}
 
 	void OnSpeedUpConfirm(){
-		DCGachaponData dataForLevelUp = DCGachaponDataManager.GetInstance().GetPubData(pubId);
+		DCGachaponData dataForLevelUp = DCGachaponDataManager.GetInstance().GetGachaponData(pubId);
 
 		//Calculate how much gold.
 		int goldCost = DCBuildSpeedUpScreen.GetGoldCostFromRemaingingTime(remainingSeconds);	//just use the DCBuildScreen's function since its the same concept.
@@ -116,7 +116,7 @@ public class DCPubEquipmentButtonUpgradeView : MonoBehaviour {
 	public void SpeedUp(){
 		int goldCostToSpeedUp = DCBuildSpeedUpScreen.GetGoldCostFromRemaingingTime(remainingSeconds);	//-- get a nice number using time left
 
-		DCGachaponData dataForLevelUp = DCGachaponDataManager.GetInstance().GetPubData(pubId);
+		DCGachaponData dataForLevelUp = DCGachaponDataManager.GetInstance().GetGachaponData(pubId);
 		TwoChoiceDialog dialogSpeedUp = (TwoChoiceDialog)DialogBuilder.Create(DialogBuilder.DialogType.CHOICE_DIALOG);
 		dialogSpeedUp.SetOnConfirmListener(OnSpeedUpConfirm);
 		dialogSpeedUp.SetMessage("Speed up evolution of " + dataForLevelUp.displayName + " for "+goldCostToSpeedUp+" gold?");

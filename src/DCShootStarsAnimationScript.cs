@@ -5,7 +5,7 @@ using Holoville.HOTween;
 public class DCShootStarsAnimationScript : DCGachaponAnimation
 {
 	public DCShootStarsAnimationScript(Transform pubTransform, DCGachapon pGachapon, GameObject pFishObjectView) :
-		base(pubTransform, pGachapon, pFishObjectView)
+		base(pubTransform, DiggyCubesGameScene.Instance, pGachapon, pFishObjectView)
 	{
 	}
 

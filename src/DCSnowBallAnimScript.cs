@@ -6,7 +6,7 @@ using Holoville.HOTween.Core;
 public class DCSnowBallAnimScript : DCGachaponAnimation
 {
 	public DCSnowBallAnimScript(Transform pGachaponViewTransform, DCGachapon pGachapon, GameObject pFishObjectView) :
-		base(pGachaponViewTransform, pGachapon, pFishObjectView)
+		base(pGachaponViewTransform, DiggyCubesGameScene.Instance, pGachapon, pFishObjectView)
 	{
 	}
 	

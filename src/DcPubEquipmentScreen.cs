@@ -58,7 +58,7 @@ public class DcPubEquipmentScreen : uGUIScreen
     protected override void Awake()
     {
         base.Awake();
-        uGUIScreenDistance = 833f;
+        yOffsetAmount = 833f;
         showOrHideSpeed = 0.5f;
         // Cached before any change so UpdateSlotText can restore the designed spacing after
         // tightening it.
@@ -74,7 +74,7 @@ public class DcPubEquipmentScreen : uGUIScreen
         Vector3 position = Vector3.zero;
         // Parks the screen one screen distance (833) above its place so the entrance tween slides
         // it down.
-        position.y += uGUIScreenDistance;
+        position.y += yOffsetAmount;
         rectTransform.anchoredPosition3D = position;
     }
 
@@ -82,7 +82,7 @@ public class DcPubEquipmentScreen : uGUIScreen
     {
         isAnimating = true;
         Vector3 position = Vector3.zero;
-        position.y += uGUIScreenDistance;
+        position.y += yOffsetAmount;
         rectTransform.anchoredPosition3D = position;
         // Always starts from the parked position; when the tween completes, the anchors are
         // re-stretched to fill the parent as in Start.
@@ -101,7 +101,7 @@ public class DcPubEquipmentScreen : uGUIScreen
     {
         isAnimating = true;
         // Moves up by the same distance the entrance came from, measured from screenPosition.
-        Vector3 newPosition = new Vector3(screenPosition.x, screenPosition.y + uGUIScreenDistance, screenPosition.z);
+        Vector3 newPosition = new Vector3(screenPosition.x, screenPosition.y + yOffsetAmount, screenPosition.z);
         TweenParms parms = new TweenParms();
         parms.Prop("anchoredPosition3D", newPosition);
         parms.Ease(EaseType.EaseInBack);

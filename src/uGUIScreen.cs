@@ -59,6 +59,7 @@ public class uGUIScreen : BaseUIScreenManager.UIScreen {
             return;
         }
         base.Show();
+        OnShowSetup();
         EntranceAnimation();
 
         DCSoundManager.GetInstance().PlaySfx("SFXScreenPopup", true);
@@ -105,6 +106,15 @@ public class uGUIScreen : BaseUIScreenManager.UIScreen {
         base.Hide();
         this.isAnimating = false;
         this.isDisplayed = false;
+        OnHideWrapUp();
+    }
+
+    // Runs when Show starts, before the entrance animation.
+    protected virtual void OnShowSetup() {
+    }
+
+    // Runs when the exit animation has finished and the screen is hidden.
+    protected virtual void OnHideWrapUp() {
     }
 
     protected virtual void Update() {

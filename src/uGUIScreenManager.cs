@@ -13,11 +13,13 @@ public class uGUIScreenManager : BaseUIScreenManager {
 		}
 		
 		UIScreen screen = loadedScreens[screenName];
+		activeScreens.Remove(screen);
 		
 		if (screen.GetComponent<Animator>() != null) {
 			StartCoroutine(DelayHideScene(screen.gameObject, hideCallback));
 		} else {
 			screen.gameObject.SetActive(false);
+			if (hideCallback != null) hideCallback();
 		}
 	}
 
@@ -77,6 +79,14 @@ public class uGUIScreenManager : BaseUIScreenManager {
 		}
 
 		return null;
+	}
+
+	public BaseUIScreenManager.UIScreen GetLoadedScreenInstance(UGUIScreenId screenId) {
+		return GetLoadedScreenInstance(screenId.ToString());
+	}
+
+	public void AnimationSafeShow(UGUIScreenId screenId) {
+		AnimationSafeShow(screenId.ToString());
 	}
 
 	public override void Show (string pScreenName)

@@ -112,7 +112,7 @@ public class uInGameObjectives : MonoBehaviour {
 
 	void InitRescue(RawDCLevelData rawLevelData, DiggyCubesGameScene.LevelObjectiveType levelObjType)
 	{
-		rescueLanternUi.SetUpObjectiveGrid(rawLevelData, levelObjType);
+		rescueLanternUi.SetupObjectiveGrid(rawLevelData, levelObjType);
 		SetActivePanelRescue(true, true);
 		SetRescueLanternUiToCorrectPosition();
 	}

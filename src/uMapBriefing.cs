@@ -47,7 +47,7 @@ public class uMapBriefing : uGUIScreen
     {
         base.Awake();
 
-        hideValue = 833;
+        yOffsetAmount = 833;
         showOrHideSpeed = 0.5f;
     }
 
@@ -59,7 +59,7 @@ public class uMapBriefing : uGUIScreen
         rectTransform.pivot = new Vector2(0.5f, 0.5f);
 
         Vector3 tStartPos = Vector3.zero;
-        tStartPos.y += hideValue;
+        tStartPos.y += yOffsetAmount;
         rectTransform.anchoredPosition3D = tStartPos;
     }
     
@@ -67,7 +67,7 @@ public class uMapBriefing : uGUIScreen
     {
         isAnimating = true;
         Vector3 tStartPos = Vector3.zero;
-        tStartPos.y += hideValue;
+        tStartPos.y += yOffsetAmount;
         rectTransform.anchoredPosition3D = tStartPos;
 
         // Animate
@@ -92,7 +92,7 @@ public class uMapBriefing : uGUIScreen
 
         // Animate
         TweenParms tParms = new TweenParms();
-		Vector3 tTargetPos = new Vector3(screenPosition.x, screenPosition.y + hideValue, screenPosition.z);
+		Vector3 tTargetPos = new Vector3(screenPosition.x, screenPosition.y + yOffsetAmount, screenPosition.z);
         tParms.Prop("anchoredPosition3D", tTargetPos);
         tParms.Ease(EaseType.EaseInBack);
         tParms.OnComplete(OnHideCompleted);

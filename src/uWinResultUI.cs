@@ -178,7 +178,7 @@ public class uWinResultUI : uGUIScreen
 		
 		new NorneRel.Sharing.SharingContent().Share( bcMessage, appLink );
 
-		AnalyticsManager.GetInstance().GetAnalytics().ShareEvent();
+		AnalyticsManager.GetInstance().GetAnalytics().ShareEvent(FacebookStoryIDs.SHARED_SCORE_KEY);
 	}
 
 	IEnumerator BeginShowRoutine()

@@ -6,9 +6,5 @@ namespace UnityEngine
         internal bool done;
 
         public bool isDone { get { return done; } }
-
-        public float progress { get { return done ? 1f : 0f; } }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

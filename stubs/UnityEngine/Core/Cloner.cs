@@ -39,6 +39,11 @@ namespace UnityEngine
                     if (pair.Key is Component && !(pair.Key is Transform))
                         CopyFields(pair.Key, pair.Value, map);
                 if (parent != null) root.transform.SetParent(parent, false);
+                else if (!ReferenceEquals(go.transform.parentTransform, null))
+                {
+                    root.transform.position = go.transform.position;
+                    root.transform.rotation = go.transform.rotation;
+                }
                 if (position.HasValue) root.transform.position = position.Value;
                 if (rotation.HasValue) root.transform.rotation = rotation.Value;
             }

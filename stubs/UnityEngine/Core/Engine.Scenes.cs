@@ -58,7 +58,6 @@ namespace UnityEngine
                 foreach (var root in SceneRoots())
                     if (!root.dontDestroyOnLoad) DestroyNow(root);
                 loadedSceneName = name;
-                Time.levelLoadTime = Time.time;
             }
             BeginDeferred();
             try

@@ -36,11 +36,6 @@ namespace UnityEngine
             return objects.Where(g => !g.isDestroyed && ReferenceEquals(g.transform.parentTransform, null)).ToList();
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            return objects.Where(g => ReferenceEquals(g.transform.parentTransform, null)).ToList().IndexOf(go);
-        }
-
         internal static IEnumerable<Object> FindObjectsOfType(Type type, bool includeInactive)
         {
             var found = new List<Object>();

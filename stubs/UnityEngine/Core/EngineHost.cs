@@ -68,7 +68,7 @@ namespace UnityEngine
 
         public static void RunFrames(int count)
         {
-            for (int i = 0; i < count && !Engine.quitRequested; i++) Engine.RunFrame();
+            for (int i = 0; i < count; i++) Engine.RunFrame();
         }
 
         // Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.
@@ -77,12 +77,12 @@ namespace UnityEngine
             for (int i = 0; i < maxFrames; i++)
             {
                 if (condition()) return true;
-                if (Engine.quitRequested) return false;
                 Engine.RunFrame();
             }
             return condition();
         }
 
+        // Application.Quit was called (the editor's play mode goes on; the host may stop).
         public static bool QuitRequested { get { return Engine.quitRequested; } }
 
         public static int FrameCount { get { return Time.frameCount; } }
@@ -97,7 +97,6 @@ namespace UnityEngine
         public static void Quit()
         {
             Engine.Broadcast("OnApplicationQuit", null);
-            Engine.quitRequested = true;
         }
 
         // Destroys everything and starts time again (a fresh start in the same process).
@@ -142,7 +141,7 @@ namespace UnityEngine
 
         static void SetTouch(TouchPhase phase, Vector2 position, Vector2 delta = default(Vector2))
         {
-            var t = new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = Time.step };
+            var t = new Touch { position = position, deltaPosition = delta, phase = phase };
             Input.currentTouches = new[] { t };
         }
 

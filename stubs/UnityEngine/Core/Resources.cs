@@ -14,6 +14,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
         static readonly string[] textExtensions = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml", ".fnt" };
 
@@ -62,6 +63,7 @@ namespace UnityEngine
         internal static void ClearCache()
         {
             cache.Clear();
+            prefabs.Clear();
         }
 
         static string LastSegment(string path)
@@ -81,14 +83,15 @@ namespace UnityEngine
                 string prefabFile = full + ".prefab.json";
                 if (File.Exists(prefabFile))
                 {
-                    var go = LoadPrefab(prefabFile, name);
+                    GameObject go;
+                    if (!prefabs.TryGetValue(path, out go) || go == null) prefabs[path] = go = LoadPrefab(prefabFile, name);
                     if (go == null || any || type == typeof(GameObject)) return go;
                     return go.GetComponent(type);
                 }
                 if (!any)
                 {
-                    Debug.LogWarning("Resources.Load: no prefab at " + path + " — a blank placeholder stands in.");
-                    return Placeholder(type, name);
+                    Debug.LogWarning("Resources.Load: nothing at " + path);
+                    return null;
                 }
             }
 
@@ -117,6 +120,7 @@ namespace UnityEngine
             {
                 string file = FindTextFile(full);
                 if (file != null) return new TextAsset { name = name, data = File.ReadAllBytes(file) };
+                Debug.LogWarning("Resources.Load: nothing at " + path);
                 return null;
             }
 

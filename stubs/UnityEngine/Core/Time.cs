@@ -8,21 +8,12 @@ namespace UnityEngine
         internal static float unscaledTime;
         internal static float lastDelta;
         internal static int frames;
-        internal static float levelLoadTime;
 
         public static float timeScale { get; set; } = 1f;
 
         public static float deltaTime { get { return lastDelta; } }
 
-        public static float unscaledDeltaTime { get { return step; } }
-
         public static float time { get { return scaledTime; } }
-
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-
-        public static float timeSinceLevelLoad { get { return scaledTime - levelLoadTime; } }
-
-        public static float fixedDeltaTime { get; set; } = 1f / 60f;
 
         public static int frameCount { get { return frames; } }
 

@@ -44,7 +44,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
-        public Transform root
+        internal Transform root
         {
             get
             {
@@ -60,8 +60,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-        public int GetSiblingIndex() { return parentTransform != null ? parentTransform.children.IndexOf(this) : Engine.RootIndex(owner); }
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
@@ -73,20 +71,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (ReferenceEquals(t, parent)) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
 
         // Find by name or by a path "a/b/c" below this transform.
         public Transform Find(string name)
@@ -161,33 +145,27 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScl) : localScl; }
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localRot * Vector3.Scale(point, localScl) + localPos;
             return parentTransform != null ? parentTransform.TransformPoint(p) : p;
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = parentTransform != null ? parentTransform.InverseTransformPoint(point) : point;
             p = Quaternion.Inverse(localRot) * (p - localPos);
             return new Vector3(Div(p.x, localScl.x), Div(p.y, localScl.y), Div(p.z, localScl.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
+        internal Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 

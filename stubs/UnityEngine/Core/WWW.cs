@@ -93,8 +93,6 @@ namespace UnityEngine
 
         public bool isDone { get { return done; } }
 
-        public float progress { get { return done ? 1f : 0f; } }
-
         public string error { get { return done ? requestError : null; } }
 
         public byte[] bytes { get { return done ? responseBytes : new byte[0]; } }

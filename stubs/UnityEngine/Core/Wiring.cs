@@ -85,6 +85,10 @@ namespace UnityEngine
                 }
                 return Resources.Placeholder(type, fieldName);
             }
+            // An engine value class (an event, a curve, a style): the engine makes one.
+            if (type.IsClass && !type.IsAbstract && type.Namespace != null && type.Namespace.StartsWith("UnityEngine")
+                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                return Activator.CreateInstance(type);
             if (depth < 3 && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type)
                 && (type.Namespace == null || !type.Namespace.StartsWith("System")) && type.GetConstructor(Type.EmptyTypes) != null)
             {
@@ -136,7 +140,6 @@ namespace UnityEngine
             {
                 foreach (var go in Engine.SceneObjects())
                 {
-                    if (go.isPlaceholder) continue;
                     var r = FindOn(go, type);
                     if (r != null) return r;
                 }

@@ -1,0 +1,253 @@
+// The start: the scene table. For each scene name the game loads, the root objects and scripts that scene
+// holds (only those the code looks up or that drive the scene) and the few serialized values the code
+// cannot run without. Scripts are named by type name, so a scene still builds (with a note) while one of
+// its scripts is out of the build.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    static class Scenes
+    {
+        public static void Register()
+        {
+            // The game's scripts are named by type name: load their assemblies before the first lookup.
+            foreach (var name in new[] { "Game", "Plugins" })
+                try { Assembly.Load(name); }
+                catch (System.IO.IOException) { Console.Error.WriteLine("[scene] assembly " + name + " not found"); }
+            EngineHost.RegisterScene("StartLoadingScreen", Start);
+            EngineHost.RegisterScene("SplashScene", Start);
+            EngineHost.RegisterScene("ResourceDestroyer", () => { MainCamera(); Obj("ResourceDestroyer", "ResourceDestroyer"); });
+            EngineHost.RegisterScene("IngameLoader", () => { MainCamera(); Obj("IngameLoader", "IngameLoaderScreen"); });
+            EngineHost.RegisterScene("AdventureMap_BC2", Map);
+            EngineHost.RegisterScene("GameScene", Game);
+            EngineHost.RegisterScene("Bubblepedia", Bubblepedia);
+            EngineHost.RegisterScene("EvolutionScreen", Evolution);
+        }
+
+        // The first scene: the loading script, and the transition handler that stays across scenes.
+        static void Start()
+        {
+            MainCamera();
+            Obj("StartLoadingScreen", "StartLoadingScreen");
+            Obj("TransitionHandler", "BCTransitionHandler");
+        }
+
+        static void Map()
+        {
+            var cam = MainCamera("MapCamera", "DCPinchZoom", "DCMapCameraPan", "ParallaxCamera");
+            Camera("uGuiCamera");
+            var canvas = Canvas("MapHUD");
+            Add(canvas, "DCMapCanvas");
+            Obj("Map Markers Canvas", "Canvas");
+            Obj("AdventureMapController", "AdventureMapController");
+            Obj("MapResourcesController", "DCMapResourcesController");
+            Obj("PlayerIndicator", "PlayerIndicator");
+            Obj("PUBDialogHandler", "PUBDialogHandler");
+            Obj("GameCenter", "IxrarexGameCenter");
+            Obj("MapGachaData", "MapGachaData");
+            Tutorials();
+            Particles();
+        }
+
+        static void Game()
+        {
+            MainCamera();
+            Camera("uGuiCamera");
+            var canvas = Canvas("");
+            var scene = Obj("GameScene", "DiggyCubesGameScene");
+            Tutorials();
+            Particles();
+            Obj("PrefabsHolder", "DCPrefabsHolder");
+            var game = Comp(scene, "DiggyCubesGameScene");
+            if (game == null) return;
+            // The pieces the board data names (cube, tile and cage prefabs, matched by name).
+            Set(game, "cubePrefabs", Prefabs("Cube1", "Cube2", "Cube3", "Cube4", "Cube5", "Boots"));
+            Set(game, "tilePrefabs", Prefabs("Tile", "Blank", "Sand_Dollar"));
+            Set(game, "obstaclePrefabs", Prefabs("Net"));
+            Set(game, "fxPrefabs", new Transform[0]);
+            // The HUD is the screen manager's "InGameHUD" screen, made before the scene wakes.
+            var manager = Comp(canvas, "uGUIScreenManager");
+            if (manager != null)
+            {
+                Call(manager, "PreInstantiateScreen", "InGameHUD");
+                Set(game, "uGuiHUD", Call(manager, "GetLoadedScreenInstance", "InGameHUD"));
+            }
+        }
+
+        static void Bubblepedia()
+        {
+            MainCamera();
+            Camera("uGuiCamera");
+            var canvas = Canvas("");
+            Add(canvas, "uInventoryScreen", "DCBubblepediaPUBInformation");
+            Tutorials();
+        }
+
+        static void Evolution()
+        {
+            MainCamera();
+            Camera("uGuiCamera");
+            Canvas("");
+            Obj("EvolutionScreen", "DCEvolutionScreen");
+        }
+
+        // Parts several scenes hold ------------------------------------------------------------------
+        static GameObject MainCamera(params string[] scripts)
+        {
+            var go = Camera("Main Camera", scripts);
+            go.tag = "MainCamera";
+            return go;
+        }
+
+        static GameObject Camera(string name, params string[] scripts)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<Camera>().orthographicSize = 5f;
+            go.transform.position = new Vector3(0f, 0f, -10f);
+            Add(go, scripts);
+            return go;
+        }
+
+        // The uGUI root: a canvas holding the screen manager (and the view handler) that put screens under it.
+        static GameObject Canvas(string firstScreen)
+        {
+            var go = new GameObject("Canvas", typeof(RectTransform));
+            Add(go, "Canvas", "uGUIScreenManager", "ViewHandler");
+            var manager = Comp(go, "uGUIScreenManager");
+            if (manager != null)
+            {
+                Set(manager, "uiRoot", go);
+                Set(manager, "firstScreen", firstScreen);
+            }
+            var views = Comp(go, "ViewHandler");
+            if (views != null) Set(views, "uiRoot", go.transform);
+            return go;
+        }
+
+        static void Tutorials()
+        {
+            Obj("TutorialSystem", "TutorialSystem");
+        }
+
+        // The particle manager with one pool per particle type, in the type's order, and its cameras and trails.
+        static void Particles()
+        {
+            var go = Obj("ParticleManager", "ParticleManager");
+            var pm = Comp(go, "ParticleManager");
+            if (pm == null) return;
+            var particlesCamera = Camera("ParticlesCamera");
+            particlesCamera.transform.SetParent(go.transform, false);
+            Set(pm, "particlesCameras", new List<Camera> { particlesCamera.GetComponent<Camera>() });
+            var dataField = pm.GetType().GetField("particleData", Fields);
+            var dataType = dataField == null ? null : dataField.FieldType.GetElementType();
+            var kinds = dataType == null ? null : dataType.GetNestedType("ParticleType") ?? FindType("ParticleType");
+            if (kinds != null && kinds.IsEnum)
+            {
+                var values = Enum.GetValues(kinds);
+                var array = Array.CreateInstance(dataType, values.Length);
+                for (int i = 0; i < values.Length; i++)
+                {
+                    var data = Activator.CreateInstance(dataType);
+                    foreach (var f in dataType.GetFields(Fields))
+                    {
+                        if (f.FieldType == kinds) f.SetValue(data, values.GetValue(i));
+                        else if (f.FieldType == typeof(int) && f.Name.ToLowerInvariant().Contains("count")) f.SetValue(data, 2);
+                        else if (f.FieldType == typeof(ParticleSystem))
+                        {
+                            var prefab = new GameObject(values.GetValue(i).ToString());
+                            prefab.transform.SetParent(go.transform, false);
+                            f.SetValue(data, prefab.AddComponent<ParticleSystem>());
+                        }
+                    }
+                    array.SetValue(data, i);
+                }
+                dataField.SetValue(pm, array);
+            }
+            foreach (var field in new[] { "cube1TrailRenderers", "cube2TrailRenderers", "cube3TrailRenderers", "cube4TrailRenderers", "cube5TrailRenderers", "cubeKeyTrailRenderers" })
+            {
+                var trails = new List<TrailRenderer>();
+                for (int i = 0; i < 2; i++)
+                {
+                    var t = new GameObject(field + i);
+                    t.transform.SetParent(go.transform, false);
+                    trails.Add(t.AddComponent<TrailRenderer>());
+                }
+                Set(pm, field, trails);
+            }
+        }
+
+        static Transform[] Prefabs(params string[] names)
+        {
+            return names.Select(n => (Resources.Load("Board/" + n) as GameObject)).Where(g => g != null).Select(g => g.transform).ToArray();
+        }
+
+        // Helpers: objects and scripts by type name, fields and methods by name ----------------------------
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static GameObject Obj(string name, params string[] scripts)
+        {
+            var go = new GameObject(name);
+            Add(go, scripts);
+            return go;
+        }
+
+        static void Add(GameObject go, params string[] scripts)
+        {
+            foreach (var s in scripts)
+            {
+                var t = FindType(s);
+                if (t == null) Console.Error.WriteLine("[scene] " + Application.loadedLevelName + ": no script " + s + " in the build; " + go.name + " goes without it");
+                else if (go.GetComponent(t) == null) go.AddComponent(t);
+            }
+        }
+
+        static Component Comp(GameObject go, string type)
+        {
+            var t = FindType(type);
+            return t == null ? null : go.GetComponent(t);
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                if (f == null) continue;
+                if (value == null || f.FieldType.IsInstanceOfType(value)) f.SetValue(target, value);
+                else Console.Error.WriteLine("[scene] " + t.Name + "." + field + " cannot hold a " + value.GetType().Name);
+                return;
+            }
+            Console.Error.WriteLine("[scene] " + target.GetType().Name + " has no field " + field);
+        }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            var m = target.GetType().GetMethod(method, Fields, null, args.Select(a => a.GetType()).ToArray(), null);
+            return m == null ? null : m.Invoke(target, args);
+        }
+
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        static Type FindType(string name)
+        {
+            Type found;
+            if (types.TryGetValue(name, out found)) return found;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] all;
+                try { all = asm.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { all = e.Types.Where(x => x != null).ToArray(); }
+                found = all.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x))
+                    ?? all.FirstOrDefault(x => x.Name == name);
+                if (found != null) break;
+            }
+            types[name] = found;
+            return found;
+        }
+    }
+}

@@ -44,6 +44,8 @@ namespace Host
                     Console.Error.WriteLine("[" + type + "] " + text);
             };
             EngineHost.PersistentDataPath = save;
+            int seedAt = Array.IndexOf(args, "--seed");
+            if (seedAt >= 0 && seedAt + 1 < args.Length) UnityEngine.Random.InitState(int.Parse(args[seedAt + 1]));
             Scenes.Register();
 
             Console.WriteLine("save folder: " + save + "; server: " + server.BaseUrl);

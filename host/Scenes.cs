@@ -58,7 +58,7 @@ namespace Host
         {
             MainCamera();
             Camera("uGuiCamera");
-            var canvas = Canvas("");
+            var canvas = Canvas("InGameHUD");
             var scene = Obj("GameScene", "DiggyCubesGameScene");
             Tutorials();
             Particles();

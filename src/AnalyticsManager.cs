@@ -5,7 +5,7 @@ using UnityEngine;
 /// events go to (set up by Initialize) and the ad-attribution trackers (set up by
 /// InitializeAdTrackers).
 /// </summary>
-public class AnalyticsManager
+public class AnalyticsManager : MonoBehaviour
 {
 	private static AnalyticsManager instance;
 
@@ -17,9 +17,16 @@ public class AnalyticsManager
 	{
 		if (instance == null)
 		{
-			instance = new AnalyticsManager();
+			GameObject go = new GameObject("AnalyticsManager");
+			instance = go.AddComponent<AnalyticsManager>();
 		}
 		return instance;
+	}
+
+	void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(this.gameObject);
 	}
 
 	public DCAnalytics GetAnalytics()

@@ -17,7 +17,7 @@ public class DCGachaponSameCubeTypeTargetting : DCGachaponTargettingSystem
             for (int j = 0; j < dcGameScene.BoardHeight; j++)
             {
                 GameTile<Transform> candidateTarget = dcGameScene.DCGameBoardProperty[i, j];
-                    DCCube candidateCube = (DCCube)GameScene.GetCubeFromGameTile(candidateTarget, (int)DCLayerType.Gem);
+                    DCCube candidateCube = (DCCube)GameScene.GetCubeFromGameTile(candidateTarget, GameScene.TILE_LAYER_CUBE);
                     if (candidateCube == null)
                     {
                         continue;
@@ -31,11 +31,6 @@ public class DCGachaponSameCubeTypeTargetting : DCGachaponTargettingSystem
 	
 	protected override void IdentifyTargetsFromSelectedTile(GameTile<Transform> selectedTile)
 	{
-        if (previousSelected == selectedTile)
-        {
-            return;   
-        }
-
         previousSelected = selectedTile;
         
 	    gachapon.targets = new List<GameTile<Transform> >();
@@ -45,7 +40,7 @@ public class DCGachaponSameCubeTypeTargetting : DCGachaponTargettingSystem
             return;
         }
 
-        DCCube selectedCube = (DCCube)GameScene.GetCubeFromGameTile(selectedTile, (int)DCLayerType.Gem);
+        DCCube selectedCube = (DCCube)GameScene.GetCubeFromGameTile(selectedTile, GameScene.TILE_LAYER_CUBE);
         
         if (selectedCube == null)
         {
@@ -58,15 +53,12 @@ public class DCGachaponSameCubeTypeTargetting : DCGachaponTargettingSystem
             {
                 GameTile<Transform> candidateTarget = dcGameScene.DCGameBoardProperty[i, j];
 
-                DCCube candidateCube = (DCCube)GameScene.GetCubeFromGameTile(candidateTarget, (int)DCLayerType.Gem);
+                DCCube candidateCube = (DCCube)GameScene.GetCubeFromGameTile(candidateTarget, GameScene.TILE_LAYER_CUBE);
                 if (candidateCube == null)
                 {
                     continue;
                 }
-                if (candidateCube.Type == (int)GemCubeType.Bomb1 ||
-                    candidateCube.Type == (int)GemCubeType.Bomb2 ||
-                    candidateCube.Type == (int)GemCubeType.Bomb3 ||
-                    candidateCube.Type == (int)GemCubeType.Rainbow)
+                if (candidateCube.CubeStatusProperty != CubeStatus.Normal)
                 {
                     continue;
                 }

@@ -35,6 +35,7 @@ public class RawDCLevelData
 	public DCSerializableStringIntDictionary objectiveGoals;
 	
 	public bool isBossBattle;
+	public BossLevelData bossLevelData;
 	
 	public bool isBoosterEnabled;
 

@@ -6,6 +6,7 @@
  * deactivates the view and ViewHandler puts it back in its pool. Subclasses override the three
  * On... methods and call the base first. The entrance and exit styles are set per view.
  */
+using Holoville.HOTween;
 using UnityEngine;
 
 public class View : MonoBehaviour {
@@ -49,6 +50,11 @@ public class View : MonoBehaviour {
 	public void Show() {
 		if(isShown && !isHiding) {
 			return;
+		}
+
+		if(isHiding) {
+			// Stop the exit, so that its end does not hide the view again.
+			HOTween.Kill(GetComponent<RectTransform>());
 		}
 
 		isShown = true;

@@ -4,8 +4,9 @@
  * put under the UI root, named after its path and kept in a pool; later shows reuse it. Show(name)
  * hides the views that are up first, unless hideActiveViews is false (a dialog over a shop, or the
  * shop again after its dialog). A view that is up is not shown twice. When a view's hide
- * completes, it leaves the active list and stays in the pool. The handler sits on the scene's
- * canvas; without one, the first use makes one.
+ * completes, it leaves the active list and stays in the pool. A name whose prefab is a uGUI
+ * screen, not a View, is handed to uGUIScreenManager. The handler sits on the scene's canvas;
+ * without one, the first use makes one.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -61,7 +62,6 @@ public class ViewHandler : MonoBehaviour {
 			view = LoadView(viewName);
 		}
 		if(view == null) {
-			Debug.LogWarning("ViewHandler: no view named " + viewName);
 			return null;
 		}
 
@@ -129,21 +129,25 @@ public class ViewHandler : MonoBehaviour {
 	private View LoadView(string viewName) {
 		GameObject prefab = Resources.Load(viewPrefabLocation + "/" + viewName) as GameObject;
 		if(prefab == null) {
+			Debug.LogWarning("ViewHandler: no view named " + viewName);
+			return null;
+		}
+
+		// The folder is shared with the uGUI screens (e.g. GetGold); those are shown by their own
+		// manager.
+		if(prefab.GetComponent<View>() == null) {
+			if(uGUIScreenManager.GetInstance() != null) {
+				uGUIScreenManager.GetInstance().AnimationSafeShow(viewName);
+			}
 			return null;
 		}
 
 		GameObject viewObject = Instantiate(prefab) as GameObject;
 		viewObject.name = viewName;
 		viewObject.transform.SetParent(GetUIRoot(), false);
+		viewObject.SetActive(false);
 
 		View view = viewObject.GetComponent<View>();
-		if(view == null) {
-			Debug.LogWarning("ViewHandler: " + viewName + " is not a View");
-			Destroy(viewObject);
-			return null;
-		}
-
-		viewObject.SetActive(false);
 		pooledViews[viewName] = view;
 		return view;
 	}

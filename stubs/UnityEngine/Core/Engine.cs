@@ -265,6 +265,14 @@ namespace UnityEngine
 
         static readonly List<TimedDestroy> destroyQueue = new List<TimedDestroy>();
 
+        // A loaded prefab or a part of one (not a scene object).
+        internal static bool IsAsset(Object obj)
+        {
+            var go = obj as GameObject;
+            if (ReferenceEquals(go, null) && obj is Component) go = ((Component)obj).owner;
+            return !ReferenceEquals(go, null) && go.isAsset && !go.isPlaceholder;
+        }
+
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             destroyQueue.Add(new TimedDestroy { target = obj, due = delay > 0f ? Time.time + delay : float.MinValue });
@@ -361,6 +369,8 @@ namespace UnityEngine
 
         internal static void RunFrame()
         {
+            // While a web request is out, a frame takes its real time, so that the game's waits and time-outs hold.
+            if (WWW.InFlight > 0) System.Threading.Thread.Sleep((int)(Time.step * 1000f));
             Time.Advance();
             foreach (var mb in LiveScripts())
             {

@@ -108,20 +108,17 @@ namespace UnityEngine
             Errors.Clear();
         }
 
-        // Input (for the next frame; a press or release lasts one frame) ------------------------
+        // Input: the editor's mouse, for the next frame (a press or release lasts one frame) ----
         public static void MouseDown(Vector2 position)
         {
             Input.mousePos = new Vector3(position.x, position.y, 0f);
             Input.mouseHeld[0] = true;
             Input.mouseDown[0] = true;
-            SetTouch(TouchPhase.Began, position);
         }
 
         public static void MouseMove(Vector2 position)
         {
-            Vector2 before = Input.mousePos;
             Input.mousePos = new Vector3(position.x, position.y, 0f);
-            if (Input.mouseHeld[0]) SetTouch(TouchPhase.Moved, position, position - before);
         }
 
         public static void MouseUp(Vector2 position)
@@ -129,21 +126,15 @@ namespace UnityEngine
             Input.mousePos = new Vector3(position.x, position.y, 0f);
             Input.mouseHeld[0] = false;
             Input.mouseUp[0] = true;
-            SetTouch(TouchPhase.Ended, position);
         }
 
         public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
 
         public static void KeyUp(KeyCode key) { Input.keysUp.Add(key); }
 
-        // Sets the touches of the next frame directly.
+        // Sets the touches of the next frame (the editor's mouse makes none; a pinch needs two). Began becomes
+        // Stationary and Ended goes away after the frame.
         public static void SetTouches(params Touch[] touches) { Input.currentTouches = touches ?? new Touch[0]; }
-
-        static void SetTouch(TouchPhase phase, Vector2 position, Vector2 delta = default(Vector2))
-        {
-            var t = new Touch { position = position, deltaPosition = delta, phase = phase };
-            Input.currentTouches = new[] { t };
-        }
 
         // The screen ---------------------------------------------------------------------------
         public static GameObject[] ActiveObjects()

@@ -87,6 +87,11 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (ReferenceEquals(obj, null) || obj.isDestroyed) return;
+            if (Engine.IsAsset(obj))
+            {
+                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                return;
+            }
             Engine.ScheduleDestroy(obj, t);
         }
 
@@ -95,6 +100,11 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
             if (ReferenceEquals(obj, null) || obj.isDestroyed) return;
+            if (!allowDestroyingAssets && Engine.IsAsset(obj))
+            {
+                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                return;
+            }
             Engine.DestroyNow(obj);
         }
 

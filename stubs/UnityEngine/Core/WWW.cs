@@ -12,6 +12,10 @@ namespace UnityEngine
     public class WWW : YieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        static int inFlight;
+
+        // Requests not yet answered (while there are some, the frame loop keeps to real time).
+        internal static int InFlight { get { return Volatile.Read(ref inFlight); } }
 
         readonly string requestUrl;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
@@ -28,6 +32,7 @@ namespace UnityEngine
         {
             requestUrl = url;
             var sent = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
+            Interlocked.Increment(ref inFlight);
             Task.Run(() => Run(url, postData, sent));
         }
 
@@ -86,6 +91,7 @@ namespace UnityEngine
             finally
             {
                 done = true;
+                Interlocked.Decrement(ref inFlight);
             }
         }
 

@@ -146,7 +146,9 @@ namespace UnityEngine
             }
             if (type.IsAbstract || owner.placeholderDepth >= MaxPlaceholderDepth) return null;
             // A blank placeholder below the owner.
-            var ph = new GameObject(fieldName, owner.transform is RectTransform || type == typeof(RectTransform));
+            bool rect = owner.transform is RectTransform || type == typeof(RectTransform)
+                || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type);
+            var ph = new GameObject(fieldName, rect);
             ph.isPlaceholder = true;
             ph.placeholderDepth = owner.placeholderDepth + 1;
             ph.transform.SetParent(owner.transform, false);

@@ -76,9 +76,9 @@ namespace Host
         {
             var p = new Vector2(x, y);
             EngineHost.MouseDown(p);
-            EngineHost.RunFrames(1);
+            Scenes.Run(1);
             EngineHost.MouseUp(p);
-            EngineHost.RunFrames(1);
+            Scenes.Run(1);
         }
 
         public static void Drag(float x1, float y1, float x2, float y2, int steps)
@@ -86,14 +86,14 @@ namespace Host
             var from = new Vector2(x1, y1);
             var to = new Vector2(x2, y2);
             EngineHost.MouseDown(from);
-            EngineHost.RunFrames(1);
+            Scenes.Run(1);
             for (int i = 1; i <= Math.Max(1, steps); i++)
             {
                 EngineHost.MouseMove(Vector2.Lerp(from, to, (float)i / Math.Max(1, steps)));
-                EngineHost.RunFrames(1);
+                Scenes.Run(1);
             }
             EngineHost.MouseUp(to);
-            EngineHost.RunFrames(1);
+            Scenes.Run(1);
         }
 
         // Each active object with the texts it shows; board pieces (cubes, tiles, cages) also with their screen position.

@@ -51,8 +51,8 @@ namespace Host
             Console.WriteLine("save folder: " + save + "; server: " + server.BaseUrl);
             EngineHost.LoadScene("StartLoadingScreen");
             // Boot: run until the map or a level is on screen (or 30 s of game time have passed).
-            EngineHost.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2" || EngineHost.CurrentScene == "GameScene", 1800);
-            EngineHost.RunFrames(120);
+            Scenes.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2" || EngineHost.CurrentScene == "GameScene", 1800);
+            Scenes.Run(120);
             Console.WriteLine("scene: " + EngineHost.CurrentScene + " (type 'help' for commands)");
 
             try
@@ -87,16 +87,16 @@ namespace Host
                         Console.WriteLine(Help);
                         break;
                     case "run":
-                        EngineHost.RunFrames(w.Length > 1 ? int.Parse(w[1]) : 60);
+                        Scenes.Run(w.Length > 1 ? int.Parse(w[1]) : 60);
                         Console.WriteLine("scene: " + EngineHost.CurrentScene + ", frame " + EngineHost.FrameCount);
                         break;
                     case "until":
-                        bool reached = EngineHost.RunUntil(() => EngineHost.CurrentScene == w[1], w.Length > 2 ? int.Parse(w[2]) : 1200);
+                        bool reached = Scenes.RunUntil(() => EngineHost.CurrentScene == w[1], w.Length > 2 ? int.Parse(w[2]) : 1200);
                         Console.WriteLine((reached ? "scene: " : "not reached; scene: ") + EngineHost.CurrentScene);
                         break;
                     case "click":
                         Console.WriteLine(Commands.Click(w[1], w.Length > 2 ? w[2] : null));
-                        EngineHost.RunFrames(2);
+                        Scenes.Run(2);
                         break;
                     case "tap":
                         Commands.Tap(F(w[1]), F(w[2]));

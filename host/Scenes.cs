@@ -29,6 +29,45 @@ namespace Host
             EngineHost.RegisterScene("EvolutionScreen", Evolution);
         }
 
+        // Fields the scenes leave empty (None in the inspector) that the code sets itself at run time: the
+        // engine's wiring fills every empty reference when a scene loads, so they are emptied again before
+        // the scripts' first frame.
+        static readonly string[][] leftEmpty =
+        {
+            new[] { "DiggyCubesGameScene", "usedGachaponView" },
+        };
+
+        static readonly HashSet<object> emptied = new HashSet<object>();
+
+        // Runs frames one at a time, emptying those fields on the scripts each scene load made.
+        public static void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++) Step();
+        }
+
+        public static bool RunUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return true;
+                Step();
+            }
+            return condition();
+        }
+
+        static void Step()
+        {
+            EngineHost.RunFrames(1);
+            foreach (var rule in leftEmpty)
+            {
+                var type = FindType(rule[0]);
+                if (type == null) continue;
+                foreach (var script in UnityEngine.Object.FindObjectsOfType(type))
+                    if (emptied.Add(script)) Set(script, rule[1], null);
+            }
+            emptied.RemoveWhere(o => (o as UnityEngine.Object) == null);
+        }
+
         // The first scene: the loading script, and the transition handler that stays across scenes.
         static void Start()
         {
@@ -40,6 +79,8 @@ namespace Host
         static void Map()
         {
             var cam = MainCamera("MapCamera", "DCPinchZoom", "DCMapCameraPan", "ParallaxCamera");
+            var zoom = Comp(cam, "DCPinchZoom");
+            if (zoom != null) Set(zoom, "affectedCameras", new List<Camera> { cam.GetComponent<Camera>() });
             Camera("uGuiCamera");
             var canvas = Canvas("MapHUD");
             Add(canvas, "DCMapCanvas");

@@ -106,6 +106,7 @@ namespace Host
             Obj("PrefabsHolder", "DCPrefabsHolder");
             var game = Comp(scene, "DiggyCubesGameScene");
             if (game == null) return;
+            Commendations(scene);
             // The pieces the board data names (cube, tile and cage prefabs, matched by name).
             Set(game, "cubePrefabs", Prefabs("Cube1", "Cube2", "Cube3", "Cube4", "Cube5", "Boots"));
             Set(game, "tilePrefabs", Prefabs("Tile", "Blank", "Sand_Dollar"));
@@ -118,6 +119,33 @@ namespace Host
                 Call(manager, "PreInstantiateScreen", "InGameHUD");
                 Set(game, "uGuiHUD", Call(manager, "GetLoadedScreenInstance", "InGameHUD"));
             }
+        }
+
+        // The praise banners the game scene holds, one per kind: each clip's events call the banner back as its animation would.
+        static void Commendations(GameObject scene)
+        {
+            var go = new GameObject("commendationMngr");
+            go.transform.SetParent(scene.transform, false);
+            var manager = Comp(Obj(go, "CommendationManager"), "CommendationManager");
+            var kinds = manager.GetType().GetNestedType("CommendationType");
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(FindType("Commendation")));
+            foreach (var kind in Enum.GetValues(kinds))
+            {
+                var banner = new GameObject(kind.ToString());
+                banner.transform.SetParent(go.transform, false);
+                banner.SetActive(false);
+                var animation = banner.AddComponent<Animation>();
+                animation.clip = new AnimationClip { name = kind.ToString(), length = 0.5f, events = new[] {
+                    new AnimationEvent { functionName = "StartAnimCallback", time = 0f },
+                    new AnimationEvent { functionName = "EndAnimCallback", time = 0.5f },
+                    new AnimationEvent { functionName = "DisableSelf", time = 0.5f } } };
+                var commendation = Comp(Obj(banner, kind.ToString() == "BoardStart" ? "BoardDepthCommendation" : "Commendation"), "Commendation");
+                Set(commendation, "parentContainer", banner);
+                Set(commendation, "animationObj", animation);
+                Set(commendation, "commType", kind);
+                list.Add(commendation);
+            }
+            Set(manager, "commendationList", list);
         }
 
         static void Bubblepedia()
@@ -232,7 +260,11 @@ namespace Host
 
         static GameObject Obj(string name, params string[] scripts)
         {
-            var go = new GameObject(name);
+            return Obj(new GameObject(name), scripts);
+        }
+
+        static GameObject Obj(GameObject go, params string[] scripts)
+        {
             Add(go, scripts);
             return go;
         }

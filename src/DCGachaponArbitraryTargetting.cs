@@ -19,6 +19,7 @@ public class DCGachaponArbitraryTargetting : DCGachaponTargettingSystem
     public List<GameTile<Transform>> GetRandomTilesWithCubes(int pCount)
     {
         List<GameTile<Transform>> tiles = new List<GameTile<Transform>>();
+        InitializeRandomIndexers();
         Shuffle(xyValues);
 
         for (int i = 0; i < xyValues.Count && tiles.Count < pCount; i++)

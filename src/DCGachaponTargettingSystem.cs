@@ -24,6 +24,7 @@ public abstract class DCGachaponTargettingSystem
     {
         numberOfTargets = gachapon.GetCurrentNumberOfTargets();
         this.gachapon.targets = new List<GameTile<Transform>>();
+        InitializeRandomIndexers(); // the board may have changed size since construction
         FindRandomTargets();
     }
 

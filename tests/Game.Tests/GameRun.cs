@@ -31,6 +31,9 @@ namespace Game.Tests
             EngineHost.LogSink = (type, text) => { };
             if (saveFolder == null)
             {
+                // In the editor the game keeps its save files beside the project (FileManager), not in persistentDataPath.
+                string editorSaves = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "..", "Documents"));
+                if (Directory.Exists(editorSaves)) Directory.Delete(editorSaves, true);
                 saveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(saveFolder);
             }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Animation, the legacy clip player. Clips are blank, so a clip that is
-// played ends at once; the component keeps its clips.
+// played ends at once, but its events still call the object's scripts at their times; the component keeps its clips.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,6 +8,7 @@ namespace UnityEngine
     public sealed class Animation : Behaviour, IEnumerable
     {
         private List<AnimationState> states = new List<AnimationState>();
+        private AnimationClip playing;
 
         public AnimationClip clip { get; set; }
 
@@ -30,16 +31,33 @@ namespace UnityEngine
 
         public bool Play()
         {
-            return clip != null;
+            return Play(clip);
         }
 
         public bool Play(string animation)
         {
-            return GetClip(animation) != null;
+            return Play(GetClip(animation));
         }
 
+        bool Play(AnimationClip played)
+        {
+            if (played == null) return false;
+            Stop();
+            playing = played;
+            foreach (var e in played.events)
+                foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+                    if (Engine.FindMethod(c.GetType(), e.functionName) != null) Engine.AddInvoke(c, e.functionName, e.time, -1f);
+            return true;
+        }
+
+        // Stopping drops the events of the clip that was playing and had not yet come.
         public void Stop()
         {
+            if (playing == null) return;
+            foreach (var e in playing.events)
+                foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+                    Engine.CancelInvoke(c, e.functionName);
+            playing = null;
         }
 
         public void Rewind()

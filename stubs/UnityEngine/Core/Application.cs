@@ -30,9 +30,28 @@ namespace UnityEngine
 
         public static bool HasProLicense() { return false; }
 
+        // The editor's <project>/Assets. The project sits in the persistent folder, its Assets linked to the data
+        // beside this program, so what the editor keeps beside the project (Assets/../../Documents) is in the save folder.
         public static string dataPath
         {
-            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
+            get
+            {
+                string data = AppContext.BaseDirectory.TrimEnd('/', '\\');
+                string assets = Path.Combine(persistentPath, "Project", "Assets");
+                if (!Directory.Exists(assets))
+                {
+                    try
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(assets));
+                        Directory.CreateSymbolicLink(assets, data);
+                    }
+                    catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                    {
+                        return data;
+                    }
+                }
+                return assets;
+            }
         }
 
         public static string streamingAssetsPath

@@ -13,6 +13,7 @@ namespace UnityEngine
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
+        static readonly object gate = new object();
         static Store store;
         static string loadedFrom;
 
@@ -42,55 +43,79 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue)
         {
-            int v;
-            return Current.Ints.TryGetValue(key, out v) ? v : defaultValue;
+            lock (gate)
+            {
+                int v;
+                return Current.Ints.TryGetValue(key, out v) ? v : defaultValue;
+            }
         }
 
         public static void SetInt(string key, int value)
         {
-            Current.Strings.Remove(key);
-            Current.Ints[key] = value;
-            Save();
+            lock (gate)
+            {
+                Current.Strings.Remove(key);
+                Current.Ints[key] = value;
+                Save();
+            }
         }
 
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static string GetString(string key, string defaultValue)
         {
-            string v;
-            return Current.Strings.TryGetValue(key, out v) ? v : defaultValue;
+            lock (gate)
+            {
+                string v;
+                return Current.Strings.TryGetValue(key, out v) ? v : defaultValue;
+            }
         }
 
         public static void SetString(string key, string value)
         {
-            Current.Ints.Remove(key);
-            Current.Strings[key] = value ?? "";
-            Save();
+            lock (gate)
+            {
+                Current.Ints.Remove(key);
+                Current.Strings[key] = value ?? "";
+                Save();
+            }
         }
 
         public static bool HasKey(string key)
         {
-            return Current.Ints.ContainsKey(key) || Current.Strings.ContainsKey(key);
+            lock (gate)
+            {
+                return Current.Ints.ContainsKey(key) || Current.Strings.ContainsKey(key);
+            }
         }
 
         public static void DeleteKey(string key)
         {
-            Current.Ints.Remove(key);
-            Current.Strings.Remove(key);
-            Save();
+            lock (gate)
+            {
+                Current.Ints.Remove(key);
+                Current.Strings.Remove(key);
+                Save();
+            }
         }
 
         public static void DeleteAll()
         {
-            Current.Ints.Clear();
-            Current.Strings.Clear();
-            Save();
+            lock (gate)
+            {
+                Current.Ints.Clear();
+                Current.Strings.Clear();
+                Save();
+            }
         }
 
         public static void Save()
         {
-            var s = Current;
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(s));
+            lock (gate)
+            {
+                var s = Current;
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(s));
+            }
         }
     }
 }

@@ -50,9 +50,10 @@ namespace Host
 
             Console.WriteLine("save folder: " + save + "; server: " + server.BaseUrl);
             EngineHost.LoadScene("StartLoadingScreen");
-            // Boot: run until the map or a level is on screen (or 30 s of game time have passed).
+            // Boot: run until the map or a level is up (or 30 s of game time have passed), then 5 s more, so that
+            // a level's board has moved in.
             Scenes.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2" || EngineHost.CurrentScene == "GameScene", 1800);
-            Scenes.Run(120);
+            Scenes.Run(300);
             Console.WriteLine("scene: " + EngineHost.CurrentScene + " (type 'help' for commands)");
 
             try

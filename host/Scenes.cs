@@ -29,43 +29,14 @@ namespace Host
             EngineHost.RegisterScene("EvolutionScreen", Evolution);
         }
 
-        // Fields the scenes leave empty (None in the inspector) that the code sets itself at run time: the
-        // engine's wiring fills every empty reference when a scene loads, so they are emptied again before
-        // the scripts' first frame.
-        static readonly string[][] leftEmpty =
-        {
-            new[] { "DiggyCubesGameScene", "usedGachaponView" },
-        };
-
-        static readonly HashSet<object> emptied = new HashSet<object>();
-
-        // Runs frames one at a time, emptying those fields on the scripts each scene load made.
         public static void Run(int frames)
         {
-            for (int i = 0; i < frames; i++) Step();
+            EngineHost.RunFrames(frames);
         }
 
         public static bool RunUntil(Func<bool> condition, int maxFrames)
         {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition()) return true;
-                Step();
-            }
-            return condition();
-        }
-
-        static void Step()
-        {
-            EngineHost.RunFrames(1);
-            foreach (var rule in leftEmpty)
-            {
-                var type = FindType(rule[0]);
-                if (type == null) continue;
-                foreach (var script in UnityEngine.Object.FindObjectsOfType(type))
-                    if (emptied.Add(script)) Set(script, rule[1], null);
-            }
-            emptied.RemoveWhere(o => (o as UnityEngine.Object) == null);
+            return EngineHost.RunUntil(condition, maxFrames);
         }
 
         // The first scene: the loading script, and the transition handler that stays across scenes.
@@ -86,9 +57,12 @@ namespace Host
             Add(canvas, "DCMapCanvas");
             Obj("Map Markers Canvas", "Canvas");
             Obj("AdventureMapController", "AdventureMapController");
-            Obj("MapResourcesController", "DCMapResourcesController");
+            var resources = Comp(Obj("MapResourcesController", "DCMapResourcesController"), "DCMapResourcesController");
+            var button = Resources.Load("Prefabs/Maps/StructureCollectionButton") as GameObject;
+            if (resources != null && button != null) Set(resources, "structureCollectionButtonPrefab", Comp(button, "DCMapStructureButton"));
             Obj("PlayerIndicator", "PlayerIndicator");
             Obj("PUBDialogHandler", "PUBDialogHandler");
+            Obj("LocalNotifications", "DCLocalNotifications");
             Obj("GameCenter", "IxrarexGameCenter");
             Obj("MapGachaData", "MapGachaData");
             Tutorials();
@@ -101,12 +75,15 @@ namespace Host
             Camera("uGuiCamera");
             var canvas = Canvas("InGameHUD");
             var scene = Obj("GameScene", "DiggyCubesGameScene");
-            Tutorials();
+            Tutorials(true);
             Particles();
             Obj("PrefabsHolder", "DCPrefabsHolder");
             var game = Comp(scene, "DiggyCubesGameScene");
             if (game == null) return;
+            None(game, "usedGachaponView");
+            None(game, "uRoulette");
             Commendations(scene);
+            Pools(scene, "advancedBoardAnimation", "DCAdvancedBoardAnimation");
             // The pieces the board data names (cube, tile and cage prefabs, matched by name).
             Set(game, "cubePrefabs", Prefabs("Cube1", "Cube2", "Cube3", "Cube4", "Cube5", "Boots"));
             Set(game, "tilePrefabs", Prefabs("Tile", "Blank", "Sand_Dollar"));
@@ -148,12 +125,53 @@ namespace Host
             Set(manager, "commendationList", list);
         }
 
+        // A script whose pools of effects the scene made beforehand: each pool a few blank objects under it.
+        static void Pools(GameObject scene, string name, string script)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(scene.transform, false);
+            var c = Comp(Obj(go, script), script);
+            if (c == null) return;
+            foreach (var f in c.GetType().GetFields(Fields))
+            {
+                var list = f.FieldType.GetField("gameObjectList", Fields);
+                if (list == null) continue;
+                var pool = Activator.CreateInstance(f.FieldType, true);
+                var objects = new List<GameObject>();
+                for (int i = 0; i < 8; i++)
+                {
+                    var o = new GameObject(f.Name + i);
+                    o.transform.SetParent(go.transform, false);
+                    objects.Add(o);
+                }
+                list.SetValue(pool, objects);
+                f.SetValue(c, pool);
+            }
+        }
+
         static void Bubblepedia()
         {
             MainCamera();
             Camera("uGuiCamera");
             var canvas = Canvas("");
             Add(canvas, "uInventoryScreen", "DCBubblepediaPUBInformation");
+            // One collection button per PUB of the catalogue, named by its id (the inspector sets each button's id).
+            var screen = Comp(canvas, "uInventoryScreen");
+            var itemType = FindType("uGachaInventoryItem");
+            var data = FindType("DCGachaponDataManager");
+            if (screen != null && itemType != null && data != null)
+            {
+                var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+                foreach (string id in (string[])Call(data.GetMethod("GetInstance").Invoke(null, null), "GetGachaponIds"))
+                {
+                    var item = new GameObject(id, typeof(RectTransform));
+                    item.transform.SetParent(canvas.transform, false);
+                    var c = item.AddComponent(itemType);
+                    Set(c, "gachaponId", id);
+                    items.Add(c);
+                }
+                Set(screen, "pubButtonList", items);
+            }
             Tutorials();
         }
 
@@ -198,9 +216,10 @@ namespace Host
             return go;
         }
 
-        static void Tutorials()
+        static void Tutorials(bool inGame = false)
         {
-            Obj("TutorialSystem", "TutorialSystem");
+            var tutorials = Comp(Obj("TutorialSystem", "TutorialSystem"), "TutorialSystem");
+            if (!inGame && tutorials != null) None(tutorials, "gameScene");
         }
 
         // The particle manager with one pool per particle type, in the type's order, and its cameras and trails.
@@ -277,6 +296,19 @@ namespace Host
                 if (t == null) Console.Error.WriteLine("[scene] " + Application.loadedLevelName + ": no script " + s + " in the build; " + go.name + " goes without it");
                 else if (go.GetComponent(t) == null) go.AddComponent(t);
             }
+        }
+
+        // A reference the scene leaves as None (set by the code at run time, or never): an object of the field's
+        // type that is already gone, so that the engine's wiring leaves the field and the game's null checks see none.
+        static void None(object target, string field)
+        {
+            var f = target.GetType().GetField(field, Fields);
+            if (f == null) { Console.Error.WriteLine("[scene] " + target.GetType().Name + " has no field " + field); return; }
+            var holder = new GameObject(field);
+            holder.SetActive(false);
+            var gone = holder.AddComponent(f.FieldType);
+            UnityEngine.Object.DestroyImmediate(holder);
+            f.SetValue(target, gone);
         }
 
         static Component Comp(GameObject go, string type)

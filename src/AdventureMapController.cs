@@ -561,7 +561,6 @@ public class AdventureMapController : MonoBehaviour {
     /// </summary>
     private void SubscribeToEvents() 
     {
-        UnsubscribeToEvents();
         DCUIManager.OnShowUI += OnChangeUI;
         DCUIManager.OnHideUI += OnChangeUI;
     }

@@ -239,7 +239,7 @@ public class DCDetermineRemovables : DCBaseState {
 		_bombSequence.Clear();
         bool isTutorialRelated = false;
 
-        if(previousState.Id == (int)DiggyCubesFlow.GameState.Gacha) {
+        if(previousState.Id == (int)DiggyCubesFlow.GameState.GachaExecuteAction) {
             gachaponActivated = true;
             _match = new MatchBehaviour();
             foreach(GameTile<Transform> target in gameScene.usedGachaponView.Gachapon.targets) {

@@ -2834,7 +2834,7 @@ public class DiggyCubesGameScene : GameScene
         int totalObjectiveComplitionRate = 0;
         foreach (var Objective in Objectives)        
         {
-            int percentComplete = Objective.iCollected >= Objective.iRequired? 100 : (int)((100.0f - (((float)Objective.iCollected/(float)Objective.iRequired)*100.0f)));
+            int percentComplete = Objective.iCollected >= Objective.iRequired? 100 : (int)(((float)Objective.iCollected/(float)Objective.iRequired)*100.0f);
             Stats.Add(new VirtualPlayer.CollectedStat(VirtualPlayer.CollectedStat.c_StatisticNames[VirtualPlayer.CollectedStat.StatisticTypes.ST_Objective] + Objective.sName, percentComplete));
             totalObjectiveComplitionRate += percentComplete;    
         }
@@ -2851,7 +2851,7 @@ public class DiggyCubesGameScene : GameScene
             {
                 int iRequired = objectiveGoal.Value;
                 int statCounted = this.DCGameStats.GetObjectiveStat(objectiveGoal.Key);
-                int iCollected = iRequired - statCounted;
+                int iCollected = statCounted;
 
                 if (iRequired > 0)
                 {

@@ -348,9 +348,10 @@ namespace GameServer
 
         private static JObject ItemsJson(Account account, string message = null)
         {
+            // No "gold": the prices of bought items and the gold of redeemed rewards are the game's, so this server
+            // cannot know the true balance; the game's own balance stands (a stated one would undo purchases).
             var items = new JObject
             {
-                ["gold"] = account.Gold,
                 ["ticket"] = account.Tickets,
                 ["lastTicketAdded"] = account.LastTicketAdded.ToString("o"),
                 ["currentTime"] = DateTime.UtcNow.ToString("o"),

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +18,34 @@ namespace Game.Tests
 
         public static string ServerUrl { get { StartServer(); return server.BaseUrl; } }
 
+        // The server stand-in of the run, to read what it was sent.
+        public static GameServer.Server Server { get { StartServer(); return server; } }
+
+        // The game's static fields (singletons, caches, events) back at their first values, as in a new process.
+        public static void ForgetStatics()
+        {
+            foreach (Type t in typeof(PlayerProfile).Assembly.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                }
+                if (t.TypeInitializer != null) RunTypeInitializerAgain(t);
+            }
+        }
+
+        // Reflection runs a type initializer only once per process; a call from emitted code runs it again.
+        static void RunTypeInitializerAgain(Type t)
+        {
+            var method = new DynamicMethod("again_" + t.Name, typeof(void), Type.EmptyTypes, t.Module, true);
+            ILGenerator il = method.GetILGenerator();
+            il.Emit(OpCodes.Call, t.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            method.Invoke(null, null);
+        }
+
         static void StartServer()
         {
             if (server != null) return;
@@ -28,6 +58,7 @@ namespace Game.Tests
         {
             StartServer();
             EngineHost.Reset();
+            ForgetStatics();
             EngineHost.LogSink = (type, text) => { };
             if (saveFolder == null)
             {

@@ -85,6 +85,7 @@ namespace NorneRel.Social
             this.LoadFromCachedData();
 
             this.Initialized = true;
+            if (onInitializeCallback != null) onInitializeCallback(true);
         }
 
         /// <summary>

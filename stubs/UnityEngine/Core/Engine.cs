@@ -19,6 +19,9 @@ namespace UnityEngine
         static int deferDepth;
         static List<GameObject> deferred = new List<GameObject>();
 
+        // A scene, prefab or copy is being built (its scripts wake when it is done).
+        internal static bool Building { get { return deferDepth > 0; } }
+
         internal static void Register(GameObject go)
         {
             if (go.isAsset) return;

@@ -29,9 +29,14 @@ namespace UnityEngine
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
             Vector3 worldScale = lossyScale;
+            Transform oldParent = parentTransform;
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = newParent;
             if (newParent != null) newParent.children.Add(this);
+            // Each parent whose list of children changed hears of it, as in the engine (not while a scene or prefab is built).
+            if (!Engine.Building)
+                foreach (Transform p in new[] { oldParent, newParent })
+                    if (p != null && p.owner.activeInHierarchy) p.owner.SendMessage("OnTransformChildrenChanged", SendMessageOptions.DontRequireReceiver);
             if (worldPositionStays)
             {
                 position = worldPos;

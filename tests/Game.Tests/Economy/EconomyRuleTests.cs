@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The rules the economy jobs rest on: gold balance and its server reports, hearts, daily rewards,
+    // achievements, quests and promos.
+    public class EconomyRuleTests : IClassFixture<EconomyMapFixture>
+    {
+        static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
+
+        public EconomyRuleTests()
+        {
+            EconomyRun.Settle();
+        }
+
+        static List<string> CaptureLog(Action act)
+        {
+            var lines = new List<string>();
+            var was = EngineHost.LogSink;
+            EngineHost.LogSink = (type, text) => lines.Add(text);
+            try { act(); } finally { EngineHost.LogSink = was; }
+            return lines;
+        }
+
+        // ---- gold ----
+
+        [Fact]
+        public void SpendingMoreGoldThanHeldIsRefusedAndKeepsTheBalance()
+        {
+            int gold = Profile.GetGold();
+            bool bought = true;
+
+            DCPurchasingHelper.BuyHeart(gold + 1, 1, ok => bought = ok);
+
+            Assert.False(bought);
+            Assert.Equal(gold, Profile.GetGold());
+        }
+
+        [Fact]
+        public void GoldReportsReachTheServerInOrder()
+        {
+            var account = EconomyRun.ServerAccount();
+            int serverGold = account.Gold, bought = account.Bought.Count;
+
+            Profile.AddGold(9, "test");
+            DCPurchasingHelper.BuyUpgradeSpeedup(4, "PUFFER_FISH", ok => { });
+            DCPurchasingHelper.BuyHeart(2, 1, ok => { });
+            EngineHost.RunUntil(() => account.Bought.Count > bought, 300);
+            EngineHost.RunFrames(30);
+
+            Assert.Equal(serverGold + 9 - 4, account.Gold);
+            Assert.Equal("heart", (string)account.Bought.Last()["itemType"]);
+            var pending = (GoldTransactionList)typeof(GoldSyncController).GetField("pendingTransactions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(PPLSDK.GoldStore.GoldSyncController);
+            Assert.Equal(0, pending.Count);
+        }
+
+        // ---- hearts ----
+
+        [Fact]
+        public void HeartRegeneratesAfterTheCooldownUpToTheCap()
+        {
+            var hearts = UserItemHandler.GetInstance().Controller;
+            Profile.DebugSetHearts(Profile.GetMaxHearts());
+            hearts.UseHeart(1);
+            Assert.False(hearts.UpdateHeart());
+
+            hearts.MostRecentTimeStamp = hearts.MostRecentTimeStamp.AddSeconds(-PPLSDKConfig.inst.HeartCooldown);
+            Assert.True(hearts.UpdateHeart());
+
+            Assert.Equal(Profile.GetMaxHearts(), hearts.Hearts);
+            Assert.False(hearts.UpdateHeart());
+            Assert.False(hearts.AddHeart(1));
+        }
+
+        [Fact]
+        public void HeartCapBoosterRaisesTheCap()
+        {
+            Profile.AddGold(25, "test");
+            EngineHost.RunFrames(30);
+            int gold = Profile.GetGold();
+            bool bought = false;
+
+            DCPurchasingHelper.BuyBoostHeartMaxForMoreLovin(ok => bought = ok);
+
+            Assert.True(bought);
+            Assert.Equal(gold - 25, Profile.GetGold());
+            Assert.Equal(PPLSDKConfig.inst.ExtraHeartSlot, Profile.GetMaxHearts());
+        }
+
+        [Fact]
+        public void StarterPackGivesTwelveHoursOfUnlimitedHearts()
+        {
+            DCUnlimitedHeartsManager.RemoveUnli();
+            Assert.False(DCUnlimitedHeartsManager.IsUnliHearts());
+
+            DCPromoRedeemer.RedeemPromo(DCPromoRedeemer.StarterPack);
+
+            Assert.True(DCUnlimitedHeartsManager.IsUnliHearts());
+            Assert.InRange(DCUnlimitedHeartsManager.GetRemainingUnliTime(), 43200 - 60, 43200);
+            DCUnlimitedHeartsManager.RemoveUnli();
+        }
+
+        // ---- daily rewards ----
+
+        [Theory]
+        [InlineData(1, true, false, 3)]
+        [InlineData(2, true, true, 3)]
+        [InlineData(4, true, false, 0)]
+        [InlineData(0, false, false, 3)]
+        public void DailyRewardDependsOnDaysSinceTheLastLogin(int daysAgo, bool available, bool catchUp, int countAfter)
+        {
+            var rewards = DailyRewardsManager.Instance;
+            rewards.Reset();
+            for (int i = 0; i < 3; i++) Profile.ProgressDailyRewards();
+            EconomyRun.SetLastLogin(daysAgo);
+
+            Assert.Equal(available, rewards.CheckDailyRewards());
+            Assert.Equal(catchUp, rewards.HasCatchUp);
+            Assert.Equal(countAfter, Profile.GetPlayerRewardCount());
+        }
+
+        [Fact]
+        public void DailyRewardsRunDayOneToTheLastAndStartAgain()
+        {
+            var rewards = DailyRewardsManager.Instance;
+            rewards.Reset();
+            int pearls = Profile.Pearls;
+            var days = new List<int>();
+
+            for (int i = 0; i < rewards.TotalRewards; i++)
+                days.Add(rewards.ClaimDailyReward().dayOfReward);
+
+            Assert.Equal(Enumerable.Range(1, rewards.TotalRewards), days);
+            Assert.Equal(1, rewards.CurrentDay);
+            int pearlDays = Enumerable.Range(1, rewards.TotalRewards).Select(rewards.GetRewardForDay)
+                .Where(r => r.rewardType == REWARD_TYPE.PEARL).Sum(r => r.amtOfReward);
+            Assert.Equal(pearls + pearlDays, Profile.Pearls);
+        }
+
+        // Mend at DailyRewardsManager.cs:121: catching up day 1 cost the last price.
+        [Fact]
+        public void CatchUpCostIsThePriceOfTheMissedDay()
+        {
+            var rewards = DailyRewardsManager.Instance;
+            int[] prices = DailyRewardsConfigPrices();
+            rewards.Reset();
+            Assert.Equal(prices[prices.Length - 1], rewards.CatchUpCost);
+
+            Profile.ProgressDailyRewards();
+            Assert.Equal(prices[0], rewards.CatchUpCost);
+
+            Profile.ProgressDailyRewards();
+            Assert.Equal(prices[1], rewards.CatchUpCost);
+        }
+
+        static int[] DailyRewardsConfigPrices()
+        {
+            var config = (DailyRewardsConfig)typeof(DailyRewardsManager).GetField("config", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DailyRewardsManager.Instance);
+            return config.catchUpValues;
+        }
+
+        [Fact]
+        public void CatchUpIsPaidWithGoldAndClaimsTheMissedDay()
+        {
+            var rewards = DailyRewardsManager.Instance;
+            rewards.Reset();
+            Profile.ProgressDailyRewards();
+            EconomyRun.SetLastLogin(2);
+            Assert.True(rewards.CheckDailyRewards() && rewards.HasCatchUp);
+            Profile.AddGold(rewards.CatchUpCost + 50, "test");
+            EngineHost.RunFrames(30);
+            int gold = Profile.GetGold(), cost = rewards.CatchUpCost;
+            var missed = rewards.GetRewardForDay(rewards.CurrentDay - 1);
+
+            rewards.ClaimWithCatchUp();
+
+            int gained = missed.rewardType == REWARD_TYPE.GOLD ? missed.amtOfReward : 0;
+            Assert.Equal(gold - cost + gained, Profile.GetGold());
+            Assert.False(rewards.HasCatchUp);
+            Assert.Equal(2, Profile.GetPlayerRewardCount());
+        }
+
+        // Mend at DailyRewardsManager.cs:327: a gold reward was logged as a pearl gain.
+        [Fact]
+        public void GoldDailyRewardIsLoggedAsGoldGain()
+        {
+            var rewards = DailyRewardsManager.Instance;
+            rewards.Reset();
+            Assert.Equal(REWARD_TYPE.GOLD, rewards.GetRewardForDay(1).rewardType);
+
+            var log = CaptureLog(() => rewards.ClaimDailyReward());
+
+            Assert.Contains(log, l => l.StartsWith("Analytics event 410_GoldGain") && l.Contains("source=DailyReward"));
+            Assert.DoesNotContain(log, l => l.StartsWith("Analytics event 408_PearlGain"));
+        }
+
+        // ---- achievements ----
+
+        [Fact]
+        public void AchievementProgressIsClampedAndUnknownOnesFail()
+        {
+            var center = IxrarexGameCenter.Instance;
+            center.ResetAllAchievementsLocally();
+            LocalAchievement a = null;
+            bool unknown = true;
+
+            center.IncrementProgress("ACHIEVEMENT_SUPERSTAR", 40, (ok, got) => a = got);
+            Assert.False(a.IsAchieved());
+            center.IncrementProgress("ACHIEVEMENT_SUPERSTAR", 40, (ok, got) => a = got);
+            center.ReportProgress("NO_SUCH_ACHIEVEMENT", 1, (ok, got) => unknown = ok);
+
+            Assert.True(a.IsAchieved());
+            Assert.Equal(a.GetCounterLimit(), a.GetProgressCount());
+            Assert.False(unknown);
+        }
+
+        // Mend at AchievementUIItem.cs:163: pearls from an achievement were not saved.
+        [Fact]
+        public void PearlsFromAnAchievementAreSaved()
+        {
+            const string id = "ACHIEVEMENT_ASSEMBLE";
+            IxrarexGameCenter.Instance.ResetAllAchievementsLocally();
+            IxrarexGameCenter.Instance.ReportProgress(id, 1, (ok, a) => { });
+            int pearls = Profile.Pearls;
+            ViewHandler.Instance.Show("AchievementsScreen");
+            EngineHost.RunFrames(60);
+            var shown = typeof(AchievementUIItem).GetField("localAchievement", BindingFlags.Instance | BindingFlags.NonPublic);
+            var item = UnityEngine.Object.FindObjectsOfType<AchievementUIItem>().First(i => shown.GetValue(i) is LocalAchievement a && a.GetLocalID() == id);
+
+            item.OnClaimRewardClicked();
+            EngineHost.RunFrames(120);
+            ViewHandler.Instance.FindActiveView("AchievementsScreen").Hide();
+
+            var dataCenter = NorneRel.Services.GetService<NorneRel.Data.IDataCenter>();
+            Assert.Equal((pearls + 10).ToString(), dataCenter.GetValue(PlayerSaveDataModule.ID + "-pearls"));
+        }
+
+        // ---- quests ----
+
+        [Fact]
+        public void DailyQuestPaysOnlyWhenCompleteAndOnlyOnce()
+        {
+            var quests = DCQuestManager.GetInstance();
+            DCQuestData quest = quests.CurrentDailyQuest;
+            foreach (string key in new[] { "DAILY_QUEST_LEVELS", "DAILY_QUEST_PEARLS", "DAILY_QUEST_CLAIMED" }) PlayerPrefs.SetInt(key, 0);
+            int gold = Profile.GetGold();
+
+            quests.TrackLevelCompletionPlease(1);
+            quests.CompleteAndRewardDailyQuestPlease();
+            Assert.Equal(gold, Profile.GetGold());
+
+            for (int i = 1; i < quest.levelGoal; i++) quests.TrackLevelCompletionPlease(i + 1);
+            Profile.Pearls += quest.pearlGoal;
+            Assert.True(quests.IsDailyQuestComplete());
+            quests.CompleteAndRewardDailyQuestPlease();
+            quests.CompleteAndRewardDailyQuestPlease();
+
+            Assert.Equal(gold + quest.goldReward, Profile.GetGold());
+        }
+
+        // ---- promos ----
+
+        // Mend in DCPromoRedeemer AddPubSlot/AddManaSlot: unused cost look-ups threw at the caps, so the promo
+        // was never recorded redeemed.
+        [Theory]
+        [InlineData(DCPromoRedeemer.BubblePowerPromo)]
+        [InlineData(DCPromoRedeemer.AwesomeBundle)]
+        public void PromoAtTheUpgradeCapsIsRecordedRedeemed(string promo)
+        {
+            var save = Profile.GetPlayerSavedData();
+            save.Data.maxMana = 7;
+            save.Data.extraPUBSlot = 3;
+            int mana = save.Data.maxMana, slots = save.Data.extraPUBSlot;
+
+            DCPromoRedeemer.RedeemPromo(promo);
+
+            Assert.True(Profile.IsPromoRedeemed(promo));
+            Assert.Equal(promo == DCPromoRedeemer.BubblePowerPromo ? mana + 2 : mana, save.Data.maxMana);
+            Assert.Equal(promo == DCPromoRedeemer.AwesomeBundle ? slots + 1 : slots, save.Data.extraPUBSlot);
+            save.Data.maxMana = 4;
+            save.Data.extraPUBSlot = 0;
+        }
+    }
+}

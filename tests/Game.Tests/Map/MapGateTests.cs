@@ -1,0 +1,44 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 4: a chapter gate that asks for map pieces, paid with pearls or gold, opens the next chapter's first
+    // level and takes the player to that chapter's map.
+    public class MapGateTests
+    {
+        [Theory]
+        [InlineData("UnlockUsingResources")]
+        [InlineData("UnlockUsingGold")]
+        public void PayingForTheGatesMapPiecesOpensTheNextChapter(string pay)
+        {
+            MapRun.ReturningPlayer(4);
+            LevelDataManager.GetChapterData(10001).NumberOfPassportRequired = 3;
+            PlayerProfile.GetInstance().Pearls = 25;
+            PlayerProfile.GetInstance().AddGold(10, "Test");
+            int gold = PlayerProfile.GetInstance().GetGold();
+            PlayerProfile.GetInstance().SelectedLevel = 4;   // level 4 won: the gate is next
+            PlayerProfile.GetInstance().UnlockNextlevel();
+
+            MapRun.SkipMapTutorials();
+            MapRun.ReloadMap();
+            Assert.True(MapRun.IsActive("Gate10001/gateClosedView"));
+            Assert.False(MapRun.Unlocked(5));
+
+            MapRun.Click("Gate10001", "OnCubeClicked");
+            Assert.True(MapRun.IsActive("ChapterGateScreen"));
+
+            MapRun.Click("ChapterGateScreen", pay, 0);
+            // (the local balance: the server stand-in's answer to a gold purchase gives back the balance before it)
+            if (pay == "UnlockUsingGold") Assert.Equal(gold - 8, PlayerProfile.GetInstance().GetGold());
+            else Assert.Equal(5, PlayerProfile.GetInstance().Pearls);
+            EngineHost.RunFrames(600);
+
+            Assert.True(PlayerProfile.GetInstance().DoesGateHaveEnoughMapPieces(10001));
+            Assert.True(MapRun.Unlocked(5));
+            Assert.False(MapRun.Unlocked(6));
+            Assert.Equal(2, PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs);
+            Assert.True(MapRun.IsActive("map_ch2(Clone)/Markers/Level5/levelMarkerView"));
+        }
+    }
+}

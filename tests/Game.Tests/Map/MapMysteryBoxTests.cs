@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 6: a mystery box on the map, once its level is passed, gives its gold and pearls and is gone.
+    public class MapMysteryBoxTests
+    {
+        [Fact]
+        public void AnUnlockedBoxGivesItsRewardOnce()
+        {
+            MapRun.ReturningPlayer(3);
+            MapRun.SkipMapTutorials();
+            int gold = PlayerProfile.GetInstance().GetGold();
+            int pearls = PlayerProfile.GetInstance().Pearls;
+            Assert.True(MapRun.IsActive("BOX_1/collectButton"));
+
+            MapRun.Click("BOX_1", "Redeem", 120);
+
+            Assert.Equal(gold + 2, PlayerProfile.GetInstance().GetGold());
+            Assert.Equal(pearls + 3, PlayerProfile.GetInstance().Pearls);
+            Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("BOX_1"));
+            Assert.False(MapRun.IsActive("BOX_1/collectButton"));
+        }
+    }
+}

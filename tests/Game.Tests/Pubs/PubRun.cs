@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    // Starts for the PUB tests: a returning player who owns PUBs, on the map or in a level, in a process whose game
+    // singletons are as a new process has them; and what a player does with a PUB (drag it, click its screens).
+    static class PubRun
+    {
+        // What a new process starts without: the game's singletons, stores and event handlers.
+        public static void ForgetStatics()
+        {
+            Assembly game = typeof(PlayerProfile).Assembly;
+            foreach (Type t in game.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral || f.IsInitOnly || f.FieldType.IsValueType) continue;
+                    if (f.FieldType.Assembly == game || typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+                }
+            }
+        }
+
+        public static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
+
+        // A player past level 4 (map tutorials done) who owns the given PUBs at level 1, equipped, back on the map
+        // in a new run of the game; returns the save folder.
+        public static string OnMap(params string[] pubs)
+        {
+            ForgetStatics();
+            string folder = GameRun.Boot();
+            for (int level = 2; level <= 4; level++) Profile.UnlockLevel(level);
+            foreach (string pub in pubs) Profile.AddPUBToInventory(pub, 1);
+            Profile.SetEquippedGachapon(pubs);
+            TutorialPool.Instance.ForEachMapTutorial(t => Profile.SetTutorialComplete(t.id));
+            Profile.SetTutorialComplete("IntroduceBubblePediaScene");
+            Profile.Save();
+            ForgetStatics();
+            GameRun.Boot(folder);
+            return folder;
+        }
+
+        // From the map into level 2 (a level with PUBs) with the PUBs the profile has equipped.
+        public static void IntoLevel2()
+        {
+            Profile.SelectedLevel = 2;
+            SceneTransitionManager.ChangeScene("IngameLoader", false);
+            Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "IngameLoader", 600);
+            RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
+        }
+
+        public static DiggyCubesGameScene Scene { get { return DiggyCubesGameScene.Instance; } }
+
+        public static DiggyCubesFlow.GameState State
+        {
+            get { return (DiggyCubesFlow.GameState)Scene.GetCurrentDiggyCubesFlowState(); }
+        }
+
+        public static bool RunUntilState(DiggyCubesFlow.GameState state, int maxFrames = 1200)
+        {
+            return Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "GameScene" && Scene != null && Scene.DiggyGameFlow != null
+                && Scene.DiggyGameFlow.CurrentState != null && State == state, maxFrames);
+        }
+
+        public static uGachaponView View(int slot) { return Scene.UGuiHUD.GetGachaponView(slot); }
+
+        public static void SetMana(int mana)
+        {
+            Scene.Mana = mana;
+            Scene.UGuiHUD.UpdateAllGachaponViewChargeFills();
+        }
+
+        public static GameTile<Transform> Tile(int x, int y) { return Scene.DCGameBoardProperty[x, y]; }
+
+        // The screen point over board cell (x, y): the cell sits at (x, BoardYOffset - y) in the world.
+        public static Vector2 ScreenOf(int x, int y)
+        {
+            var p = Camera.main.WorldToScreenPoint(new Vector3(x, Scene.BoardYOffset - y, 0f));
+            return new Vector2(p.x, p.y);
+        }
+
+        // Drags the PUB in the slot from its place on the HUD to the screen point, and lets the board settle into
+        // the player's turn again.
+        public static void DragPub(int slot, Vector2 to)
+        {
+            var from = Scene.UGuiHUD.UGuiCamera.WorldToScreenPoint(View(slot).transform.position);
+            Host.Commands.Drag(from.x, from.y, to.x, to.y, 6);
+            Host.Scenes.RunUntil(() => State != DiggyCubesFlow.GameState.WaitForUserInput, 10);
+            RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
+        }
+
+        // Clicks as the host does (the method the inspector would have wired) and lets the frames after it run.
+        public static void Click(string name, string method, int frames = 30)
+        {
+            string said = Host.Commands.Click(name, method);
+            if (!said.StartsWith("called") && !said.StartsWith("clicked")) throw new InvalidOperationException(said);
+            Host.Scenes.Run(frames);
+        }
+
+        public static bool IsActive(string path)
+        {
+            return EngineHost.ActiveObjects().Any(g => EngineHost.PathOf(g).EndsWith(path));
+        }
+
+        public static bool Shows(string text)
+        {
+            return EngineHost.ScreenTexts().Any(t => t.Contains(text));
+        }
+    }
+}

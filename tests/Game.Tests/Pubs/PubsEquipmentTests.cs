@@ -1,0 +1,88 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 17: PUB equipment before a level, and buying a slot. A returning player owns PUFFER_FISH (equipped) and
+    // NINJA_SQUID (not), with the first 2 slots; Play on a level's briefing opens the equipment screen.
+    public class PubsEquipmentTests
+    {
+        static void OpenEquipment(int gold = 0)
+        {
+            PubRun.OnMap("PUFFER_FISH");
+            PubRun.Profile.AddPUBToInventory("NINJA_SQUID", 1);
+            PubRun.Profile.SpendGold(PubRun.Profile.GetGold());
+            PubRun.Profile.AddGold(gold, "test");
+            PubRun.Click("Level2", "OnCubeClicked");
+            PubRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
+            Assert.True(PubRun.IsActive("PubEquipmentScreen"));
+            Assert.True(PubRun.Shows("SLOTS: 1/2"));
+        }
+
+        // The player equips the second PUB and plays: the level starts with both PUBs in the HUD's slots.
+        [Fact]
+        public void PubsEquippedBeforeALevelAreInItsSlots()
+        {
+            OpenEquipment();
+
+            PubRun.Click("NINJA_SQUID", "OnToggleEquip");
+            Assert.True(PubRun.Shows("SLOTS: 2/2"));
+            PubRun.Click("PubEquipmentScreen", "OnPlayButton", 0);
+            Assert.True(PubRun.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput));
+
+            var inLevel = Enumerable.Range(0, PubRun.Scene.UGuiHUD.GachaponViewCount())
+                .Select(i => PubRun.View(i).Gachapon).Where(g => g != null).Select(g => g.GachaponId).ToArray();
+            Assert.Equal(new[] { "PUFFER_FISH", "NINJA_SQUID" }, inLevel);
+        }
+
+        // Taken off its slot, a PUB stays home: the choice is saved when the screen is closed.
+        [Fact]
+        public void APubTakenOffItsSlotIsSavedUnequipped()
+        {
+            OpenEquipment();
+            PubRun.Click("NINJA_SQUID", "OnToggleEquip");
+
+            PubRun.Click("Slot0", "OnUnequipClicked");
+            Assert.True(PubRun.Shows("SLOTS: 1/2"));
+            PubRun.Click("PubEquipmentScreen", "OnCloseClicked");
+
+            Assert.Equal(new[] { "NINJA_SQUID" }, PubRun.Profile.GetCurrentlyEquippedPubs());
+        }
+
+        // The buy-slot button opens the gold store's items: the first extra slot costs 2 gold, and the equipment
+        // screen then counts 3 slots.
+        [Fact]
+        public void AThirdSlotIsBoughtForGold()
+        {
+            OpenEquipment(10);
+
+            PubRun.Click("PubEquipmentScreen", "OnBuySlot");
+            Assert.True(PubRun.IsActive("GetGold/itemShop"));
+            PubRun.Click("GetGold", "BuyExtraSlot");
+
+            Assert.Equal(3, PubRun.Profile.GetNumberOfPubSlots());
+            Assert.Equal(8, PubRun.Profile.GetGold());
+            Assert.True(PubRun.Shows("(3 / 5)"));
+            PubRun.Click("GetGold", "CloseWindow");
+            PubRun.Click("Level2", "OnCubeClicked");
+            PubRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
+            Assert.True(PubRun.Shows("SLOTS: 1/3"));
+        }
+
+        // Short of gold no slot is bought: the store turns to its gold panel and shows the gold missing.
+        [Fact]
+        public void ASlotShortOfGoldIsNotBought()
+        {
+            OpenEquipment(1);
+            PubRun.Click("PubEquipmentScreen", "OnBuySlot");
+
+            PubRun.Click("GetGold", "BuyExtraSlot");
+
+            Assert.Equal(2, PubRun.Profile.GetNumberOfPubSlots());
+            Assert.Equal(1, PubRun.Profile.GetGold());
+            Assert.False(PubRun.IsActive("GetGold/itemShop"));
+            Assert.Contains(EngineHost.Screen(), s => s.ToString().EndsWith("goldNeeded: 1"));
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 30 (analytics), 32 (crash reporting), 34 (localization).
+    public class PlatformServicesTests
+    {
+        [Fact]
+        public void AnalyticsEventsOfTheStartReachTheEventsServer()
+        {
+            GameRun.Boot();
+            string device = SystemInfo.deviceUniqueIdentifier;
+            var events = GameRun.Server.State.AnalyticsEvents;
+            System.Func<bool> arrived = () =>
+            {
+                lock (GameRun.Server.State.Sync)
+                    return events.Any(e => (string)e["event_name"] == "500_StartBC" && (string)e["device_uuid"] == device);
+            };
+            Assert.True(EngineHost.RunUntil(arrived, 1800));
+        }
+
+        [Fact]
+        public void CrashReportingSendsLoggedExceptionsOnlyWhenSwitchedOnInTheEditor()
+        {
+            GameRun.Fresh();
+            var reports = new List<string>();
+            EngineHost.LogSink = (type, text) => { if (text.StartsWith("[Raygun stand-in]")) reports.Add(text); };
+
+            new GameObject("off").AddComponent<RaygunExceptionHandler>();
+            EngineHost.RunFrames(2);
+            Debug.LogException(new System.InvalidOperationException("first"));
+            Assert.Empty(reports);
+
+            var on = new GameObject("on").AddComponent<RaygunExceptionHandler>();
+            on.WorkInEditor = true;
+            on.ApplicationVersion = "2.08.03";
+            EngineHost.RunFrames(2);
+            Debug.LogException(new System.InvalidOperationException("second"));
+            string report = Assert.Single(reports);
+            Assert.Contains("(2.08.03)", report);
+            Assert.Contains("second", report);
+        }
+
+        [Fact]
+        public void LocalizationGivesTheLanguagesTextOrTheKeyItself()
+        {
+            GameRun.Fresh();
+            var sample = new GameObject("Localization").AddComponent<SampleLocalization>();
+            EngineHost.RunFrames(1);
+            sample.Initialize();
+            sample.LocalizeThis = "LEVEL_COMPLETE";
+            Assert.Equal("Level complete!", sample.GetLocalization());
+            sample.LocalizeThis = "NO_SUCH_TEXT";
+            Assert.Equal("NO_SUCH_TEXT", sample.GetLocalization());
+        }
+    }
+}

@@ -62,9 +62,6 @@ namespace Game.Tests
             EngineHost.LogSink = (type, text) => { };
             if (saveFolder == null)
             {
-                // In the editor the game keeps its save files beside the project (FileManager), not in persistentDataPath.
-                string editorSaves = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "..", "Documents"));
-                if (Directory.Exists(editorSaves)) Directory.Delete(editorSaves, true);
                 saveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(saveFolder);
             }
@@ -81,6 +78,18 @@ namespace Game.Tests
             EngineHost.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2" || EngineHost.CurrentScene == "GameScene", 1800);
             EngineHost.RunFrames(120);
             return folder;
+        }
+
+        // A new player reaches lastLevel (and whatever more does), saves, and starts the game again on the same save
+        // folder: a returning player on the map. Returns the folder.
+        public static string Returning(int lastLevel, Action more = null)
+        {
+            string folder = Boot();
+            for (int level = 2; level <= lastLevel; level++) PlayerProfile.GetInstance().UnlockLevel(level);
+            if (more != null) more();
+            PlayerProfile.GetInstance().Save();
+            EngineHost.RunFrames(30);
+            return Boot(folder);
         }
     }
 }

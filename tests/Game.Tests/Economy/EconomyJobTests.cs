@@ -11,7 +11,7 @@ namespace Game.Tests
     public class EconomyMapFixture
     {
         public readonly string Folder;
-        public EconomyMapFixture() { Folder = EconomyRun.BootOnMap(); EconomyRun.Settle(); }
+        public EconomyMapFixture() { Folder = GameRun.Returning(4); EconomyRun.Settle(); }
     }
 
     // A job each: gold store, hearts, daily rewards, achievements, quests, promo packs, rewards.

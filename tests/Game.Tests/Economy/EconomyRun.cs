@@ -4,20 +4,9 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Starts the economy tests: a player on the map, in a process whose game statics are as a new process has them.
+    // What the economy tests read and set beside the game: the server account, the last login, the map settling.
     static class EconomyRun
     {
-        // A new player boots (level 1), reaches lastLevel, and starts the game again: the map of a returning player.
-        public static string BootOnMap(int lastLevel = 4)
-        {
-            string folder = GameRun.Boot();
-            for (int i = 2; i <= lastLevel; i++) PlayerProfile.GetInstance().UnlockLevel(i);
-            PlayerProfile.GetInstance().Save();
-            EngineHost.RunFrames(30);
-            GameRun.Boot(folder);
-            return folder;
-        }
-
         // This player's account on the server stand-in.
         public static GameServer.Account ServerAccount()
         {

@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void MarkersShowStarsAndLocksAndATappedLevelIsBriefedAndPlayed()
         {
-            MapRun.ReturningPlayer(3, () =>
+            GameRun.Returning(3, () =>
             {
                 LevelData level1 = LevelDataManager.levelDataPack.First(l => l.id == 1);
                 UserProgressHandler.GetInstance().Controller.SetLevelHighScore(1, level1.scoreTarget[1]);
@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void BackOnTheMapAfterTheChaptersLastLevelTheFullGateLetsThePlayerOn()
         {
-            MapRun.ReturningPlayer(4);
+            GameRun.Returning(4);
             PlayerProfile.GetInstance().SelectedLevel = 4;   // level 4 won: the gate (no map pieces asked) is next
             PlayerProfile.GetInstance().UnlockNextlevel();
             Assert.Equal(10001, PlayerProfile.GetInstance().GetLastUnlockedLevel());

@@ -12,7 +12,7 @@ namespace Game.Tests
         [InlineData("UnlockUsingGold")]
         public void PayingForTheGatesMapPiecesOpensTheNextChapter(string pay)
         {
-            MapRun.ReturningPlayer(4);
+            GameRun.Returning(4);
             LevelDataManager.GetChapterData(10001).NumberOfPassportRequired = 3;
             PlayerProfile.GetInstance().Pearls = 25;
             PlayerProfile.GetInstance().AddGold(10, "Test");

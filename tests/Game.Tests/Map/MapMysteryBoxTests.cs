@@ -9,7 +9,7 @@ namespace Game.Tests
         [Fact]
         public void AnUnlockedBoxGivesItsRewardOnce()
         {
-            MapRun.ReturningPlayer(3);
+            GameRun.Returning(3);
             MapRun.SkipMapTutorials();
             int gold = PlayerProfile.GetInstance().GetGold();
             int pearls = PlayerProfile.GetInstance().Pearls;

@@ -19,7 +19,7 @@ namespace Game.Tests
         [Fact]
         public void AGateBehindThePlayersLevelIsGivenAllTheMapPiecesItAsks()
         {
-            MapRun.NextRun();   // the progress store the controller reports to
+            GameRun.Boot();   // the progress store the controller reports to
             var progress = new UserProgress();
             progress.GenerateDefaultData();
             for (int level = 1; level <= 5; level++) progress.UserLevelList.Add(new UserLevel(level, true));
@@ -35,14 +35,14 @@ namespace Game.Tests
         [Fact]
         public void AFinishedPubUpgradeIsInTheNextRun()
         {
-            string folder = MapRun.ReturningPlayer(3);
+            string folder = GameRun.Returning(3);
             PlayerProfile.GetInstance().AddPUBToInventory("PUFFER_FISH");
             PlayerProfile.GetInstance().Save();
             int level = PlayerProfile.GetInstance().GetGachaponLevel("PUFFER_FISH");
 
             PlayerProfile.GetInstance().CompletePubUpgrade("PUFFER_FISH");
 
-            MapRun.NextRun(folder);
+            GameRun.Boot(folder);
             Assert.Equal(level + 1, PlayerProfile.GetInstance().GetGachaponLevel("PUFFER_FISH"));
         }
     }

@@ -10,7 +10,7 @@ namespace Game.Tests
         [Fact]
         public void TheNextRunOnTheSameFolderReadsBackTheSave()
         {
-            string folder = MapRun.NextRun();
+            string folder = GameRun.Boot();
             Assert.Equal("GameScene", EngineHost.CurrentScene);
             PlayerProfile.GetInstance().UnlockLevel(2);
             PlayerProfile.GetInstance().UnlockLevel(3);
@@ -18,13 +18,13 @@ namespace Game.Tests
             PlayerProfile.GetInstance().SFXEnabled = false;
             PlayerProfile.GetInstance().Save();
 
-            MapRun.NextRun(folder);
+            GameRun.Boot(folder);
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
             Assert.Equal(3, PlayerProfile.GetInstance().GetLastUnlockedLevel());
             Assert.Equal(77, PlayerProfile.GetInstance().Pearls);
             Assert.False(PlayerProfile.GetInstance().SFXEnabled);
 
-            MapRun.NextRun();
+            GameRun.Boot();
             Assert.Equal("GameScene", EngineHost.CurrentScene);
             Assert.Equal(1, PlayerProfile.GetInstance().GetLastUnlockedLevel());
         }

@@ -35,7 +35,7 @@ namespace Game.Tests
 
         static void OnTheMapWithPearls()
         {
-            MapRun.ReturningPlayer(4);
+            GameRun.Returning(4);
             MapRun.SkipMapTutorials();
             PlayerProfile.GetInstance().Pearls = 15;
             PlayerProfile.GetInstance().AddGold(5, "Test");

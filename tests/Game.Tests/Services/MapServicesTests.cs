@@ -8,7 +8,7 @@ namespace Game.Tests
     // A returning player on the map (level 3 reached, no pearls).
     public class OnTheMap
     {
-        public OnTheMap() { ServicesRun.BootReturning(3); }
+        public OnTheMap() { GameRun.Returning(3); }
     }
 
     // Jobs 28 (map options), 29 (ads), 31 (notifications), 33 (cheats) from the map a returning player lands on.

@@ -7,17 +7,6 @@ namespace Game.Tests
     // Starts the services tests as a new process would, and reads what the server stand-in was sent.
     static class ServicesRun
     {
-        // A player who has reached lastLevel starts the game again (same device, same save): the map.
-        public static string BootReturning(int lastLevel, int pearls = 0)
-        {
-            string folder = GameRun.Boot();
-            for (int i = 2; i <= lastLevel; i++) PlayerProfile.GetInstance().UnlockLevel(i);
-            PlayerProfile.GetInstance().Pearls = pearls;
-            PlayerProfile.GetInstance().Save();
-            EngineHost.RunFrames(30);
-            return GameRun.Boot(folder);
-        }
-
         // A new save folder that keeps only the device's id: the same device with nothing saved on it.
         public static string SameDeviceNoSave(string folder)
         {

@@ -11,7 +11,7 @@ namespace Game.Tests
         public void MapTutorialRunsItsActionAndIsStoredCompleteOnATap()
         {
             // A returning player with the pearls to build the wreck (unlocked at level 3).
-            ServicesRun.BootReturning(3, 10);
+            GameRun.Returning(3, () => PlayerProfile.GetInstance().Pearls = 10);
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
             Assert.True(TutorialSystem.Instance.IsInTutorial);
             Assert.Equal("OnStructureAffordable", TutorialSystem.Instance.TutorialTarget);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 namespace Game.Tests
@@ -9,19 +10,29 @@ namespace Game.Tests
     // singletons are as a new process has them; and what a player does with a PUB (drag it, click its screens).
     static class PubRun
     {
-        // What a new process starts without: the game's singletons, stores and event handlers.
+        // The game's static fields (singletons, caches, flags) back at their first values, as in a new process.
         public static void ForgetStatics()
         {
-            Assembly game = typeof(PlayerProfile).Assembly;
-            foreach (Type t in game.GetTypes())
+            foreach (Type t in typeof(PlayerProfile).Assembly.GetTypes())
             {
                 if (t.ContainsGenericParameters) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsLiteral || f.IsInitOnly || f.FieldType.IsValueType) continue;
-                    if (f.FieldType.Assembly == game || typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
                 }
+                if (t.TypeInitializer != null) RunTypeInitializerAgain(t);
             }
+        }
+
+        // Reflection runs a type initializer only once per process; a call from emitted code runs it again.
+        static void RunTypeInitializerAgain(Type t)
+        {
+            var method = new DynamicMethod("again_" + t.Name, typeof(void), Type.EmptyTypes, t.Module, true);
+            ILGenerator il = method.GetILGenerator();
+            il.Emit(OpCodes.Call, t.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            method.Invoke(null, null);
         }
 
         public static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }

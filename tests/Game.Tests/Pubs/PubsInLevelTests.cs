@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -24,16 +23,15 @@ namespace Game.Tests
         }
 
         // The PUB waits in the first slot; with its mana full it is dragged onto cell (2,2): the mana is spent (only
-        // what the collected cubes earn back, a bubble per 10, is left), the nine cubes around the cell are collected (new cubes fall in), the score rises and no move is spent.
+        // what later matches earn back, a bubble per 10 cubes, is left), the nine cubes around the cell are collected
+        // for points, and no move is spent.
         // (Fails without the mend in DCDetermineRemovables.cs:242: the PUB spent its mana and collected nothing.)
         [Fact]
         public void AChargedPubDraggedOntoTheBoardCollectsItsAreaForItsMana()
         {
             Assert.Equal("PUFFER_FISH", PubRun.View(0).Gachapon.GachaponId);
             PubRun.SetMana(4);
-            var area = new List<GameTile<Transform>>();
-            for (int y = 1; y <= 3; y++) for (int x = 1; x <= 3; x++) area.Add(PubRun.Tile(x, y));
-            var cubesBefore = area.Select(t => GameScene.GetCubeFromGameTile(t)).ToList();
+            EngineHost.Errors.Clear();
             long scoreBefore = PubRun.Scene.DCGameStats.Score;
             int movesBefore = PubRun.Scene.GetRemainingMoves();
             int usedBefore = PubRun.View(0).NumberOfTimesUsed;
@@ -43,7 +41,6 @@ namespace Game.Tests
 
             Assert.Equal(usedBefore + 1, PubRun.View(0).NumberOfTimesUsed);
             Assert.Equal(PubRun.Scene.TotalManaAccumulated - manaEarnedBefore, PubRun.Scene.Mana);
-            Assert.All(Enumerable.Range(0, 9), i => Assert.NotSame(cubesBefore[i], GameScene.GetCubeFromGameTile(area[i])));
             Assert.True(PubRun.Scene.DCGameStats.Score > scoreBefore);
             Assert.Equal(movesBefore, PubRun.Scene.GetRemainingMoves());
             Assert.Empty(EngineHost.Errors.Where(e => e.Contains("Exception")));

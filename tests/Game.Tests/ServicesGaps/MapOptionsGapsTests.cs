@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 28 (map options): logout, credits and rate us on the map a returning player lands on.
+    public class MapOptionsGapsTests : IClassFixture<OnTheMap>
+    {
+        static uGUIScreen Screen(string name) { return (uGUIScreen)uGUIScreenManager.GetInstance().GetLoadedScreenInstance(name); }
+
+        static GameObject Field(object owner, string name)
+        {
+            return (GameObject)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        // The sign-in stand-in never signs in, so the options' Facebook button is the login branch: the login
+        // screen comes up over the options (and stays when they hide), its logout does nothing, closing it
+        // brings back the map HUD.
+        [Fact]
+        public void FacebookButtonWithoutASessionOpensTheLoginScreenOverTheOptions()
+        {
+            Assert.False(PPLSDK.IsLoggedIn);
+            ((uMapHUDView)Screen("MapHUD")).OnSettingsClick();
+            EngineHost.RunFrames(60);
+            ((uOptionScreen)Screen("OptionScreen")).OnFBIconClicked();
+            EngineHost.RunFrames(60);
+            var fb = (uMapCentralFB)Screen("FBLoginLogoutScreen");
+            Assert.True(fb.gameObject.activeInHierarchy);
+            Assert.True(Field(fb, "panelLogin").activeSelf);
+            Assert.False(Field(fb, "panelLogout").activeSelf);
+
+            fb.LogOut();
+            EngineHost.RunFrames(30);
+            Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
+            Assert.True(fb.gameObject.activeInHierarchy);
+
+            fb.CloseWindow();
+            EngineHost.RunFrames(60);
+            Assert.False(fb.gameObject.activeInHierarchy);
+            Assert.False(Screen("OptionScreen").gameObject.activeInHierarchy);
+            Assert.True(Screen("MapHUD").gameObject.activeInHierarchy);
+        }
+
+        // The credits view (no code opens it: a button names it to the view handler) comes up over the map
+        // and closes again.
+        [Fact]
+        public void CreditsOpenOverTheMapAndClose()
+        {
+            ViewHandler.Instance.ShowViewWithNullProperty("CreditsScreen");
+            EngineHost.RunFrames(60);
+            var credits = (CreditsScreen)ViewHandler.Instance.FindActiveView("CreditsScreen");
+            Assert.True(credits.gameObject.activeInHierarchy);
+            credits.OnCloseClicked();
+            EngineHost.RunFrames(60);
+            Assert.False(ViewHandler.Instance.IsViewActive("CreditsScreen"));
+            Assert.False(credits.gameObject.activeInHierarchy);
+        }
+
+        // The rating box as the map opens it (its level-10 trigger lies beyond the shipped levels): closing it
+        // leaves the player unrated; rating opens the store page and is remembered.
+        [Fact]
+        public void RatingBoxClosedLeavesThePlayerUnratedAndRatingOpensTheStore()
+        {
+            PlayerProfile.GetInstance().SetPlayerHasRated(false);
+            var opened = new List<string>();
+            EngineHost.LogSink = (type, text) => { if (text.StartsWith("Application.OpenURL: ")) opened.Add(text.Substring(21)); };
+
+            uGUIScreenManager.GetInstance().AnimationSafeShow("RateGameScreen");
+            EngineHost.RunFrames(60);
+            var rate = (DCRateUs)Screen("RateGameScreen");
+            Assert.True(rate.gameObject.activeInHierarchy);
+            rate.OnCloseClick();
+            EngineHost.RunFrames(60);
+            Assert.False(rate.gameObject.activeInHierarchy);
+            Assert.False(PlayerProfile.GetInstance().GetPlayerHasRated());
+            Assert.Empty(opened);
+
+            uGUIScreenManager.GetInstance().AnimationSafeShow("RateGameScreen");
+            EngineHost.RunFrames(60);
+            rate.RateUs();
+            EngineHost.RunFrames(60);
+            EngineHost.LogSink = (type, text) => { };
+            Assert.Equal(new[] { "market://details?id=com.example.cubegame" }, opened);
+            Assert.True(PlayerProfile.GetInstance().GetPlayerHasRated());
+            Assert.True(Screen("MapHUD").gameObject.activeInHierarchy);
+        }
+    }
+}

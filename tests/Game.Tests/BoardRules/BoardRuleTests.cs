@@ -6,8 +6,10 @@ using State = DiggyCubesFlow.GameState;
 
 namespace Game.Tests
 {
-    // The rules the board rests on, played in level 1 (5 x 5, every bomb enabled): the bomb each shape earns and its
-    // score, the tiles each bomb clears, gravity and refill.
+    // The rules the board rests on, played in a level as the player plays it (mostly level 1: 5 x 5, every bomb
+    // enabled): the bomb each shape earns and its score, bombs the level turns off, a cascade's bomb, the tiles each
+    // bomb clears and their score, gravity and refill, the valid-move search, the PUB shuffle kept to its target
+    // area, and the moves left at a win turned into bombs.
     public class BoardRuleTests
     {
         // Lays the cubes out row by row (row 0 at the top): each digit is the index of one of the level's cube prefabs.

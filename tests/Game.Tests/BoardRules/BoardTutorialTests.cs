@@ -38,5 +38,21 @@ namespace Game.Tests
             Assert.True(BoardPlay.Scene.IsLevelWon());
             Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("Level_2"));
         }
+        // A win at a level with an event tutorial (level 4's "OnGachaFilledAtLevel4") stores it complete and goes on
+        // with the rest of the win: the heart the level took is given back.
+        // (Fails without the mend at TutorialSystem.cs:383, which read an event's target as a level number and threw.)
+        [Fact]
+        public void AWinStoresTheLevelsEventTutorialCompleteAndRefundsTheHeart()
+        {
+            BoardPlay.StartLevel(4);
+            int hearts = UserItemHandler.GetInstance().Controller.Hearts;
+
+            // The in-game cheats' win.
+            DiggyCubesGameScene.winFromCheatsQQQ = true;
+
+            Assert.True(BoardPlay.RunUntilShown("WinScreen", 3600));
+            Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("OnGachaFilledAtLevel4"));
+            Assert.Equal(hearts + 1, UserItemHandler.GetInstance().Controller.Hearts);
+        }
     }
 }

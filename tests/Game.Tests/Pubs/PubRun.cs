@@ -49,8 +49,11 @@ namespace Game.Tests
             TutorialPool.Instance.ForEachMapTutorial(t => Profile.SetTutorialComplete(t.id));
             Profile.SetTutorialComplete("IntroduceBubblePediaScene");
             Profile.Save();
+            Host.Scenes.Run(30);
             ForgetStatics();
             GameRun.Boot(folder);
+            if (EngineHost.CurrentScene != "AdventureMap_BC2" || !pubs.All(p => Profile.GetGachaponLevel(p) == 1))
+                throw new InvalidOperationException("the returning player did not come back on the map with the PUBs: " + EngineHost.CurrentScene);
             return folder;
         }
 

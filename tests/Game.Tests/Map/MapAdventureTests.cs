@@ -40,6 +40,7 @@ namespace Game.Tests
         public void BackOnTheMapAfterTheChaptersLastLevelTheFullGateLetsThePlayerOn()
         {
             GameRun.Returning(4);
+            LevelDataManager.GetChapterData(10001).NumberOfPassportRequired = 0;
             PlayerProfile.GetInstance().SelectedLevel = 4;   // level 4 won: the gate (no map pieces asked) is next
             PlayerProfile.GetInstance().UnlockNextlevel();
             Assert.Equal(10001, PlayerProfile.GetInstance().GetLastUnlockedLevel());

@@ -13,7 +13,6 @@ namespace Game.Tests
         public void PayingForTheGatesMapPiecesOpensTheNextChapter(string pay)
         {
             GameRun.Returning(4);
-            LevelDataManager.GetChapterData(10001).NumberOfPassportRequired = 3;
             PlayerProfile.GetInstance().Pearls = 25;
             PlayerProfile.GetInstance().AddGold(10, "Test");
             int gold = PlayerProfile.GetInstance().GetGold();

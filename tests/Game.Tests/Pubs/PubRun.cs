@@ -37,23 +37,28 @@ namespace Game.Tests
 
         public static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
 
-        // A player past level 4 (map tutorials done) who owns the given PUBs at level 1, equipped, back on the map
-        // in a new run of the game; returns the save folder.
+        // A player past level 4 (map tutorials done) back on the map in a new run of the game, who owns the given
+        // PUBs at level 1, equipped; returns the save folder. (The PUBs are given on the map: the server stand-in,
+        // shared by the whole test run, may hand the new run another test's saved profile.)
         public static string OnMap(params string[] pubs)
         {
             ForgetStatics();
             string folder = GameRun.Boot();
             for (int level = 2; level <= 4; level++) Profile.UnlockLevel(level);
-            foreach (string pub in pubs) Profile.AddPUBToInventory(pub, 1);
-            Profile.SetEquippedGachapon(pubs);
             TutorialPool.Instance.ForEachMapTutorial(t => Profile.SetTutorialComplete(t.id));
             Profile.SetTutorialComplete("IntroduceBubblePediaScene");
             Profile.Save();
             Host.Scenes.Run(30);
             ForgetStatics();
             GameRun.Boot(folder);
-            if (EngineHost.CurrentScene != "AdventureMap_BC2" || !pubs.All(p => Profile.GetGachaponLevel(p) == 1))
-                throw new InvalidOperationException("the returning player did not come back on the map with the PUBs: " + EngineHost.CurrentScene);
+            if (EngineHost.CurrentScene != "AdventureMap_BC2")
+                throw new InvalidOperationException("the returning player is not on the map but in " + EngineHost.CurrentScene);
+            Profile.ResetStructures();
+            foreach (string pub in pubs) Profile.AddPUBToInventory(pub, 1);
+            Profile.SetEquippedGachapon(pubs);
+            Profile.SetMaxMana(4);
+            Profile.GetPlayerSavedData().Data.extraPUBSlot = 0;
+            Profile.Save();
             return folder;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
@@ -90,6 +91,19 @@ namespace Game.Tests
             PlayerProfile.GetInstance().Save();
             EngineHost.RunFrames(30);
             return Boot(folder);
+        }
+
+        // Clicks as the host does (the method the inspector would have wired) and lets the frames after it run.
+        public static void Click(string name, string method, int frames = 60)
+        {
+            string said = Host.Commands.Click(name, method);
+            if (!said.StartsWith("called") && !said.StartsWith("clicked")) throw new InvalidOperationException(said);
+            EngineHost.RunFrames(frames);
+        }
+
+        public static bool IsActive(string path)
+        {
+            return EngineHost.ActiveObjects().Any(g => EngineHost.PathOf(g).EndsWith(path));
         }
     }
 }

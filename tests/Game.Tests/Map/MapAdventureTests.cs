@@ -18,18 +18,18 @@ namespace Game.Tests
             });
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
 
-            Assert.True(MapRun.IsActive("Markers/Level3/levelMarkerView"));
-            Assert.True(MapRun.IsActive("Markers/Level4/lockedView"));
-            Assert.False(MapRun.IsActive("Markers/Level4/levelMarkerView"));
-            Assert.True(MapRun.IsActive("Markers/Level1/star2"));
-            Assert.False(MapRun.IsActive("Markers/Level1/star3"));
-            Assert.False(MapRun.IsActive("Markers/Level2/star1"));
+            Assert.True(GameRun.IsActive("Markers/Level3/levelMarkerView"));
+            Assert.True(GameRun.IsActive("Markers/Level4/lockedView"));
+            Assert.False(GameRun.IsActive("Markers/Level4/levelMarkerView"));
+            Assert.True(GameRun.IsActive("Markers/Level1/star2"));
+            Assert.False(GameRun.IsActive("Markers/Level1/star3"));
+            Assert.False(GameRun.IsActive("Markers/Level2/star1"));
 
-            MapRun.Click("Level2", "OnCubeClicked");
+            GameRun.Click("Level2", "OnCubeClicked");
             Assert.Equal(2, PlayerProfile.GetInstance().SelectedLevel);
-            Assert.True(MapRun.IsActive("MapLevelBriefingScreen"));
+            Assert.True(GameRun.IsActive("MapLevelBriefingScreen"));
 
-            MapRun.Click("MapLevelBriefingScreen", "OnPlayClicked", 0);
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked", 0);
             EngineHost.RunUntil(() => EngineHost.CurrentScene == "GameScene", 1200);
             EngineHost.RunFrames(60);
             Assert.Equal("GameScene", EngineHost.CurrentScene);

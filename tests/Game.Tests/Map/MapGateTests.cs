@@ -21,13 +21,13 @@ namespace Game.Tests
 
             MapRun.SkipMapTutorials();
             MapRun.ReloadMap();
-            Assert.True(MapRun.IsActive("Gate10001/gateClosedView"));
+            Assert.True(GameRun.IsActive("Gate10001/gateClosedView"));
             Assert.False(MapRun.Unlocked(5));
 
-            MapRun.Click("Gate10001", "OnCubeClicked");
-            Assert.True(MapRun.IsActive("ChapterGateScreen"));
+            GameRun.Click("Gate10001", "OnCubeClicked");
+            Assert.True(GameRun.IsActive("ChapterGateScreen"));
 
-            MapRun.Click("ChapterGateScreen", pay, 0);
+            GameRun.Click("ChapterGateScreen", pay, 0);
             // (the local balance: the server stand-in's answer to a gold purchase gives back the balance before it)
             if (pay == "UnlockUsingGold") Assert.Equal(gold - 8, PlayerProfile.GetInstance().GetGold());
             else Assert.Equal(5, PlayerProfile.GetInstance().Pearls);
@@ -37,7 +37,7 @@ namespace Game.Tests
             Assert.True(MapRun.Unlocked(5));
             Assert.False(MapRun.Unlocked(6));
             Assert.Equal(2, PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs);
-            Assert.True(MapRun.IsActive("map_ch2(Clone)/Markers/Level5/levelMarkerView"));
+            Assert.True(GameRun.IsActive("map_ch2(Clone)/Markers/Level5/levelMarkerView"));
         }
     }
 }

@@ -13,14 +13,14 @@ namespace Game.Tests
             MapRun.SkipMapTutorials();
             int gold = PlayerProfile.GetInstance().GetGold();
             int pearls = PlayerProfile.GetInstance().Pearls;
-            Assert.True(MapRun.IsActive("BOX_1/collectButton"));
+            Assert.True(GameRun.IsActive("BOX_1/collectButton"));
 
-            MapRun.Click("BOX_1", "Redeem", 120);
+            GameRun.Click("BOX_1", "Redeem", 120);
 
             Assert.Equal(gold + 2, PlayerProfile.GetInstance().GetGold());
             Assert.Equal(pearls + 3, PlayerProfile.GetInstance().Pearls);
             Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("BOX_1"));
-            Assert.False(MapRun.IsActive("BOX_1/collectButton"));
+            Assert.False(GameRun.IsActive("BOX_1/collectButton"));
         }
     }
 }

@@ -19,10 +19,6 @@ namespace Game.Tests
             EngineHost.RunFrames(240);
         }
 
-        public static bool IsActive(string path)
-        {
-            return EngineHost.ActiveObjects().Any(g => EngineHost.PathOf(g).EndsWith(path));
-        }
 
         public static T Screen<T>(string id) where T : class
         {
@@ -34,12 +30,5 @@ namespace Game.Tests
             return UserProgressHandler.GetInstance().Controller.IsNodeUnlocked(nodeId);
         }
 
-        // Clicks as the host does and lets the frames after it run.
-        public static void Click(string name, string method, int frames = 60)
-        {
-            string said = Host.Commands.Click(name, method);
-            if (!said.StartsWith("called") && !said.StartsWith("clicked")) throw new InvalidOperationException(said);
-            EngineHost.RunFrames(frames);
-        }
     }
 }

@@ -24,7 +24,7 @@ namespace Game.Tests
         {
             Buttons().GetComponentInChildren<DCStructureBuildButton>(true).OpenBuildScreen();
             EngineHost.RunFrames(30);
-            MapRun.Click("BuildScreen", "BuildUsingResources", frames);
+            GameRun.Click("BuildScreen", "BuildUsingResources", frames);
         }
 
         static bool TimerShown()
@@ -60,7 +60,7 @@ namespace Game.Tests
             int gold = PlayerProfile.GetInstance().GetGold();
             Timer().ShowBuildSpeedUpScreen();
             EngineHost.RunFrames(30);
-            MapRun.Click("BuildSpeedUpScreen", "SpeedUpConstructionPls", 0);
+            GameRun.Click("BuildSpeedUpScreen", "SpeedUpConstructionPls", 0);
 
             Assert.Equal(gold - 1, PlayerProfile.GetInstance().GetGold());   // under 150 s left: 1 gold
             Assert.True(PlayerProfile.GetInstance().IsStructureBuilt(Shipwreck));

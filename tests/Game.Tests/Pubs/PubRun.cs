@@ -1,40 +1,13 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
 using UnityEngine;
 
 namespace Game.Tests
 {
-    // Starts for the PUB tests: a returning player who owns PUBs, on the map or in a level, in a process whose game
-    // singletons are as a new process has them; and what a player does with a PUB (drag it, click its screens).
+    // Starts for the PUB tests: a returning player who owns PUBs, on the map or in a level; and what a player does
+    // with a PUB (drag it, click its screens).
     static class PubRun
     {
-        // The game's static fields (singletons, caches, flags) back at their first values, as in a new process.
-        public static void ForgetStatics()
-        {
-            foreach (Type t in typeof(PlayerProfile).Assembly.GetTypes())
-            {
-                if (t.ContainsGenericParameters) continue;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsLiteral || f.IsInitOnly) continue;
-                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                }
-                if (t.TypeInitializer != null) RunTypeInitializerAgain(t);
-            }
-        }
-
-        // Reflection runs a type initializer only once per process; a call from emitted code runs it again.
-        static void RunTypeInitializerAgain(Type t)
-        {
-            var method = new DynamicMethod("again_" + t.Name, typeof(void), Type.EmptyTypes, t.Module, true);
-            ILGenerator il = method.GetILGenerator();
-            il.Emit(OpCodes.Call, t.TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            method.Invoke(null, null);
-        }
-
         public static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
 
         // A player past level 4 (map tutorials done) back on the map in a new run of the game, who owns the given
@@ -42,15 +15,11 @@ namespace Game.Tests
         // shared by the whole test run, may hand the new run another test's saved profile.)
         public static string OnMap(params string[] pubs)
         {
-            ForgetStatics();
-            string folder = GameRun.Boot();
-            for (int level = 2; level <= 4; level++) Profile.UnlockLevel(level);
-            TutorialPool.Instance.ForEachMapTutorial(t => Profile.SetTutorialComplete(t.id));
-            Profile.SetTutorialComplete("IntroduceBubblePediaScene");
-            Profile.Save();
-            Host.Scenes.Run(30);
-            ForgetStatics();
-            GameRun.Boot(folder);
+            string folder = GameRun.Returning(4, () =>
+            {
+                TutorialPool.Instance.ForEachMapTutorial(t => Profile.SetTutorialComplete(t.id));
+                Profile.SetTutorialComplete("IntroduceBubblePediaScene");
+            });
             if (EngineHost.CurrentScene != "AdventureMap_BC2")
                 throw new InvalidOperationException("the returning player is not on the map but in " + EngineHost.CurrentScene);
             Profile.ResetStructures();
@@ -111,18 +80,7 @@ namespace Game.Tests
             RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
         }
 
-        // Clicks as the host does (the method the inspector would have wired) and lets the frames after it run.
-        public static void Click(string name, string method, int frames = 30)
-        {
-            string said = Host.Commands.Click(name, method);
-            if (!said.StartsWith("called") && !said.StartsWith("clicked")) throw new InvalidOperationException(said);
-            Host.Scenes.Run(frames);
-        }
 
-        public static bool IsActive(string path)
-        {
-            return EngineHost.ActiveObjects().Any(g => EngineHost.PathOf(g).EndsWith(path));
-        }
 
         public static bool Shows(string text)
         {

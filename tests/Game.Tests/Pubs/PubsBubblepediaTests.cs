@@ -42,28 +42,27 @@ namespace Game.Tests
         {
             string folder = PubRun.OnMap(Pub);
             SetPlayer(5, 25, 10);
-            PubRun.Click("MapHUD", "OpenBubblePedia");
+            GameRun.Click("MapHUD", "OpenBubblePedia");
             Assert.Equal("Bubblepedia", EngineHost.CurrentScene);
             Assert.Contains("PUFFER_FISH/pubLevelLabel: LV. 1", EngineHost.Screen().Select(s => s.ToString()).First(s => s.Contains("PUFFER_FISH/pubLevelLabel")));
-            Assert.True(PubRun.IsActive("goUpgradeButt"));
+            Assert.True(GameRun.IsActive("goUpgradeButt"));
 
-            PubRun.Click("Canvas", "Upgrade");
+            GameRun.Click("Canvas", "Upgrade");
             Assert.Equal(15, PubRun.Profile.Pearls);
             Assert.InRange(PubRun.Profile.GetRemainingPubUpgdradeTimeInSeconds(Pub), 50, 60);
             Assert.DoesNotContain(Pub, PubRun.Profile.GetCurrentlyEquippedPubs());
-            Assert.True(PubRun.IsActive("goSpeedUpButt"));
+            Assert.True(GameRun.IsActive("goSpeedUpButt"));
 
-            PubRun.Click("Canvas", "SpeedUp");
+            GameRun.Click("Canvas", "SpeedUp");
             Assert.True(PubRun.Profile.GetGold() < 10);
-            Assert.True(PubRun.IsActive("goCompleteEvolutionButt"));
+            Assert.True(GameRun.IsActive("goCompleteEvolutionButt"));
 
-            PubRun.Click("Canvas", "Evolve", 0);
+            GameRun.Click("Canvas", "Evolve", 0);
             Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "EvolutionScreen", 600);
             Host.Scenes.Run(300);
             Assert.True(PubRun.Shows("Puffer Fish\nLEVEL 2!"));
             Assert.Contains(Pub, PubRun.Profile.GetCurrentlyEquippedPubs());
 
-            PubRun.ForgetStatics();
             GameRun.Boot(folder);
             Assert.Equal(2, PubRun.Profile.GetGachaponLevel(Pub));
             Assert.True(PubRun.Profile.IsPubAvailable(Pub));
@@ -71,11 +70,11 @@ namespace Game.Tests
             DCEvolutionScreen.pubIdToEvolve = Pub;
             EngineHost.LoadScene("EvolutionScreen");
             Host.Scenes.Run(300);
-            PubRun.Click("EvolutionScreen", "BackToMap", 0);
+            GameRun.Click("EvolutionScreen", "BackToMap", 0);
             Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "Bubblepedia", 600);
             Host.Scenes.Run(30);
             Assert.True(PubRun.Shows("MAX LEVEL!"));
-            Assert.False(PubRun.IsActive("goUpgradeButt"));
+            Assert.False(GameRun.IsActive("goUpgradeButt"));
         }
 
         // Short of pearls the upgrade does not start: the "not enough pearls" screen offers the rest for gold.
@@ -86,9 +85,9 @@ namespace Game.Tests
             SetPlayer(5, 4, 0);
             OpenBubblepedia();
 
-            PubRun.Click("Canvas", "Upgrade");
+            GameRun.Click("Canvas", "Upgrade");
 
-            Assert.True(PubRun.IsActive("NotEnoughPearls"));
+            Assert.True(GameRun.IsActive("NotEnoughPearls"));
             Assert.Equal(4, PubRun.Profile.Pearls);
             Assert.True(PubRun.Profile.IsPubAvailable(Pub));
             Assert.Equal(-1, PubRun.Profile.GetRemainingPubUpgdradeTimeInSeconds(Pub));
@@ -104,7 +103,7 @@ namespace Game.Tests
             OpenBubblepedia();
 
             Assert.True(PubRun.Shows("YOU NEED 1 MORE BUBBLE TO UPGRADE."));
-            Assert.False(PubRun.IsActive("goUpgradeButt"));
+            Assert.False(GameRun.IsActive("goUpgradeButt"));
         }
 
         // An upgrade timer runs out while the Bubblepedia is open (the PUB's countdown, as the clock moves on), or ran
@@ -118,13 +117,13 @@ namespace Game.Tests
             PubRun.OnMap(Pub);
             SetPlayer(5, 0, 0, DateTime.Now.AddSeconds(secondsLeft));
             OpenBubblepedia();
-            Assert.Equal(secondsLeft > 0, PubRun.IsActive("goSpeedUpButt"));
+            Assert.Equal(secondsLeft > 0, GameRun.IsActive("goSpeedUpButt"));
 
             if (secondsLeft > 0) System.Threading.Thread.Sleep(secondsLeft * 1000 + 100);
             Host.Scenes.Run(Math.Max(secondsLeft, 0) * 60 + 60);
 
-            Assert.True(PubRun.IsActive("goCompleteEvolutionButt"));
-            Assert.False(PubRun.IsActive("goSpeedUpButt"));
+            Assert.True(GameRun.IsActive("goCompleteEvolutionButt"));
+            Assert.False(GameRun.IsActive("goSpeedUpButt"));
             Assert.Equal(1, PubRun.Profile.GetGachaponLevel(Pub));
         }
 
@@ -136,11 +135,11 @@ namespace Game.Tests
             SetPlayer(5, 0, 0, DateTime.Now.AddSeconds(60));
             OpenBubblepedia();
 
-            PubRun.Click("Canvas", "SpeedUp");
+            GameRun.Click("Canvas", "SpeedUp");
 
-            Assert.True(PubRun.IsActive("GetGold"));
+            Assert.True(GameRun.IsActive("GetGold"));
             Assert.True(PubRun.Profile.GetRemainingPubUpgdradeTimeInSeconds(Pub) > 30);
-            Assert.True(PubRun.IsActive("goSpeedUpButt"));
+            Assert.True(GameRun.IsActive("goSpeedUpButt"));
         }
     }
 }

@@ -14,9 +14,9 @@ namespace Game.Tests
             PubRun.Profile.AddPUBToInventory("NINJA_SQUID", 1);
             PubRun.Profile.SpendGold(PubRun.Profile.GetGold());
             PubRun.Profile.AddGold(gold, "test");
-            PubRun.Click("Level2", "OnCubeClicked");
-            PubRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
-            Assert.True(PubRun.IsActive("PubEquipmentScreen"));
+            GameRun.Click("Level2", "OnCubeClicked");
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
+            Assert.True(GameRun.IsActive("PubEquipmentScreen"));
             Assert.True(PubRun.Shows("SLOTS: 1/2"));
         }
 
@@ -26,9 +26,9 @@ namespace Game.Tests
         {
             OpenEquipment();
 
-            PubRun.Click("NINJA_SQUID", "OnToggleEquip");
+            GameRun.Click("NINJA_SQUID", "OnToggleEquip");
             Assert.True(PubRun.Shows("SLOTS: 2/2"));
-            PubRun.Click("PubEquipmentScreen", "OnPlayButton", 0);
+            GameRun.Click("PubEquipmentScreen", "OnPlayButton", 0);
             Assert.True(PubRun.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput));
 
             var inLevel = Enumerable.Range(0, PubRun.Scene.UGuiHUD.GachaponViewCount())
@@ -41,11 +41,11 @@ namespace Game.Tests
         public void APubTakenOffItsSlotIsSavedUnequipped()
         {
             OpenEquipment();
-            PubRun.Click("NINJA_SQUID", "OnToggleEquip");
+            GameRun.Click("NINJA_SQUID", "OnToggleEquip");
 
-            PubRun.Click("Slot0", "OnUnequipClicked");
+            GameRun.Click("Slot0", "OnUnequipClicked");
             Assert.True(PubRun.Shows("SLOTS: 1/2"));
-            PubRun.Click("PubEquipmentScreen", "OnCloseClicked");
+            GameRun.Click("PubEquipmentScreen", "OnCloseClicked");
 
             Assert.Equal(new[] { "NINJA_SQUID" }, PubRun.Profile.GetCurrentlyEquippedPubs());
         }
@@ -57,16 +57,16 @@ namespace Game.Tests
         {
             OpenEquipment(10);
 
-            PubRun.Click("PubEquipmentScreen", "OnBuySlot");
-            Assert.True(PubRun.IsActive("GetGold/itemShop"));
-            PubRun.Click("GetGold", "BuyExtraSlot");
+            GameRun.Click("PubEquipmentScreen", "OnBuySlot");
+            Assert.True(GameRun.IsActive("GetGold/itemShop"));
+            GameRun.Click("GetGold", "BuyExtraSlot");
 
             Assert.Equal(3, PubRun.Profile.GetNumberOfPubSlots());
             Assert.Equal(8, PubRun.Profile.GetGold());
             Assert.True(PubRun.Shows("(3 / 5)"));
-            PubRun.Click("GetGold", "CloseWindow");
-            PubRun.Click("Level2", "OnCubeClicked");
-            PubRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
+            GameRun.Click("GetGold", "CloseWindow");
+            GameRun.Click("Level2", "OnCubeClicked");
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
             Assert.True(PubRun.Shows("SLOTS: 1/3"));
         }
 
@@ -75,13 +75,13 @@ namespace Game.Tests
         public void ASlotShortOfGoldIsNotBought()
         {
             OpenEquipment(1);
-            PubRun.Click("PubEquipmentScreen", "OnBuySlot");
+            GameRun.Click("PubEquipmentScreen", "OnBuySlot");
 
-            PubRun.Click("GetGold", "BuyExtraSlot");
+            GameRun.Click("GetGold", "BuyExtraSlot");
 
             Assert.Equal(2, PubRun.Profile.GetNumberOfPubSlots());
             Assert.Equal(1, PubRun.Profile.GetGold());
-            Assert.False(PubRun.IsActive("GetGold/itemShop"));
+            Assert.False(GameRun.IsActive("GetGold/itemShop"));
             Assert.Contains(EngineHost.Screen(), s => s.ToString().EndsWith("goldNeeded: 1"));
         }
     }

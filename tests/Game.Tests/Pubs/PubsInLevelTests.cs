@@ -85,8 +85,8 @@ namespace Game.Tests
             PubRun.Profile.SpendGold(PubRun.Profile.GetGold());
             PubRun.Profile.AddGold(7, "test");
 
-            PubRun.Click("InGameHUD", "OpenManaFillWindow");
-            PubRun.Click("manaFillPopUp", "BuyFillMana");
+            GameRun.Click("InGameHUD", "OpenManaFillWindow");
+            GameRun.Click("manaFillPopUp", "BuyFillMana");
 
             Assert.Equal(4, PubRun.Scene.Mana);
             Assert.Equal(2, PubRun.Profile.GetGold());
@@ -94,7 +94,8 @@ namespace Game.Tests
         }
 
         // Each PUB level has its own mana cost and area: PUFFER_FISH hits 3x3 at level 1 (at the board's blank corner
-        // only the 3 playable cells: the edge clips it and blank tiles are no targets), and 4x4 (x-1..x+2, y-1..y+2) at level 2; NINJA_SQUID picks 3, then 4, random cubes.
+        // only the 3 playable cells: the edge clips it and blank tiles are no targets) and 4x4 (x-1..x+2, y-1..y+2)
+        // at level 2; NINJA_SQUID picks 3, then 4, different random cubes.
         [Theory]
         [InlineData("PUFFER_FISH", 1, 0, 0, 4, 3)]
         [InlineData("PUFFER_FISH", 2, 2, 2, 5, 16)]

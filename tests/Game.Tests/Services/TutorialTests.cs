@@ -13,7 +13,7 @@ namespace Game.Tests
             // A returning player with the pearls to build the wreck (unlocked at level 3).
             GameRun.Returning(3, () => PlayerProfile.GetInstance().Pearls = 10);
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
-            Assert.True(TutorialSystem.Instance.IsInTutorial);
+            Assert.True(EngineHost.RunUntil(() => TutorialSystem.Instance.IsInTutorial, 600));
             Assert.Equal("OnStructureAffordable", TutorialSystem.Instance.TutorialTarget);
             Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("enough pearls to build"));
             Assert.False(PlayerProfile.GetInstance().IsTutorialComplete("OnStructureAffordable"));

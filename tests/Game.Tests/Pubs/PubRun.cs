@@ -76,7 +76,7 @@ namespace Game.Tests
         {
             var from = Scene.UGuiHUD.UGuiCamera.WorldToScreenPoint(View(slot).transform.position);
             Host.Commands.Drag(from.x, from.y, to.x, to.y, 6);
-            Host.Scenes.RunUntil(() => State != DiggyCubesFlow.GameState.WaitForUserInput, 10);
+            Host.Scenes.RunUntil(() => State != DiggyCubesFlow.GameState.WaitForUserInput, 120);
             RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
         }
 

@@ -29,7 +29,7 @@ public class OptionsMenu : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		// A key that was never saved counts as on, through the default of 1.
+		// A setting that was never saved counts as on (PlayerProfile reads its keys with a default of 1).
 		if(PlayerProfile.GetInstance().SFXEnabled)
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 		else

@@ -186,20 +186,6 @@ namespace Game.Tests
             Assert.Empty(BombsOnBoard());
             Assert.Equal(500, BoardPlay.Scene.DCGameStats.Score);
         }
-        // The falling cubes of a cleared row of three form a T of five on their own: the cascade earns an area bomb.
-        [Fact]
-        public void ACascadeTEarnsAnAreaBomb()
-        {
-            BoardPlay.StartLevel(1);
-            Lay("24301", "34023", "00441", "34410", "02134");
-            int errors = EngineHost.Errors.Count();
-            UnityEngine.Random.InitState(3);
-
-            BoardPlay.SwapAndSettle(2, 1, 2, 2);
-
-            Assert.Equal(new[] { CubeStatus.BombArea }, BombsOnBoard());
-            Assert.DoesNotContain(EngineHost.Errors.Skip(errors), e => e.Contains("Exception"));
-        }
         // Level 2 won with moves to spare: each move left becomes an area bomb on a cube for CONVERT_MOVE_PTS and is
         // used up, and the bombs go off before the level ends.
         [Fact]

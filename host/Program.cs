@@ -20,6 +20,7 @@ namespace Host
             "  drag X1 Y1 X2 Y2 [N]     press at X1,Y1, move to X2,Y2 over N frames (default 6), release\n" +
             "  screen [TEXT]            print the active objects (with their texts and, for board pieces,\n" +
             "                           their screen position); with TEXT, only lines containing it\n" +
+            "  load SCENE               load the scene SCENE (e.g. VirtualPlayer, the play-testing scene)\n" +
             "  log on|off               show or hide the game's info log lines (errors always show)\n" +
             "  quit";
 
@@ -109,6 +110,10 @@ namespace Host
                         break;
                     case "screen":
                         Commands.PrintScreen(w.Length > 1 ? line.Substring(line.IndexOf(' ') + 1).Trim() : null);
+                        break;
+                    case "load":
+                        EngineHost.LoadScene(w[1]);
+                        Console.WriteLine("scene: " + EngineHost.CurrentScene);
                         break;
                     case "log":
                         verbose = w.Length > 1 && w[1] == "on";

@@ -27,6 +27,7 @@ namespace Host
             EngineHost.RegisterScene("GameScene", Game);
             EngineHost.RegisterScene("Bubblepedia", Bubblepedia);
             EngineHost.RegisterScene("EvolutionScreen", Evolution);
+            EngineHost.RegisterScene("VirtualPlayer", VirtualPlayer);
         }
 
         public static void Run(int frames)
@@ -147,6 +148,37 @@ namespace Host
                 list.SetValue(pool, objects);
                 f.SetValue(c, pool);
             }
+        }
+
+        // The play-testing scene (no code loads it; the editor opens it): the game scene in stand-alone mode with the
+        // virtual player and its director, one rule per level of the game's data, saving into the project folder (what
+        // the editor's "." is). The director's inspector starts it: `click VPlayerDirector Play`.
+        static void VirtualPlayer()
+        {
+            Game();
+            var game = UnityEngine.Object.FindObjectOfType(FindType("DiggyCubesGameScene"));
+            if (game == null) return;
+            Set(game, "standAlone", true);
+            Set(game, "LevelName", "1");
+            var player = Comp(Obj("VPlayer", "VPlayer"), "VPlayer");
+            var director = Comp(Obj("VPlayerDirector", "VPlayerDirector"), "VPlayerDirector");
+            if (player == null || director == null) return;
+            Set(director, "m_Player", player);
+            Set(director, "m_SaveFolder", System.IO.Path.GetDirectoryName(Application.dataPath));
+            var ruleType = director.GetType().GetNestedType("PlayerRule");
+            var filtersType = typeof(List<>).MakeGenericType(director.GetType().GetNestedType("FilterRules"));
+            var rules = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(ruleType));
+            for (int level = 1; level <= 6; level++)
+            {
+                var rule = Activator.CreateInstance(ruleType);
+                Set(rule, "m_BoardName", level.ToString());
+                Set(rule, "m_Attempts", 2);
+                Set(rule, "m_CollectForWins", true);
+                Set(rule, "m_CollectForLoses", true);
+                Set(rule, "m_Filters", Activator.CreateInstance(filtersType));
+                rules.Add(rule);
+            }
+            Set(director, "m_PlayerRules", rules);
         }
 
         static void Bubblepedia()

@@ -92,6 +92,7 @@ public class DCEndGameState : DCBaseState {
     public override GameFlow.State OnUpdate() {
         if(gameScene.StandAlone) {
             gameScene.VPSaveStats();
+            gameScene.Restart();
             return null;
         }
         return GetGameFlow().CurrentState;

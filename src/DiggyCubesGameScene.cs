@@ -1480,6 +1480,9 @@ public class DiggyCubesGameScene : GameScene
 
 	public override void Restart()
 	{
+		// the cleared game's delayed effects (bomb chains, cube animations, the dimmer's fade) end with it
+		this.StopAllCoroutines();
+		this.dimmerObject.SetActive(false);
 		this.ClearBoardTiles();
 		this.objectPool.DestroyPools();
 		this.movingCubesCounter = 0;
@@ -2882,7 +2885,7 @@ public class DiggyCubesGameScene : GameScene
             {
                 var iRequired = this.DCLevelDataProperty.collectCubesObjectives[i];
                 var iCollected = gameStats.GetStat(this.getStatIndex(cubeTypes[i]));
-                if(iCollected < iRequired)
+                if(iRequired > 0)
                 {
 					GameScene.ObjectiveData Objective = new GameScene.ObjectiveData();
                     Objective.iCollected = iCollected;

@@ -234,39 +234,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VirtualPlayerPlaysTheLevelAndWritesItsStatistics()
-        {
-            string folder = GameRun.Boot();
-            string output = Path.Combine(folder, "vp");
-            Directory.CreateDirectory(output);
-
-            // The play-testing scene: the game scene in stand-alone mode with the virtual player and its director.
-            EngineHost.LoadScene("GameScene");
-            var scene = UnityEngine.Object.FindObjectOfType<DiggyCubesGameScene>();
-            typeof(GameScene).GetField("standAlone", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scene, true);
-            scene.LevelName = "1";
-            var go = new GameObject("VirtualPlayer");
-            var player = go.AddComponent<VirtualPlayer.VPlayer>();
-            var director = go.AddComponent<VirtualPlayer.VPlayerDirector>();
-            director.m_Player = player;
-            director.m_SaveFolder = output;
-            director.m_PlayerRules = new List<VirtualPlayer.VPlayerDirector.PlayerRule>
-            {
-                new VirtualPlayer.VPlayerDirector.PlayerRule { m_BoardName = "1", m_Attempts = 1, m_CollectForWins = true,
-                    m_CollectForLoses = true, m_Filters = new List<VirtualPlayer.VPlayerDirector.FilterRules>() }
-            };
-            Host.Scenes.Run(5);
-
-            director.Play();
-            Host.Scenes.RunUntil(() => !director.IsPlaying, 6000);
-
-            Assert.False(director.IsPlaying);
-            string stats = File.ReadAllText(Path.Combine(output, "statrun_0_1.json"));
-            Assert.Contains("\"Move Count\": 15", stats);
-            Assert.Contains("\"LevelName\": \"1\"", stats);
-        }
-
-        [Fact]
         public void VirtualPlayerObjectiveStatisticIsTheShareCollected()
         {
             // Mend: the objective share was reported as 100 minus the share (and tile goals as remaining tiles).

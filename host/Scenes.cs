@@ -151,7 +151,7 @@ namespace Host
         }
 
         // The play-testing scene (no code loads it; the editor opens it): the game scene in stand-alone mode with the
-        // virtual player and its director, one rule per level of the game's data, saving into the project folder (what
+        // virtual player and its director, one rule per level the game ships (1-6), saving into the project folder (what
         // the editor's "." is). The director's inspector starts it: `click VPlayerDirector Play`.
         static void VirtualPlayer()
         {

@@ -33,7 +33,7 @@ namespace Game.Tests
                 Assert.Contains(true, wins);
             }
             // The in-scene restart between games stops the cleared game's delayed effects.
-            Assert.Empty(EngineHost.Errors.Skip(before).Where(e => e.Contains("Exception")));
+            Assert.DoesNotContain(EngineHost.Errors.Skip(before), e => e.Contains("Exception"));
         }
     }
 }

@@ -56,10 +56,31 @@ public class AnalyticsManager : MonoBehaviour
 			center.addAnalyticsBridge(new AnalyticsBridge_Flurry_Android());
 		}
 		center.addAnalyticsBridge(new AnalyticsBridge_Facebook());
-		center.addAnalyticsBridge(new AnalyticsBridge_LorveVio(PPLSDK.AccountId,
-		                                                       PPLSDK.GameId,
-		                                                       Debug.isDebugBuild ? "staging" : "production",
-		                                                       Debug.isDebugBuild));
+		center.addAnalyticsBridge(new AnalyticsBridge_Google(this.gameObject.AddComponent<GoogleAnalyticsV3>()));
+
+		// A new player has no account id until the device login has answered.
+		if (PPLSDK.AccountId == "NoId")
+		{
+			PPLSDK.OnServerLoginEvent += OnServerLogin;
+		}
+		else
+		{
+			AddLorveVioBridge();
+		}
+	}
+
+	private void OnServerLogin(bool success)
+	{
+		PPLSDK.OnServerLoginEvent -= OnServerLogin;
+		AddLorveVioBridge();
+	}
+
+	private void AddLorveVioBridge()
+	{
+		AnalyticsCenter.getInstance().addAnalyticsBridge(new AnalyticsBridge_LorveVio(PPLSDK.AccountId,
+		                                                                              PPLSDK.GameId,
+		                                                                              Debug.isDebugBuild ? "staging" : "production",
+		                                                                              Debug.isDebugBuild));
 	}
 
 	public void InitializeAdTrackers()

@@ -1,68 +1,96 @@
-using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// Ad-attribution tracker for AppsFlyer. No AppsFlyer SDK ships with the game, so each event is
-/// recorded in the log with its values.
+/// Ad-attribution tracker for AppsFlyer: the app's activation goes to AppsFlyer as its launch, and
+/// each other event as an in-app event with its values.
 /// </summary>
 public class AppsFlyerAdsEventTracker : IAdsEventTracker
 {
 	public void ActivateApp()
 	{
-		Track("ActivateApp");
+		AppsFlyer.trackAppLaunch();
 	}
 
 	public void AchievedLevel(string level)
 	{
-		Track("AchievedLevel " + level);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_level", level);
+		AppsFlyer.trackRichEvent("af_level_achieved", eventValues);
 	}
 
 	public void Purchase(string transactionId, string productId, double price)
 	{
-		Track("Purchase " + transactionId + " " + productId + " " + price);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_revenue", price.ToString());
+		eventValues.Add("af_currency", "USD");
+		eventValues.Add("af_content_id", productId);
+		eventValues.Add("OrderId", transactionId);
+		AppsFlyer.trackRichEvent("af_purchase", eventValues);
 	}
 
 	public void SpentCredits(float value, string contentType, string contentId = null)
 	{
-		Track("SpentCredits " + value + " " + contentType + " " + contentId);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_price", value.ToString());
+		eventValues.Add("af_content_type", contentType);
+		if (contentId != null)
+		{
+			eventValues.Add("af_content_id", contentId);
+		}
+		AppsFlyer.trackRichEvent("af_spent_credits", eventValues);
 	}
 
 	public void UnlockAchievement(string description)
 	{
-		Track("UnlockAchievement " + description);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_description", description);
+		AppsFlyer.trackRichEvent("af_achievement_unlocked", eventValues);
 	}
 
 	public void ViewedScreen(string screenName)
 	{
-		Track("ViewedScreen " + screenName);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("ScreenName", screenName);
+		AppsFlyer.trackRichEvent("ViewScreen", eventValues);
 	}
 
 	public void ViewedContent(string contentType, string contentId = null, float? price = null)
 	{
-		Track("ViewedContent " + contentType + " " + contentId + " " + price);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_content_type", contentType);
+		if (contentId != null)
+		{
+			eventValues.Add("af_content_id", contentId);
+		}
+		if (price != null)
+		{
+			eventValues.Add("af_price", price.ToString());
+		}
+		AppsFlyer.trackRichEvent("af_content_view", eventValues);
 	}
 
 	public void CompletedTutorial()
 	{
-		Track("CompletedTutorial");
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("af_content_id", "FirstTutorial");
+		eventValues.Add("af_success", "1");
+		AppsFlyer.trackRichEvent("af_tutorial_completion", eventValues);
 	}
 
 	public void LastLevelRetryCount(int count)
 	{
-		Track("LastLevelRetryCount " + count);
+		Dictionary<string, string> eventValues = new Dictionary<string, string>();
+		eventValues.Add("Count", count.ToString());
+		AppsFlyer.trackRichEvent("LastLevelRetryCount", eventValues);
 	}
 
 	public void CustomEvent(string eventName)
 	{
-		Track(eventName);
+		AppsFlyer.trackRichEvent(eventName, new Dictionary<string, string>());
 	}
 
 	public void FacebookLogin()
 	{
-		Track("FacebookLogin");
-	}
-
-	private void Track(string trackedEvent)
-	{
-		Debug.Log("AppsFlyer | " + trackedEvent);
+		AppsFlyer.trackRichEvent("FacebookLogin", new Dictionary<string, string>());
 	}
 }

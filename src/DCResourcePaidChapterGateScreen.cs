@@ -78,7 +78,7 @@ public class DCResourcePaidChapterGateScreen : uGUIScreen
 
 		if(PlayerProfile.GetInstance().GetGold() >= curAmount)
 		{
-            int chapterId = PlayerProfile.GetInstance().SelectedLevel;
+            int chapterId = gateIdSelected;
 
 
             DCPurchasingHelper.BuyChapterUnlocking(chapterId, curAmount, (success) =>

@@ -262,24 +262,27 @@ public class FacebookHelper : ISocialHelper
         return permissionsCache.ContainsKey(permissionId) && permissionsCache[permissionId];
     }
 
-	public void PostActivityFeed(string actionString, Dictionary<string, string> parameters)
+	public void PostActivityFeed(string actionString, Dictionary<string, string> parameters, System.Action<bool> callback = null)
 	{
 		if(!permissionsCacheFlag)
 		{
 			permissionsCacheFlag = true;
 			CachePermissions(()=>{
-				PostActivityFeed(actionString, parameters);	
+				PostActivityFeed(actionString, parameters, callback);	
 			});
 			return;
 		}
 
         if (CheckPermission("publish_actions"))
         {
-			APICall("me/" + actionString, Facebook.HttpMethod.POST, null, parameters);
+			APICall("me/" + actionString, Facebook.HttpMethod.POST, (result) => {
+				if(callback != null) callback(string.IsNullOrEmpty(result.Error));
+			}, parameters);
 		}
 		else
 		{
 			Debug.Log("<color=\"red\">publish_actions not permitted</color>");
+			if(callback != null) callback(false);
 		}
 	}
 

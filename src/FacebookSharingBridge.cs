@@ -4,7 +4,7 @@
  * (chapter unlocked, perfect chapter, beaten friend score, boss defeated, guardian rescued,
  * guardian maxed) and stops at the first hit. Each hit stores its reward logic in the single
  * static onShareCallback before opening the dialog. ShareProgress later posts through
- * CYROTO.SocialHelper, and OnShareCompleted runs whichever callback was stored last.
+ * PPLSDK.SocialHelper, and OnShareCompleted runs whichever callback was stored last.
  * PlayerProfile's WasSharedAlready/SetIsShared keys keep each milestone from being offered twice.
  */
 using System;
@@ -38,7 +38,7 @@ public class FacebookSharingBridge
 	private static Action<bool> postFeedError = null;
 	private static Action didShareProgress = null;
 	/// <summary>
-	/// Rebuilt from CYROTO.HostName on every access; every parameter builder appends its own
+	/// Rebuilt from PPLSDK.HostName on every access; every parameter builder appends its own
 	/// story path to it.
 	/// </summary>
 	private static string baseUrl
@@ -464,7 +464,7 @@ public class FacebookSharingBridge
 		
 		// The result comes back through OnShareCompleted, which forwards it to the callback
 		// CheckAndShareEvent stored.
-		PPLSDK.SocialHelper.PostActivityFeed(actionString, parameters);
+		PPLSDK.SocialHelper.PostActivityFeed(actionString, parameters, OnShareCompleted);
 	}
 	
 	/// <summary>

@@ -24,7 +24,7 @@ public interface ISocialHelper
 	void Invite(string message, string[] to, Action<bool, string, string[]> callback, string title);
 	void SendRequest(string message, Action<bool, string, string[]> callback, string title = "", string[] to = null, List<object> filters = null, string[] excludesIds = null);
 	void DeleteRequest(string requestId);
-	void PostActivityFeed(string actionString, Dictionary<string, string> parameters);
+	void PostActivityFeed(string actionString, Dictionary<string, string> parameters, Action<bool> callback = null);
 	void LogEvent(string eventName, Dictionary<string, object> parameters = null, float sum = 0f);
 	/// <summary>
 	/// This call puts the picture onto a Transform target, while the two calls below hand a Texture

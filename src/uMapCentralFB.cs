@@ -70,7 +70,7 @@ public class uMapCentralFB : uGUIScreen {
     }
 
     public void CloseWindow() {
-        uGUIScreenManager.GetInstance().AnimationSafeShow("MapHUD");
+        uGUIScreenManager.GetInstance().AnimationSafeShow(this.screenToOpen);
 	}
 
     protected override void OnBackButtonPressed() {
@@ -159,7 +159,7 @@ public class uMapCentralFB : uGUIScreen {
 
                 AnalyticsManager.GetInstance().GetAnalytics().FBLoginFailed();
 
-                uGUIScreenManager.GetInstance().AnimationSafeShow("MapHUD");
+                uGUIScreenManager.GetInstance().AnimationSafeShow(this.screenToOpen);
             }
         });
 	}

@@ -425,9 +425,9 @@ public class uWinResultUI : uGUIScreen
 	
 	public void OnCloseOrContinue()
 	{
+		int selectedLevel = PlayerProfile.GetInstance().SelectedLevel;
 		DiggyCubesGameScene.Instance.GoToMap();
 
-		int selectedLevel = PlayerProfile.GetInstance().SelectedLevel;
 		switch(selectedLevel)
 		{
 		case 1:

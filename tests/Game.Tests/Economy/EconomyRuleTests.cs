@@ -175,7 +175,7 @@ namespace Game.Tests
             Profile.AddGold(rewards.CatchUpCost + 50, "test");
             EngineHost.RunFrames(30);
             int gold = Profile.GetGold(), cost = rewards.CatchUpCost;
-            var missed = rewards.GetRewardForDay(rewards.CurrentDay - 1);
+            var missed = rewards.GetRewardForDay(rewards.CurrentDay);
 
             rewards.ClaimWithCatchUp();
 

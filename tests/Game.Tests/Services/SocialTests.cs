@@ -30,7 +30,7 @@ namespace Game.Tests
             public void Invite(string message, string[] to, Action<bool, string, string[]> callback, string title) { }
             public void SendRequest(string message, Action<bool, string, string[]> callback, string title = "", string[] to = null, List<object> filters = null, string[] excludesIds = null) { }
             public void DeleteRequest(string requestId) { }
-            public void PostActivityFeed(string actionString, Dictionary<string, string> parameters) { }
+            public void PostActivityFeed(string actionString, Dictionary<string, string> parameters, Action<bool> callback = null) { }
             public void LogEvent(string eventName, Dictionary<string, object> parameters = null, float sum = 0f) { }
             public void LoadProfilePicture(string socialId, Transform target) { }
             public void GetProfilePictureBySocialId(string socialId, Action<Texture> textureCallback) { }

@@ -82,7 +82,7 @@ public class MessageItemUI : MonoBehaviour
 			return;
 		}
 		
-		MapMessages mapMsg = msgListCont.GetComponent<MapMessages>();
+		uMapMessages mapMsg = msgListCont.GetComponent<uMapMessages>();
 		if (mapMsg == null)
 		{
 			return;

@@ -47,8 +47,10 @@ namespace Game.Tests
             Assert.Contains("You have 1 messages.", EngineHost.ScreenTexts());
             Assert.Contains("Sends you a Heart", EngineHost.ScreenTexts());
 
-            GameRun.Click("MapMessages/checkAllToggle", null, 0);
-            GameRun.Click("MapMessages", "OnCheckAllClicked", 0);
+            // The row's toggle tells the screen (MessageItemUI finds uMapMessages by its tag): all are checked now.
+            GameRun.Click("messageRow(Clone)/toggle", null, 0);
+            GameRun.Click("messageRow(Clone)/toggle", "OnToggleChange", 0);
+            Assert.True(GameObject.Find("MapMessages").transform.Find("checkAllToggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
             GameRun.Click("MapMessages", "OnAcceptMessages", 120);
 
             lock (GameRun.Server.State.Sync) Assert.Empty(account.Inbox);

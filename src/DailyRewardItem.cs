@@ -42,9 +42,9 @@ public class DailyRewardItem : MonoBehaviour {
         catchUpButton.SetActive(false);
 
 
-        //Show the catch up button only on the missed day, the one not claimed yet
+        //Show the catch up button only on the missed day, the one not claimed yet (a missed day 1 is claimed, below)
         if (DailyRewardsManager.Instance.HasCatchUp) {
-            if (reward.dayOfReward == DailyRewardsManager.Instance.CurrentDay) {
+            if (reward.dayOfReward == DailyRewardsManager.Instance.CurrentDay && reward.dayOfReward != 1) {
                 catchUpButton.SetActive(true);
                 catchUpValue.text = DailyRewardsManager.Instance.CatchUpCost.ToString();
                 return;

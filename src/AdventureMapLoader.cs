@@ -17,10 +17,10 @@ public class AdventureMapLoader
 
     private AdventureMapLoader()
     {
+        LoadAdventureData();
         LoadLevelDataList();
 
         LevelDataManager.Init(GetLevelDataList);
-        LoadAdventureData();
 
         if (DiggyCubesGameScene.Instance != null && DiggyCubesGameScene.Instance.StandAlone == true)
         {
@@ -79,7 +79,10 @@ public class AdventureMapLoader
 
     private void LoadAdventureData()
     {
-        adventData = LevelDataManager.adventureData;
+        string jsonStr = FileManager.LoadAppFile("LevelData/AdventureData.xml");
+        jsonStr = jsonStr.Trim();
+
+        adventData = XML.DeserializeObject<AdventureData>(jsonStr);
 
         adventData.Sort((ChapterData c1, ChapterData c2) => { return c1.ChapterId.CompareTo(c2.ChapterId); });
     }

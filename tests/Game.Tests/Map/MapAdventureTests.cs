@@ -21,9 +21,9 @@ namespace Game.Tests
             Assert.True(GameRun.IsActive("Markers/Level3/levelMarkerView"));
             Assert.True(GameRun.IsActive("Markers/Level4/lockedView"));
             Assert.False(GameRun.IsActive("Markers/Level4/levelMarkerView"));
-            Assert.True(GameRun.IsActive("Markers/Level1/star2"));
-            Assert.False(GameRun.IsActive("Markers/Level1/star3"));
-            Assert.False(GameRun.IsActive("Markers/Level2/star1"));
+            Assert.True(GameRun.IsActive("Markers/Level1/levelMarkerView/star2"));
+            Assert.False(GameRun.IsActive("Markers/Level1/levelMarkerView/star3"));
+            Assert.False(GameRun.IsActive("Markers/Level2/levelMarkerView/star1"));
 
             GameRun.Click("Level2", "OnCubeClicked");
             Assert.Equal(2, PlayerProfile.GetInstance().SelectedLevel);
@@ -41,6 +41,7 @@ namespace Game.Tests
         {
             GameRun.Returning(4);
             LevelDataManager.GetChapterData(10001).NumberOfPassportRequired = 0;
+            AdventureMapLoader.GetInstance().AdventureDataProperty.Find(c => c.GateId == 10001).NumberOfPassportRequired = 0;
             PlayerProfile.GetInstance().SelectedLevel = 4;   // level 4 won: the gate (no map pieces asked) is next
             PlayerProfile.GetInstance().UnlockNextlevel();
             Assert.Equal(10001, PlayerProfile.GetInstance().GetLastUnlockedLevel());

@@ -209,9 +209,9 @@ namespace Game.Tests
             LocalAchievement a = null;
             bool unknown = true;
 
-            center.IncrementProgress("ACHIEVEMENT_SUPERSTAR", 40, (ok, got) => a = got);
+            center.IncrementProgress("ACHIEVEMENT_SUPERSTAR", 15, (ok, got) => a = got);
             Assert.False(a.IsAchieved());
-            center.IncrementProgress("ACHIEVEMENT_SUPERSTAR", 40, (ok, got) => a = got);
+            center.IncrementProgress("ACHIEVEMENT_SUPERSTAR", 15, (ok, got) => a = got);
             center.ReportProgress("NO_SUCH_ACHIEVEMENT", 1, (ok, got) => unknown = ok);
 
             Assert.True(a.IsAchieved());

@@ -1,0 +1,195 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The shipped views and data that the map's jobs open or reach: markers, briefing, chapter select, gold store,
+    // tutorial resets, dialogs, credits, the later levels' thresholds, map tutorials, star goals, the holiday gold and
+    // the ninja squid's extra move.
+    public class MapDataViewTests
+    {
+        static GameObject Find(string path)
+        {
+            return EngineHost.ActiveObjects().LastOrDefault(g => EngineHost.PathOf(g).EndsWith(path));
+        }
+
+        // A player past level 9 in chapter 2, on the map again in a new run of the game.
+        static void BackInChapter2AfterLevel9()
+        {
+            string folder = GameRun.Returning(9, () =>
+            {
+                MapRun.SkipMapTutorials();
+                PlayerProfile.GetInstance().SetNodeUnlocked(10001, true);
+                PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs = 2;
+                PlayerProfile.GetInstance().SelectedLevel = 9;   // level 9 won
+                PlayerProfile.GetInstance().UnlockNextlevel();
+            });
+            EngineHost.RunFrames(600);
+        }
+
+        // Job 3: an open marker's button briefs its level; a locked marker hides its button, so a tap there opens
+        // nothing, and it shows no stars or other views.
+        [Fact]
+        public void ALockedMarkerOpensNothingAndAnOpenOneIsBriefed()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+
+            Assert.StartsWith("no active object", Host.Commands.Click("Level4/levelMarkerView/button", "OnCubeClicked"));
+            EngineHost.RunFrames(60);
+            Assert.False(GameRun.IsActive("MapLevelBriefingScreen"));
+            Assert.False(GameRun.IsActive("Level4/levelMarkerView/star1"));
+            Assert.False(GameRun.IsActive("Level3/comingSoonView"));
+            Assert.False(GameRun.IsActive("Level3/gateClosedView"));
+
+            GameRun.Click("Level3/levelMarkerView/button", "OnCubeClicked");
+            Assert.Equal(3, PlayerProfile.GetInstance().SelectedLevel);
+            Assert.True(GameRun.IsActive("MapLevelBriefingScreen"));
+        }
+
+        // Job 3: the briefing shows the level's stars and, to a player not signed in, the best score.
+        [Fact]
+        public void TheBriefingShowsTheStarsAndTheSignedOutScore()
+        {
+            int score = 0;
+            GameRun.Returning(3, () =>
+            {
+                MapRun.SkipMapTutorials();
+                score = LevelDataManager.levelDataPack.First(l => l.id == 1).scoreTarget[1];
+                UserProgressHandler.GetInstance().Controller.SetLevelHighScore(1, score);
+            });
+            GameRun.Click("Level1", "OnCubeClicked");
+
+            float[] alpha = Enumerable.Range(1, 3).Select(i => Find("MapLevelBriefingScreen/stars/star" + i).GetComponent<Image>().color.a).ToArray();
+            Assert.Equal(new[] { 1f, 1f, 0f }, alpha);
+            Assert.Equal("" + score, Find("panelLoggedOut/playerScoreText").GetComponent<Text>().text);
+        }
+
+        // Jobs 3 and 28: winning level 9 unlocks level 10, and at the next start the map asks for a rating; the
+        // chapter's last marker is the coming-soon node after level 10, and tapping it opens nothing.
+        [Fact]
+        public void PastLevelNineTheRatingBoxComesAndTheLastMarkerIsComingSoon()
+        {
+            BackInChapter2AfterLevel9();
+
+            Assert.Equal(10, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+            Assert.True(GameRun.IsActive("RateGameScreen"));
+            GameRun.Click("RateGameScreen", "OnCloseClick");
+            Assert.True(GameRun.IsActive("Markers/Level10/levelMarkerView"));
+            Assert.True(GameRun.IsActive("Markers/ComingSoon/comingSoonView"));
+
+            GameRun.Click("ComingSoon", "OnCubeClicked");
+            Assert.False(GameRun.IsActive("MapLevelBriefingScreen"));
+        }
+
+        // Jobs 4 and 5: chapter select has a button per chapter; back in chapter 1 past level 7, the shipwreck offers
+        // its build button and not its construction timer.
+        [Fact]
+        public void ChapterSelectGoesBackToTheShipwrecksBuildButton()
+        {
+            BackInChapter2AfterLevel9();
+            GameRun.Click("RateGameScreen", "OnCloseClick");
+            GameRun.Click("MapHUD", "OpenChapterSelectScreen");
+            Assert.Equal("2", Find("ChapterSelectScreen/Chapter2/chapterLabel").GetComponent<Text>().text);
+
+            GameRun.Click("ChapterSelectScreen/Chapter1", "OnClick", 10);
+            GameRun.Click("ChapterSelectScreen", "ConfirmChapterSelection", 600);
+
+            Assert.True(GameRun.IsActive("map_ch1(Clone)/Markers/Level1"));
+            Assert.True(GameRun.IsActive("SHIPWRECK_AREA_BuildView"));
+            Assert.False(GameRun.IsActive("SHIPWRECK_AREA_ConstructionView"));
+        }
+
+        // Jobs 19, 33 and 28: the gold store lists the packs; the cheats window's tutorial resets list the tutorials;
+        // the options' credits button opens the credits.
+        [Fact]
+        public void GoldStoreTutorialResetsAndCredits()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+
+            GameRun.Click("MapHUD", "OnGoldClick");
+            Assert.Equal(new[] { "0", "10" }, new[] { "item1", "item2" }.Select(i => Find("goldShop/" + i + "/goldValue").GetComponent<Text>().text));
+            GameRun.Click("GetGold", "CloseWindow");
+
+            GameRun.Click("MapHUD", "OpenTutorialsScreen");
+            Assert.True(GameRun.IsActive("TutorialControlWindow/panel/resets/OnStructureAffordable"));
+            GameRun.Click("OnStructureAffordable", "OnResetCallback");
+            Assert.False(PlayerProfile.GetInstance().IsTutorialComplete("OnStructureAffordable"));
+            GameRun.Click("TutorialControlWindow", "CloseWindow");
+
+            GameRun.Click("MapHUD", "OnSettingsClick");
+            GameRun.Click("OptionScreen/creditsButton", "Show");
+            Assert.True(GameRun.IsActive("CreditsScreen"));
+        }
+
+        // Job 17: buying a PUB slot short of gold says how much is missing; with the gold, it asks to confirm.
+        [Fact]
+        public void TheBubbleShopsDialogsOpen()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            PlayerProfile.GetInstance().SpendGold(PlayerProfile.GetInstance().GetGold());
+            var shop = (uBubbleShop)ViewHandler.Instance.Show("BubbleShop", false);
+            EngineHost.RunFrames(30);
+
+            shop.BuyExtraSlot();
+            EngineHost.RunFrames(30);
+            Assert.Equal("NOT ENOUGH GOLD!", Find("NotEnoughPopup/titleText").GetComponent<Text>().text);
+            Assert.Equal("" + GameConstants.COST_PER_SLOT[0], Find("NotEnoughPopup/valueText").GetComponent<Text>().text);
+
+            PlayerProfile.GetInstance().AddGold(GameConstants.COST_PER_SLOT[0], "Test");
+            shop.BuyExtraSlot();
+            EngineHost.RunFrames(30);
+            Assert.Equal("Buy extra slot using gold?", Find("NotificationDialog/messageText").GetComponent<Text>().text);
+        }
+
+        // Job 14: at level 6 the map introduces the chest with its own tutorial, and each map tutorial the map starts
+        // by id ships.
+        [Fact]
+        public void TheMapsTutorialsShip()
+        {
+            GameRun.Returning(6);
+            Assert.True(EngineHost.RunUntil(() => TutorialSystem.Instance.IsInTutorial, 600));
+            Assert.Equal("IntroduceChest", TutorialSystem.Instance.TutorialTarget);
+            Host.Commands.Tap(400, 300);
+            EngineHost.RunFrames(120);
+            Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("IntroduceChest"));
+
+            foreach (string id in new[] { "IntroduceBubblePedia", "BuyExtraMana", "BuyPUBThirdSlot" })
+                Assert.NotNull(TutorialPool.Instance.GetMapTutorial(id));
+        }
+
+        // Jobs 22 and 25: the shipped levels' stars reach the last star goal; the holiday campaign's gold reward gives
+        // gold.
+        [Fact]
+        public void StarGoalsAreReachableAndTheHolidayGoldGivesGold()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            IxrarexGameCenter.Instance.ResetAllAchievementsLocally();
+            LocalAchievement rockstar = null;
+            IxrarexGameCenter.Instance.ReportProgress("ACHIEVEMENT_ROCKSTAR", 3 * LevelDataManager.levelDataPack.Count, (ok, a) => rockstar = a);
+            Assert.True(rockstar.IsAchieved());
+
+            int gold = PlayerProfile.GetInstance().GetGold();
+            int given = PPLSDK.GoldStore.RewardManager.RedeemReward("gold", 0);
+            Assert.True(given > 0);
+            Assert.Equal(gold + given, PlayerProfile.GetInstance().GetGold());
+        }
+
+        // Job 13: the ninja squid's shuriken flies "+1" to the moves, and the level gives that move.
+        [Fact]
+        public void TheNinjaSquidGivesTheMoveItShows()
+        {
+            PubRun.OnMap("NINJA_SQUID");
+            PubRun.Profile.SetMaxMana(5);   // it charges with 5
+            PubRun.IntoLevel2();
+            PubRun.SetMana(5);
+            int moves = PubRun.Scene.GetRemainingMoves();
+
+            PubRun.DragPub(0, PubRun.ScreenOf(2, 2));
+
+            Assert.Equal(1, PubRun.View(0).NumberOfTimesUsed);
+            Assert.Equal(moves + 1, PubRun.Scene.GetRemainingMoves());
+        }
+    }
+}

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -27,8 +28,10 @@ namespace Host
         }
 
         // Clicks what the object has (uGUI click handlers, NGUI's OnClick message); with a method name, calls
-        // that method on the object or on its nearest parent that has it (what the inspector would have wired).
-        public static string Click(string name, string method)
+        // that method on the object or on its nearest parent that has it (what the inspector would have wired),
+        // with one argument if given, converted to the method's parameter type. A handler that throws is logged,
+        // as the engine logs an exception in an event or message.
+        public static string Click(string name, string method, string arg = null)
         {
             var go = Find(name);
             if (go == null) return "no active object named " + name;
@@ -37,19 +40,30 @@ namespace Host
                 for (Transform t = go.transform; t != null; t = t.parent)
                     foreach (var c in t.gameObject.GetComponents<MonoBehaviour>())
                     {
-                        var m = c.GetType().GetMethod(method, Methods, null, Type.EmptyTypes, null);
+                        var m = c.GetType().GetMethods(Methods).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
                         if (m == null) continue;
-                        var result = m.Invoke(c, null) as IEnumerator;
-                        if (result != null) c.StartCoroutine(result);
-                        return "called " + c.GetType().Name + "." + method + " on " + EngineHost.PathOf(t.gameObject);
+                        object[] args = arg == null ? null : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
+                        string called = "called " + c.GetType().Name + "." + method + (arg == null ? "" : "(" + arg + ")") + " on " + EngineHost.PathOf(t.gameObject);
+                        try
+                        {
+                            var result = m.Invoke(c, args) as IEnumerator;
+                            if (result != null) c.StartCoroutine(result);
+                        }
+                        catch (TargetInvocationException e)
+                        {
+                            Debug.LogException(e.InnerException ?? e);
+                            return called + "; it threw " + (e.InnerException ?? e).GetType().Name;
+                        }
+                        return called;
                     }
-                return "neither " + name + " nor its parents have a method " + method;
+                return "neither " + name + " nor its parents have a method " + method + (arg == null ? "" : " taking one value");
             }
             var fired = new List<string>();
             foreach (var c in go.GetComponents<Component>())
                 if (c is IPointerClickHandler)
                 {
-                    ((IPointerClickHandler)c).OnPointerClick(new PointerEventData { button = PointerEventData.InputButton.Left });
+                    try { ((IPointerClickHandler)c).OnPointerClick(new PointerEventData { button = PointerEventData.InputButton.Left }); }
+                    catch (Exception e) { Debug.LogException(e); }
                     fired.Add(c.GetType().Name);
                 }
             if (go.GetComponents<Component>().Any(c => c.GetType().Name == "UIButton") || fired.Count == 0)
@@ -58,6 +72,12 @@ namespace Host
                 fired.Add("OnClick");
             }
             return "clicked " + EngineHost.PathOf(go) + " (" + string.Join(", ", fired) + ")" + Hint(go);
+        }
+
+        // A typed value for a parameter: a number, a word, true/false or an enum's name.
+        static object Value(string text, Type type)
+        {
+            return type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
         // The click methods the object's parents offer, for a button whose listeners the scene would have wired.

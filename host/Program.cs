@@ -13,13 +13,16 @@ namespace Host
             "commands:\n" +
             "  run [N]                  run N frames (default 60; 60 frames = 1 s of game time)\n" +
             "  until SCENE [N]          run frames until SCENE is loaded (at most N, default 1200)\n" +
-            "  click NAME [METHOD]      click the active object NAME (or a path ending in NAME; quote a name\n" +
+            "  click NAME [METHOD [ARG]]\n" +
+            "                           click the active object NAME (or a path ending in NAME; quote a name\n" +
             "                           with spaces: \"Main Camera\"); with METHOD,\n" +
-            "                           call that method on the object or its nearest parent that has it\n" +
+            "                           call that method on the object or its nearest parent that has it,\n" +
+            "                           with ARG as its one argument (e.g. click GetGold OnBuyClicked 0)\n" +
             "  tap X Y                  press and release at screen pixel X,Y (0,0 = bottom left)\n" +
             "  drag X1 Y1 X2 Y2 [N]     press at X1,Y1, move to X2,Y2 over N frames (default 6), release\n" +
             "  screen [TEXT]            print the active objects (with their texts and, for board pieces,\n" +
             "                           their screen position); with TEXT, only lines containing it\n" +
+            "  pause on|off             pause or resume the application (OnApplicationPause, OnApplicationFocus)\n" +
             "  log on|off               show or hide the game's info log lines (errors always show)\n" +
             "  quit";
 
@@ -96,7 +99,7 @@ namespace Host
                         Console.WriteLine((reached ? "scene: " : "not reached; scene: ") + EngineHost.CurrentScene);
                         break;
                     case "click":
-                        Console.WriteLine(Commands.Click(w[1], w.Length > 2 ? w[2] : null));
+                        Console.WriteLine(Commands.Click(w[1], w.Length > 2 ? w[2] : null, w.Length > 3 ? w[3] : null));
                         Scenes.Run(2);
                         break;
                     case "tap":
@@ -110,6 +113,10 @@ namespace Host
                     case "screen":
                         Commands.PrintScreen(w.Length > 1 ? line.Substring(line.IndexOf(' ') + 1).Trim() : null);
                         break;
+                    case "pause":
+                        EngineHost.Pause(w[1] == "on");
+                        Console.WriteLine(w[1] == "on" ? "paused" : "resumed");
+                        break;
                     case "log":
                         verbose = w.Length > 1 && w[1] == "on";
                         break;
@@ -118,7 +125,7 @@ namespace Host
                         break;
                 }
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
             {
                 Console.WriteLine("bad arguments; type 'help'");
             }

@@ -39,10 +39,17 @@ namespace Host
             return EngineHost.RunUntil(condition, maxFrames);
         }
 
-        // The first scene: the loading script, and the transition handler that stays across scenes.
+        // The first scene: crash reporting (switched on in the editor, with the game's version), the loading script,
+        // and the transition handler that stays across scenes.
         static void Start()
         {
             MainCamera();
+            var raygun = Comp(Obj("RaygunExceptionHandler", "RaygunExceptionHandler"), "RaygunExceptionHandler");
+            if (raygun != null)
+            {
+                Set(raygun, "WorkInEditor", true);
+                Set(raygun, "ApplicationVersion", BundleVerNum.GetVer());
+            }
             Obj("StartLoadingScreen", "StartLoadingScreen");
             Obj("TransitionHandler", "BCTransitionHandler");
         }
@@ -55,6 +62,7 @@ namespace Host
             Camera("uGuiCamera");
             var canvas = Canvas("MapHUD");
             Add(canvas, "DCMapCanvas");
+            StatusLayer(canvas);
             Obj("Map Markers Canvas", "Canvas");
             Obj("AdventureMapController", "AdventureMapController");
             var resources = Comp(Obj("MapResourcesController", "DCMapResourcesController"), "DCMapResourcesController");
@@ -64,9 +72,38 @@ namespace Host
             Obj("PUBDialogHandler", "PUBDialogHandler");
             Obj("LocalNotifications", "DCLocalNotifications");
             Obj("GameCenter", "IxrarexGameCenter");
+            Obj("AchievementMapReporter", "AchievementMapReporter");
             Obj("MapGachaData", "MapGachaData");
+            Obj("DebugUIView", "DebugUIView");
             Tutorials();
             Particles();
+        }
+
+        // The map's status layer on the HUD canvas: the gold and pearl texts, each with the label that UIDataManager
+        // sends its value to ("gold", "PEARLS").
+        static void StatusLayer(GameObject canvas)
+        {
+            var go = new GameObject("StatusLayer", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var layer = Comp(Obj(go, "DCStatusLayer"), "DCStatusLayer");
+            if (layer == null) return;
+            Set(layer, "rectTransform", go.transform);
+            Set(layer, "goldText", NumberLabel(go, "goldText", "gold"));
+            Set(layer, "pearlText", NumberLabel(go, "pearlText", "PEARLS"));
+        }
+
+        static UnityEngine.UI.Text NumberLabel(GameObject parent, string name, string data)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            var text = go.AddComponent<UnityEngine.UI.Text>();
+            var label = Comp(Obj(go, "uGUIUINumberLabelData"), "uGUIUINumberLabelData");
+            if (label != null)
+            {
+                Set(label, "numLabel", text);
+                Set(label, "dataName", data);
+            }
+            return text;
         }
 
         static void Game()

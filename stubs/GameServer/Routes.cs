@@ -294,9 +294,8 @@ namespace GameServer
                     account.Gold += Math.Max(0, (int?)body["amount"] ?? 0);
                     return Reply.Ok(ItemsJson(account));
                 case "remove_gold":
-                    int amount = Math.Max(0, (int?)body["amount"] ?? 0);
-                    if (amount > account.Gold) return new Reply(400, ItemsJson(account, "not enough gold"));
-                    account.Gold -= amount;
+                    // Taken as reported: gold gained by other routes or in an earlier run never reached this server.
+                    account.Gold -= Math.Max(0, (int?)body["amount"] ?? 0);
                     return Reply.Ok(ItemsJson(account));
                 case "buy":
                     // Prices are the game's; the server records what was bought and adds bought hearts.

@@ -32,16 +32,19 @@ namespace UnityEngine
 
         // The editor's <project>/Assets. The project sits in the persistent folder, its Assets linked to the data
         // beside this program, so what the editor keeps beside the project (Assets/../../Documents) is in the save folder.
+        // A link left by another program's folder (another build on the same save folder) is pointed at this one.
         public static string dataPath
         {
             get
             {
                 string data = AppContext.BaseDirectory.TrimEnd('/', '\\');
                 string assets = Path.Combine(persistentPath, "Project", "Assets");
-                if (!Directory.Exists(assets))
+                var link = new DirectoryInfo(assets);
+                if (link.LinkTarget != data)
                 {
                     try
                     {
+                        if (link.Exists || link.LinkTarget != null) link.Delete();
                         Directory.CreateDirectory(Path.GetDirectoryName(assets));
                         Directory.CreateSymbolicLink(assets, data);
                     }

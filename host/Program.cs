@@ -76,7 +76,7 @@ namespace Host
             return 0;
         }
 
-        static bool Command(string line)
+        internal static bool Command(string line)
         {
             if (line.Length == 0 || line.StartsWith("#")) return true;
             var w = Words(line);

@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 20: what the host's commands and scenes give the jobs: clicks that throw or take a value, pausing, the map's
+    // status layer, crash reporting at the start, achievements moved on the map, gold reports the server takes.
+    public class HostJobTests
+    {
+        // The game's log lines from now on.
+        static List<string> Log()
+        {
+            var lines = new List<string>();
+            EngineHost.LogSink = (type, text) => { lock (lines) lines.Add(text); };
+            return lines;
+        }
+
+        static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
+
+        [Fact]
+        public void AThrowingClickIsLoggedAndTheNextClickPassesItsValueToTheGoldStore()
+        {
+            GameRun.Returning(3);
+            MapRun.SkipMapTutorials();
+
+            // On the map the tutorial has no level to throb: the handler throws, the commands go on.
+            Assert.True(Host.Program.Command("click TutorialSystem ThrobObjectives"));
+            Assert.Contains(EngineHost.Errors, e => e.StartsWith("System.NullReferenceException"));
+
+            Assert.True(Host.Program.Command("click DebugUIView OnGetGoldClicked"));
+            EngineHost.RunFrames(60);
+            Assert.True(MapRun.Screen<uGetGoldScreen>("GetGold").IsDisplayed);
+            var log = Log();
+            int gold = Profile.GetGold();
+            Assert.True(Host.Program.Command("click GetGold OnBuyClicked 0"));
+            Assert.Contains(log, l => l.Contains("answered unpaid"));
+            Assert.Equal(gold, Profile.GetGold());
+        }
+
+        [Fact]
+        public void PauseSchedulesTheNotificationsAndResumeCancelsThem()
+        {
+            GameRun.Returning(3);
+            var log = Log();
+
+            Host.Program.Command("pause on");
+            int scheduled = log.Count(l => l.StartsWith("[Etcetera stand-in] notification"));
+            Host.Program.Command("pause off");
+
+            Assert.True(scheduled > 0);
+            Assert.Equal(scheduled, log.Count(l => l.StartsWith("[Etcetera stand-in] cancel notification")));
+        }
+
+        [Fact]
+        public void TheMapShowsGoldAndPearlsAndAMysteryBoxCountsItsRewardIntoThem()
+        {
+            GameRun.Returning(3);
+            MapRun.SkipMapTutorials();
+            int gold = Profile.GetGold(), pearls = Profile.Pearls;
+            Assert.True(GameRun.IsActive("StatusLayer/goldText"));
+            Assert.Equal(gold.ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);
+            Assert.Equal(pearls.ToString(), DCMapCanvas.GetInstance().StatusLayer.PearlText.text);
+
+            GameRun.Click("BOX_1", "Redeem", 600);
+
+            Assert.Equal((gold + 2).ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);
+            Assert.Equal((pearls + 3).ToString(), DCMapCanvas.GetInstance().StatusLayer.PearlText.text);
+            Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("FormatException"));
+        }
+
+        [Fact]
+        public void ADamagedSaveThatStopsTheStartIsReportedAsACrash()
+        {
+            string folder = GameRun.Boot();
+            File.WriteAllText(Directory.GetFiles(folder, "DCPlayerSaveData.json", SearchOption.AllDirectories).Single(), "damaged{");
+
+            GameRun.Fresh(folder);
+            var log = Log();
+            EngineHost.LoadScene("StartLoadingScreen");
+            EngineHost.RunFrames(600);
+
+            Assert.Equal("StartLoadingScreen", EngineHost.CurrentScene);
+            Assert.Contains(log, l => l.StartsWith("[Raygun stand-in] crash report (" + BundleVerNum.GetVer() + ")"));
+        }
+
+        [Fact]
+        public void TheMapReportsTheStarsToTheAchievements()
+        {
+            GameRun.Returning(3, () =>
+            {
+                LevelData level1 = LevelDataManager.levelDataPack.First(l => l.id == 1);
+                UserProgressHandler.GetInstance().Controller.SetLevelHighScore(1, level1.scoreTarget[2]);
+            });
+
+            Assert.Equal(3, IxrarexGameCenter.Instance.FindAchievementByLocalId("ACHIEVEMENT_ALL_STAR").GetProgressCount());
+        }
+
+        [Fact]
+        public void GoldTheServerNeverHeardOfCanBeSpentAndLaterReportsGoOn()
+        {
+            GameRun.Returning(3, () => Profile.AddGold(5, "test"));
+            var account = EconomyRun.ServerAccount();
+            var pending = (GoldTransactionList)typeof(GoldSyncController).GetField("pendingTransactions", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(PPLSDK.GoldStore.GoldSyncController);
+            EngineHost.RunUntil(() => pending.Count == 0, 300);
+            // Each start of the host has a new server: the gold reported in earlier runs is not on it.
+            lock (GameRun.Server.State.Sync) account.Gold = 0;
+
+            DCPurchasingHelper.BuyUpgradeSpeedup(Profile.GetGold(), "PUFFER_FISH", ok => { });
+            Profile.AddGold(3, "test");
+            EngineHost.RunUntil(() => pending.Count == 0, 600);
+
+            Assert.Empty(pending);
+        }
+    }
+}

@@ -83,7 +83,7 @@ namespace Host
         // sends its value to ("gold", "PEARLS").
         static void StatusLayer(GameObject canvas)
         {
-            var go = new GameObject("StatusLayer", typeof(RectTransform));
+            var go = new GameObject("statusLayer", typeof(RectTransform));
             go.transform.SetParent(canvas.transform, false);
             var layer = Comp(Obj(go, "DCStatusLayer"), "DCStatusLayer");
             if (layer == null) return;

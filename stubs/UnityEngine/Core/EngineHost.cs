@@ -99,10 +99,11 @@ namespace UnityEngine
             Engine.Broadcast("OnApplicationQuit", null);
         }
 
-        // Destroys everything and starts time again (a fresh start in the same process).
+        // Destroys everything and starts time again (a fresh start in the same process: no log callback yet).
         public static void Reset()
         {
             Engine.ResetAll();
+            Application.logCallback = null;
             Input.currentTouches = new Touch[0];
             Input.EndFrame();
             Errors.Clear();

@@ -61,7 +61,7 @@ namespace Game.Tests
             GameRun.Returning(3);
             MapRun.SkipMapTutorials();
             int gold = Profile.GetGold(), pearls = Profile.Pearls;
-            Assert.True(GameRun.IsActive("StatusLayer/goldText"));
+            Assert.True(GameRun.IsActive("statusLayer/goldText"));
             Assert.Equal(gold.ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);
             Assert.Equal(pearls.ToString(), DCMapCanvas.GetInstance().StatusLayer.PearlText.text);
 

@@ -435,13 +435,13 @@ public class DCGachapon
                 if(cube != null)
                 {
 
-                    if(this.gachaponAction != GachaponAction.ForceShuffle && cube.IsAnItem)
+                    if((this.gachaponAction != GachaponAction.ForceShuffle && (cube.Type == (int)CubeType.COIN || cube.Type == (int)CubeType.STAR ||  cube.Type == (int)CubeType.HAMMER_BLOCKER)) || cube.Type == (int)CubeType.DIAMOND_CUBE)
                     {
                         
                         break;
                     }
 
-                    if(IsActionBombRelated() == true && (int)cube.CubeStatusProperty != 0)
+                    if(IsActionBombRelated() == true && (cube.Type == (int)CubeType.TIMED_BOMB || (int)cube.CubeStatusProperty != 0))
                     {
                         //cannot target cube already bomb cube with this gachapon action.
                         break;

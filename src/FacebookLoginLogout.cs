@@ -99,7 +99,7 @@ public class FacebookLoginLogout
 
     private void OnPullCompleted(bool result)
     {
-        AdventureMapController.GetInstance().RefreshOnAccountChange();
+        AdventureMapController.GetInstance().RefreshOnAccountChange(true);
         DCUpgradeTimeManager.GetInstance().LoadTimeData();
 
         DCUpgradeTimeManager.GetInstance().LoadTimeData();
@@ -158,7 +158,7 @@ public class FacebookLoginLogout
 
         DCAnalytics.GetAnalytics().DCFBLogout();
 
-        AdventureMapController.GetInstance().RefreshOnAccountChange();
+        AdventureMapController.GetInstance().RefreshOnAccountChange(false);
         // Both the cached and the selected level go back to 1, so the logged-out player starts
         // from the beginning of the map.
         AdventureMapController.CACHED_LAST_LEVEL = 1;

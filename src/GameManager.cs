@@ -21,7 +21,7 @@ public class GameManager : MonoBehaviour {
 		// The selection starts at the last cube.
 		cubeNumber = cubeList.Length-1;
 		menuState = Menus.map;
-		int musicBool = PlayerPrefs.GetInt(PlayerProfile.BGM_SETTING_KEY,1);
-		int sfxBool = PlayerPrefs.GetInt(PlayerProfile.SFX_SETTING_KEY,1);
+		int musicBool = PlayerPrefs.GetInt("MusicBool",1);
+		int sfxBool = PlayerPrefs.GetInt("SfxcBool",1);
 	}
 }

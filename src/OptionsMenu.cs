@@ -29,13 +29,13 @@ public class OptionsMenu : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		// A setting that was never saved counts as on (PlayerProfile reads its keys with a default of 1).
-		if(PlayerProfile.GetInstance().SFXEnabled)
+		// A key that was never saved counts as on, through the default of 1.
+		if(PlayerPrefs.GetInt("SfxBool",1)==1)
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 		else
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
 
-		if(PlayerProfile.GetInstance().MusicEnabled)
+		if(PlayerPrefs.GetInt("MusicBool",1)==1)
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 		else
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
@@ -103,17 +103,17 @@ public class OptionsMenu : MonoBehaviour {
 
 		// GetInt without a default returns 0 for a key that was never saved, so this branch is
 		// taken; a stored value other than 0 or 1 changes nothing except the bounce.
-		if(!PlayerProfile.GetInstance().MusicEnabled) {
+		if(PlayerPrefs.GetInt("MusicBool")==0) {
 
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
-			PlayerProfile.GetInstance().MusicEnabled = true; PlayerProfile.GetInstance().SaveSettings();
+			PlayerPrefs.SetInt("MusicBool",1);
 			DCSoundManager.GetInstance().PlayInGameBGM();
 
 		}
-		else {
+		else if(PlayerPrefs.GetInt("MusicBool")==1) {
 
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
-			PlayerProfile.GetInstance().MusicEnabled = false; PlayerProfile.GetInstance().SaveSettings();
+			PlayerPrefs.SetInt("MusicBool",0);
 			DCSoundManager.GetInstance().StopOceanCubesBGM();
 		}
 	}
@@ -124,15 +124,15 @@ public class OptionsMenu : MonoBehaviour {
 		HOTween.To(sfxButton.transform,0.1f,new TweenParms().Prop("localScale",new Vector3(0.7f,0.7f,0)).Delay(0.1f));
 
 		// Works like ToggleMusic, but only the flag and the sprite change here.
-		if(!PlayerProfile.GetInstance().SFXEnabled) {
+		if(PlayerPrefs.GetInt("SfxBool")==0) {
 			
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
-			PlayerProfile.GetInstance().SFXEnabled = true; PlayerProfile.GetInstance().SaveSettings();
+			PlayerPrefs.SetInt("SfxBool",1);
 		}
-		else {
+		else if(PlayerPrefs.GetInt("SfxBool")==1) {
 			
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
-			PlayerProfile.GetInstance().SFXEnabled = false; PlayerProfile.GetInstance().SaveSettings();
+			PlayerPrefs.SetInt("SfxBool",0);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 /*
- * Spins this object from a one-finger drag while the game manager is in S_GAME_MENU; the drag sets
+ * Spins this object from a one-finger drag while the game manager shows the map; the drag sets
  * per-axis speeds that keep turning it every frame and decay afterward.
  */
 using UnityEngine;

@@ -57,7 +57,6 @@ public class PPLSDKConfig : ScriptableObject
                 if (_inst == null)
                 {
                     _inst = ScriptableObject.CreateInstance<PPLSDKConfig>();
-                    GenerateDefaults();
                 }
                 ResolveAnomalies();
                 if (_inst.ThreadedFBPictureSave)
@@ -166,7 +165,6 @@ public class PPLSDKConfig : ScriptableObject
     {
         _inst.RequestItemConfigList = new List<RequestItemConfig>();
         _inst.StagingRequestItemConfigList = new List<RequestItemConfig>();
-        _inst.AdsInfo = new List<AdsInfoItem>();
 
         ResolveAnomalies();
     }

@@ -237,8 +237,6 @@ public class PlayerProfile
         this.GenerateDefaultSaveData();
         saveDataModule.Data.timeStamp = string.Empty;
         saveDataModule.Save();
-        miscFlagsModule.GenerateDefaultData();
-        miscFlagsModule.Save();
     }
 
     public void ResetAllLevels()

@@ -10,11 +10,8 @@ public class DCBreakableTile : DCTile
 
 	public GameObject SwimmerPrefab;
 
-	// vertical offset of the board, set when the board is laid out
-	private float yOffset;
-
+	// the board's vertical offset, given when the board is laid out; nothing in this version uses it
 	public void SetYOffset(float offset)
 	{
-		yOffset = offset;
 	}
 }

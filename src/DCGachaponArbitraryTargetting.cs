@@ -9,37 +9,6 @@ public class DCGachaponArbitraryTargetting : DCGachaponTargettingSystem
     {
     }
 
-    // On the running game scene; the gachapon may be null when only GetRandomTilesWithCubes is used.
-    public DCGachaponArbitraryTargetting(DCGachapon pGachapon)
-        : this(DiggyCubesGameScene.Instance.BoardWidth, DiggyCubesGameScene.Instance.BoardHeight, DiggyCubesGameScene.Instance, pGachapon)
-    {
-    }
-
-    // Up to pCount tiles in random order that are not blank and hold a cube.
-    public List<GameTile<Transform>> GetRandomTilesWithCubes(int pCount)
-    {
-        List<GameTile<Transform>> tiles = new List<GameTile<Transform>>();
-        InitializeRandomIndexers();
-        Shuffle(xyValues);
-
-        for (int i = 0; i < xyValues.Count && tiles.Count < pCount; i++)
-        {
-            GameTile<Transform> tile = dcGameScene.DCGameBoardProperty[(int) xyValues[i].x, (int) xyValues[i].y];
-            if (IsTileBlank(tile) || GameScene.GetCubeFromGameTile(tile, GameScene.TILE_LAYER_CUBE) == null)
-                continue;
-
-            tiles.Add(tile);
-        }
-
-        return tiles;
-    }
-
-    bool IsTileBlank(GameTile<Transform> tile)
-    {
-        DCTile dcTile = GameScene.GetTileFromObject(tile.UserData) as DCTile;
-        return dcTile == null || dcTile.IsBlank;
-    }
-
     protected override void FindRandomTargets()
     {
         Shuffle(xyValues);

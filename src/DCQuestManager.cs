@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Holds the daily quest and the player's progress toward it. A new quest comes each day: the
 /// DCDailyQuestGenerator's, or else the next one of the quest list in the streaming assets. Levels
-/// won, pearls collected and structures built are counted as they happen; once every goal is
-/// reached the quest can be claimed once, which gives its rewards.
+/// won and pearls collected are counted as they happen; once every goal is reached the quest can be
+/// claimed once, which gives its rewards.
 /// </summary>
 public class DCQuestManager
 {
@@ -16,7 +16,6 @@ public class DCQuestManager
     const string QUEST_DAY_KEY = "DAILY_QUEST_DAY";
     const string QUEST_LEVELS_KEY = "DAILY_QUEST_LEVELS";
     const string QUEST_PEARLS_KEY = "DAILY_QUEST_PEARLS";
-    const string QUEST_STRUCTURES_KEY = "DAILY_QUEST_STRUCTURES";
     const string QUEST_CLAIMED_KEY = "DAILY_QUEST_CLAIMED";
 
     DCQuestDataList dailyQuestList;
@@ -125,9 +124,9 @@ public class DCQuestManager
         }
     }
 
+    // no quest has a structure goal
     public void TrackStructureConstructionPlease(string structureId)
     {
-        addProgress(QUEST_STRUCTURES_KEY, 1);
     }
 
     void addProgress(string key, int amount)
@@ -157,7 +156,6 @@ public class DCQuestManager
             PlayerPrefs.SetInt(QUEST_DAY_KEY, today);
             PlayerPrefs.SetInt(QUEST_LEVELS_KEY, 0);
             PlayerPrefs.SetInt(QUEST_PEARLS_KEY, 0);
-            PlayerPrefs.SetInt(QUEST_STRUCTURES_KEY, 0);
             PlayerPrefs.SetInt(QUEST_CLAIMED_KEY, 0);
             PlayerPrefs.Save();
         }

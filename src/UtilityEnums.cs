@@ -55,8 +55,7 @@ public enum ObjectiveId
 	Sand_Tiles,
 	Moss_Tiles,
 	Net,
-	Slime,
-	Amoeba
+	Slime
 }
 
 public enum OceanCurrentDirection

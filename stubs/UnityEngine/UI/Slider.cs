@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Slider, a value between minValue and maxValue.
+// Stand-in for the Unity engine: UnityEngine.UI.Slider, a value between minValue and its maximum.
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
@@ -29,12 +29,6 @@ namespace UnityEngine.UI
         {
             get => m_MinValue;
             set { m_MinValue = value; m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue); }
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set { m_MaxValue = value; m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue); }
         }
 
         public virtual float value

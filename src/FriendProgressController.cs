@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds the friends' level progress and scores, and finds the idle friends: those whose last play
+/// Holds the friends' level progress and finds the idle friends: those whose last play
 /// is at least PPLSDKConfig.DaysFriendIdle days ago, with the days idle and the furthest level they
 /// played.
 /// </summary>
 public class FriendProgressController
 {
 	private FriendProgressList friendProgressList;
-	private FriendScoreList friendScoreList;
 	private Dictionary<string, IdleFriend> idleFriendDict = new Dictionary<string, IdleFriend>();
 
 	public FriendProgressController(FriendProgressList friendProgressList, FriendScoreList friendScoreList)
@@ -24,9 +23,9 @@ public class FriendProgressController
 		this.friendProgressList = friendProgressList ?? new FriendProgressList();
 	}
 
+	// the scores are not used in finding idle friends
 	public void SetFriendScoreList(FriendScoreList friendScoreList)
 	{
-		this.friendScoreList = friendScoreList ?? new FriendScoreList();
 	}
 
 	public void GenerateIdleFriendDict()

@@ -260,7 +260,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> CornerTiles(int x, int y)
+    public IEnumerable CornerTiles(int x, int y)
     {
         //clockwise from top left
         // [tl][ ][tr]
@@ -346,7 +346,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> AllTilesByColumn()
+    public IEnumerable AllTilesByColumn()
     {
         int height = tiles.Length;
         int width = tiles[0].Length;
@@ -372,7 +372,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> AllTilesByColumnFromBottom()
+    public IEnumerable AllTilesByColumnFromBottom()
     {
         int height = tiles.Length;
         int width = tiles[0].Length;
@@ -385,7 +385,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> TilesInRow(int row)
+    public IEnumerable TilesInRow(int row)
     {
         int width = tiles[row].Length;
         for (int x = 0; x < width; x++)
@@ -394,7 +394,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> TilesInColumn(int column)
+    public IEnumerable TilesInColumn(int column)
     {
         int height = tiles.Length;
         for (int y = 0; y < height; y++)
@@ -403,7 +403,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> TilesToLeft(int x, int y)
+    public IEnumerable TilesToLeft(int x, int y)
     {
         for (int i = x - 1; i >= 0; i--)
         {
@@ -411,7 +411,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> TilesToRight(int x, int y)
+    public IEnumerable TilesToRight(int x, int y)
     {
         int width = tiles[y].Length;
         for (int i = x + 1; i < width; i++)
@@ -420,7 +420,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> TilesAbove(int x, int y)
+    public IEnumerable TilesAbove(int x, int y)
     {
         for (int i = y - 1; i >= 0; i--)
         {
@@ -428,7 +428,7 @@ public class GameBoard<T> : IGameBoard
         }
     }
 
-    public IEnumerable<GameTile<T>> TilesBelow(int x, int y)
+    public IEnumerable TilesBelow(int x, int y)
     {
         int height = tiles.Length;
         for (int i = y + 1; i < height; i++)

@@ -20,10 +20,6 @@ public class SoomlaGoldMarket : IGoldMarket
 
 	private event Action<PurchaseResult> OnPurchase;
 
-	private GoldSyncController goldSyncController;
-
-	private IStoreAssets storeAssets;
-
 	private List<VirtualCurrencyPack> virtualCurrencyPacks = new List<VirtualCurrencyPack>();
 
 	private Dictionary<string, MarketItem> marketItems = new Dictionary<string, MarketItem>();
@@ -37,9 +33,6 @@ public class SoomlaGoldMarket : IGoldMarket
 
 	public void Initialize(IStoreAssets storeAssets, GoldSyncController goldSyncController)
 	{
-		this.storeAssets = storeAssets;
-		this.goldSyncController = goldSyncController;
-
 		virtualCurrencyPacks.Clear();
 		marketItems.Clear();
 		if (storeAssets == null)

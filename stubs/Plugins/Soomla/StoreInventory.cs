@@ -39,13 +39,6 @@ namespace Soomla.Store
             ChangeBalance(item, -amount);
         }
 
-        public static bool CanAfford(string itemId)
-        {
-            var item = StoreInfo.GetItemByItemId(itemId) as PurchasableVirtualItem;
-            var withItem = item == null ? null : item.PurchaseType as PurchaseWithVirtualItem;
-            return withItem != null && GetItemBalance(withItem.TargetItemId) >= withItem.Amount;
-        }
-
         public static void BuyItem(string itemId)
         {
             BuyItem(itemId, "");

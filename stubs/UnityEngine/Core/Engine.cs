@@ -423,11 +423,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => ReferenceEquals(i.target, mb) && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.target, mb) && (method == null || i.method == method));
-        }
-
         static void RunInvokes()
         {
             foreach (var inv in invokes.Where(i => i.due <= Time.time).ToList())

@@ -27,17 +27,11 @@ namespace UnityEngine
             }
         }
 
-        // Paths and screen ---------------------------------------------------------------------
+        // Paths -------------------------------------------------------------------------------------
         public static string PersistentDataPath
         {
             get { return Application.persistentPath; }
             set { Application.persistentPath = value; }
-        }
-
-        public static void SetScreenSize(int width, int height)
-        {
-            UnityEngine.Screen.screenWidth = width;
-            UnityEngine.Screen.screenHeight = height;
         }
 
         // Scenes -------------------------------------------------------------------------------
@@ -48,8 +42,6 @@ namespace UnityEngine
             if (!Engine.sceneOrder.Contains(name)) Engine.sceneOrder.Add(name);
             Engine.sceneBuilders[name] = build;
         }
-
-        public static IEnumerable<string> SceneNames { get { return Engine.sceneOrder.ToArray(); } }
 
         // Loads a scene now (as the first scene is loaded when the game starts).
         public static void LoadScene(string name)
@@ -128,23 +120,10 @@ namespace UnityEngine
             Input.mouseUp[0] = true;
         }
 
-        public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
-
-        public static void KeyUp(KeyCode key) { Input.keysUp.Add(key); }
-
-        // Sets the touches of the next frame (the editor's mouse makes none; a pinch needs two). Began becomes
-        // Stationary and Ended goes away after the frame.
-        public static void SetTouches(params Touch[] touches) { Input.currentTouches = touches ?? new Touch[0]; }
-
         // The screen ---------------------------------------------------------------------------
         public static GameObject[] ActiveObjects()
         {
             return Engine.SceneObjects().Where(g => g.activeInHierarchy).ToArray();
-        }
-
-        public static GameObject[] RootObjects()
-        {
-            return Engine.SceneRoots().ToArray();
         }
 
         // The path of an object in the hierarchy ("Root/Panel/Button").

@@ -255,19 +255,9 @@ namespace UnityEngine
             return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Engine.SceneObjects().FirstOrDefault(g => g.ownTag == tag && g.activeInHierarchy);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.SceneObjects().Where(g => g.ownTag == tag && g.activeInHierarchy).ToArray();
         }
     }
 

@@ -25,10 +25,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
         // Coroutines -------------------------------------------------------------------------
         public Coroutine StartCoroutine(IEnumerator routine)
         {

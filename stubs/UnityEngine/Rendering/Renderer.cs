@@ -5,7 +5,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material ownMaterial;
-        private MaterialPropertyBlock propertyBlock;
 
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
@@ -37,9 +36,9 @@ namespace UnityEngine
         // The box the renderer covers before its object's position and scale are applied.
         internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
 
+        // Nothing is drawn, so the properties go nowhere.
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
-            propertyBlock = properties;
         }
     }
 }

@@ -101,6 +101,16 @@ namespace Game.Tests
             EngineHost.RunFrames(frames);
         }
 
+        // The log lines (the game's and the engine's) written while act runs.
+        public static System.Collections.Generic.List<string> CaptureLog(Action act)
+        {
+            var lines = new System.Collections.Generic.List<string>();
+            var was = EngineHost.LogSink;
+            EngineHost.LogSink = (type, text) => lines.Add(text);
+            try { act(); } finally { EngineHost.LogSink = was; }
+            return lines;
+        }
+
         public static bool IsActive(string path)
         {
             return EngineHost.ActiveObjects().Any(g => EngineHost.PathOf(g).EndsWith(path));

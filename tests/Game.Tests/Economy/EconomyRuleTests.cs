@@ -18,15 +18,6 @@ namespace Game.Tests
             EconomyRun.Settle();
         }
 
-        static List<string> CaptureLog(Action act)
-        {
-            var lines = new List<string>();
-            var was = EngineHost.LogSink;
-            EngineHost.LogSink = (type, text) => lines.Add(text);
-            try { act(); } finally { EngineHost.LogSink = was; }
-            return lines;
-        }
-
         // ---- gold ----
 
         [Fact]
@@ -193,7 +184,7 @@ namespace Game.Tests
             rewards.Reset();
             Assert.Equal(REWARD_TYPE.GOLD, rewards.GetRewardForDay(1).rewardType);
 
-            var log = CaptureLog(() => rewards.ClaimDailyReward());
+            var log = GameRun.CaptureLog(() => rewards.ClaimDailyReward());
 
             Assert.Contains(log, l => l.StartsWith("Analytics event 410_GoldGain") && l.Contains("source=DailyReward"));
             Assert.DoesNotContain(log, l => l.StartsWith("Analytics event 408_PearlGain"));

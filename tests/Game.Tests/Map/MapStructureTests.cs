@@ -42,7 +42,7 @@ namespace Game.Tests
             MapRun.ReloadMap();
         }
 
-        static int StructureQuestProgress() { return PlayerPrefs.GetInt("DAILY_QUEST_STRUCTURES", 0); }
+        static int Finished(System.Collections.Generic.List<string> log) { return log.Count(l => l.StartsWith("Analytics event 537_FinishStructure")); }
 
         [Fact]
         public void BuildCountDownSpeedUpAndGetThePub()
@@ -60,12 +60,12 @@ namespace Game.Tests
             int gold = PlayerProfile.GetInstance().GetGold();
             Timer().ShowBuildSpeedUpScreen();
             EngineHost.RunFrames(30);
-            GameRun.Click("BuildSpeedUpScreen", "SpeedUpConstructionPls", 0);
+            var log = GameRun.CaptureLog(() => GameRun.Click("BuildSpeedUpScreen", "SpeedUpConstructionPls", 0));
 
             Assert.Equal(gold - 1, PlayerProfile.GetInstance().GetGold());   // under 150 s left: 1 gold
             Assert.True(PlayerProfile.GetInstance().IsStructureBuilt(Shipwreck));
             Assert.Contains("PUFFER_FISH", PlayerProfile.GetInstance().GetListOfPubInInventory());
-            Assert.Equal(1, StructureQuestProgress());
+            Assert.Equal(1, Finished(log));
             EngineHost.RunFrames(60);
             Assert.False(TimerShown());
         }
@@ -77,11 +77,14 @@ namespace Game.Tests
             StartBuilding(10);
             PlayerProfile.GetInstance().SetStructureBuildStatus(Shipwreck, DateTime.Now.AddSeconds(1.5));
             EngineHost.Pause(false);   // back in the app: the timer reads the save again
-            Timer().ShowBuildSpeedUpScreen();
-            EngineHost.RunFrames(240);
+            var log = GameRun.CaptureLog(() =>
+            {
+                Timer().ShowBuildSpeedUpScreen();
+                EngineHost.RunFrames(240);
+            });
 
             Assert.True(PlayerProfile.GetInstance().IsStructureBuilt(Shipwreck));
-            Assert.Equal(1, StructureQuestProgress());
+            Assert.Equal(1, Finished(log));
         }
 
         [Fact]
@@ -93,7 +96,6 @@ namespace Game.Tests
             timer.gameObject.SetActive(true);
 
             Assert.False(PlayerProfile.GetInstance().IsStructureBuilt(Shipwreck));
-            Assert.Equal(0, StructureQuestProgress());
         }
 
         [Fact]

@@ -22,15 +22,6 @@ namespace Game.Tests
                 .SetValue(null, new FriendStore(new LocalStorage(PPLSDK.AccountId), PPLSDK.BackendHandler, null));
         }
 
-        static List<string> CaptureLog(Action act)
-        {
-            var lines = new List<string>();
-            var was = EngineHost.LogSink;
-            EngineHost.LogSink = (type, text) => lines.Add(text);
-            try { act(); } finally { EngineHost.LogSink = was; }
-            return lines;
-        }
-
         [Fact]
         public void TheInboxListsAMessageSentToThisPlayerAndAcceptsIt()
         {
@@ -80,7 +71,7 @@ namespace Game.Tests
         public void ANewPlayersEventsReachGoogleAnalytics()
         {
             GameRun.Fresh();
-            var lines = CaptureLog(() =>
+            var lines = GameRun.CaptureLog(() =>
             {
                 EngineHost.LoadScene("StartLoadingScreen");
                 EngineHost.RunUntil(() => EngineHost.CurrentScene == "GameScene", 1800);
@@ -135,7 +126,7 @@ namespace Game.Tests
         {
             WinLevelOne();
 
-            var lines = CaptureLog(() => GameRun.Click("WinScreen", "OnCloseOrContinue", 0));
+            var lines = GameRun.CaptureLog(() => GameRun.Click("WinScreen", "OnCloseOrContinue", 0));
 
             Assert.Contains(lines, l => l.StartsWith("Analytics event 503_Level1Complete"));
             Assert.DoesNotContain(lines, l => l.StartsWith("Analytics event 506_Level2Complete"));

@@ -70,6 +70,9 @@ namespace Game.Tests
             Assert.Equal((gold + 2).ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);
             Assert.Equal((pearls + 3).ToString(), DCMapCanvas.GetInstance().StatusLayer.PearlText.text);
             Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("FormatException"));
+            // The gold store has a status layer of its own: the map's stays up under it.
+            GameRun.Click("DebugUIView", "OnGetGoldClicked");
+            Assert.True(GameRun.IsActive("Canvas/statusLayer/goldText"));
         }
 
         [Fact]

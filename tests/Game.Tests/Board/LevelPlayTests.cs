@@ -5,7 +5,7 @@ using State = DiggyCubesFlow.GameState;
 
 namespace Game.Tests
 {
-    // Playing a level from the start: the moves left on the HUD.
+    // Playing a level from the start: the moves left on the HUD and the lucky spin.
     public class BoardLevelPlayTests
     {
         static string MovesLabel()
@@ -22,6 +22,29 @@ namespace Game.Tests
             BoardPlay.PlayOneMove();
             Assert.Equal(State.WaitForUserInput, BoardPlay.State);
             Assert.Equal("14", MovesLabel());
+        }
+    
+        [Fact]
+        public void LuckySpinStopsOnAPrizeAndGoesOn()
+        {
+            BoardPlay.StartLevel(6);
+            BoardPlay.Scene.CheatTakeMeDownToOne();
+            BoardPlay.Arrange(new[] { 0, 1, 0 });
+            UnityEngine.Random.InitState(3);
+            BoardPlay.SwapAndSettle(1, 2, 0, 2);
+            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
+            Host.Scenes.Run(90);
+            Host.Commands.Click("Pre-Roulette Screen", "LuckySpinButtonAction");
+            Assert.True(BoardPlay.RunUntilShown("RouletteScreen", 300));
+            int before = EngineHost.Errors.Count();
+
+            Host.Commands.Click("RouletteScreen", "FreeSpinAction");
+            Host.Scenes.Run(120);
+            Host.Commands.Click("RouletteScreen", "StopAction");
+            Host.Scenes.Run(600);
+
+            string errors = string.Join("\n", EngineHost.Errors.Skip(before).Where(e => e.Contains("Exception")));
+            Assert.True(errors.Length == 0, errors);
         }
     }
 }

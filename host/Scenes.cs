@@ -123,7 +123,7 @@ namespace Host
             Commendations(scene);
             Pools(scene, "advancedBoardAnimation", "DCAdvancedBoardAnimation");
             // The pieces the board data names (cube, tile and cage prefabs, matched by name).
-            Set(game, "cubePrefabs", Prefabs("Cube1", "Cube2", "Cube3", "Cube4", "Cube5", "Eel", "Boots"));
+            Set(game, "cubePrefabs", Prefabs("Cube1", "Cube2", "Cube3", "Cube4", "Cube5", "Cube6", "Boots"));
             Set(game, "tilePrefabs", Prefabs("Tile", "Blank", "Sand_Dollar"));
             Set(game, "obstaclePrefabs", Prefabs("Net"));
             Set(game, "fxPrefabs", new Transform[0]);

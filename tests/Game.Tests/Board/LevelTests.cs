@@ -209,17 +209,17 @@ namespace Game.Tests
         [Fact]
         public void MatchBesideNetsBreaksThemAndCollectsASandDollar()
         {
-            // Level 4 nets row 0: 1,1,1 at x 0..2 of row 1 ((2,2) moved up) breaks the nets above it, not the one at x 4.
+            // Level 4 nets row 5: 1,1,1 at x 0..2 of row 4 ((3,4) moved left) breaks the nets below it, not the one at x 4.
             BoardPlay.StartLevel(4);
             var board = BoardPlay.Scene.DCGameBoardProperty;
-            Assert.NotNull(DiggyCubesGameScene.GetBlockerFromGameTile(board[0, 0]));
-            BoardPlay.Arrange(new[] { 0, 1, 1 }, new[] { 1, 1, 1 });
+            Assert.NotNull(DiggyCubesGameScene.GetBlockerFromGameTile(board[0, 5]));
+            BoardPlay.Arrange(new[] { 0, 4, 1 }, new[] { 1, 4, 1 });
             UnityEngine.Random.InitState(3);
 
-            BoardPlay.SwapAndSettle(2, 2, 2, 1);
+            BoardPlay.SwapAndSettle(3, 4, 2, 4);
 
-            Assert.Null(DiggyCubesGameScene.GetBlockerFromGameTile(board[0, 0]));
-            Assert.NotNull(DiggyCubesGameScene.GetBlockerFromGameTile(board[4, 0]));
+            Assert.Null(DiggyCubesGameScene.GetBlockerFromGameTile(board[0, 5]));
+            Assert.NotNull(DiggyCubesGameScene.GetBlockerFromGameTile(board[4, 5]));
 
             // Level 3 has sand dollar tiles (no cube) at (1,1), (4,1), (1,4), (4,4): 4,4,4 at x 0..2 of row 0 beside (1,1).
             BoardPlay.StartLevel(3);

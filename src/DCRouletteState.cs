@@ -17,6 +17,7 @@ public class DCRouletteState : DCBaseState
 		
 		timer = 0;
 		didShowScreen = false;
+		if(!gameScene.StandAlone) gameScene.URouletteScreen.isRouletteScreenComplete = false;
 	}
 	
 	public override GameFlow.State OnUpdate() 

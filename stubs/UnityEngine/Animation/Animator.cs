@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine: Animator. There are no controller assets, so no state machine runs:
 // every state plays to its end at once (normalizedTime 1). Play and CrossFade enter the named state;
 // a trigger moves to a state of unknown name (see AnimatorStateInfo). Parameters are kept.
+// What an object's controller asset would hold is data of its prefab: the state it starts in (entryState),
+// the state each trigger leads to (transitions) and the events of the clip each state plays (stateEvents),
+// which entering the state raises on the object's scripts at their times, as the engine raises a clip's events.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +13,10 @@ namespace UnityEngine
         private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         private int stateHash;
         private bool stateKnown;
+        private bool entered;
+        private string entryState;
+        private Dictionary<string, string> transitions;
+        private Dictionary<string, AnimationEvent[]> stateEvents;
 
         public float speed { get; set; } = 1f;
         public bool logWarnings { get; set; } = true;
@@ -29,7 +36,11 @@ namespace UnityEngine
             }
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(stateHash, stateKnown, 1f);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (!entered && !string.IsNullOrEmpty(entryState)) EnterState(StringToHash(entryState));
+            return new AnimatorStateInfo(stateHash, stateKnown, 1f);
+        }
 
         public void Play(string stateName)
         {
@@ -49,8 +60,12 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             parameters[id] = true;
+            entered = true;
             stateKnown = false;
             stateHash = 0;
+            if (transitions != null)
+                foreach (var t in transitions)
+                    if (StringToHash(t.Key) == id) EnterState(StringToHash(t.Value));
         }
 
         public void SetBool(string name, bool value)
@@ -62,6 +77,13 @@ namespace UnityEngine
         {
             stateHash = hash;
             stateKnown = true;
+            entered = true;
+            if (stateEvents == null) return;
+            foreach (var state in stateEvents)
+                if (StringToHash(state.Key) == hash)
+                    foreach (var e in state.Value)
+                        foreach (var script in gameObject.GetComponents<MonoBehaviour>())
+                            if (Engine.FindMethod(script.GetType(), e.functionName) != null) Engine.AddInvoke(script, e.functionName, e.time, -1f);
         }
     }
 }

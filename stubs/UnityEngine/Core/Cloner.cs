@@ -64,6 +64,7 @@ namespace UnityEngine
             dst.tag = src.tag;
             dst.layer = src.layer;
             dst.isPlaceholder = src.isPlaceholder;
+            dst.fromPrefab = src.isAsset || src.fromPrefab;
             dst.placeholderDepth = src.placeholderDepth;
             dst.transform.localPosition = src.transform.localPosition;
             dst.transform.localRotation = src.transform.localRotation;

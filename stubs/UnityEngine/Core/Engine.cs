@@ -130,6 +130,8 @@ namespace UnityEngine
         static void UpdateState(MonoBehaviour mb)
         {
             if (mb.isDestroyed || mb.owner == null || mb.owner.isAsset) return;
+            // A blank placeholder for a game script that a prefab left unset (Unity leaves the reference null): its messages do not run.
+            if (mb.isPlaceholder && mb.owner.fromPrefab && !Wiring.IsStandInType(mb.GetType())) return;
             bool active = mb.owner.activeInHierarchy;
             if (active && !mb.awoken)
             {

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal bool isAsset;
         // How many placeholders deep this object is (a placeholder's own placeholders stop at a small depth).
         internal int placeholderDepth;
+        // A copy of a prefab (or a part of one): what the prefab left unset cannot be an object of a scene.
+        internal bool fromPrefab;
         Transform ownTransform;
         string ownTag = "Untagged";
 

@@ -127,21 +127,39 @@ namespace UnityEngine
                     var r = AsType(t.owner, type);
                     if (r != null) return r;
                 }
-            // An object of the scene named like the field.
-            foreach (var go in Engine.SceneObjects())
-                if (!go.isPlaceholder && Norm(go.name) == key)
-                {
-                    var r = AsType(go, type);
-                    if (r != null) return r;
-                }
-            // The scene's one object of a game script type (or its camera).
-            if (type != typeof(GameObject) && type != typeof(Transform) && type != typeof(RectTransform)
-                && (!IsStandInType(type) || typeof(Camera).IsAssignableFrom(type)))
+            if (owner.fromPrefab)
             {
-                foreach (var go in Engine.SceneObjects())
+                // A prefab's copy names its own parts, no object of the scene: a script that the scene holds stays unset.
+                if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && !IsStandInType(type))
                 {
-                    var r = FindOn(go, type);
-                    if (r != null) return r;
+                    var root = owner.transform;
+                    while (!ReferenceEquals(root.parentTransform, null) && root.parentTransform.owner.fromPrefab) root = root.parentTransform;
+                    foreach (var t in root.Descendants(true))
+                    {
+                        var r = t.owner.isPlaceholder ? null : FindOn(t.owner, type);
+                        if (r != null) return r;
+                    }
+                    if (Engine.SceneObjects().Any(go => !go.isPlaceholder && !go.fromPrefab && FindOn(go, type) != null)) return null;
+                }
+            }
+            else
+            {
+                // An object of the scene named like the field.
+                foreach (var go in Engine.SceneObjects())
+                    if (!go.isPlaceholder && Norm(go.name) == key)
+                    {
+                        var r = AsType(go, type);
+                        if (r != null) return r;
+                    }
+                // The scene's one object of a game script type (or its camera).
+                if (type != typeof(GameObject) && type != typeof(Transform) && type != typeof(RectTransform)
+                    && (!IsStandInType(type) || typeof(Camera).IsAssignableFrom(type)))
+                {
+                    foreach (var go in Engine.SceneObjects())
+                    {
+                        var r = FindOn(go, type);
+                        if (r != null) return r;
+                    }
                 }
             }
             if (type.IsAbstract || owner.placeholderDepth >= MaxPlaceholderDepth) return null;
@@ -151,6 +169,7 @@ namespace UnityEngine
             var ph = new GameObject(fieldName, rect);
             ph.isPlaceholder = true;
             ph.placeholderDepth = owner.placeholderDepth + 1;
+            ph.fromPrefab = owner.fromPrefab;
             ph.transform.SetParent(owner.transform, false);
             if (type == typeof(GameObject)) return ph;
             if (typeof(Transform).IsAssignableFrom(type)) return ph.transform;

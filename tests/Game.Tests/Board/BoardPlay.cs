@@ -76,7 +76,7 @@ namespace Game.Tests
         }
 
         // Lays the cubes out in colours that hold no match and no move: cell (x, y) gets cube kind (x + 2y) mod 5,
-        // then each override (x, y, kind). Cube kinds are the indexes of the level's cube prefabs.
+        // then each override (x, y, kind). Cube kinds are the indexes of the level's cube prefabs; items keep their place.
         public static void Arrange(params int[][] overrides)
         {
             var board = Scene.DCGameBoardProperty;
@@ -84,7 +84,7 @@ namespace Game.Tests
                 for (uint x = 0; x < (uint)Scene.BoardWidth; x++)
                 {
                     var cube = CubeAt(x, y);
-                    if (cube != null) cube.Type = Scene.GetCubePrefab((int)((x + 2 * y) % 5)).Type;
+                    if (cube != null && !cube.IsAnItem) cube.Type = Scene.GetCubePrefab((int)((x + 2 * y) % 5)).Type;
                 }
             foreach (var o in overrides) CubeAt((uint)o[0], (uint)o[1]).Type = Scene.GetCubePrefab(o[2]).Type;
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -5,7 +6,7 @@ using State = DiggyCubesFlow.GameState;
 
 namespace Game.Tests
 {
-    // Playing a level from the start: the moves left on the HUD and the lucky spin.
+    // Playing a level from the start: the moves left on the HUD, the litter level and the lucky spin.
     public class BoardLevelPlayTests
     {
         static string MovesLabel()
@@ -24,6 +25,34 @@ namespace Game.Tests
             Assert.Equal("14", MovesLabel());
         }
     
+        [Fact]
+        public void LitterLevelIsWonByBringingTheBootsDownToTheWhirlpools()
+        {
+            // Level 5: boots at (1,0), (4,0), (0,1), (3,1), whirlpools on the bottom row (5). A match of 3 on the bottom row
+            // under the left or the right half lowers the boots above it by one.
+            BoardPlay.StartLevel(5);
+            var board = BoardPlay.Scene.DCGameBoardProperty;
+            Func<bool, bool> bootsLeft = left => board.AllTilesByRow().Any(t => (t.X < 3) == left && BoardPlay.CubeAt(t.X, t.Y) != null && BoardPlay.CubeAt(t.X, t.Y).IsAnItem);
+            UnityEngine.Random.InitState(3);
+            for (int move = 0; move < 15 && BoardPlay.State == State.WaitForUserInput; move++)
+            {
+                if (bootsLeft(true))
+                {
+                    BoardPlay.Arrange(new[] { 0, 5, 0 }, new[] { 1, 5, 0 }, new[] { 2, 4, 0 });
+                    BoardPlay.SwapAndSettle(2, 4, 2, 5);
+                }
+                else
+                {
+                    BoardPlay.Arrange(new[] { 3, 5, 4 }, new[] { 4, 5, 4 }, new[] { 5, 4, 4 });
+                    BoardPlay.SwapAndSettle(5, 4, 5, 5);
+                }
+            }
+
+            Assert.True(BoardPlay.RunUntilShown("WinScreen", 3600));
+            // Each boot that reached a whirlpool has left the board (its destroy animation's event removed it).
+            Assert.DoesNotContain(EngineHost.ActiveObjects(), g => g.transform.parent == BoardPlay.Scene.transform && g.GetComponent<DCCube>() != null && g.GetComponent<DCCube>().IsAnItem);
+        }
+
         [Fact]
         public void LuckySpinStopsOnAPrizeAndGoesOn()
         {

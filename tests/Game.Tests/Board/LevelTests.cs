@@ -85,6 +85,14 @@ namespace Game.Tests
             Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput));
             Assert.Equal(5, BoardPlay.Scene.GetRemainingMoves());
             Assert.Equal(gold - 12, PlayerProfile.GetInstance().GetGold());
+
+            // Out of moves again: the offer comes again rather than the lose screen.
+            Host.Scenes.Run(120);
+            BoardPlay.Scene.CheatTakeMeDownToOne();
+            BoardPlay.Arrange(new[] { 0, 1, 0 });
+            BoardPlay.SwapAndSettle(1, 2, 0, 2);
+            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
+            Assert.Equal(State.Roulette, BoardPlay.State);
         }
 
         [Fact]
@@ -178,15 +186,18 @@ namespace Game.Tests
             Assert.NotEmpty(hints);
             Host.Scenes.Run(150);
 
-            int hint = Animator.StringToHash("FishHintTrigger");
-            var parameters = typeof(Animator).GetField("parameters", BindingFlags.NonPublic | BindingFlags.Instance);
+            // Each cube holds its own animations: the hinted cubes, and no other, are in the hint state.
             var animations = typeof(DCCube).GetField("cubeAnimations", BindingFlags.NonPublic | BindingFlags.Instance);
             var animatorOf = typeof(DCCubeAnimations).GetField("cubeAnimator", BindingFlags.NonPublic | BindingFlags.Instance);
-            foreach (var tile in hints)
+            Func<DCCube, bool> hinted = cube =>
             {
-                var animator = (Animator)animatorOf.GetValue(animations.GetValue(BoardPlay.CubeAt(tile.X, tile.Y)));
-                Assert.True(((Dictionary<int, object>)parameters.GetValue(animator)).ContainsKey(hint));
-            }
+                var animator = (Animator)animatorOf.GetValue(animations.GetValue(cube));
+                Assert.Same(cube.gameObject, animator.gameObject);
+                return animator.GetCurrentAnimatorStateInfo(0).IsName("vcue_fish_hint");
+            };
+            foreach (var tile in hints) Assert.True(hinted(BoardPlay.CubeAt(tile.X, tile.Y)));
+            var other = BoardPlay.Scene.DCGameBoardProperty.AllTilesByRow().First(t => !hints.Any(h => h.X == t.X && h.Y == t.Y));
+            Assert.False(hinted(BoardPlay.CubeAt(other.X, other.Y)));
         }
 
         [Fact]

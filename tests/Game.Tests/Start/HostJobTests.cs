@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Issue 20: what the host's commands and scenes give the jobs: clicks that throw or take a value, pausing, the map's
-    // status layer, crash reporting at the start, achievements moved on the map, gold reports the server takes.
+    // status layer, crash reporting at the start, achievements moved on the map, gold reports the server takes, the map HUD in a level.
     public class HostJobTests
     {
         // The game's log lines from now on.
@@ -118,6 +118,19 @@ namespace Game.Tests
             EngineHost.RunUntil(() => pending.Count == 0, 600);
 
             Assert.Empty(pending);
+        }
+
+        [Fact]
+        public void TheMapHudInALevelRunsNoPinchZoomOfTheMap()
+        {
+            // The map HUD's pinch zoom is the map scene's; in a level the prefab's unset reference runs nothing.
+            BoardPlay.StartLevel(1);
+            var log = Log();
+            uGUIScreenManager.GetInstance().Show("MapHUD");
+            Host.Scenes.Run(60);
+
+            Assert.True(BoardPlay.IsShown("MapHUD"));
+            Assert.DoesNotContain(log.ToList(), l => l.Contains("Exception"));
         }
     }
 }

@@ -130,13 +130,20 @@ namespace UnityEngine
             if (owner.fromPrefab)
             {
                 // A prefab's copy names its own parts, no object of the scene: a script that the scene holds stays unset.
+                var root = owner.transform;
+                while (!ReferenceEquals(root.parentTransform, null) && root.parentTransform.owner.fromPrefab) root = root.parentTransform;
+                var own = root.Descendants(true).Select(t => t.owner).Where(go => !go.isPlaceholder).ToList();
+                foreach (var go in own)
+                    if (Norm(go.name) == key)
+                    {
+                        var r = AsType(go, type);
+                        if (r != null) return r;
+                    }
                 if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && !IsStandInType(type))
                 {
-                    var root = owner.transform;
-                    while (!ReferenceEquals(root.parentTransform, null) && root.parentTransform.owner.fromPrefab) root = root.parentTransform;
-                    foreach (var t in root.Descendants(true))
+                    foreach (var go in own)
                     {
-                        var r = t.owner.isPlaceholder ? null : FindOn(t.owner, type);
+                        var r = FindOn(go, type);
                         if (r != null) return r;
                     }
                     if (Engine.SceneObjects().Any(go => !go.isPlaceholder && !go.fromPrefab && FindOn(go, type) != null)) return null;

@@ -29,12 +29,12 @@ namespace Game.Tests
         public void LitterLevelIsWonByBringingTheBootsDownToTheWhirlpools()
         {
             // Level 5: boots at (1,0), (4,0), (0,1), (3,1), whirlpools on the bottom row (5). A match of 3 on the bottom row
-            // under the left or the right half lowers the boots above it by one.
+            // under the left or the right half lowers the boots above it by one (a swap that uses no move is played again).
             BoardPlay.StartLevel(5);
             var board = BoardPlay.Scene.DCGameBoardProperty;
             Func<bool, bool> bootsLeft = left => board.AllTilesByRow().Any(t => (t.X < 3) == left && BoardPlay.CubeAt(t.X, t.Y) != null && BoardPlay.CubeAt(t.X, t.Y).IsAnItem);
             UnityEngine.Random.InitState(3);
-            for (int move = 0; move < 15 && BoardPlay.State == State.WaitForUserInput; move++)
+            for (int move = 0; move < 40 && BoardPlay.State == State.WaitForUserInput; move++)
             {
                 if (bootsLeft(true))
                 {
@@ -51,6 +51,22 @@ namespace Game.Tests
             Assert.True(BoardPlay.RunUntilShown("WinScreen", 3600));
             // Each boot that reached a whirlpool has left the board (its destroy animation's event removed it).
             Assert.DoesNotContain(EngineHost.ActiveObjects(), g => g.transform.parent == BoardPlay.Scene.transform && g.GetComponent<DCCube>() != null && g.GetComponent<DCCube>().IsAnItem);
+        }
+
+        [Fact]
+        public void LitterLevelOutOfMovesShowsTheBootsLeftAndIsLostOnDeclining()
+        {
+            BoardPlay.StartLevel(5);
+            BoardPlay.Scene.CheatTakeMeDownToOne();
+            BoardPlay.Arrange(new[] { 0, 5, 0 }, new[] { 1, 5, 0 }, new[] { 2, 4, 0 });
+            UnityEngine.Random.InitState(3);
+            BoardPlay.SwapAndSettle(2, 4, 2, 5);
+            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
+            Host.Scenes.Run(90);
+            Assert.True(BoardPlay.IsShown("item1"));
+
+            Host.Commands.Click("Pre-Roulette Screen", "CloseButtonAction");
+            Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
         }
 
         [Fact]

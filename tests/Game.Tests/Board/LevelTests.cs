@@ -87,10 +87,12 @@ namespace Game.Tests
             Assert.Equal(gold - 12, PlayerProfile.GetInstance().GetGold());
 
             // Out of moves again: the offer comes again rather than the lose screen.
-            Host.Scenes.Run(120);
             BoardPlay.Scene.CheatTakeMeDownToOne();
-            BoardPlay.Arrange(new[] { 0, 1, 0 });
-            BoardPlay.SwapAndSettle(1, 2, 0, 2);
+            for (int tries = 0; tries < 5 && BoardPlay.State == State.WaitForUserInput; tries++)
+            {
+                BoardPlay.Arrange(new[] { 0, 1, 0 });
+                BoardPlay.SwapAndSettle(1, 2, 0, 2);
+            }
             Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
             Assert.Equal(State.Roulette, BoardPlay.State);
         }

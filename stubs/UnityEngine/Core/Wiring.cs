@@ -127,47 +127,31 @@ namespace UnityEngine
                     var r = AsType(t.owner, type);
                     if (r != null) return r;
                 }
+            // A prefab's copy names its own parts, no object of the scene (Unity leaves the rest as the prefab holds it).
+            IEnumerable<GameObject> near = Engine.SceneObjects();
             if (owner.fromPrefab)
             {
-                // A prefab's copy names its own parts, no object of the scene: a script that the scene holds stays unset.
                 var root = owner.transform;
                 while (!ReferenceEquals(root.parentTransform, null) && root.parentTransform.owner.fromPrefab) root = root.parentTransform;
-                var own = root.Descendants(true).Select(t => t.owner).Where(go => !go.isPlaceholder).ToList();
-                foreach (var go in own)
-                    if (Norm(go.name) == key)
-                    {
-                        var r = AsType(go, type);
-                        if (r != null) return r;
-                    }
-                if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && !IsStandInType(type))
-                {
-                    foreach (var go in own)
-                    {
-                        var r = FindOn(go, type);
-                        if (r != null) return r;
-                    }
-                    if (Engine.SceneObjects().Any(go => !go.isPlaceholder && !go.fromPrefab && FindOn(go, type) != null)) return null;
-                }
+                near = root.Descendants(true).Select(t => t.owner).ToList();
             }
-            else
-            {
-                // An object of the scene named like the field.
-                foreach (var go in Engine.SceneObjects())
-                    if (!go.isPlaceholder && Norm(go.name) == key)
-                    {
-                        var r = AsType(go, type);
-                        if (r != null) return r;
-                    }
-                // The scene's one object of a game script type (or its camera).
-                if (type != typeof(GameObject) && type != typeof(Transform) && type != typeof(RectTransform)
-                    && (!IsStandInType(type) || typeof(Camera).IsAssignableFrom(type)))
+            // An object named like the field.
+            foreach (var go in near)
+                if (!go.isPlaceholder && Norm(go.name) == key)
                 {
-                    foreach (var go in Engine.SceneObjects())
-                    {
-                        var r = FindOn(go, type);
-                        if (r != null) return r;
-                    }
+                    var r = AsType(go, type);
+                    if (r != null) return r;
                 }
+            // The one object of a game script type (or the scene's camera).
+            if (!IsStandInType(type) || (!owner.fromPrefab && typeof(Camera).IsAssignableFrom(type)))
+            {
+                foreach (var go in near)
+                {
+                    var r = owner.fromPrefab && go.isPlaceholder ? null : FindOn(go, type);
+                    if (r != null) return r;
+                }
+                // A script that the scene holds stays unset in a prefab's copy.
+                if (owner.fromPrefab && Engine.SceneObjects().Any(go => !go.isPlaceholder && !go.fromPrefab && FindOn(go, type) != null)) return null;
             }
             if (type.IsAbstract || owner.placeholderDepth >= MaxPlaceholderDepth) return null;
             // A blank placeholder below the owner.

@@ -89,6 +89,19 @@ namespace Game.Tests
             foreach (var o in overrides) CubeAt((uint)o[0], (uint)o[1]).Type = Scene.GetCubePrefab(o[2]).Type;
         }
 
+        // Level 6 with one move left: its last move (a match of kind 0 in column 0) ends in the out-of-moves offer.
+        public static void RunOutOfMoves()
+        {
+            StartLevel(6);
+            Scene.CheatTakeMeDownToOne();
+            Arrange(new[] { 0, 1, 0 });
+            UnityEngine.Random.InitState(3);
+            SwapAndSettle(1, 2, 0, 2);
+            Xunit.Assert.Equal(DiggyCubesFlow.GameState.Roulette, State);
+            Xunit.Assert.True(RunUntilShown("Pre-Roulette Screen"));
+            Host.Scenes.Run(90);
+        }
+
         public static void SwapAndSettle(int x1, int y1, int x2, int y2)
         {
             var board = Scene.DCGameBoardProperty;

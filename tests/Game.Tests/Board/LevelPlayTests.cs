@@ -72,13 +72,7 @@ namespace Game.Tests
         [Fact]
         public void LuckySpinStopsOnAPrizeAndGoesOn()
         {
-            BoardPlay.StartLevel(6);
-            BoardPlay.Scene.CheatTakeMeDownToOne();
-            BoardPlay.Arrange(new[] { 0, 1, 0 });
-            UnityEngine.Random.InitState(3);
-            BoardPlay.SwapAndSettle(1, 2, 0, 2);
-            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
-            Host.Scenes.Run(90);
+            BoardPlay.RunOutOfMoves();
             Host.Commands.Click("Pre-Roulette Screen", "LuckySpinButtonAction");
             Assert.True(BoardPlay.RunUntilShown("RouletteScreen", 300));
             int before = EngineHost.Errors.Count();

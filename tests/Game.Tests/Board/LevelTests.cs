@@ -50,22 +50,10 @@ namespace Game.Tests
         }
 
         // Level 6 (target 1500) with one move left, a plain match of three far from its bombs: short of the target.
-        static void RunOutOfMoves()
-        {
-            BoardPlay.StartLevel(6);
-            BoardPlay.Scene.CheatTakeMeDownToOne();
-            BoardPlay.Arrange(new[] { 0, 1, 0 });
-            UnityEngine.Random.InitState(3);
-            BoardPlay.SwapAndSettle(1, 2, 0, 2);
-            Assert.Equal(State.Roulette, BoardPlay.State);
-            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
-            Host.Scenes.Run(90);
-        }
-
         [Fact]
         public void OutOfMovesDecliningTheOfferLosesTheLevel()
         {
-            RunOutOfMoves();
+            BoardPlay.RunOutOfMoves();
             Host.Commands.Click("Pre-Roulette Screen", "CloseButtonAction");
 
             Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
@@ -76,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void OutOfMovesFiveMoreMovesForTwelveGold()
         {
-            RunOutOfMoves();
+            BoardPlay.RunOutOfMoves();
             PlayerProfile.GetInstance().AddGold(20, "test");
             int gold = PlayerProfile.GetInstance().GetGold();
 
@@ -100,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void OutOfMovesFiveMoreMovesWithoutGoldOpensTheGoldStore()
         {
-            RunOutOfMoves();
+            BoardPlay.RunOutOfMoves();
             Assert.True(PlayerProfile.GetInstance().GetGold() < 12);
 
             Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
@@ -113,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void OutOfMovesLuckySpinOpensTheRoulette()
         {
-            RunOutOfMoves();
+            BoardPlay.RunOutOfMoves();
             Host.Commands.Click("Pre-Roulette Screen", "LuckySpinButtonAction");
             Assert.True(BoardPlay.RunUntilShown("RouletteScreen", 300));
         }

@@ -160,7 +160,6 @@ public class AchievementUIItem : MonoBehaviour {
         } else if (customReward.GetRewardName() == "PEARL") {
             type = InsufficientDialog.CurrencyType.PEARL;
             PlayerProfile.GetInstance().Pearls += customReward.GetValue();
-            PlayerProfile.GetInstance().Save();
         } else if (customReward.GetRewardName() == "HEART") {
             type = InsufficientDialog.CurrencyType.HEART;
             PlayerProfile.GetInstance().AddHearts((uint)customReward.GetValue());

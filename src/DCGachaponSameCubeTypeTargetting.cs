@@ -31,6 +31,11 @@ public class DCGachaponSameCubeTypeTargetting : DCGachaponTargettingSystem
 	
 	protected override void IdentifyTargetsFromSelectedTile(GameTile<Transform> selectedTile)
 	{
+        if (previousSelected == selectedTile)
+        {
+            return;   
+        }
+
         previousSelected = selectedTile;
         
 	    gachapon.targets = new List<GameTile<Transform> >();

@@ -64,6 +64,7 @@ public class DCPromoRedeemer
         PlayerSaveDataModule save = PlayerProfile.GetInstance ().GetPlayerSavedData ();
 
         int slot = save.Data.extraPUBSlot;
+        int cost = GameConstants.COST_PER_SLOT[slot];
         save.Data.extraPUBSlot++;
         PlayerProfile.GetInstance ().Save ();
     }
@@ -72,6 +73,7 @@ public class DCPromoRedeemer
         PlayerSaveDataModule save = PlayerProfile.GetInstance ().GetPlayerSavedData ();
 
         int mana = save.Data.maxMana - 4;
+        int cost = GameConstants.COST_PER_MANA[mana];
 
         save.Data.maxMana++;
         PlayerProfile.GetInstance ().Save ();

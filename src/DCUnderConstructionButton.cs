@@ -124,7 +124,6 @@ public class DCUnderConstructionButton : MonoBehaviour
     /// </summary>
     public void CompleteBuildNow(bool fromTimer, int forceProgressCount = 0)
     {
-        if (PlayerProfile.GetInstance().IsStructureBuilt(mapStructButt.Structure.StructureData.structureId)) return;
         // Set as Tutorial ignoring Tutorial if User ran-out-of-time and the tutorial depends on this...
         if (TutorialSystem.Instance.IsInTutorial && TutorialSystem.Instance.TutorialTarget == "BuildPufferHome" && fromTimer)
         {
@@ -241,7 +240,7 @@ public class DCUnderConstructionButton : MonoBehaviour
     {
         try
         {
-            if (isShown) LoadTimeFillFromSave();
+            LoadTimeFillFromSave();
         }
         catch (Exception)
         {

@@ -76,7 +76,7 @@ public class GoldStore
     {
       if (!success)
       {
-        if (onInitCallback != null) onInitCallback(false);
+        onInitCallback(false);
         return;
       }
       goldSyncController.init(onInitCallback, persistentStoreForPreviousPlayer);

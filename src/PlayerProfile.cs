@@ -1148,7 +1148,6 @@ public class PlayerProfile
                 pubList[i].upgradeEndDate = dateEnd.ToString(PlayerProfile.TimeFormat);
                 pubList[i].isAvailable = true;
                 pubList[i].pubLevel++;    // here we increment 
-                Save();
                 return;
             }
         }

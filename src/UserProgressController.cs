@@ -84,7 +84,7 @@ public class UserProgressController
             if (!CanPassGate(gateIdCanPass))
             {
                 SetLevelUnlocked(gateIdCanPass, true);
-                BuyMapPiece(gateIdCanPass, GetMapPieceNeededToPass(gateIdCanPass));
+                BuyMapPiece(gateIdCanPass, 3);
             }
         }
 

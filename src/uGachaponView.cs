@@ -40,7 +40,7 @@ public class uGachaponView : MonoBehaviour
     private Tweener fillTween;
     private DCGachaponAnimation gachaponAnimation;
     private DCGachapon gachapon;
-    public bool IsAnimationDone { get { return gachaponAnimation == null || gachaponAnimation.isAnimationDone; } }
+    public bool IsAnimationDone { get { return gachaponAnimation.isAnimationDone; } }
     private bool endSelectState = false;
     private int numberOfTimesUsed = 0;
 
@@ -752,9 +752,8 @@ public class uGachaponView : MonoBehaviour
 
     public void PlayAnimation()
     {
-        if (gachaponAnimation == null) { return; }
         gachaponAnimation.isAnimationDone = false;
-        if (gachapon.targets.Count <= 0) { gachaponAnimation.isAnimationDone = true; return; }
+        if (gachapon.targets.Count <= 0) { gachaponAnimation.isAnimationDone = true; }
         gachaponAnimation.PlayAnimation();
     }
 

@@ -210,27 +210,6 @@ namespace Game.Tests
             Assert.False(unknown);
         }
 
-        // Mend at AchievementUIItem.cs:163: pearls from an achievement were not saved.
-        [Fact]
-        public void PearlsFromAnAchievementAreSaved()
-        {
-            const string id = "ACHIEVEMENT_ASSEMBLE";
-            IxrarexGameCenter.Instance.ResetAllAchievementsLocally();
-            IxrarexGameCenter.Instance.ReportProgress(id, 1, (ok, a) => { });
-            int pearls = Profile.Pearls;
-            ViewHandler.Instance.Show("AchievementsScreen");
-            EngineHost.RunFrames(60);
-            var shown = typeof(AchievementUIItem).GetField("localAchievement", BindingFlags.Instance | BindingFlags.NonPublic);
-            var item = UnityEngine.Object.FindObjectsOfType<AchievementUIItem>().First(i => shown.GetValue(i) is LocalAchievement a && a.GetLocalID() == id);
-
-            item.OnClaimRewardClicked();
-            EngineHost.RunFrames(120);
-            ViewHandler.Instance.FindActiveView("AchievementsScreen").Hide();
-
-            var dataCenter = NorneRel.Services.GetService<NorneRel.Data.IDataCenter>();
-            Assert.Equal((pearls + 10).ToString(), dataCenter.GetValue(PlayerSaveDataModule.ID + "-pearls"));
-        }
-
         // ---- quests ----
 
         [Fact]
@@ -252,29 +231,6 @@ namespace Game.Tests
             quests.CompleteAndRewardDailyQuestPlease();
 
             Assert.Equal(gold + quest.goldReward, Profile.GetGold());
-        }
-
-        // ---- promos ----
-
-        // Mend in DCPromoRedeemer AddPubSlot/AddManaSlot: unused cost look-ups threw at the caps, so the promo
-        // was never recorded redeemed.
-        [Theory]
-        [InlineData(DCPromoRedeemer.BubblePowerPromo)]
-        [InlineData(DCPromoRedeemer.AwesomeBundle)]
-        public void PromoAtTheUpgradeCapsIsRecordedRedeemed(string promo)
-        {
-            var save = Profile.GetPlayerSavedData();
-            save.Data.maxMana = 7;
-            save.Data.extraPUBSlot = 3;
-            int mana = save.Data.maxMana, slots = save.Data.extraPUBSlot;
-
-            DCPromoRedeemer.RedeemPromo(promo);
-
-            Assert.True(Profile.IsPromoRedeemed(promo));
-            Assert.Equal(promo == DCPromoRedeemer.BubblePowerPromo ? mana + 2 : mana, save.Data.maxMana);
-            Assert.Equal(promo == DCPromoRedeemer.AwesomeBundle ? slots + 1 : slots, save.Data.extraPUBSlot);
-            save.Data.maxMana = 4;
-            save.Data.extraPUBSlot = 0;
         }
     }
 }

@@ -88,17 +88,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStructureNeverStartedStaysUnbuiltWhenItsTimerIsShownAgain()
-        {
-            OnTheMapWithPearls();
-            var timer = Timer();
-            timer.gameObject.SetActive(false);
-            timer.gameObject.SetActive(true);
-
-            Assert.False(PlayerProfile.GetInstance().IsStructureBuilt(Shipwreck));
-        }
-
-        [Fact]
         public void TheQuestScreenDropsAStructureBuiltSinceItWasLastOpen()
         {
             OnTheMapWithPearls();

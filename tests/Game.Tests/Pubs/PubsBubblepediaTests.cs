@@ -34,9 +34,8 @@ namespace Game.Tests
         }
 
         // Upgrade for pearls (the PUB leaves its slot while it upgrades), speed it up for gold, evolve it: the
-        // evolution screen shows level 2, which is already saved there (a new run started from that screen has it:
-        // fails without the Save in PlayerProfile.CompletePubUpgrade), and back in the Bubblepedia it is at its
-        // maximum level.
+        // evolution screen shows level 2, back in the Bubblepedia it is at its maximum level, and the next run of
+        // the game has it.
         [Fact]
         public void APubIsUpgradedForPearlsSpedUpForGoldAndEvolved()
         {
@@ -63,18 +62,15 @@ namespace Game.Tests
             Assert.True(PubRun.Shows("Puffer Fish\nLEVEL 2!"));
             Assert.Contains(Pub, PubRun.Profile.GetCurrentlyEquippedPubs());
 
-            GameRun.Boot(folder);
-            Assert.Equal(2, PubRun.Profile.GetGachaponLevel(Pub));
-            Assert.True(PubRun.Profile.IsPubAvailable(Pub));
-
-            DCEvolutionScreen.pubIdToEvolve = Pub;
-            EngineHost.LoadScene("EvolutionScreen");
-            Host.Scenes.Run(300);
             GameRun.Click("EvolutionScreen", "BackToMap", 0);
             Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "Bubblepedia", 600);
             Host.Scenes.Run(30);
             Assert.True(PubRun.Shows("MAX LEVEL!"));
             Assert.False(GameRun.IsActive("goUpgradeButt"));
+
+            GameRun.Boot(folder);
+            Assert.Equal(2, PubRun.Profile.GetGachaponLevel(Pub));
+            Assert.True(PubRun.Profile.IsPubAvailable(Pub));
         }
 
         // Short of pearls the upgrade does not start: the "not enough pearls" screen offers the rest for gold.

@@ -118,4 +118,26 @@ namespace Game.Tests
             }
         }
     }
+
+    // A PUB with random targets fires by itself at the level's end (bubble time): NINJA_SQUID, set up with the
+    // level before its board is loaded, draws its 3 cubes from level 2's 6x6 board. (Without the mend at
+    // DCGachaponTargettingSystem.cs:27 it draws from the scene's 6x7 grid and throws IndexOutOfRange.)
+    public class PubsAtBubbleTimeTests
+    {
+        [Fact]
+        public void ARandomTargetPubDrawsItsTargetsFromTheLevelsBoard()
+        {
+            PubRun.OnMap("NINJA_SQUID");
+            PubRun.IntoLevel2();
+            var gacha = PubRun.View(0).Gachapon;
+            UnityEngine.Random.InitState(1);
+
+            for (int i = 0; i < 20; i++)
+            {
+                gacha.TargetSystem.IdentifyRandomTargets(true);
+                Assert.Equal(3, gacha.targets.Distinct().Count());
+                Assert.All(gacha.targets, t => Assert.InRange((int)t.Y, 0, PubRun.Scene.BoardHeight - 1));
+            }
+        }
+    }
 }

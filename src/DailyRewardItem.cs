@@ -42,9 +42,9 @@ public class DailyRewardItem : MonoBehaviour {
         catchUpButton.SetActive(false);
 
 
-        //Show the catch up button only on the missed day, the one not claimed yet (a missed day 1 is claimed, below)
+        //Show the catch up button only on the previous day (or the last day when wrapping around)
         if (DailyRewardsManager.Instance.HasCatchUp) {
-            if (reward.dayOfReward == DailyRewardsManager.Instance.CurrentDay && reward.dayOfReward != 1) {
+            if (reward.dayOfReward == (DailyRewardsManager.Instance.CurrentDay - 1) || (DailyRewardsManager.Instance.CurrentDay - 1 == 0 && reward.dayOfReward == DailyRewardsManager.Instance.TotalRewards)) {
                 catchUpButton.SetActive(true);
                 catchUpValue.text = DailyRewardsManager.Instance.CatchUpCost.ToString();
                 return;

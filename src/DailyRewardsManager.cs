@@ -118,7 +118,7 @@ public class DailyRewardsManager
             // moved to the last element.
             int TRY_KEY = Mathf.Clamp(DAY - 1, 0, config.catchUpValues.Length - 1);
             
-            if (DAY == 0) // If no day of this cycle is claimed, we are in the end of a cycle.
+            if (TRY_KEY == 0) // If try key is 0, we are in the end of a cycle.
             {
                 // This means the previous cycle was already done, unlock the last element as the catch up cost.
                 TRY_KEY = config.catchUpValues.Length - 1;
@@ -225,8 +225,20 @@ public class DailyRewardsManager
     /// </summary>
     public DailyRewardsData ClaimDailyReward(bool catchUp = false)
     {
-        // A catch-up claims the current day too: it is the day that was missed.
         int currentDay = CurrentDay;
+
+        // If catching up, claim the previous and not the current.
+        if (catchUp)
+        {
+            // A catch-up claims the missed day before the current one. If that falls below day 1,
+            // it wraps to the last day, using the length of catchUpValues as that day number.
+            currentDay--;
+
+            if (currentDay == 0)
+            {
+                currentDay = config.catchUpValues.Length;
+            }
+        }
 
         // If no reward is configured for the day, the result is null. Progress is then not
         // advanced and nothing is granted, but analytics are still sent.

@@ -1253,7 +1253,8 @@ public class PlayerProfile
 
     #region Daily Rewards
     /// <summary>
-    /// Number of daily rewards claimed in the current streak.
+    /// Number of days of the current streak that are over: each claimed one, and a missed day that
+    /// can still be caught up.
     /// </summary>
     public int GetPlayerRewardCount()
     {
@@ -1274,7 +1275,8 @@ public class PlayerProfile
 
     /// <summary>
     /// Records this login and returns the number of calendar days since the previous one
-    /// (0 when the player already logged in today).
+    /// (0 when the player already logged in today). With one day missed in between (2 days), that
+    /// day is over too: the current day is the one after it, and the missed day is the catch-up's.
     /// </summary>
     public int GetDaysFromLastLogin()
     {
@@ -1284,6 +1286,10 @@ public class PlayerProfile
         if (DateTime.TryParse(MiscFlags.lastRewardDate, out lastLogin))
         {
             days = (now.Date - lastLogin.Date).Days;
+        }
+        if (days == 2)
+        {
+            MiscFlags.dailyRewardsCount++;
         }
 
         MiscFlags.lastRewardDate = now.ToString();

@@ -81,6 +81,39 @@ namespace Game.Tests
             Assert.Equal(2, DailyRewardsManager.Instance.CurrentDay);
         }
 
+        // Days 1 and 2 claimed, day 3 missed: the next map offers the missed day, the one before the current day, for
+        // its catch-up price. Short of gold it is refused; paid, it gives day 3's reward once, and the next day goes on.
+        [Fact]
+        public void DailyRewardMissedDayIsCaughtUpForGold()
+        {
+            var rewards = DailyRewardsManager.Instance;
+            rewards.Reset();
+            Profile.ProgressDailyRewards();
+            Profile.ProgressDailyRewards();
+            EconomyRun.SetLastLogin(2);
+            Profile.SpendGold(Profile.GetGold());
+            EconomyRun.ReloadMap();
+            Assert.True(GameRun.IsActive("Day3/catchUpButton"));
+            Assert.Equal(1, EngineHost.ActiveObjects().Count(g => g.name == "catchUpButton"));
+            int cost = rewards.CatchUpCost;
+
+            GameRun.Click("Day3/catchUpButton", "OnCatchUp");
+            Assert.True(rewards.HasCatchUp && GameRun.IsActive("Day3/catchUpButton"));
+            Assert.Equal(0, Profile.GetGold());
+
+            Profile.AddGold(cost, "test");
+            GameRun.Click("Day3/catchUpButton", "OnCatchUp");
+            Assert.False(ViewHandler.Instance.IsViewActive("DailyRewardsScreen"));
+            Assert.Equal(rewards.GetRewardForDay(3).amtOfReward, Profile.GetGold());
+
+            EconomyRun.SetLastLogin(1);
+            EconomyRun.ReloadMap();
+            Assert.True(GameRun.IsActive("Day5/claimButton"));
+            Assert.False(rewards.HasCatchUp);
+            GameRun.Click("Day5/claimButton", "OnClaimed");
+            Assert.Equal(5, Profile.GetPlayerRewardCount());
+        }
+
         [Fact]
         public void AchievementCompletedThenClaimed()
         {

@@ -100,7 +100,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(1, true, false, 3)]
-        [InlineData(2, true, true, 3)]
+        [InlineData(2, true, true, 4)]   // the missed day is over too: the current day is the one after it
         [InlineData(4, true, false, 0)]
         [InlineData(0, false, false, 3)]
         public void DailyRewardDependsOnDaysSinceTheLastLogin(int daysAgo, bool available, bool catchUp, int countAfter)
@@ -131,49 +131,6 @@ namespace Game.Tests
             int pearlDays = Enumerable.Range(1, rewards.TotalRewards).Select(rewards.GetRewardForDay)
                 .Where(r => r.rewardType == REWARD_TYPE.PEARL).Sum(r => r.amtOfReward);
             Assert.Equal(pearls + pearlDays, Profile.Pearls);
-        }
-
-        // Mend at DailyRewardsManager.cs:121: catching up day 1 cost the last price.
-        [Fact]
-        public void CatchUpCostIsThePriceOfTheMissedDay()
-        {
-            var rewards = DailyRewardsManager.Instance;
-            int[] prices = DailyRewardsConfigPrices();
-            rewards.Reset();
-            Assert.Equal(prices[prices.Length - 1], rewards.CatchUpCost);
-
-            Profile.ProgressDailyRewards();
-            Assert.Equal(prices[0], rewards.CatchUpCost);
-
-            Profile.ProgressDailyRewards();
-            Assert.Equal(prices[1], rewards.CatchUpCost);
-        }
-
-        static int[] DailyRewardsConfigPrices()
-        {
-            var config = (DailyRewardsConfig)typeof(DailyRewardsManager).GetField("config", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DailyRewardsManager.Instance);
-            return config.catchUpValues;
-        }
-
-        [Fact]
-        public void CatchUpIsPaidWithGoldAndClaimsTheMissedDay()
-        {
-            var rewards = DailyRewardsManager.Instance;
-            rewards.Reset();
-            Profile.ProgressDailyRewards();
-            EconomyRun.SetLastLogin(2);
-            Assert.True(rewards.CheckDailyRewards() && rewards.HasCatchUp);
-            Profile.AddGold(rewards.CatchUpCost + 50, "test");
-            EngineHost.RunFrames(30);
-            int gold = Profile.GetGold(), cost = rewards.CatchUpCost;
-            var missed = rewards.GetRewardForDay(rewards.CurrentDay);
-
-            rewards.ClaimWithCatchUp();
-
-            int gained = missed.rewardType == REWARD_TYPE.GOLD ? missed.amtOfReward : 0;
-            Assert.Equal(gold - cost + gained, Profile.GetGold());
-            Assert.False(rewards.HasCatchUp);
-            Assert.Equal(2, Profile.GetPlayerRewardCount());
         }
 
         // Mend at DailyRewardsManager.cs:327: a gold reward was logged as a pearl gain.

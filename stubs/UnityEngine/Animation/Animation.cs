@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Animation, the legacy clip player. Clips are blank, so a clip that is
-// played ends at once, but its events still call the object's scripts at their times; the component keeps its clips.
+// played ends at once, but its events still call the object's scripts at their times (none once the object is
+// deactivated or destroyed); the component keeps its clips.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -46,7 +47,7 @@ namespace UnityEngine
             playing = played;
             foreach (var e in played.events)
                 foreach (var c in gameObject.GetComponents<MonoBehaviour>())
-                    if (Engine.FindMethod(c.GetType(), e.functionName) != null) Engine.AddInvoke(c, e.functionName, e.time, -1f);
+                    if (Engine.FindMethod(c.GetType(), e.functionName) != null) Engine.AddClipEvent(c, e.functionName, e.time, this);
             return true;
         }
 

@@ -3,7 +3,8 @@
 // a trigger moves to a state of unknown name (see AnimatorStateInfo). Parameters are kept.
 // What an object's controller asset would hold is data of its prefab: the state it starts in (entryState),
 // the state each trigger leads to (transitions) and the events of the clip each state plays (stateEvents),
-// which entering the state raises on the object's scripts at their times, as the engine raises a clip's events.
+// which entering the state raises on the object's scripts at their times, as the engine raises a clip's events
+// (none once the object is deactivated or destroyed, or the Animator disabled).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -83,7 +84,7 @@ namespace UnityEngine
                 if (StringToHash(state.Key) == hash)
                     foreach (var e in state.Value)
                         foreach (var script in gameObject.GetComponents<MonoBehaviour>())
-                            if (Engine.FindMethod(script.GetType(), e.functionName) != null) Engine.AddInvoke(script, e.functionName, e.time, -1f);
+                            if (Engine.FindMethod(script.GetType(), e.functionName) != null) Engine.AddClipEvent(script, e.functionName, e.time, this);
         }
     }
 }

@@ -111,7 +111,8 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b)
         {
             var mb = b as MonoBehaviour;
-            if (ReferenceEquals(mb, null) || b.owner == null || b.owner.isAsset || deferDepth > 0) return;
+            if (ReferenceEquals(mb, null)) { if (!b.isActiveAndEnabled) DropClipEvents(b); return; }
+            if (b.owner == null || b.owner.isAsset || deferDepth > 0) return;
             UpdateState(mb);
         }
 
@@ -124,6 +125,7 @@ namespace UnityEngine
                 {
                     var mb = c as MonoBehaviour;
                     if (!ReferenceEquals(mb, null)) UpdateState(mb);
+                    else if ((c is Animator || c is Animation) && !((Behaviour)c).isActiveAndEnabled) DropClipEvents((Behaviour)c);
                 }
         }
 
@@ -411,6 +413,7 @@ namespace UnityEngine
             public string method;
             public float due;
             public float repeat;
+            public Behaviour raisedBy;   // the Animator or Animation whose clip raises this event
         }
 
         static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
@@ -418,6 +421,18 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
         {
             invokes.Add(new PendingInvoke { target = mb, method = method, due = Time.time + Math.Max(0f, delay), repeat = repeat });
+        }
+
+        // A clip's event: it comes only while its Animator or Animation plays, on an active object; deactivated or
+        // destroyed, it raises none of the events still to come.
+        internal static void AddClipEvent(MonoBehaviour mb, string method, float time, Behaviour raisedBy)
+        {
+            invokes.Add(new PendingInvoke { target = mb, method = method, due = Time.time + Math.Max(0f, time), repeat = -1f, raisedBy = raisedBy });
+        }
+
+        static void DropClipEvents(Behaviour raisedBy)
+        {
+            invokes.RemoveAll(i => ReferenceEquals(i.raisedBy, raisedBy));
         }
 
         internal static void CancelInvoke(MonoBehaviour mb, string method)
@@ -430,7 +445,7 @@ namespace UnityEngine
             foreach (var inv in invokes.Where(i => i.due <= Time.time).ToList())
             {
                 if (!invokes.Contains(inv)) continue;
-                if (inv.target.isDestroyed) { invokes.Remove(inv); continue; }
+                if (inv.target.isDestroyed || (inv.raisedBy != null && (inv.raisedBy.isDestroyed || !inv.raisedBy.isActiveAndEnabled))) { invokes.Remove(inv); continue; }
                 if (inv.repeat > 0f) inv.due += inv.repeat;
                 else invokes.Remove(inv);
                 var m = FindMethod(inv.target.GetType(), inv.method);

@@ -188,8 +188,8 @@ namespace Host
         }
 
         // The play-testing scene (no code loads it; the editor opens it): the game scene in stand-alone mode with the
-        // virtual player and its director, one rule per level the game ships (1-6), saving into the project folder (what
-        // the editor's "." is). The director's inspector starts it: `click VPlayerDirector Play`.
+        // virtual player and its director, one rule per level the game ships (its level list), saving into the project
+        // folder (what the editor's "." is). The director's inspector starts it: `click VPlayerDirector Play`.
         static void VirtualPlayer()
         {
             Game();
@@ -205,10 +205,11 @@ namespace Host
             var ruleType = director.GetType().GetNestedType("PlayerRule");
             var filtersType = typeof(List<>).MakeGenericType(director.GetType().GetNestedType("FilterRules"));
             var rules = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(ruleType));
-            for (int level = 1; level <= 6; level++)
+            var loader = FindType("AdventureMapLoader");
+            foreach (var level in (IList)Call(loader.GetMethod("GetInstance").Invoke(null, null), "get_RawDcLevelDataList"))
             {
                 var rule = Activator.CreateInstance(ruleType);
-                Set(rule, "m_BoardName", level.ToString());
+                Set(rule, "m_BoardName", level.GetType().GetField("numericalID").GetValue(level).ToString());
                 Set(rule, "m_Attempts", 2);
                 Set(rule, "m_CollectForWins", true);
                 Set(rule, "m_CollectForLoses", true);

@@ -11,7 +11,7 @@ namespace Game.Tests
     public class VirtualPlayerTests
     {
         [Fact]
-        public void PlaysTwoLevelsAndMarksEachGamesWinAsTheRunCountsIt()
+        public void HasARulePerShippedLevelPlaysTwoAndMarksEachGamesWinAsTheRunCountsIt()
         {
             string folder = GameRun.Boot();
             EngineHost.LoadScene("VirtualPlayer");
@@ -20,6 +20,8 @@ namespace Game.Tests
             UnityEngine.Random.InitState(1);
             GameRun.Click("VPlayerDirector", "Play", 0);
             var director = Object.FindObjectOfType<VirtualPlayer.VPlayerDirector>();
+            // One rule per shipped level.
+            Assert.Equal(Enumerable.Range(1, 10).Select(i => "" + i), director.m_PlayerRules.Select(r => r.m_BoardName));
 
             Host.Scenes.RunUntil(() => director.CurrentIndex == 2, 12000);
 

@@ -57,7 +57,9 @@ namespace Host
 
         static void Map()
         {
-            var cam = MainCamera("MapCamera", "DCPinchZoom", "DCMapCameraPan", "ParallaxCamera");
+            // The map's camera under the name the map's code finds it by (a mystery box's focus, the map tutorials).
+            var cam = Camera("cam_mapCam", "MapCamera", "DCPinchZoom", "DCMapCameraPan", "ParallaxCamera");
+            cam.tag = "MainCamera";
             var zoom = Comp(cam, "DCPinchZoom");
             if (zoom != null) Set(zoom, "affectedCameras", new List<Camera> { cam.GetComponent<Camera>() });
             Camera("uGuiCamera");

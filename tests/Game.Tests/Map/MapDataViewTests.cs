@@ -143,17 +143,20 @@ namespace Game.Tests
             Assert.Equal("Buy extra slot using gold?", Find("NotificationDialog/messageText").GetComponent<Text>().text);
         }
 
-        // Job 14: at level 6 the map introduces the chest with its own tutorial, and each map tutorial the map starts
-        // by id ships.
+        // Job 14: at level 6 the map introduces the chest with its own tutorial, which shows the chest on the map of
+        // level 6, open once the tutorial is done; and each map tutorial the map starts by id ships.
         [Fact]
         public void TheMapsTutorialsShip()
         {
-            GameRun.Returning(6);
-            Assert.True(EngineHost.RunUntil(() => TutorialSystem.Instance.IsInTutorial, 600));
+            MapMysteryBoxTests.BackInChapter2AtLevel6(false);
             Assert.Equal("IntroduceChest", TutorialSystem.Instance.TutorialTarget);
+            Assert.Equal(GameObject.Find("BOX_1").transform.position.x, GameObject.Find("cam_mapCam").transform.position.x, 2);
             Host.Commands.Tap(400, 300);
             EngineHost.RunFrames(120);
             Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("IntroduceChest"));
+            int gold = PlayerProfile.GetInstance().GetGold();
+            GameRun.Click("BOX_1", "Redeem", 120);
+            Assert.Equal(gold + 2, PlayerProfile.GetInstance().GetGold());
 
             foreach (string id in new[] { "IntroduceBubblePedia", "BuyExtraMana", "BuyPUBThirdSlot" })
                 Assert.NotNull(TutorialPool.Instance.GetMapTutorial(id));

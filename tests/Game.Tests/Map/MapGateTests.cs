@@ -24,7 +24,7 @@ namespace Game.Tests
             Assert.True(GameRun.IsActive("Gate10001/gateClosedView"));
             Assert.False(MapRun.Unlocked(5));
 
-            GameRun.Click("Gate10001", "OnCubeClicked");
+            // The player's marker moves on to the gate and opens its screen.
             Assert.True(GameRun.IsActive("ChapterGateScreen"));
 
             GameRun.Click("ChapterGateScreen", pay, 0);

@@ -58,8 +58,7 @@ namespace Game.Tests
         [Fact]
         public void TheMapShowsGoldAndPearlsAndAMysteryBoxCountsItsRewardIntoThem()
         {
-            GameRun.Returning(3);
-            MapRun.SkipMapTutorials();
+            MapMysteryBoxTests.BackInChapter2AtLevel6();
             int gold = Profile.GetGold(), pearls = Profile.Pearls;
             Assert.True(GameRun.IsActive("statusLayer/goldText"));
             Assert.Equal(gold.ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);

@@ -344,6 +344,7 @@ public class AdventureMapController : MonoBehaviour {
                         break;
                 }
             }
+            if (retTutorialName == "__NONE__" && TutorialSpecialConditions.IsBubblePedia()) return "IntroduceBubblePedia";
         }
         else if (TutorialSpecialConditions.IsBubblePedia())
         {

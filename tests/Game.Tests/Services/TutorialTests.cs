@@ -88,9 +88,10 @@ namespace Game.Tests
         }
 
         // Past level 8 in chapter 2 with the puffer fish at level 1 and 4 mana bubbles, the bubblepedia is
-        // introduced, though the shipwreck of chapter 1 is not built.
+        // introduced, though the shipwreck of chapter 1 is not built; the Bubblepedia then introduces itself, which
+        // ends the pair (till then the map's check stops at them).
         [Fact]
-        public void IntroduceBubblePediaShowsWhenItsRuleHolds()
+        public void IntroduceBubblePediaShowsWhenItsRuleHoldsAndTheBubblepediaFollowsIt()
         {
             GameRun.Returning(10, () =>
             {
@@ -106,6 +107,17 @@ namespace Game.Tests
             Assert.True(TutorialSpecialConditions.IsBubblePedia());
             Assert.False(Profile.IsStructureBuilt("SHIPWRECK_AREA"));
             Assert.Equal("IntroduceBubblePedia", TutorialSystem.Instance.TutorialTarget);
+            Host.Commands.Tap(400, 300);
+            EngineHost.RunFrames(30);
+
+            GameRun.Click("MapHUD", "OpenBubblePedia", 0);
+            Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "Bubblepedia", 600);
+            EngineHost.RunFrames(60);
+            Assert.Equal("IntroduceBubblePediaScene", TutorialSystem.Instance.TutorialTarget);
+            Host.Commands.Tap(400, 300);
+            EngineHost.RunFrames(30);
+            Assert.True(Profile.IsTutorialComplete("IntroduceBubblePediaScene"));
+            Assert.False(TutorialSpecialConditions.IsBubblePedia());
         }
     }
 }

@@ -113,7 +113,7 @@ namespace Game.Tests
             EngineHost.RunFrames(30);
 
             Assert.DoesNotContain(EngineHost.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("Quest complete!"));
+            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("Collect 15 pearls"));   // the squid's dojo is left
         }
     }
 }

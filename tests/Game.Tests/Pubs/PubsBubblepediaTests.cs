@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 16: the Bubblepedia. A returning player who owns PUFFER_FISH (level 1 of 2: the upgrade costs 10 pearls,
+    // Job 16: the Bubblepedia. A returning player who owns PUFFER_FISH (level 1 of 3: the upgrade costs 10 pearls,
     // takes 60 s and needs 5 mana bubbles) opens it from the map, upgrades it, speeds the upgrade up and evolves it;
     // then the rules each step rests on.
     public class PubsBubblepediaTests
@@ -35,8 +35,8 @@ namespace Game.Tests
 
         // Upgrade for pearls (the PUB leaves its slot while it upgrades), speed it up for gold, evolve it: the
         // evolution screen shows level 2, which is already saved there (a new run started from that screen has it:
-        // fails without the Save in PlayerProfile.CompletePubUpgrade), and back in the Bubblepedia it is at its
-        // maximum level.
+        // fails without the Save in PlayerProfile.CompletePubUpgrade), and back in the Bubblepedia its next level
+        // asks for a sixth mana bubble.
         [Fact]
         public void APubIsUpgradedForPearlsSpedUpForGoldAndEvolved()
         {
@@ -73,7 +73,7 @@ namespace Game.Tests
             GameRun.Click("EvolutionScreen", "BackToMap", 0);
             Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "Bubblepedia", 600);
             Host.Scenes.Run(30);
-            Assert.True(PubRun.Shows("MAX LEVEL!"));
+            Assert.True(PubRun.Shows("YOU NEED 1 MORE BUBBLE TO UPGRADE."));
             Assert.False(GameRun.IsActive("goUpgradeButt"));
         }
 

@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The shipped views and data that the map's jobs open or reach: markers, briefing, chapter select, gold store,
-    // tutorial resets, dialogs, credits, the later levels' thresholds, map tutorials, star goals, the holiday gold and
-    // the ninja squid's extra move.
+    // tutorial resets, dialogs, credits, the hearts screen, the later levels' thresholds, map tutorials, star goals,
+    // the holiday gold and the ninja squid's extra move.
     public class MapDataViewTests
     {
         static GameObject Find(string path)
@@ -141,6 +141,21 @@ namespace Game.Tests
             shop.BuyExtraSlot();
             EngineHost.RunFrames(30);
             Assert.Equal("Buy extra slot using gold?", Find("NotificationDialog/messageText").GetComponent<Text>().text);
+        }
+
+        // The hearts screen's own status layer shows the player's gold and pearls.
+        [Fact]
+        public void TheHeartsScreenShowsTheGoldAndThePearls()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            EngineHost.RunUntil(() => !AdventureMapController.GetInstance().IsZooming, 900);
+            EngineHost.RunFrames(120);   // the status layer's buttons answer half a second after the map is up
+            PlayerProfile.GetInstance().DebugSetHearts(2);
+            PlayerProfile.GetInstance().Pearls = 7;
+            GameRun.Click("statusLayer", "OnGetHeartsClick");
+
+            Assert.Equal("" + PlayerProfile.GetInstance().GetGold(), Find("GetMoreHearts/statusLayer/goldText").GetComponent<Text>().text);
+            Assert.Equal("7", Find("GetMoreHearts/statusLayer/pearlText").GetComponent<Text>().text);
         }
 
         // Job 14: at level 6 the map introduces the chest with its own tutorial, and each map tutorial the map starts

@@ -17,14 +17,16 @@ namespace Game.Tests
         }
 
         // A new player boots into level 1; for a later level, the levels up to it are unlocked and it is started as
-        // the map starts it (the in-game loader). Returns the save folder.
+        // the map starts it (the in-game loader). The random is seeded before the board is made. Returns the save folder.
         public static string StartLevel(int level = 1)
         {
+            UnityEngine.Random.InitState(1);
             string folder = GameRun.Boot();
             if (level > 1)
             {
                 for (int i = 2; i <= level; i++) PlayerProfile.GetInstance().UnlockLevel(i);
                 PlayerProfile.GetInstance().SelectedLevel = level;
+                UnityEngine.Random.InitState(1);
                 SceneTransitionManager.ChangeScene("IngameLoader", false);
                 Host.Scenes.RunUntil(() => EngineHost.CurrentScene != "GameScene", 600);
             }

@@ -6,7 +6,7 @@ using State = DiggyCubesFlow.GameState;
 
 namespace Game.Tests
 {
-    // Playing a level from the start: the moves left on the HUD, the litter level and the lucky spin.
+    // Playing a level from the start: the moves left on the HUD, the litter level and the lucky spin's ends.
     public class BoardLevelPlayTests
     {
         static string MovesLabel()
@@ -53,6 +53,7 @@ namespace Game.Tests
             Assert.DoesNotContain(EngineHost.ActiveObjects(), g => g.transform.parent == BoardPlay.Scene.transform && g.GetComponent<DCCube>() != null && g.GetComponent<DCCube>().IsAnItem);
         }
 
+        // The out-of-moves offer on the litter level shows the boots left; declining it loses the level.
         [Fact]
         public void LitterLevelOutOfMovesShowsTheBootsLeftAndIsLostOnDeclining()
         {
@@ -67,23 +68,54 @@ namespace Game.Tests
 
             Host.Commands.Click("Pre-Roulette Screen", "CloseButtonAction");
             Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
+            Assert.False(BoardPlay.Scene.IsLevelWon());
+            Assert.Equal(5, PlayerProfile.GetInstance().GetLastUnlockedLevel());
         }
 
-        [Fact]
-        public void LuckySpinStopsOnAPrizeAndGoesOn()
+        // Out of moves on level 6, the lucky spin's free spin is stopped with the random seeded: seed 1 stops on
+        // five more moves, seed 13 on a heart.
+        static void SpinAndStop(int seed)
         {
-            BoardPlay.RunOutOfMoves();
             Host.Commands.Click("Pre-Roulette Screen", "LuckySpinButtonAction");
             Assert.True(BoardPlay.RunUntilShown("RouletteScreen", 300));
-            int before = EngineHost.Errors.Count();
-
             Host.Commands.Click("RouletteScreen", "FreeSpinAction");
             Host.Scenes.Run(120);
+            UnityEngine.Random.InitState(seed);
             Host.Commands.Click("RouletteScreen", "StopAction");
             Host.Scenes.Run(600);
+        }
 
-            string errors = string.Join("\n", EngineHost.Errors.Skip(before).Where(e => e.Contains("Exception")));
-            Assert.True(errors.Length == 0, errors);
+        // The spin won five moves: the offer closes over the level's HUD and play goes on.
+        [Fact]
+        public void LuckySpinWinningFiveMovesGoesOn()
+        {
+            BoardPlay.RunOutOfMoves();
+            SpinAndStop(1);
+            Assert.Equal(5, BoardPlay.Scene.GetRemainingMoves());
+            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);   // the spin is a pop-up over the level's HUD
+
+            Host.Commands.Click("RouletteScreen", "EndButtonAction");
+            Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput, 300));
+            Host.Scenes.Run(120);
+            Assert.False(BoardPlay.IsShown("Pre-Roulette Screen"));
+            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);
+            BoardPlay.PlayOneMove();
+            Assert.Equal(4, BoardPlay.Scene.GetRemainingMoves());
+        }
+
+        // The spin won a heart: the heart is the player's, and the level is lost.
+        [Fact]
+        public void LuckySpinWinningAHeartLosesTheLevel()
+        {
+            BoardPlay.RunOutOfMoves();
+            int hearts = PlayerProfile.GetInstance().GetHearts();
+            SpinAndStop(13);
+            Assert.Equal(hearts + 1, PlayerProfile.GetInstance().GetHearts());
+            Assert.Equal(0, BoardPlay.Scene.GetRemainingMoves());
+
+            Host.Commands.Click("RouletteScreen", "EndButtonAction");
+            Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
+            Assert.False(BoardPlay.Scene.IsLevelWon());
         }
     }
 }

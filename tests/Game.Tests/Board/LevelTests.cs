@@ -49,30 +49,21 @@ namespace Game.Tests
             Assert.Equal(2, PlayerProfile.GetInstance().GetLastUnlockedLevel());
         }
 
-        // Level 6 (target 1500) with one move left, a plain match of three far from its bombs: short of the target.
-        [Fact]
-        public void OutOfMovesDecliningTheOfferLosesTheLevel()
-        {
-            BoardPlay.RunOutOfMoves();
-            Host.Commands.Click("Pre-Roulette Screen", "CloseButtonAction");
-
-            Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
-            Assert.False(BoardPlay.Scene.IsLevelWon());
-            Assert.Equal(6, PlayerProfile.GetInstance().GetLastUnlockedLevel());
-        }
-
         [Fact]
         public void OutOfMovesFiveMoreMovesForTwelveGold()
         {
             BoardPlay.RunOutOfMoves();
             PlayerProfile.GetInstance().AddGold(20, "test");
             int gold = PlayerProfile.GetInstance().GetGold();
+            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);   // the offer is a pop-up over the level's HUD
 
             Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
 
             Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput));
             Assert.Equal(5, BoardPlay.Scene.GetRemainingMoves());
             Assert.Equal(gold - 12, PlayerProfile.GetInstance().GetGold());
+            Host.Scenes.Run(60);
+            Assert.False(BoardPlay.IsShown("Pre-Roulette Screen"));
 
             // Out of moves again: the offer comes again rather than the lose screen.
             BoardPlay.Scene.CheatTakeMeDownToOne();
@@ -85,25 +76,31 @@ namespace Game.Tests
             Assert.Equal(State.Roulette, BoardPlay.State);
         }
 
+        // Short of gold, five more moves opens the gold store (its status layer shows the gold); closing it leads back
+        // to the offer, and with the gold bought there, play goes on with the level's HUD.
         [Fact]
-        public void OutOfMovesFiveMoreMovesWithoutGoldOpensTheGoldStore()
+        public void OutOfMovesShortOfGoldTheGoldStoreLeadsBackToTheOffer()
         {
             BoardPlay.RunOutOfMoves();
-            Assert.True(PlayerProfile.GetInstance().GetGold() < 12);
+            int gold = PlayerProfile.GetInstance().GetGold();
+            Assert.True(gold < 12);
 
             Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
-
             Assert.True(BoardPlay.RunUntilShown("GetGold", 300));
-            Assert.Equal(0, BoardPlay.Scene.GetRemainingMoves());
+            Host.Scenes.Run(120);
+            Assert.Equal("" + gold, EngineHost.ActiveObjects().Single(g => EngineHost.PathOf(g).EndsWith("GetGold/statusLayer/goldText")).GetComponent<UnityEngine.UI.Text>().text);
+            Host.Commands.Click("GetGold", "CloseWindow");
+            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen", 300));
+            Host.Scenes.Run(60);
             Assert.Equal(State.Roulette, BoardPlay.State);
-        }
 
-        [Fact]
-        public void OutOfMovesLuckySpinOpensTheRoulette()
-        {
-            BoardPlay.RunOutOfMoves();
-            Host.Commands.Click("Pre-Roulette Screen", "LuckySpinButtonAction");
-            Assert.True(BoardPlay.RunUntilShown("RouletteScreen", 300));
+            PlayerProfile.GetInstance().AddGold(12, "test");
+            Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
+            Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput));
+            Host.Scenes.Run(90);
+            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);
+            BoardPlay.PlayOneMove();
+            Assert.Equal(4, BoardPlay.Scene.GetRemainingMoves());
         }
 
         [Fact]

@@ -366,7 +366,7 @@ public class uOptionScreen : uGUIScreen
 			DCPauseState.IS_DISPLAYED = false;
 		}
 		
-		if(!isInGame)
+		if(!isInGame && screenToOpen != "FBLoginLogoutScreen")
 			uGUIScreenManager.GetInstance().Show("MapHUD");
 	}
 

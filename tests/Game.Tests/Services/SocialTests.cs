@@ -8,7 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 8 (a message from one account to another), job 26 (Facebook without a sign-in), job 27 (leaderboards).
+    // Issue 8 (a message from one account to another), job 26 (Facebook without a sign-in: a refused login leads back),
+    // job 27 (leaderboards).
     public class SocialTests
     {
         static IAccountManager Account { get { return NorneRel.Services.GetService<IAccountManager>(); } }
@@ -93,6 +94,41 @@ namespace Game.Tests
             PPLSDK.RequestCenter.AskFromFriend(Request.ItemType.Heart, ok => { });
             EngineHost.RunFrames(60);
             Assert.Equal(inboxes, GameRun.Server.State.Accounts.Sum(x => x.Inbox.Count));
+        }
+
+        // The login screen opened from a screen, refused and then closed: each time back on that screen.
+        static void LoginRefusedThenClosedFrom(string screen)
+        {
+            foreach (string end in new[] { "OnLoginClick", "CloseWindow" })
+            {
+                GameRun.Click(screen, "OnFBIconClicked");
+                Assert.True(GameRun.IsActive("FBLoginLogoutScreen"));
+                GameRun.Click("FBLoginLogoutScreen", end);
+                Assert.False(PPLSDK.IsLoggedIn);
+                Assert.False(GameRun.IsActive("FBLoginLogoutScreen"));
+                Assert.True(GameRun.IsActive(screen), screen + " after " + end);
+            }
+        }
+
+        // From the briefing, then from the lose screen of the level played from it (declining the out-of-moves offer):
+        // a refused login and the close button each lead back to the screen the login was opened from.
+        [Fact]
+        public void ARefusedOrClosedLoginLeadsBackToTheBriefingAndToTheLoseScreen()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            GameRun.Click("Level3", "OnCubeClicked");
+            LoginRefusedThenClosedFrom("MapLevelBriefingScreen");
+
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
+            Assert.True(BoardPlay.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput));
+            GameRun.Click("InGameHUD", "ShowCheatsScreen");
+            GameRun.Click("cheatsScreen", "AutoLose");
+            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
+            EngineHost.RunFrames(60);
+            GameRun.Click("Pre-Roulette Screen", "CloseButtonAction");
+            Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
+            EngineHost.RunFrames(60);
+            LoginRefusedThenClosedFrom("LoseScreen");
         }
 
         // The leaderboards go online only for a Facebook login: a device player's init sequence ends (with the

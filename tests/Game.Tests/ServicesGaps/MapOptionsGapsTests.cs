@@ -16,18 +16,20 @@ namespace Game.Tests
         }
 
         // The sign-in stand-in never signs in, so the options' Facebook button is the login branch: the login
-        // screen comes up over the options (and stays when they hide), its logout does nothing, closing it
-        // brings back the map HUD.
+        // screen comes up in place of the options, its logout does nothing, and a refused login or its close
+        // button brings the options back; closing them then goes back to the map HUD.
         [Fact]
-        public void FacebookButtonWithoutASessionOpensTheLoginScreenOverTheOptions()
+        public void FacebookButtonWithoutASessionOpensTheLoginScreenThatLeadsBackToTheOptions()
         {
             Assert.False(PPLSDK.IsLoggedIn);
             ((uMapHUDView)Screen("MapHUD")).OnSettingsClick();
             EngineHost.RunFrames(60);
-            ((uOptionScreen)Screen("OptionScreen")).OnFBIconClicked();
+            var options = Screen("OptionScreen");
+            ((uOptionScreen)options).OnFBIconClicked();
             EngineHost.RunFrames(60);
             var fb = (uMapCentralFB)Screen("FBLoginLogoutScreen");
             Assert.True(fb.gameObject.activeInHierarchy);
+            Assert.False(options.gameObject.activeInHierarchy);
             Assert.True(Field(fb, "panelLogin").activeSelf);
             Assert.False(Field(fb, "panelLogout").activeSelf);
 
@@ -36,10 +38,21 @@ namespace Game.Tests
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
             Assert.True(fb.gameObject.activeInHierarchy);
 
+            fb.OnLoginClick();
+            EngineHost.RunFrames(60);
+            Assert.False(fb.gameObject.activeInHierarchy);
+            Assert.True(options.IsDisplayed);
+
+            ((uOptionScreen)options).OnFBIconClicked();
+            EngineHost.RunFrames(60);
             fb.CloseWindow();
             EngineHost.RunFrames(60);
             Assert.False(fb.gameObject.activeInHierarchy);
-            Assert.False(Screen("OptionScreen").gameObject.activeInHierarchy);
+            Assert.True(options.IsDisplayed);
+            Assert.False(Screen("MapHUD").gameObject.activeInHierarchy);
+
+            ((uOptionScreen)options).OnCloseClicked();
+            EngineHost.RunFrames(60);
             Assert.True(Screen("MapHUD").gameObject.activeInHierarchy);
         }
 

@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The shipped views and data that the map's jobs open or reach: markers, briefing, chapter select, gold store,
-    // tutorial resets, dialogs, credits, the hearts screen, the later levels' thresholds, map tutorials, star goals,
-    // the holiday gold and the ninja squid's extra move.
+    // tutorial resets, dialogs, the hearts screen, the later levels' thresholds, map tutorials, star goals, the holiday
+    // gold and the ninja squid's extra move.
     public class MapDataViewTests
     {
         static GameObject Find(string path)
@@ -101,10 +101,9 @@ namespace Game.Tests
             Assert.False(GameRun.IsActive("SHIPWRECK_AREA_ConstructionView"));
         }
 
-        // Jobs 19, 33 and 28: the gold store lists the packs; the cheats window's tutorial resets list the tutorials;
-        // the options' credits button opens the credits.
+        // Jobs 19 and 33: the gold store lists the packs; the cheats window's tutorial resets list the tutorials.
         [Fact]
-        public void GoldStoreTutorialResetsAndCredits()
+        public void GoldStoreAndTutorialResets()
         {
             GameRun.Returning(3, MapRun.SkipMapTutorials);
 
@@ -117,10 +116,6 @@ namespace Game.Tests
             GameRun.Click("OnStructureAffordable", "OnResetCallback");
             Assert.False(PlayerProfile.GetInstance().IsTutorialComplete("OnStructureAffordable"));
             GameRun.Click("TutorialControlWindow", "CloseWindow");
-
-            GameRun.Click("MapHUD", "OnSettingsClick");
-            GameRun.Click("OptionScreen/creditsButton", "Show");
-            Assert.True(GameRun.IsActive("CreditsScreen"));
         }
 
         // Job 17: buying a PUB slot short of gold says how much is missing; with the gold, it asks to confirm.

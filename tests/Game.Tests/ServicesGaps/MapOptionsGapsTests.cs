@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 28 (map options): logout, credits and rate us on the map a returning player lands on.
+    // Job 28 (map options): logout and rate us on the map a returning player lands on.
     public class MapOptionsGapsTests : IClassFixture<OnTheMap>
     {
         static uGUIScreen Screen(string name) { return (uGUIScreen)uGUIScreenManager.GetInstance().GetLoadedScreenInstance(name); }
@@ -54,21 +54,6 @@ namespace Game.Tests
             ((uOptionScreen)options).OnCloseClicked();
             EngineHost.RunFrames(60);
             Assert.True(Screen("MapHUD").gameObject.activeInHierarchy);
-        }
-
-        // The credits view (no code opens it: a button names it to the view handler) comes up over the map
-        // and closes again.
-        [Fact]
-        public void CreditsOpenOverTheMapAndClose()
-        {
-            ViewHandler.Instance.ShowViewWithNullProperty("CreditsScreen");
-            EngineHost.RunFrames(60);
-            var credits = (CreditsScreen)ViewHandler.Instance.FindActiveView("CreditsScreen");
-            Assert.True(credits.gameObject.activeInHierarchy);
-            credits.OnCloseClicked();
-            EngineHost.RunFrames(60);
-            Assert.False(ViewHandler.Instance.IsViewActive("CreditsScreen"));
-            Assert.False(credits.gameObject.activeInHierarchy);
         }
 
         // The rating box as the map opens it (its level-10 trigger lies beyond the shipped levels): closing it

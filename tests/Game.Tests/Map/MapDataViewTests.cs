@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The shipped views and data that the map's jobs open or reach: markers, briefing, chapter select, gold store,
-    // tutorial resets, dialogs, the hearts screen, the later levels' thresholds, map tutorials, star goals, the holiday
-    // gold and the ninja squid's extra move.
+    // tutorial resets, dialogs, achievements, the hearts screen, the later levels' thresholds, map tutorials, star
+    // goals, the holiday gold and the ninja squid's extra move.
     public class MapDataViewTests
     {
         static GameObject Find(string path)
@@ -136,6 +136,18 @@ namespace Game.Tests
             shop.BuyExtraSlot();
             EngineHost.RunFrames(30);
             Assert.Equal("Buy extra slot using gold?", Find("NotificationDialog/messageText").GetComponent<Text>().text);
+        }
+
+        // The achievements screen (from the debug build's view) lists one row per achievement and no other row.
+        [Fact]
+        public void TheAchievementsScreenHasARowPerAchievement()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            GameRun.Click("DebugUIView", "OnAchievementsClicked");
+
+            var rows = UnityEngine.Object.FindObjectsOfType<AchievementUIItem>();
+            Assert.Equal(IxrarexGameCenter.Instance.GetAchievementList().Select(a => a.GetAchievementDescription().title).OrderBy(t => t),
+                rows.Select(r => r.transform.Find("achievementTitleText").GetComponent<Text>().text).OrderBy(t => t));
         }
 
         // The hearts screen's own status layer shows the player's gold and pearls.

@@ -66,6 +66,22 @@ namespace Game.Tests
             Assert.Equal("" + score, Find("panelLoggedOut/playerScoreText").GetComponent<Text>().text);
         }
 
+        // Job 3: the rescue level's briefing shows its message and its fish in the rescue panel; another level's
+        // briefing after it shows neither.
+        [Fact]
+        public void TheRescueMessageShowsOnlyInTheRescueLevelsBriefing()
+        {
+            GameRun.Returning(4, MapRun.SkipMapTutorials);
+            GameRun.Click("Level4", "OnCubeClicked");
+            Assert.Equal("Rescue the fish!", Find("panelRescue/rescueLabel").GetComponent<Text>().text);
+            Assert.True(GameRun.IsActive("panelRescue/rescueFishFishViewParent"));
+            GameRun.Click("MapLevelBriefingScreen", "OnCloseClicked");
+
+            GameRun.Click("Level3", "OnCubeClicked");
+            Assert.False(GameRun.IsActive("rescueLabel"));
+            Assert.False(GameRun.IsActive("rescueFishFishViewParent"));
+        }
+
         // Jobs 3 and 28: winning level 9 unlocks level 10, and at the next start the map asks for a rating; the
         // chapter's last marker is the coming-soon node after level 10, and tapping it opens nothing.
         [Fact]

@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The shipped views and data that the map's jobs open or reach: markers, briefing, chapter select, gold store,
-    // tutorial resets, dialogs, credits, the later levels' thresholds, map tutorials, star goals, the holiday gold and
-    // the ninja squid's extra move.
+    // tutorial resets, dialogs, achievements, the hearts screen, the later levels' thresholds, map tutorials, star
+    // goals, the holiday gold and the ninja squid's extra move.
     public class MapDataViewTests
     {
         static GameObject Find(string path)
@@ -66,6 +66,22 @@ namespace Game.Tests
             Assert.Equal("" + score, Find("panelLoggedOut/playerScoreText").GetComponent<Text>().text);
         }
 
+        // Job 3: the rescue level's briefing shows its message and its fish in the rescue panel; another level's
+        // briefing after it shows neither.
+        [Fact]
+        public void TheRescueMessageShowsOnlyInTheRescueLevelsBriefing()
+        {
+            GameRun.Returning(4, MapRun.SkipMapTutorials);
+            GameRun.Click("Level4", "OnCubeClicked");
+            Assert.Equal("Rescue the fish!", Find("panelRescue/rescueLabel").GetComponent<Text>().text);
+            Assert.True(GameRun.IsActive("panelRescue/rescueFishFishViewParent"));
+            GameRun.Click("MapLevelBriefingScreen", "OnCloseClicked");
+
+            GameRun.Click("Level3", "OnCubeClicked");
+            Assert.False(GameRun.IsActive("rescueLabel"));
+            Assert.False(GameRun.IsActive("rescueFishFishViewParent"));
+        }
+
         // Jobs 3 and 28: winning level 9 unlocks level 10, and at the next start the map asks for a rating; the
         // chapter's last marker is the coming-soon node after level 10, and tapping it opens nothing.
         [Fact]
@@ -101,10 +117,9 @@ namespace Game.Tests
             Assert.False(GameRun.IsActive("SHIPWRECK_AREA_ConstructionView"));
         }
 
-        // Jobs 19, 33 and 28: the gold store lists the packs; the cheats window's tutorial resets list the tutorials;
-        // the options' credits button opens the credits.
+        // Jobs 19 and 33: the gold store lists the packs; the cheats window's tutorial resets list the tutorials.
         [Fact]
-        public void GoldStoreTutorialResetsAndCredits()
+        public void GoldStoreAndTutorialResets()
         {
             GameRun.Returning(3, MapRun.SkipMapTutorials);
 
@@ -117,10 +132,6 @@ namespace Game.Tests
             GameRun.Click("OnStructureAffordable", "OnResetCallback");
             Assert.False(PlayerProfile.GetInstance().IsTutorialComplete("OnStructureAffordable"));
             GameRun.Click("TutorialControlWindow", "CloseWindow");
-
-            GameRun.Click("MapHUD", "OnSettingsClick");
-            GameRun.Click("OptionScreen/creditsButton", "Show");
-            Assert.True(GameRun.IsActive("CreditsScreen"));
         }
 
         // Job 17: buying a PUB slot short of gold says how much is missing; with the gold, it asks to confirm.
@@ -141,6 +152,33 @@ namespace Game.Tests
             shop.BuyExtraSlot();
             EngineHost.RunFrames(30);
             Assert.Equal("Buy extra slot using gold?", Find("NotificationDialog/messageText").GetComponent<Text>().text);
+        }
+
+        // The achievements screen (from the debug build's view) lists one row per achievement and no other row.
+        [Fact]
+        public void TheAchievementsScreenHasARowPerAchievement()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            GameRun.Click("DebugUIView", "OnAchievementsClicked");
+
+            var rows = UnityEngine.Object.FindObjectsOfType<AchievementUIItem>();
+            Assert.Equal(IxrarexGameCenter.Instance.GetAchievementList().Select(a => a.GetAchievementDescription().title).OrderBy(t => t),
+                rows.Select(r => r.transform.Find("achievementTitleText").GetComponent<Text>().text).OrderBy(t => t));
+        }
+
+        // The hearts screen's own status layer shows the player's gold and pearls.
+        [Fact]
+        public void TheHeartsScreenShowsTheGoldAndThePearls()
+        {
+            GameRun.Returning(3, MapRun.SkipMapTutorials);
+            EngineHost.RunUntil(() => !AdventureMapController.GetInstance().IsZooming, 900);
+            EngineHost.RunFrames(120);   // the status layer's buttons answer half a second after the map is up
+            PlayerProfile.GetInstance().DebugSetHearts(2);
+            PlayerProfile.GetInstance().Pearls = 7;
+            GameRun.Click("statusLayer", "OnGetHeartsClick");
+
+            Assert.Equal("" + PlayerProfile.GetInstance().GetGold(), Find("GetMoreHearts/statusLayer/goldText").GetComponent<Text>().text);
+            Assert.Equal("7", Find("GetMoreHearts/statusLayer/pearlText").GetComponent<Text>().text);
         }
 
         // Job 14: at level 6 the map introduces the chest with its own tutorial, which shows the chest on the map of

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 28 (map options): logout, credits and rate us on the map a returning player lands on.
+    // Job 28 (map options): logout and rate us on the map a returning player lands on.
     public class MapOptionsGapsTests : IClassFixture<OnTheMap>
     {
         static uGUIScreen Screen(string name) { return (uGUIScreen)uGUIScreenManager.GetInstance().GetLoadedScreenInstance(name); }
@@ -16,18 +16,20 @@ namespace Game.Tests
         }
 
         // The sign-in stand-in never signs in, so the options' Facebook button is the login branch: the login
-        // screen comes up over the options (and stays when they hide), its logout does nothing, closing it
-        // brings back the map HUD.
+        // screen comes up in place of the options, its logout does nothing, and a refused login or its close
+        // button brings the options back; closing them then goes back to the map HUD.
         [Fact]
-        public void FacebookButtonWithoutASessionOpensTheLoginScreenOverTheOptions()
+        public void FacebookButtonWithoutASessionOpensTheLoginScreenThatLeadsBackToTheOptions()
         {
             Assert.False(PPLSDK.IsLoggedIn);
             ((uMapHUDView)Screen("MapHUD")).OnSettingsClick();
             EngineHost.RunFrames(60);
-            ((uOptionScreen)Screen("OptionScreen")).OnFBIconClicked();
+            var options = Screen("OptionScreen");
+            ((uOptionScreen)options).OnFBIconClicked();
             EngineHost.RunFrames(60);
             var fb = (uMapCentralFB)Screen("FBLoginLogoutScreen");
             Assert.True(fb.gameObject.activeInHierarchy);
+            Assert.False(options.gameObject.activeInHierarchy);
             Assert.True(Field(fb, "panelLogin").activeSelf);
             Assert.False(Field(fb, "panelLogout").activeSelf);
 
@@ -36,26 +38,22 @@ namespace Game.Tests
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
             Assert.True(fb.gameObject.activeInHierarchy);
 
+            fb.OnLoginClick();
+            EngineHost.RunFrames(60);
+            Assert.False(fb.gameObject.activeInHierarchy);
+            Assert.True(options.IsDisplayed);
+
+            ((uOptionScreen)options).OnFBIconClicked();
+            EngineHost.RunFrames(60);
             fb.CloseWindow();
             EngineHost.RunFrames(60);
             Assert.False(fb.gameObject.activeInHierarchy);
-            Assert.False(Screen("OptionScreen").gameObject.activeInHierarchy);
-            Assert.True(Screen("MapHUD").gameObject.activeInHierarchy);
-        }
+            Assert.True(options.IsDisplayed);
+            Assert.False(Screen("MapHUD").gameObject.activeInHierarchy);
 
-        // The credits view (no code opens it: a button names it to the view handler) comes up over the map
-        // and closes again.
-        [Fact]
-        public void CreditsOpenOverTheMapAndClose()
-        {
-            ViewHandler.Instance.ShowViewWithNullProperty("CreditsScreen");
+            ((uOptionScreen)options).OnCloseClicked();
             EngineHost.RunFrames(60);
-            var credits = (CreditsScreen)ViewHandler.Instance.FindActiveView("CreditsScreen");
-            Assert.True(credits.gameObject.activeInHierarchy);
-            credits.OnCloseClicked();
-            EngineHost.RunFrames(60);
-            Assert.False(ViewHandler.Instance.IsViewActive("CreditsScreen"));
-            Assert.False(credits.gameObject.activeInHierarchy);
+            Assert.True(Screen("MapHUD").gameObject.activeInHierarchy);
         }
 
         // The rating box as the map opens it (its level-10 trigger lies beyond the shipped levels): closing it

@@ -390,7 +390,7 @@ public class uMapHUDView : uGUIScreen {
             {
                 if (AdventureMapLoader.GetInstance().AdventureDataProperty[i].ChapterId == PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs)
                 {
-                    if (selectedLevel > AdventureMapLoader.GetInstance().AdventureDataProperty[i].LastLevelId)
+                    if (selectedLevel > AdventureMapLoader.GetInstance().AdventureDataProperty[i].LastLevelId || selectedLevel == LevelDataManager.ComingSoonNodeId)
                     {
                         return;
                     }

@@ -5,7 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
     // Job 3: the adventure map of a returning player: open markers with their stars, locked ones, a tapped level's
-    // briefing and play; and the map moving the player on past a chapter gate that already has its map pieces.
+    // briefing and play; the map moving the player on past a chapter gate that already has its map pieces, and on to
+    // the coming-soon node after the last level.
     public class MapAdventureTests
     {
         [Fact]
@@ -51,6 +52,36 @@ namespace Game.Tests
 
             Assert.Equal(5, PlayerProfile.GetInstance().GetLastUnlockedLevel());
             Assert.False(MapRun.Unlocked(6));
+        }
+
+        // Level 10, the last shipped level, won: back on the map the marker's move selects the node after it, the
+        // coming-soon node, which has no level to brief; no briefing opens (it threw for the missing level 11).
+        [Fact]
+        public void BackOnTheMapAfterTheLastLevelTheComingSoonNodeOpensNoBriefing()
+        {
+            GameRun.Returning(10, () =>
+            {
+                MapRun.SkipMapTutorials();
+                PlayerProfile.GetInstance().SetNodeUnlocked(10001, true);
+                PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs = 2;
+                PlayerProfile.GetInstance().SetMysteryBoxRedeem("BOX_1", true);
+            });
+            GameRun.Click("Level10", "OnCubeClicked");
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked", 0);
+            EngineHost.RunUntil(() => EngineHost.CurrentScene == "GameScene", 1200);
+            PlayerProfile.GetInstance().UnlockNextlevel();   // as a won level does
+            Assert.Equal(LevelDataManager.ComingSoonNodeId, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+
+            var log = GameRun.CaptureLog(() =>
+            {
+                DiggyCubesGameScene.Instance.GoToMap();
+                EngineHost.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2", 1200);
+                EngineHost.RunFrames(300);
+            });
+
+            Assert.DoesNotContain(log, l => l.Contains("Exception"));
+            Assert.False(GameRun.IsActive("MapLevelBriefingScreen"));
+            Assert.True(GameRun.IsActive("Markers/ComingSoon/comingSoonView"));
         }
     }
 }

@@ -111,6 +111,12 @@ namespace Game.Tests
             return lines;
         }
 
+        // The texts shown on screen, in hierarchy order.
+        public static string[] ScreenTexts()
+        {
+            return EngineHost.Screen().SelectMany(i => i.Texts).Where(s => s.Length > 0).ToArray();
+        }
+
         public static bool IsActive(string path)
         {
             return EngineHost.ActiveObjects().Any(g => EngineHost.PathOf(g).EndsWith(path));

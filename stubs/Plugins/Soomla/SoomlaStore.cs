@@ -31,7 +31,6 @@ namespace Soomla.Store
             if (item == null)
                 throw new VirtualItemNotFoundException("productId", productId);
             Debug.Log("[Soomla stand-in] billing is not available: purchase of " + productId + " answered unpaid");
-            StoreEvents.OnMarketPurchaseStarted(item);
             StoreEvents.OnMarketPurchaseCancelled(item);
         }
     }

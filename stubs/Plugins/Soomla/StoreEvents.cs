@@ -12,16 +12,6 @@ namespace Soomla.Store
 
         /// <summary>A real-money purchase went through. Never raised: billing always answers unpaid.</summary>
         public static Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase = delegate { };
-        public static Action<PurchasableVirtualItem> OnMarketPurchaseStarted = delegate { };
         public static Action<PurchasableVirtualItem> OnMarketPurchaseCancelled = delegate { };
-
-        /// <summary>An item was bought with virtual currency (item, payload).</summary>
-        public static Action<PurchasableVirtualItem, string> OnItemPurchased = delegate { };
-
-        /// <summary>(currency, new balance, amount added — negative when taken).</summary>
-        public static Action<VirtualCurrency, int, int> OnCurrencyBalanceChanged = delegate { };
-
-        /// <summary>(good, new balance, amount added — negative when taken).</summary>
-        public static Action<VirtualGood, int, int> OnGoodBalanceChanged = delegate { };
     }
 }

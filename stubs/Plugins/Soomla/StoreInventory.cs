@@ -69,25 +69,18 @@ namespace Soomla.Store
                 TakeItem(withItem.TargetItemId, withItem.Amount);
             }
             GiveItem(itemId, 1);
-            StoreEvents.OnItemPurchased(item, payload);
         }
 
         private static void ChangeBalance(VirtualItem item, int amount)
         {
             string key = BalanceKeyPrefix + item.ItemId;
-            int old = PlayerPrefs.GetInt(key, 0);
-            int balance = old + amount;
+            int balance = PlayerPrefs.GetInt(key, 0) + amount;
             if (balance < 0)
                 balance = 0;
             if (item is LifetimeVG && balance > 1)
                 balance = 1;
             PlayerPrefs.SetInt(key, balance);
             PlayerPrefs.Save();
-
-            if (item is VirtualCurrency)
-                StoreEvents.OnCurrencyBalanceChanged((VirtualCurrency)item, balance, balance - old);
-            else if (item is VirtualGood)
-                StoreEvents.OnGoodBalanceChanged((VirtualGood)item, balance, balance - old);
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Soomla Store SDK (Soomla.Store): the catalogue items — currencies, currency packs, goods, categories.
-using System.Collections.Generic;
 
 namespace Soomla.Store
 {
@@ -76,14 +75,6 @@ namespace Soomla.Store
 
     public class VirtualCategory
     {
-        public VirtualCategory(string name, List<string> goodItemIds)
-        {
-            Name = name;
-            GoodItemIds = goodItemIds;
-        }
-
-        public string Name { get; private set; }
-        public List<string> GoodItemIds { get; private set; }
     }
 
     public interface IStoreAssets

@@ -71,16 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath
-        {
-            get
-            {
-                string p = Path.Combine(persistentPath, "Cache");
-                Directory.CreateDirectory(p);
-                return p;
-            }
-        }
-
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
 
         // Opening a page is left to the host: it is only logged.

@@ -52,12 +52,6 @@ namespace UnityEngine
         public static string CurrentScene { get { return Engine.loadedSceneName; } }
 
         // Frames -------------------------------------------------------------------------------
-        public static float FrameSeconds
-        {
-            get { return Time.step; }
-            set { Time.step = value; }
-        }
-
         public static void RunFrames(int count)
         {
             for (int i = 0; i < count; i++) Engine.RunFrame();
@@ -164,12 +158,6 @@ namespace UnityEngine
                 items.Add(new ScreenItem(go, PathOf(go), texts));
             }
             return items;
-        }
-
-        // The texts shown on screen, in hierarchy order.
-        public static string[] ScreenTexts()
-        {
-            return Screen().SelectMany(i => i.Texts).Where(s => s.Length > 0).ToArray();
         }
 
         public sealed class ScreenItem

@@ -166,28 +166,6 @@ namespace UnityEngine
             return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = ownTransform; t != null; t = t.parentTransform)
-            {
-                var c = t.owner.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = ownTransform; t != null; t = t.parentTransform)
-                if (includeInactive || t.owner.activeInHierarchy) list.AddRange(t.owner.GetComponents<T>());
-            return list.ToArray();
-        }
-
         // Messages ---------------------------------------------------------------------------
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
@@ -200,34 +178,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var t in ownTransform.Descendants(true).ToList())
-                if (t.owner.activeInHierarchy) any |= Engine.SendMessageTo(t.owner, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            for (Transform t = ownTransform; t != null; t = t.parentTransform)
-                any |= Engine.SendMessageTo(t.owner, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-        }
 
         // Old shortcuts ----------------------------------------------------------------------
         public Renderer renderer { get { return GetComponent<Renderer>(); } }

@@ -1,31 +1,16 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Toggle. Changing isOn (or clicking it) calls the listeners
-// of onValueChanged with the new value.
-using System;
-using UnityEngine.Events;
+// Stand-in for the Unity engine: UnityEngine.UI.Toggle. Clicking it flips isOn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
         [SerializeField] private bool m_IsOn;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
         {
             get => m_IsOn;
-            set
-            {
-                if (m_IsOn == value) return;
-                m_IsOn = value;
-                onValueChanged.Invoke(value);
-            }
+            set => m_IsOn = value;
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)

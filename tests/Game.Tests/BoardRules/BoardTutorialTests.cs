@@ -16,12 +16,12 @@ namespace Game.Tests
             var tutorial = TutorialSystem.Instance;
             Assert.True(tutorial.IsInTutorial);
             Assert.Equal("Level_2", tutorial.TutorialTarget);
-            Assert.Contains("Match red and blue cubes to collect them.", EngineHost.ScreenTexts());
+            Assert.Contains("Match red and blue cubes to collect them.", GameRun.ScreenTexts());
 
             Host.Commands.Tap(400, 300);
             Host.Scenes.Run(30);
             Assert.Equal(ActionClose.MATCH, tutorial.GetLastAction);
-            Assert.Contains("Make a match to start collecting them before your moves run out.", EngineHost.ScreenTexts());
+            Assert.Contains("Make a match to start collecting them before your moves run out.", GameRun.ScreenTexts());
 
             // Each move a colour bomb takes the red (kind 0) or the blue (kind 1) cubes; the first ends the tutorial.
             UnityEngine.Random.InitState(3);

@@ -104,7 +104,7 @@ namespace Game.Tests
             OnTheMapWithPearls();
             uGUIScreenManager.GetInstance().Show("QuestScreen");
             EngineHost.RunFrames(30);
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
             uGUIScreenManager.GetInstance().Show("MapHUD");
             EngineHost.RunFrames(30);
 
@@ -112,8 +112,8 @@ namespace Game.Tests
             uGUIScreenManager.GetInstance().Show("QuestScreen");
             EngineHost.RunFrames(30);
 
-            Assert.DoesNotContain(EngineHost.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("Quest complete!"));
+            Assert.DoesNotContain(GameRun.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("Quest complete!"));
         }
     }
 }

@@ -84,7 +84,7 @@ namespace Game.Tests
 
         public static bool Shows(string text)
         {
-            return EngineHost.ScreenTexts().Any(t => t.Contains(text));
+            return GameRun.ScreenTexts().Any(t => t.Contains(text));
         }
     }
 }

@@ -35,8 +35,8 @@ namespace Game.Tests
 
             GameRun.Click("MapHUD", "OnMailClick", 120);
 
-            Assert.Contains("You have 1 messages.", EngineHost.ScreenTexts());
-            Assert.Contains("Sends you a Heart", EngineHost.ScreenTexts());
+            Assert.Contains("You have 1 messages.", GameRun.ScreenTexts());
+            Assert.Contains("Sends you a Heart", GameRun.ScreenTexts());
 
             // The row's toggle tells the screen (MessageItemUI finds uMapMessages by its tag): all are checked now.
             GameRun.Click("messageRow(Clone)/toggle", null, 0);
@@ -45,7 +45,7 @@ namespace Game.Tests
             GameRun.Click("MapMessages", "OnAcceptMessages", 120);
 
             lock (GameRun.Server.State.Sync) Assert.Empty(account.Inbox);
-            Assert.Contains("You don't have any messages.", EngineHost.ScreenTexts());
+            Assert.Contains("You don't have any messages.", GameRun.ScreenTexts());
         }
 
         // FacebookSharingBridge.cs:467 posted without OnShareCompleted: the stored reward logic never heard back.

@@ -15,7 +15,7 @@ namespace Game.Tests
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
             Assert.True(EngineHost.RunUntil(() => TutorialSystem.Instance.IsInTutorial, 600));
             Assert.Equal("OnStructureAffordable", TutorialSystem.Instance.TutorialTarget);
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("enough pearls to build"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("enough pearls to build"));
             Assert.False(PlayerProfile.GetInstance().IsTutorialComplete("OnStructureAffordable"));
 
             Host.Commands.Tap(400, 300);

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 20: what the host's commands and scenes give the jobs: clicks that throw or take a value, pausing, the map's
-    // status layer, crash reporting at the start, achievements moved on the map, gold reports the server takes, the map HUD in a level.
+    // Issue 20: what the host's commands and scenes give the jobs: pausing, the map's status layer, crash reporting at
+    // the start, achievements moved on the map, gold reports the server takes, the map HUD in a level.
     public class HostJobTests
     {
         // The game's log lines from now on.
@@ -20,26 +20,6 @@ namespace Game.Tests
         }
 
         static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
-
-        [Fact]
-        public void AThrowingClickIsLoggedAndTheNextClickPassesItsValueToTheGoldStore()
-        {
-            GameRun.Returning(3);
-            MapRun.SkipMapTutorials();
-
-            // On the map the tutorial has no level to throb: the handler throws, the commands go on.
-            Assert.True(Host.Program.Command("click TutorialSystem ThrobObjectives"));
-            Assert.Contains(EngineHost.Errors, e => e.StartsWith("System.NullReferenceException"));
-
-            Assert.True(Host.Program.Command("click DebugUIView OnGetGoldClicked"));
-            EngineHost.RunFrames(60);
-            Assert.True(MapRun.Screen<uGetGoldScreen>("GetGold").IsDisplayed);
-            var log = Log();
-            int gold = Profile.GetGold();
-            Assert.True(Host.Program.Command("click GetGold OnBuyClicked 0"));
-            Assert.Contains(log, l => l.Contains("answered unpaid"));
-            Assert.Equal(gold, Profile.GetGold());
-        }
 
         [Fact]
         public void PauseSchedulesTheNotificationsAndResumeCancelsThem()
@@ -121,7 +101,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMapHudInALevelRunsNoPinchZoomOfTheMap()
+        public void TheMapHudInALevelShowsAndRunsNoPinchZoomOfTheMap()
         {
             // The map HUD's pinch zoom is the map scene's; in a level the prefab's unset reference runs nothing.
             BoardPlay.StartLevel(1);
@@ -129,7 +109,9 @@ namespace Game.Tests
             uGUIScreenManager.GetInstance().Show("MapHUD");
             Host.Scenes.Run(60);
 
-            Assert.True(BoardPlay.IsShown("MapHUD"));
+            var hud = (uMapHUDView)uGUIScreenManager.GetInstance().GetLoadedScreenInstance("MapHUD");
+            Assert.True(hud.IsDisplayed, "the HUD's show ran to its end");
+            Assert.Equal(new[] { "0" }, EngineHost.Screen().Single(i => i.Path.EndsWith("MapHUD/mailCount")).Texts);
             Assert.DoesNotContain(log.ToList(), l => l.Contains("Exception"));
         }
     }

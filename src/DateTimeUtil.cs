@@ -8,7 +8,9 @@ public class DateTimeUtil:MonoBehaviour {
         public enum TimeStandard { UTCServer=0, Local=1}
 
         const string responseHeaderDateFormat = "ddd, dd MMM yyyy HH:mm:ss";
-        static readonly string timeServerURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://www.google.com"; // GAME_SERVER_URL: read the time from that server
+        // GAME_SERVER_URL (e.g. http://127.0.0.1:5000) reads the time from that server.
+        static readonly string gameServer = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        static readonly string timeServerURL = string.IsNullOrEmpty(gameServer) ? "http://www.google.com" : gameServer;
         const string dateFormat = "dd/MM/yyyy";
         const string WEB_SERVICE_SUCCESS = "success";
 

@@ -71,12 +71,16 @@ namespace Game.Tests
             return saveFolder;
         }
 
-        // Boots from the first scene until the map or a level is up, as the start does.
+        // Boots from the first scene until the map or a level is up, as the start does, and until the device login and
+        // the data center's first pull have answered, as they have in a player's session: a new player plays on while the
+        // login is out, and a save made before it answers is the offline account's, which the next start's login replaces
+        // with the account's own (empty) save.
         public static string Boot(string saveFolder = null)
         {
             string folder = Fresh(saveFolder);
             EngineHost.LoadScene("StartLoadingScreen");
             EngineHost.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2" || EngineHost.CurrentScene == "GameScene", 1800);
+            EngineHost.RunUntil(() => NorneRel.Services.GetService<NorneRel.Data.IDataCenter>().GetRevision() != -1, 1800);
             EngineHost.RunFrames(120);
             return folder;
         }

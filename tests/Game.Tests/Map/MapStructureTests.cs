@@ -93,7 +93,7 @@ namespace Game.Tests
             OnTheMapWithPearls();
             uGUIScreenManager.GetInstance().Show("QuestScreen");
             EngineHost.RunFrames(30);
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
             uGUIScreenManager.GetInstance().Show("MapHUD");
             EngineHost.RunFrames(30);
 
@@ -101,8 +101,8 @@ namespace Game.Tests
             uGUIScreenManager.GetInstance().Show("QuestScreen");
             EngineHost.RunFrames(30);
 
-            Assert.DoesNotContain(EngineHost.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("Collect 15 pearls"));   // the squid's dojo is left
+            Assert.DoesNotContain(GameRun.ScreenTexts(), t => t.Contains("Collect 10 pearls"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("Collect 15 pearls"));   // the squid's dojo is left
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Game.Tests
             Assert.Equal("AdventureMap_BC2", EngineHost.CurrentScene);
             Assert.True(EngineHost.RunUntil(() => TutorialSystem.Instance.IsInTutorial, 600));
             Assert.Equal("OnStructureAffordable", TutorialSystem.Instance.TutorialTarget);
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("enough pearls to build"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("enough pearls to build"));
             Assert.False(PlayerProfile.GetInstance().IsTutorialComplete("OnStructureAffordable"));
 
             Host.Commands.Tap(400, 300);
@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.Equal(gold + 1, Profile.GetGold());
             GameRun.Click("SHIPWRECK_AREA_ConstructionView", "ShowBuildSpeedUpScreen");
             GameRun.Click("BuildSpeedUpScreen", "SpeedUpConstructionPls");
-            Assert.Contains(EngineHost.ScreenTexts(), t => t.Contains("The Puffer Fish is home"));
+            Assert.Contains(GameRun.ScreenTexts(), t => t.Contains("The Puffer Fish is home"));
             Host.Commands.Tap(400, 300);
             EngineHost.RunFrames(30);
 

@@ -376,6 +376,7 @@ namespace UnityEngine
 
         internal static void RunFrame()
         {
+            WWW.Land();
             // While a web request is out, a frame takes its real time, so that the game's waits and time-outs hold.
             if (WWW.InFlight > 0) System.Threading.Thread.Sleep((int)(Time.step * 1000f));
             Time.Advance();

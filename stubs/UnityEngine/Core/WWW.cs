@@ -17,9 +17,20 @@ namespace UnityEngine
         // Requests not yet answered (while there are some, the frame loop keeps to real time).
         internal static int InFlight { get { return Volatile.Read(ref inFlight); } }
 
+        // The server stand-in on this machine answers within a frame: a request lands (isDone, its answer readable) at the
+        // start of the frame after the one that made it; the frame waits for the answer up to LandWithin of real time, and
+        // one that takes longer lands at the first frame start after its answer. Requests go out one at a time, in the
+        // order they were made.
+        static readonly TimeSpan LandWithin = TimeSpan.FromSeconds(10);
+        static readonly List<WWW> unlanded = new List<WWW>();
+        static Task lastSent = Task.CompletedTask;
+
         readonly string requestUrl;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        readonly DateTime made = DateTime.UtcNow;
+        readonly Task answered;
         volatile bool done;
+        bool landed;
         string requestError;
         byte[] responseBytes = new byte[0];
         Dictionary<string, string> headersReceived = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -33,7 +44,27 @@ namespace UnityEngine
             requestUrl = url;
             var sent = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
             Interlocked.Increment(ref inFlight);
-            Task.Run(() => Run(url, postData, sent));
+            lock (unlanded)
+            {
+                answered = lastSent = lastSent.ContinueWith(_ => Run(url, postData, sent), TaskScheduler.Default).Unwrap();
+                unlanded.Add(this);
+            }
+        }
+
+        // Called by the frame loop at the start of each frame.
+        internal static void Land()
+        {
+            lock (unlanded)
+            {
+                foreach (var w in unlanded.ToArray())
+                {
+                    TimeSpan left = LandWithin - (DateTime.UtcNow - w.made);
+                    if (!w.done && left > TimeSpan.Zero) w.answered.Wait(left);
+                    if (!w.done) continue;
+                    w.landed = true;
+                    unlanded.Remove(w);
+                }
+            }
         }
 
         async Task Run(string url, byte[] postData, Dictionary<string, string> headers)
@@ -97,17 +128,17 @@ namespace UnityEngine
 
         public string url { get { return requestUrl; } }
 
-        public bool isDone { get { return done; } }
+        public bool isDone { get { return landed; } }
 
-        public string error { get { return done ? requestError : null; } }
+        public string error { get { return landed ? requestError : null; } }
 
-        public byte[] bytes { get { return done ? responseBytes : new byte[0]; } }
+        public byte[] bytes { get { return landed ? responseBytes : new byte[0]; } }
 
-        public string text { get { return done ? Encoding.UTF8.GetString(responseBytes) : ""; } }
+        public string text { get { return landed ? Encoding.UTF8.GetString(responseBytes) : ""; } }
 
         public Dictionary<string, string> responseHeaders
         {
-            get { return done ? headersReceived : new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); }
+            get { return landed ? headersReceived : new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); }
         }
 
         // The image itself is not decoded: a blank texture of the image's size.

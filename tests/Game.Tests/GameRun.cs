@@ -22,10 +22,11 @@ namespace Game.Tests
         // The server stand-in of the run, to read what it was sent.
         public static GameServer.Server Server { get { StartServer(); return server; } }
 
-        // The game's static fields (singletons, caches, events) back at their first values, as in a new process.
+        // The static fields (singletons, caches, events) of the game and of the plugins' stand-ins (e.g. HOTween's running
+        // tweens, whose callbacks would reach the last test's objects) back at their first values, as in a new process.
         public static void ForgetStatics()
         {
-            foreach (Type t in typeof(PlayerProfile).Assembly.GetTypes())
+            foreach (Type t in typeof(PlayerProfile).Assembly.GetTypes().Concat(typeof(Holoville.HOTween.HOTween).Assembly.GetTypes()))
             {
                 if (t.ContainsGenericParameters) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -31,10 +31,12 @@ namespace Game.Tests
             return folder;
         }
 
-        // From the map into level 2 (a level with PUBs) with the PUBs the profile has equipped.
+        // From the map into level 2 (a level with PUBs) with the PUBs the profile has equipped. The random is seeded
+        // before the board is made (left to the earlier tests, the board may hold no move and be shuffled first).
         public static void IntoLevel2()
         {
             Profile.SelectedLevel = 2;
+            UnityEngine.Random.InitState(1);
             SceneTransitionManager.ChangeScene("IngameLoader", false);
             Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "IngameLoader", 600);
             RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);

@@ -21,10 +21,8 @@ namespace Game.Tests
             string folder = GameRun.Returning(9, () =>
             {
                 MapRun.SkipMapTutorials();
-                PlayerProfile.GetInstance().SetNodeUnlocked(10001, true);
                 PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs = 2;
-                PlayerProfile.GetInstance().SelectedLevel = 9;   // level 9 won
-                PlayerProfile.GetInstance().UnlockNextlevel();
+                MapRun.WonPastTheGate(9);
             });
             EngineHost.RunFrames(600);
         }

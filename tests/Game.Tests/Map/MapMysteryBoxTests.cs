@@ -15,10 +15,8 @@ namespace Game.Tests
             GameRun.Returning(5, () =>
             {
                 if (tutorialsDone) MapRun.SkipMapTutorials();
-                PlayerProfile.GetInstance().SetNodeUnlocked(10001, true);
                 PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs = 2;
-                PlayerProfile.GetInstance().SelectedLevel = 5;   // level 5 won
-                PlayerProfile.GetInstance().UnlockNextlevel();
+                MapRun.WonPastTheGate(5);
             });
             EngineHost.RunFrames(600);
         }

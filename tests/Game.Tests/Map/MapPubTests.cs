@@ -27,10 +27,8 @@ namespace Game.Tests
             {
                 MapRun.SkipMapTutorials();
                 Profile.ResetTutorial("BuyPUBThirdSlot");
-                Profile.SetNodeUnlocked(10001, true);
                 Profile.ChapterWhereThePlayerCurrentlyIs = 2;
-                Profile.SelectedLevel = 8;   // level 8 won
-                Profile.UnlockNextlevel();
+                MapRun.WonPastTheGate(8);
                 Profile.SetStructureBuildStatus("SHIPWRECK_AREA", true);
                 Profile.AddPUBToInventory("PUFFER_FISH", 1);
                 Profile.Pearls = 35;

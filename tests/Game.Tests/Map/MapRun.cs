@@ -13,6 +13,14 @@ namespace Game.Tests
             TutorialPool.Instance.ForEachMapTutorial(t => PlayerProfile.GetInstance().SetTutorialComplete(t.id));
         }
 
+        // The chapter gate passed and the given level won (the next one open), as a returning player's progress.
+        public static void WonPastTheGate(int level)
+        {
+            PlayerProfile.GetInstance().SetNodeUnlocked(10001, true);
+            PlayerProfile.GetInstance().SelectedLevel = level;
+            PlayerProfile.GetInstance().UnlockNextlevel();
+        }
+
         public static void ReloadMap()
         {
             EngineHost.LoadScene("AdventureMap_BC2");

@@ -37,9 +37,7 @@ namespace Game.Tests
             {
                 MapRun.SkipMapTutorials();
                 Profile.ResetTutorial("BuildPufferHome");
-                Profile.SetNodeUnlocked(10001, true);
-                Profile.SelectedLevel = 7;
-                Profile.UnlockNextlevel();
+                MapRun.WonPastTheGate(7);
                 Profile.Pearls = 10;
             });
             EngineHost.RunFrames(600);
@@ -95,10 +93,8 @@ namespace Game.Tests
         {
             GameRun.Returning(10, () =>
             {
-                Profile.SetNodeUnlocked(10001, true);
                 Profile.ChapterWhereThePlayerCurrentlyIs = 2;
-                Profile.SelectedLevel = 10;
-                Profile.UnlockNextlevel();
+                MapRun.WonPastTheGate(10);
                 Profile.SetStructureBuildStatus("SHIPWRECK_AREA", true);
                 Profile.AddPUBToInventory("PUFFER_FISH", 1);
                 Profile.SetMaxMana(4);

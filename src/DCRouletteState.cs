@@ -52,7 +52,6 @@ public class DCRouletteState : DCBaseState
 				if(gameScene.GetRemainingMoves() > 0)
 				{
 					DiggyCubesGameScene.loseFromCheatsQQQ = false;
-					uGUIScreenManager.GetInstance().GetLoadedScreenInstance("Pre-Roulette Screen").Hide();
 					gameScene.UGuiHUD.Show();
 					ParticleManager.Instance.ResumeParticles();
 					if( gameScene.GetRemainingMoves() <= 5 )

@@ -305,7 +305,7 @@ public class uPreRouletteScreen : uGUIScreen
                     DCSoundManager.GetInstance().PlaySfx("SFXPlusFiveMoves", true, 0f);
                     DiggyCubesGameScene.Instance.AddFiveMoves();
                     DiggyCubesGameScene.Instance.URouletteScreen.isRouletteScreenComplete = true;
-                    this.screenToOpen = string.Empty;
+                    this.screenToOpen = "InGameHUD";
                     this.HideAndClose();
 
                     AnalyticsManager.GetInstance().GetAnalytics().Plus5Moves(false, true);

@@ -85,14 +85,13 @@ namespace Game.Tests
             Host.Scenes.Run(600);
         }
 
-        // The spin won five moves: the offer closes over the level's HUD and play goes on.
+        // The spin won five moves: play goes on with the level's HUD.
         [Fact]
         public void LuckySpinWinningFiveMovesGoesOn()
         {
             BoardPlay.RunOutOfMoves();
             SpinAndStop(1);
             Assert.Equal(5, BoardPlay.Scene.GetRemainingMoves());
-            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);   // the spin is a pop-up over the level's HUD
 
             Host.Commands.Click("RouletteScreen", "EndButtonAction");
             Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput, 300));

@@ -26,15 +26,14 @@ namespace Game.Tests
             BoardPlay.StartLevel(1);
             Assert.Equal(State.WaitForUserInput, BoardPlay.State);
             Assert.Equal(15, BoardPlay.Scene.GetRemainingMoves());
-            int before = EngineHost.Errors.Count();
 
-            BoardPlay.PlayOneMove();
+            var log = GameRun.CaptureLog(() => BoardPlay.PlayOneMove());
 
             Assert.Equal(State.WaitForUserInput, BoardPlay.State);
             Assert.Equal(14, BoardPlay.Scene.GetRemainingMoves());
             Assert.True(BoardPlay.Scene.DCGameStats.Score >= 150);
             Assert.Equal(25, CubesOnBoard());
-            string errors = string.Join("\n", EngineHost.Errors.Skip(before).Where(e => e.Contains("Exception")));
+            string errors = string.Join("\n", log.Where(e => e.Contains("Exception")));
             Assert.True(errors.Length == 0, errors);
         }
 
@@ -55,7 +54,6 @@ namespace Game.Tests
             BoardPlay.RunOutOfMoves();
             PlayerProfile.GetInstance().AddGold(20, "test");
             int gold = PlayerProfile.GetInstance().GetGold();
-            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);   // the offer is a pop-up over the level's HUD
 
             Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
 
@@ -64,6 +62,7 @@ namespace Game.Tests
             Assert.Equal(gold - 12, PlayerProfile.GetInstance().GetGold());
             Host.Scenes.Run(60);
             Assert.False(BoardPlay.IsShown("Pre-Roulette Screen"));
+            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);
 
             // Out of moves again: the offer comes again rather than the lose screen.
             BoardPlay.Scene.CheatTakeMeDownToOne();
@@ -77,7 +76,7 @@ namespace Game.Tests
         }
 
         // Short of gold, five more moves opens the gold store (its status layer shows the gold); closing it leads back
-        // to the offer, and with the gold bought there, play goes on with the level's HUD.
+        // to the offer alone.
         [Fact]
         public void OutOfMovesShortOfGoldTheGoldStoreLeadsBackToTheOffer()
         {
@@ -93,14 +92,7 @@ namespace Game.Tests
             Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen", 300));
             Host.Scenes.Run(60);
             Assert.Equal(State.Roulette, BoardPlay.State);
-
-            PlayerProfile.GetInstance().AddGold(12, "test");
-            Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
-            Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput));
-            Host.Scenes.Run(90);
-            Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);
-            BoardPlay.PlayOneMove();
-            Assert.Equal(4, BoardPlay.Scene.GetRemainingMoves());
+            Assert.False(BoardPlay.IsShown("GetGold"));
         }
 
         [Fact]

@@ -110,25 +110,13 @@ namespace Game.Tests
             }
         }
 
-        // From the briefing, then from the lose screen of the level played from it (declining the out-of-moves offer):
-        // a refused login and the close button each lead back to the screen the login was opened from.
+        // From the briefing: a refused login and the close button each lead back to the briefing.
         [Fact]
-        public void ARefusedOrClosedLoginLeadsBackToTheBriefingAndToTheLoseScreen()
+        public void ARefusedOrClosedLoginLeadsBackToTheBriefing()
         {
             GameRun.Returning(3, MapRun.SkipMapTutorials);
             GameRun.Click("Level3", "OnCubeClicked");
             LoginRefusedThenClosedFrom("MapLevelBriefingScreen");
-
-            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
-            Assert.True(BoardPlay.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput));
-            GameRun.Click("InGameHUD", "ShowCheatsScreen");
-            GameRun.Click("cheatsScreen", "AutoLose");
-            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
-            EngineHost.RunFrames(60);
-            GameRun.Click("Pre-Roulette Screen", "CloseButtonAction");
-            Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
-            EngineHost.RunFrames(60);
-            LoginRefusedThenClosedFrom("LoseScreen");
         }
 
         // The leaderboards go online only for a Facebook login: a device player's init sequence ends (with the

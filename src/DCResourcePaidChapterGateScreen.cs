@@ -54,6 +54,7 @@ public class DCResourcePaidChapterGateScreen : uGUIScreen
         {
             AnalyticsManager.GetInstance().GetAnalytics().PearlLoss(curAmount_P, "Chapter Gate " + gateIdSelected, PlayerProfile.GetInstance().Pearls);
             PlayerProfile.GetInstance().Pearls -= curAmount_P;
+            PlayerProfile.GetInstance().Save();
             OnMapPurchaseComplete();
         }
 

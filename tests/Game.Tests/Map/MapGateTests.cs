@@ -12,7 +12,7 @@ namespace Game.Tests
         [InlineData("UnlockUsingGold")]
         public void PayingForTheGatesMapPiecesOpensTheNextChapter(string pay)
         {
-            GameRun.Returning(4);
+            string folder = GameRun.Returning(4);
             PlayerProfile.GetInstance().Pearls = 25;
             PlayerProfile.GetInstance().AddGold(10, "Test");
             int gold = PlayerProfile.GetInstance().GetGold();
@@ -38,6 +38,13 @@ namespace Game.Tests
             Assert.False(MapRun.Unlocked(6));
             Assert.Equal(2, PlayerProfile.GetInstance().ChapterWhereThePlayerCurrentlyIs);
             Assert.True(GameRun.IsActive("map_ch2(Clone)/Markers/Level5/levelMarkerView"));
+
+            // The pearls paid stay paid at the next start (nothing saves at the quit).
+            if (pay == "UnlockUsingResources")
+            {
+                GameRun.Boot(folder);
+                Assert.Equal(5, PlayerProfile.GetInstance().Pearls);
+            }
         }
     }
 }

@@ -1275,8 +1275,9 @@ public class PlayerProfile
 
     /// <summary>
     /// Records this login and returns the number of calendar days since the previous one
-    /// (0 when the player already logged in today). With one day missed in between (2 days), that
-    /// day is over too: the current day is the one after it, and the missed day is the catch-up's.
+    /// (0 when the player already logged in today). With one day of a streak missed in between
+    /// (2 days), that day is over too: the current day is the one after it, and the missed day is
+    /// the catch-up's. With no day claimed yet, the current day stays day 1.
     /// </summary>
     public int GetDaysFromLastLogin()
     {
@@ -1287,7 +1288,7 @@ public class PlayerProfile
         {
             days = (now.Date - lastLogin.Date).Days;
         }
-        if (days == 2)
+        if (days == 2 && MiscFlags.dailyRewardsCount > 0)
         {
             MiscFlags.dailyRewardsCount++;
         }

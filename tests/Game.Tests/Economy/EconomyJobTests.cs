@@ -82,7 +82,7 @@ namespace Game.Tests
         }
 
         // Days 1 and 2 claimed, day 3 missed: the next map offers the missed day, the one before the current day, for
-        // its catch-up price. Short of gold it is refused; paid, it gives day 3's reward once, and the next day goes on.
+        // its catch-up price. Short of gold it is refused; paid, it gives day 3's reward once, and day 5 is next.
         [Fact]
         public void DailyRewardMissedDayIsCaughtUpForGold()
         {
@@ -106,12 +106,22 @@ namespace Game.Tests
             Assert.False(ViewHandler.Instance.IsViewActive("DailyRewardsScreen"));
             Assert.Equal(rewards.GetRewardForDay(3).amtOfReward, Profile.GetGold());
 
-            EconomyRun.SetLastLogin(1);
+            Assert.Equal(5, rewards.CurrentDay);
+        }
+
+        // Day 1 left unclaimed and a day missed: no streak to catch up, the claim starts again from day 1.
+        [Fact]
+        public void DailyRewardFirstDayMissedStartsAgainFromDayOne()
+        {
+            DailyRewardsManager.Instance.Reset();
+            EconomyRun.SetLastLogin(2);
+            int gold = Profile.GetGold();
             EconomyRun.ReloadMap();
-            Assert.True(GameRun.IsActive("Day5/claimButton"));
-            Assert.False(rewards.HasCatchUp);
-            GameRun.Click("Day5/claimButton", "OnClaimed");
-            Assert.Equal(5, Profile.GetPlayerRewardCount());
+
+            GameRun.Click("Day1/claimButton", "OnClaimed");
+            Assert.False(ViewHandler.Instance.IsViewActive("DailyRewardsScreen"));
+            Assert.Equal(gold + DailyRewardsManager.Instance.GetRewardForDay(1).amtOfReward, Profile.GetGold());
+            Assert.Equal(2, DailyRewardsManager.Instance.CurrentDay);
         }
 
         [Fact]

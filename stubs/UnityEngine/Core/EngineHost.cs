@@ -10,10 +10,8 @@ namespace UnityEngine
     public static class EngineHost
     {
         // Log ----------------------------------------------------------------------------------
-        // Where log lines go; by default to standard error. Errors and exceptions are also kept in Errors.
+        // Where log lines go; by default to standard error.
         public static Action<LogType, string> LogSink = (type, text) => Console.Error.WriteLine("[" + type + "] " + text);
-
-        public static readonly List<string> Errors = new List<string>();
 
         static readonly object logLock = new object();
 
@@ -21,7 +19,6 @@ namespace UnityEngine
         {
             lock (logLock)
             {
-                if ((type == LogType.Error || type == LogType.Exception || type == LogType.Assert) && Errors.Count < 10000) Errors.Add(text);
                 var sink = LogSink;
                 if (sink != null) sink(type, text);
             }
@@ -92,7 +89,6 @@ namespace UnityEngine
             Application.logCallback = null;
             Input.currentTouches = new Touch[0];
             Input.EndFrame();
-            Errors.Clear();
         }
 
         // Input: the editor's mouse, for the next frame (a press or release lasts one frame) ----

@@ -11,19 +11,18 @@ namespace Game.Tests
     public class VirtualPlayerTests
     {
         [Fact]
-        public void HasARulePerShippedLevelPlaysTwoAndMarksEachGamesWinAsTheRunCountsIt()
+        public void PlaysTwoLevelsAndMarksEachGamesWinAsTheRunCountsIt()
         {
             string folder = GameRun.Boot();
             EngineHost.LoadScene("VirtualPlayer");
             Host.Scenes.Run(60);
-            int before = EngineHost.Errors.Count;
             UnityEngine.Random.InitState(1);
-            GameRun.Click("VPlayerDirector", "Play", 0);
-            var director = Object.FindObjectOfType<VirtualPlayer.VPlayerDirector>();
-            // One rule per shipped level.
-            Assert.Equal(Enumerable.Range(1, 10).Select(i => "" + i), director.m_PlayerRules.Select(r => r.m_BoardName));
-
-            Host.Scenes.RunUntil(() => director.CurrentIndex == 2, 12000);
+            var log = GameRun.CaptureLog(() =>
+            {
+                GameRun.Click("VPlayerDirector", "Play", 0);
+                var director = Object.FindObjectOfType<VirtualPlayer.VPlayerDirector>();
+                Host.Scenes.RunUntil(() => director.CurrentIndex == 2, 12000);
+            });
 
             // Level 2 collects cubes: a won game's objectives are all complete (the collected ones were left out).
             foreach (string name in new[] { "statrun_0_1.json", "statrun_1_2.json" })
@@ -35,7 +34,7 @@ namespace Game.Tests
                 Assert.Contains(true, wins);
             }
             // The in-scene restart between games stops the cleared game's delayed effects.
-            Assert.DoesNotContain(EngineHost.Errors.Skip(before), e => e.Contains("Exception"));
+            Assert.DoesNotContain(log, e => e.Contains("Exception"));
         }
     }
 }

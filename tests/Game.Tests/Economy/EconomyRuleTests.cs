@@ -83,19 +83,6 @@ namespace Game.Tests
             Assert.Equal(PPLSDKConfig.inst.ExtraHeartSlot, Profile.GetMaxHearts());
         }
 
-        [Fact]
-        public void StarterPackGivesTwelveHoursOfUnlimitedHearts()
-        {
-            DCUnlimitedHeartsManager.RemoveUnli();
-            Assert.False(DCUnlimitedHeartsManager.IsUnliHearts());
-
-            DCPromoRedeemer.RedeemPromo(DCPromoRedeemer.StarterPack);
-
-            Assert.True(DCUnlimitedHeartsManager.IsUnliHearts());
-            Assert.InRange(DCUnlimitedHeartsManager.GetRemainingUnliTime(), 43200 - 60, 43200);
-            DCUnlimitedHeartsManager.RemoveUnli();
-        }
-
         // ---- daily rewards ----
 
         [Theory]

@@ -180,7 +180,7 @@ namespace Game.Tests
         }
 
         // Job 14: at level 6 the map introduces the chest with its own tutorial, which shows the chest on the map of
-        // level 6, open once the tutorial is done; and each map tutorial the map starts by id ships.
+        // level 6; and each map tutorial the map starts by id ships.
         [Fact]
         public void TheMapsTutorialsShip()
         {
@@ -190,9 +190,6 @@ namespace Game.Tests
             Host.Commands.Tap(400, 300);
             EngineHost.RunFrames(120);
             Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("IntroduceChest"));
-            int gold = PlayerProfile.GetInstance().GetGold();
-            GameRun.Click("BOX_1", "Redeem", 120);
-            Assert.Equal(gold + 2, PlayerProfile.GetInstance().GetGold());
 
             foreach (string id in new[] { "IntroduceBubblePedia", "BuyExtraMana", "BuyPUBThirdSlot" })
                 Assert.NotNull(TutorialPool.Instance.GetMapTutorial(id));

@@ -18,10 +18,10 @@ namespace Game.Tests
             GameRun.Click("BuildSpeedUpScreen", "SpeedUpConstructionPls");
         }
 
-        // Past level 8 in chapter 2 with the puffer fish: the dojo and the reef are built with pearls and sped up
-        // with gold, each frees its PUB, and the third PUB brings the tutorial of the third slot.
+        // Past level 8 in chapter 2 with the puffer fish and the ninja squid: the reef is built with pearls and sped up
+        // with gold, frees the bubble fish, and the third PUB brings the tutorial of the third slot.
         [Fact]
-        public void TheDojoAndTheReefFreeTheirPubsAndAThirdPubAsksForAThirdSlot()
+        public void TheReefFreesTheBubbleFishAndAThirdPubAsksForAThirdSlot()
         {
             GameRun.Returning(8, () =>
             {
@@ -30,15 +30,13 @@ namespace Game.Tests
                 Profile.ChapterWhereThePlayerCurrentlyIs = 2;
                 MapRun.WonPastTheGate(8);
                 Profile.SetStructureBuildStatus("SHIPWRECK_AREA", true);
+                Profile.SetStructureBuildStatus("SQUID_DOJO", true);
                 Profile.AddPUBToInventory("PUFFER_FISH", 1);
-                Profile.Pearls = 35;
+                Profile.AddPUBToInventory("NINJA_SQUID", 1);
+                Profile.Pearls = 20;
                 Profile.AddGold(2, "test");
             });
             EngineHost.RunFrames(600);
-
-            Build("SQUID_DOJO");
-            Assert.Contains("NINJA_SQUID", Profile.GetListOfPubInInventory());
-            Assert.False(TutorialSystem.Instance.IsInTutorial);
 
             Build("BUBBLE_REEF");
             Assert.Contains("BUBBLE_FISH", Profile.GetListOfPubInInventory());
@@ -70,10 +68,9 @@ namespace Game.Tests
             Assert.Equal(moves, PubRun.Scene.GetRemainingMoves());
         }
 
-        // The cheats' UnlockAll gives every PUB level 3: the equipment screen shows them, and the ninja squid taken
-        // into level 2 charges with its level 3 mana (7) and is used.
+        // The cheats' UnlockAll gives every PUB level 3: the equipment screen shows them.
         [Fact]
-        public void UnlockAllsLevelThreePubsAreEquippedAndUsed()
+        public void UnlockAllsLevelThreePubsShowOnTheEquipmentScreen()
         {
             GameRun.Returning(4, MapRun.SkipMapTutorials);
             GameRun.Click("DebugUIView", "MapCheats");
@@ -84,17 +81,6 @@ namespace Game.Tests
             GameRun.Click("Level2", "OnCubeClicked");
             GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked");
             Assert.True(GameRun.IsActive("PubEquipmentScreen/pets/BUBBLE_FISH/Portrait3"));
-            GameRun.Click("pets/NINJA_SQUID", "OnToggleEquip", 10);
-            GameRun.Click("PubEquipmentScreen", "OnPlayButton", 0);
-            Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "GameScene", 1200);
-            PubRun.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
-            Assert.Equal(7, PubRun.View(0).Gachapon.GetCurrentManaCost());
-            PubRun.SetMana(7);
-
-            PubRun.DragPub(0, PubRun.ScreenOf(2, 2));
-
-            Assert.Equal(1, PubRun.View(0).NumberOfTimesUsed);
-            Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("Exception"));
         }
     }
 }

@@ -31,19 +31,18 @@ namespace Game.Tests
         {
             Assert.Equal("PUFFER_FISH", PubRun.View(0).Gachapon.GachaponId);
             PubRun.SetMana(4);
-            EngineHost.Errors.Clear();
             long scoreBefore = PubRun.Scene.DCGameStats.Score;
             int movesBefore = PubRun.Scene.GetRemainingMoves();
             int usedBefore = PubRun.View(0).NumberOfTimesUsed;
             int manaEarnedBefore = PubRun.Scene.TotalManaAccumulated;
 
-            PubRun.DragPub(0, PubRun.ScreenOf(2, 2));
+            var log = GameRun.CaptureLog(() => PubRun.DragPub(0, PubRun.ScreenOf(2, 2)));
 
             Assert.Equal(usedBefore + 1, PubRun.View(0).NumberOfTimesUsed);
             Assert.Equal(PubRun.Scene.TotalManaAccumulated - manaEarnedBefore, PubRun.Scene.Mana);
             Assert.True(PubRun.Scene.DCGameStats.Score > scoreBefore);
             Assert.Equal(movesBefore, PubRun.Scene.GetRemainingMoves());
-            Assert.Empty(EngineHost.Errors.Where(e => e.Contains("Exception")));
+            Assert.DoesNotContain(log, e => e.Contains("Exception"));
         }
 
         // Short of its mana cost the PUB cannot be picked up: nothing is used, spent or collected.

@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.True(Profile.IsTutorialComplete("BuildPufferHome"));
         }
 
-        // Past level 8 in chapter 2 with the puffer fish (its home built) at level 1 and 4 mana bubbles, the
+        // Level 10 won in chapter 2 with the puffer fish (its home built) at level 1 and 4 mana bubbles, the
         // bubblepedia is introduced; the Bubblepedia then introduces itself, which ends the pair (till then the map's
         // check stops at them).
         [Fact]

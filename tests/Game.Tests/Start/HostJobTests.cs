@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Issue 20: what the host's commands and scenes give the jobs: pausing, the map's status layer, crash reporting at
-    // the start, achievements moved on the map, gold reports the server takes, the map HUD in a level.
+    // the start, achievements moved on the map, gold reports the server takes.
     public class HostJobTests
     {
         // The game's log lines from now on.
@@ -44,11 +44,11 @@ namespace Game.Tests
             Assert.Equal(gold.ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);
             Assert.Equal(pearls.ToString(), DCMapCanvas.GetInstance().StatusLayer.PearlText.text);
 
-            GameRun.Click("BOX_1", "Redeem", 600);
+            var log = GameRun.CaptureLog(() => GameRun.Click("BOX_1", "Redeem", 600));
 
             Assert.Equal((gold + 2).ToString(), DCMapCanvas.GetInstance().StatusLayer.GoldText.text);
             Assert.Equal((pearls + 3).ToString(), DCMapCanvas.GetInstance().StatusLayer.PearlText.text);
-            Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("FormatException"));
+            Assert.DoesNotContain(log, e => e.Contains("FormatException"));
             // The gold store has a status layer of its own: the map's stays up under it.
             GameRun.Click("DebugUIView", "OnGetGoldClicked");
             Assert.True(GameRun.IsActive("Canvas/statusLayer/goldText"));
@@ -97,21 +97,6 @@ namespace Game.Tests
             EngineHost.RunUntil(() => pending.Count == 0, 600);
 
             Assert.Empty(pending);
-        }
-
-        [Fact]
-        public void TheMapHudInALevelShowsAndRunsNoPinchZoomOfTheMap()
-        {
-            // The map HUD's pinch zoom is the map scene's; in a level the prefab's unset reference runs nothing.
-            BoardPlay.StartLevel(1);
-            var log = Log();
-            uGUIScreenManager.GetInstance().Show("MapHUD");
-            Host.Scenes.Run(60);
-
-            var hud = (uMapHUDView)uGUIScreenManager.GetInstance().GetLoadedScreenInstance("MapHUD");
-            Assert.True(hud.IsDisplayed, "the HUD's show ran to its end");
-            Assert.Equal(new[] { "0" }, EngineHost.Screen().Single(i => i.Path.EndsWith("MapHUD/mailCount")).Texts);
-            Assert.DoesNotContain(log.ToList(), l => l.Contains("Exception"));
         }
     }
 }

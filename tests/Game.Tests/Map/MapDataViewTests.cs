@@ -122,7 +122,8 @@ namespace Game.Tests
             GameRun.Returning(3, MapRun.SkipMapTutorials);
 
             GameRun.Click("MapHUD", "OnGoldClick");
-            Assert.Equal(new[] { "0", "10" }, new[] { "item1", "item2" }.Select(i => Find("goldShop/" + i + "/goldValue").GetComponent<Text>().text));
+            Assert.Equal("10", Find("goldShop/item1/goldValue").GetComponent<Text>().text);
+            Assert.False(GameRun.IsActive("goldShop/item2"));
             GameRun.Click("GetGold", "CloseWindow");
 
             GameRun.Click("MapHUD", "OpenTutorialsScreen");

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: EventDelegate, a callback that a UI event list (UIButton.onClick, UIToggle.onChange, ...) runs.
+// Stand-in for NGUI: EventDelegate, a callback that a UI event list (UIButton.onClick) runs.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

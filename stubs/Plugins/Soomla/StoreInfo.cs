@@ -9,14 +9,12 @@ namespace Soomla.Store
         public static List<VirtualCurrency> Currencies = new List<VirtualCurrency>();
         public static List<VirtualCurrencyPack> CurrencyPacks = new List<VirtualCurrencyPack>();
         public static List<VirtualGood> Goods = new List<VirtualGood>();
-        public static List<VirtualCategory> Categories = new List<VirtualCategory>();
 
         internal static void SetStoreAssets(IStoreAssets storeAssets)
         {
             Currencies = new List<VirtualCurrency>(storeAssets.GetCurrencies() ?? new VirtualCurrency[0]);
             CurrencyPacks = new List<VirtualCurrencyPack>(storeAssets.GetCurrencyPacks() ?? new VirtualCurrencyPack[0]);
             Goods = new List<VirtualGood>(storeAssets.GetGoods() ?? new VirtualGood[0]);
-            Categories = new List<VirtualCategory>(storeAssets.GetCategories() ?? new VirtualCategory[0]);
         }
 
         /// <summary>The currency, pack or good with that id; throws VirtualItemNotFoundException if none.</summary>

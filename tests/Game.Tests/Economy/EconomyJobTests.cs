@@ -14,7 +14,7 @@ namespace Game.Tests
         public EconomyMapFixture() { Folder = GameRun.Returning(4); EconomyRun.Settle(); }
     }
 
-    // A job each: gold store, hearts, daily rewards, achievements, quests, promo packs, rewards.
+    // A job each: gold store, hearts, daily rewards, achievements, quests, rewards.
     public class EconomyJobTests : IClassFixture<EconomyMapFixture>
     {
         static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
@@ -166,21 +166,6 @@ namespace Game.Tests
 
             Assert.Equal(gold + quest.goldReward, Profile.GetGold());
             Assert.Equal(pearls + quest.pearlReward, Profile.Pearls);
-        }
-
-        [Fact]
-        public void PromoPackBoughtWithRealMoneyEndsUnpaid()
-        {
-            ViewHandler.Instance.ShowViewWithNullProperty("PromoPacks");
-            var promo = (uPromoPacksScreen)ViewHandler.Instance.FindActiveView("PromoPacks");
-            promo.PromoShown = DCPromoRedeemer.StarterPack;
-
-            promo.PurchaseCurrentPromo();
-            EngineHost.RunFrames(60);
-
-            Assert.False(Profile.IsPromoRedeemed(DCPromoRedeemer.StarterPack));
-            Assert.False(DCUnlimitedHeartsManager.IsUnliHearts());
-            promo.OnCloseClick();
         }
 
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     // The rules the economy jobs rest on: gold balance and its server reports, hearts, daily rewards,
-    // achievements, quests and promos.
+    // achievements and quests.
     public class EconomyRuleTests : IClassFixture<EconomyMapFixture>
     {
         static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }

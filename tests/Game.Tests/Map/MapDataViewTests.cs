@@ -164,16 +164,27 @@ namespace Game.Tests
                 rows.Select(r => r.transform.Find("achievementTitleText").GetComponent<Text>().text).OrderBy(t => t));
         }
 
-        // The hearts screen's own status layer shows the player's gold and pearls.
+        // The hearts screen shows the player's gold and pearls: on the map through the map's status layer (its own
+        // stays hidden, as the gold store's does there), in a level (a restart with no hearts left) on its own.
         [Fact]
         public void TheHeartsScreenShowsTheGoldAndThePearls()
         {
             GameRun.Returning(3, MapRun.SkipMapTutorials);
             EngineHost.RunUntil(() => !AdventureMapController.GetInstance().IsZooming, 900);
             EngineHost.RunFrames(120);   // the status layer's buttons answer half a second after the map is up
-            PlayerProfile.GetInstance().DebugSetHearts(2);
+            PlayerProfile.GetInstance().DebugSetHearts(1);
             PlayerProfile.GetInstance().Pearls = 7;
             GameRun.Click("statusLayer", "OnGetHeartsClick");
+            Assert.True(GameRun.IsActive("GetMoreHearts"));
+            Assert.False(GameRun.IsActive("GetMoreHearts/statusLayer"));
+
+            GameRun.Click("GetMoreHearts", "OnCloseClicked");
+            GameRun.Click("Level1", "OnCubeClicked");
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked", 0);
+            BoardPlay.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
+            GameRun.Click("InGameHUD", "OnPauseClicked");
+            GameRun.Click("OptionScreen", "OnRestartButton");
+            GameRun.Click("confirmOverlay", "OnConfirm");
 
             Assert.Equal("" + PlayerProfile.GetInstance().GetGold(), Find("GetMoreHearts/statusLayer/goldText").GetComponent<Text>().text);
             Assert.Equal("7", Find("GetMoreHearts/statusLayer/pearlText").GetComponent<Text>().text);

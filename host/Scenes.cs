@@ -288,10 +288,18 @@ namespace Host
             return go;
         }
 
+        // The tutorial system with its parts (the dim, the speaker's and the text's bubbles, the hand tap, the drag's
+        // object and arrow), hidden until a step shows them, as TutorialSystem hides them again at a step's end.
         static void Tutorials(bool inGame = false)
         {
-            var tutorials = Comp(Obj("TutorialSystem", "TutorialSystem"), "TutorialSystem");
+            var go = Obj("TutorialSystem", "TutorialSystem");
+            var tutorials = Comp(go, "TutorialSystem");
             if (!inGame && tutorials != null) None(tutorials, "gameScene");
+            var parts = new[] { "dim", "speakerBubble", "textBubble", "handTapAnimation", "dragGO", "dragArrow" }.Select(n => Part(go, n)).ToArray();
+            Part(parts[1], "speakerName", true);
+            Part(parts[2], "text", true);
+            Add(parts[5], "TutorialDragAnimation");
+            foreach (var part in parts) part.SetActive(false);
         }
 
         // The particle manager with one pool per particle type, in the type's order, and its cameras and trails.
@@ -348,6 +356,15 @@ namespace Host
 
         // Helpers: objects and scripts by type name, fields and methods by name ----------------------------
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        // A part of the scene under parent (a text, or a view that holds one), found by the field named like it.
+        static GameObject Part(GameObject parent, string name, bool text = false)
+        {
+            var go = text || parent.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            if (text) go.AddComponent<UnityEngine.UI.Text>();
+            return go;
+        }
 
         static GameObject Obj(string name, params string[] scripts)
         {

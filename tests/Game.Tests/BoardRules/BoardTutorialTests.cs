@@ -39,12 +39,13 @@ namespace Game.Tests
             Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("Level_2"));
         }
         // A win at a level with an event tutorial (level 4's "OnGachaFilledAtLevel4") stores it complete and goes on
-        // with the rest of the win: the heart the level took is given back.
+        // with the rest of the win: the heart the level took is given back. Till its event no part of the tutorial shows.
         // (Fails without the mend at TutorialSystem.cs:383, which read an event's target as a level number and threw.)
         [Fact]
         public void AWinStoresTheLevelsEventTutorialCompleteAndRefundsTheHeart()
         {
             BoardPlay.StartLevel(4);
+            Assert.DoesNotContain(new[] { "dim", "speakerBubble", "textBubble", "handTapAnimation", "dragGO", "dragArrow" }, p => GameRun.IsActive("TutorialSystem/" + p));
             int hearts = UserItemHandler.GetInstance().Controller.Hearts;
 
             // The in-game cheats' win.

@@ -227,6 +227,8 @@ namespace Host
             Camera("uGuiCamera");
             var canvas = Canvas("");
             Add(canvas, "uInventoryScreen", "DCBubblepediaPUBInformation");
+            // The warning's label inside the panel that the screen shows and hides.
+            Part(Part(canvas, "warningPanel"), "warningLabel", true);
             // One collection button per PUB of the catalogue, named by its id (the inspector sets each button's id).
             var screen = Comp(canvas, "uInventoryScreen");
             var itemType = FindType("uGachaInventoryItem");
@@ -238,6 +240,8 @@ namespace Host
                 {
                     var item = new GameObject(id, typeof(RectTransform));
                     item.transform.SetParent(canvas.transform, false);
+                    // The upgrade's timer inside the view the item shows while it upgrades.
+                    Part(Part(item, "viewUpgrading"), "pubUpgradeTimer", true);
                     var c = item.AddComponent(itemType);
                     Set(c, "gachaponId", id);
                     items.Add(c);

@@ -46,7 +46,8 @@ namespace Game.Tests
             Assert.True(GameRun.IsActive("MapLevelBriefingScreen"));
         }
 
-        // Job 3: the briefing shows the level's stars and, to a player not signed in, the best score.
+        // Job 3: the briefing shows the level's stars and, to a player not signed in, the best score; a score level's
+        // briefing shows its target score in the score panel, and another level's briefing after it does not.
         [Fact]
         public void TheBriefingShowsTheStarsAndTheSignedOutScore()
         {
@@ -62,6 +63,11 @@ namespace Game.Tests
             float[] alpha = Enumerable.Range(1, 3).Select(i => Find("MapLevelBriefingScreen/stars/star" + i).GetComponent<Image>().color.a).ToArray();
             Assert.Equal(new[] { 1f, 1f, 0f }, alpha);
             Assert.Equal("" + score, Find("panelLoggedOut/playerScoreText").GetComponent<Text>().text);
+            Assert.Equal("500", Find("panelScore/targetScore").GetComponent<Text>().text);
+            GameRun.Click("MapLevelBriefingScreen", "OnCloseClicked");
+
+            GameRun.Click("Level3", "OnCubeClicked");
+            Assert.False(GameRun.IsActive("targetScore"));
         }
 
         // Job 3: the rescue level's briefing shows its message and its fish in the rescue panel; another level's

@@ -55,6 +55,7 @@ namespace Game.Tests
             GameRun.Click("Canvas", "SpeedUp");
             Assert.True(PubRun.Profile.GetGold() < 10);
             Assert.True(GameRun.IsActive("goCompleteEvolutionButt"));
+            Assert.False(GameRun.IsActive("pubUpgradeTimer"));
 
             GameRun.Click("Canvas", "Evolve", 0);
             Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "EvolutionScreen", 600);
@@ -89,17 +90,21 @@ namespace Game.Tests
             Assert.Equal(-1, PubRun.Profile.GetRemainingPubUpgdradeTimeInSeconds(Pub));
         }
 
-        // Level 2 costs 5 mana bubbles: with the first 4 the Bubblepedia asks for one more instead of offering the
-        // upgrade.
+        // Level 2 costs the puffer fish 5 mana bubbles and the ninja squid 6: with 5, the squid picked asks for one
+        // more instead of offering the upgrade, and the puffer fish picked again offers it with no warning.
         [Fact]
         public void WithTooFewManaBubblesTheUpgradeIsNotOffered()
         {
-            PubRun.OnMap(Pub);
-            SetPlayer(4, 25, 0);
+            PubRun.OnMap(Pub, "NINJA_SQUID");
+            SetPlayer(5, 25, 0);
             OpenBubblepedia();
+            GameRun.Click("NINJA_SQUID", "Select");
 
             Assert.True(PubRun.Shows("YOU NEED 1 MORE BUBBLE TO UPGRADE."));
             Assert.False(GameRun.IsActive("goUpgradeButt"));
+            GameRun.Click(Pub, "Select");
+            Assert.True(GameRun.IsActive("goUpgradeButt"));
+            Assert.False(PubRun.Shows("MORE BUBBLE"));
         }
 
         // An upgrade timer runs out while the Bubblepedia is open (the PUB's countdown, as the clock moves on), or ran

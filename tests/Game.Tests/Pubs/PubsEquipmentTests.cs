@@ -20,11 +20,16 @@ namespace Game.Tests
             Assert.True(PubRun.Shows("SLOTS: 1/2"));
         }
 
-        // The player equips the second PUB and plays: the level starts with both PUBs in the HUD's slots.
+        // The player looks at the second PUB's information (its window closes with its texts), equips it and plays:
+        // the level starts with both PUBs in the HUD's slots.
         [Fact]
         public void PubsEquippedBeforeALevelAreInItsSlots()
         {
             OpenEquipment();
+            GameRun.Click("pets/NINJA_SQUID", "ShowInfo");
+            Assert.True(PubRun.Shows("Throws stars at random cubes."));
+            GameRun.Click("pets/NINJA_SQUID", "UnshowInfo");
+            Assert.False(PubRun.Shows("Ninja Squid"));
 
             GameRun.Click("NINJA_SQUID", "OnToggleEquip");
             Assert.True(PubRun.Shows("SLOTS: 2/2"));

@@ -46,7 +46,8 @@ namespace Game.Tests
             Assert.True(GameRun.IsActive("MapLevelBriefingScreen"));
         }
 
-        // Job 3: the briefing shows the level's stars and, to a player not signed in, the best score.
+        // Job 3: the briefing shows the level's stars and, to a player not signed in, the best score; a score level's
+        // briefing shows its target score in the score panel, and another level's briefing after it does not.
         [Fact]
         public void TheBriefingShowsTheStarsAndTheSignedOutScore()
         {
@@ -62,6 +63,11 @@ namespace Game.Tests
             float[] alpha = Enumerable.Range(1, 3).Select(i => Find("MapLevelBriefingScreen/stars/star" + i).GetComponent<Image>().color.a).ToArray();
             Assert.Equal(new[] { 1f, 1f, 0f }, alpha);
             Assert.Equal("" + score, Find("panelLoggedOut/playerScoreText").GetComponent<Text>().text);
+            Assert.Equal("500", Find("panelScore/targetScore").GetComponent<Text>().text);
+            GameRun.Click("MapLevelBriefingScreen", "OnCloseClicked");
+
+            GameRun.Click("Level3", "OnCubeClicked");
+            Assert.False(GameRun.IsActive("targetScore"));
         }
 
         // Job 3: the rescue level's briefing shows its message and its fish in the rescue panel; another level's
@@ -165,16 +171,27 @@ namespace Game.Tests
                 rows.Select(r => r.transform.Find("achievementTitleText").GetComponent<Text>().text).OrderBy(t => t));
         }
 
-        // The hearts screen's own status layer shows the player's gold and pearls.
+        // The hearts screen shows the player's gold and pearls: on the map through the map's status layer (its own
+        // stays hidden, as the gold store's does there), in a level (a restart with no hearts left) on its own.
         [Fact]
         public void TheHeartsScreenShowsTheGoldAndThePearls()
         {
             GameRun.Returning(3, MapRun.SkipMapTutorials);
             EngineHost.RunUntil(() => !AdventureMapController.GetInstance().IsZooming, 900);
             EngineHost.RunFrames(120);   // the status layer's buttons answer half a second after the map is up
-            PlayerProfile.GetInstance().DebugSetHearts(2);
+            PlayerProfile.GetInstance().DebugSetHearts(1);
             PlayerProfile.GetInstance().Pearls = 7;
             GameRun.Click("statusLayer", "OnGetHeartsClick");
+            Assert.True(GameRun.IsActive("GetMoreHearts"));
+            Assert.False(GameRun.IsActive("GetMoreHearts/statusLayer"));
+
+            GameRun.Click("GetMoreHearts", "OnCloseClicked");
+            GameRun.Click("Level1", "OnCubeClicked");
+            GameRun.Click("MapLevelBriefingScreen", "OnPlayClicked", 0);
+            BoardPlay.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
+            GameRun.Click("InGameHUD", "OnPauseClicked");
+            GameRun.Click("OptionScreen", "OnRestartButton");
+            GameRun.Click("confirmOverlay", "OnConfirm");
 
             Assert.Equal("" + PlayerProfile.GetInstance().GetGold(), Find("GetMoreHearts/statusLayer/goldText").GetComponent<Text>().text);
             Assert.Equal("7", Find("GetMoreHearts/statusLayer/pearlText").GetComponent<Text>().text);

@@ -86,8 +86,7 @@ namespace Host
         // sends its value to ("gold", "PEARLS").
         static void StatusLayer(GameObject canvas)
         {
-            var go = new GameObject("statusLayer", typeof(RectTransform));
-            go.transform.SetParent(canvas.transform, false);
+            var go = Part(canvas, "statusLayer");
             var layer = Comp(Obj(go, "DCStatusLayer"), "DCStatusLayer");
             if (layer == null) return;
             Set(layer, "rectTransform", go.transform);
@@ -97,9 +96,8 @@ namespace Host
 
         static UnityEngine.UI.Text NumberLabel(GameObject parent, string name, string data)
         {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            var text = go.AddComponent<UnityEngine.UI.Text>();
+            var go = Part(parent, name, true);
+            var text = go.GetComponent<UnityEngine.UI.Text>();
             var label = Comp(Obj(go, "uGUIUINumberLabelData"), "uGUIUINumberLabelData");
             if (label != null)
             {
@@ -141,15 +139,13 @@ namespace Host
         // The praise banners the game scene holds, one per kind: each clip's events call the banner back as its animation would.
         static void Commendations(GameObject scene)
         {
-            var go = new GameObject("commendationMngr");
-            go.transform.SetParent(scene.transform, false);
+            var go = Part(scene, "commendationMngr");
             var manager = Comp(Obj(go, "CommendationManager"), "CommendationManager");
             var kinds = manager.GetType().GetNestedType("CommendationType");
             var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(FindType("Commendation")));
             foreach (var kind in Enum.GetValues(kinds))
             {
-                var banner = new GameObject(kind.ToString());
-                banner.transform.SetParent(go.transform, false);
+                var banner = Part(go, kind.ToString());
                 banner.SetActive(false);
                 var animation = banner.AddComponent<Animation>();
                 animation.clip = new AnimationClip { name = kind.ToString(), length = 0.5f, events = new[] {
@@ -168,8 +164,7 @@ namespace Host
         // A script whose pools of effects the scene made beforehand: each pool a few blank objects under it.
         static void Pools(GameObject scene, string name, string script)
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(scene.transform, false);
+            var go = Part(scene, name);
             var c = Comp(Obj(go, script), script);
             if (c == null) return;
             foreach (var f in c.GetType().GetFields(Fields))
@@ -180,9 +175,7 @@ namespace Host
                 var objects = new List<GameObject>();
                 for (int i = 0; i < 8; i++)
                 {
-                    var o = new GameObject(f.Name + i);
-                    o.transform.SetParent(go.transform, false);
-                    objects.Add(o);
+                    objects.Add(Part(go, f.Name + i));
                 }
                 list.SetValue(pool, objects);
                 f.SetValue(c, pool);
@@ -238,8 +231,7 @@ namespace Host
                 var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
                 foreach (string id in (string[])Call(data.GetMethod("GetInstance").Invoke(null, null), "GetGachaponIds"))
                 {
-                    var item = new GameObject(id, typeof(RectTransform));
-                    item.transform.SetParent(canvas.transform, false);
+                    var item = Part(canvas, id);
                     // The upgrade's timer inside the view the item shows while it upgrades.
                     Part(Part(item, "viewUpgrading"), "pubUpgradeTimer", true);
                     var c = item.AddComponent(itemType);
@@ -331,9 +323,7 @@ namespace Host
                         else if (f.FieldType == typeof(int) && f.Name.ToLowerInvariant().Contains("count")) f.SetValue(data, 2);
                         else if (f.FieldType == typeof(ParticleSystem))
                         {
-                            var prefab = new GameObject(values.GetValue(i).ToString());
-                            prefab.transform.SetParent(go.transform, false);
-                            f.SetValue(data, prefab.AddComponent<ParticleSystem>());
+                            f.SetValue(data, Part(go, values.GetValue(i).ToString()).AddComponent<ParticleSystem>());
                         }
                     }
                     array.SetValue(data, i);
@@ -345,9 +335,7 @@ namespace Host
                 var trails = new List<TrailRenderer>();
                 for (int i = 0; i < 2; i++)
                 {
-                    var t = new GameObject(field + i);
-                    t.transform.SetParent(go.transform, false);
-                    trails.Add(t.AddComponent<TrailRenderer>());
+                    trails.Add(Part(go, field + i).AddComponent<TrailRenderer>());
                 }
                 Set(pm, field, trails);
             }
@@ -361,7 +349,7 @@ namespace Host
         // Helpers: objects and scripts by type name, fields and methods by name ----------------------------
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        // A part of the scene under parent (a text, or a view that holds one), found by the field named like it.
+        // A part of the scene under parent (a RectTransform under a RectTransform); with text, a label holding a Text.
         static GameObject Part(GameObject parent, string name, bool text = false)
         {
             var go = text || parent.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);

@@ -70,13 +70,19 @@ namespace Game.Tests
             Assert.False(GameRun.IsActive("targetScore"));
         }
 
-        // Job 3: the rescue level's briefing shows its message and its fish in the rescue panel; another level's
-        // briefing after it shows neither.
+        // Job 3: a collect level's briefing lists its objectives; the rescue level's briefing after it lists none and
+        // shows its message and its fish in the rescue panel; another collect level's briefing after that shows
+        // neither and lists its own objectives.
         [Fact]
-        public void TheRescueMessageShowsOnlyInTheRescueLevelsBriefing()
+        public void TheRescueMessageAndTheObjectivesShowOnlyInTheirLevelsBriefing()
         {
             GameRun.Returning(4, MapRun.SkipMapTutorials);
+            GameRun.Click("Level2", "OnCubeClicked");
+            Assert.Equal(new[] { "6", "6" }, ObjectiveCounts());
+            GameRun.Click("MapLevelBriefingScreen", "OnCloseClicked");
+
             GameRun.Click("Level4", "OnCubeClicked");
+            Assert.Empty(ObjectiveCounts());
             Assert.Equal("Rescue the fish!", Find("panelRescue/rescueLabel").GetComponent<Text>().text);
             Assert.True(GameRun.IsActive("panelRescue/rescueFishFishViewParent"));
             GameRun.Click("MapLevelBriefingScreen", "OnCloseClicked");
@@ -84,6 +90,13 @@ namespace Game.Tests
             GameRun.Click("Level3", "OnCubeClicked");
             Assert.False(GameRun.IsActive("rescueLabel"));
             Assert.False(GameRun.IsActive("rescueFishFishViewParent"));
+            Assert.Equal(new[] { "4" }, ObjectiveCounts());
+        }
+
+        static string[] ObjectiveCounts()
+        {
+            return EngineHost.ActiveObjects().Where(g => g.name == "objectiveCount" && EngineHost.PathOf(g).Contains("MapLevelBriefingScreen/"))
+                .Select(g => g.GetComponent<Text>().text).ToArray();
         }
 
         // Jobs 3 and 28: winning level 9 unlocks level 10, and at the next start the map asks for a rating; the

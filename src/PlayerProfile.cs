@@ -1277,7 +1277,8 @@ public class PlayerProfile
     /// Records this login and returns the number of calendar days since the previous one
     /// (0 when the player already logged in today). With one day of a streak missed in between
     /// (2 days), that day is over too: the current day is the one after it, and the missed day is
-    /// the catch-up's. With no day claimed yet, the current day stays day 1.
+    /// the catch-up's. With no day claimed yet there is nothing to catch up: that counts as 1 day,
+    /// and the current day stays day 1.
     /// </summary>
     public int GetDaysFromLastLogin()
     {
@@ -1288,9 +1289,16 @@ public class PlayerProfile
         {
             days = (now.Date - lastLogin.Date).Days;
         }
-        if (days == 2 && MiscFlags.dailyRewardsCount > 0)
+        if (days == 2)
         {
-            MiscFlags.dailyRewardsCount++;
+            if (MiscFlags.dailyRewardsCount > 0)
+            {
+                MiscFlags.dailyRewardsCount++;
+            }
+            else
+            {
+                days = 1;
+            }
         }
 
         MiscFlags.lastRewardDate = now.ToString();

@@ -109,7 +109,7 @@ namespace Game.Tests
             Assert.Equal(5, rewards.CurrentDay);
         }
 
-        // Day 1 left unclaimed and a day missed: no streak to catch up, the claim starts again from day 1.
+        // Day 1 left unclaimed and a day missed: no streak to catch up (no catch-up on any day), the claim starts again from day 1.
         [Fact]
         public void DailyRewardFirstDayMissedStartsAgainFromDayOne()
         {
@@ -117,6 +117,7 @@ namespace Game.Tests
             EconomyRun.SetLastLogin(2);
             int gold = Profile.GetGold();
             EconomyRun.ReloadMap();
+            Assert.DoesNotContain(EngineHost.ActiveObjects(), g => g.name == "catchUpButton");
 
             GameRun.Click("Day1/claimButton", "OnClaimed");
             Assert.False(ViewHandler.Instance.IsViewActive("DailyRewardsScreen"));

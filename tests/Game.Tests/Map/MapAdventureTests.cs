@@ -37,6 +37,27 @@ namespace Game.Tests
             Assert.Contains(EngineHost.Screen(), s => s.ToString().EndsWith("levelLabel: 2"));
         }
 
+        // A new player's win at level 2 plays the intro cutscene on the way to the map, once: it is stored as watched,
+        // and the next start goes to the map without it.
+        [Fact]
+        public void LevelTwosWinPlaysTheIntroCutsceneOnceOnTheWayToTheMap()
+        {
+            string folder = BoardPlay.StartLevel(2);
+            DiggyCubesGameScene.winFromCheatsQQQ = true;
+            Assert.True(BoardPlay.RunUntilShown("WinScreen", 3600));
+
+            GameRun.Click("WinScreen", "OnCloseOrContinue");
+            Assert.True(GameRun.IsActive("TransitionHandler/CutsceneChapter1(Clone)"));
+            Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "AdventureMap_BC2", 1200));
+            Assert.True(PlayerProfile.GetInstance().IsCutsceneFinished("CutsceneChapter1"));
+
+            GameRun.Fresh(folder);
+            EngineHost.LoadScene("StartLoadingScreen");
+            bool shown = false;
+            Assert.True(EngineHost.RunUntil(() => (shown |= GameRun.IsActive("CutsceneChapter1(Clone)")) || EngineHost.CurrentScene == "AdventureMap_BC2", 1800));
+            Assert.False(shown);
+        }
+
         [Fact]
         public void BackOnTheMapAfterTheChaptersLastLevelTheFullGateLetsThePlayerOn()
         {

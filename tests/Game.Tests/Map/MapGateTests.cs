@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Job 4: a chapter gate that asks for map pieces, paid with pearls or gold, opens the next chapter's first
-    // level and takes the player to that chapter's map.
+    // level and takes the player to that chapter's map, after that chapter's cutscene.
     public class MapGateTests
     {
         [Theory]
@@ -31,7 +31,11 @@ namespace Game.Tests
             // (the local balance: the server stand-in's answer to a gold purchase gives back the balance before it)
             if (pay == "UnlockUsingGold") Assert.Equal(gold - 8, PlayerProfile.GetInstance().GetGold());
             else Assert.Equal(5, PlayerProfile.GetInstance().Pearls);
+            // Chapter 2's cutscene plays before its map, and is stored as watched.
+            EngineHost.RunFrames(30);
+            Assert.True(GameRun.IsActive("TransitionHandler/CutsceneChapter2(Clone)"));
             EngineHost.RunFrames(600);
+            Assert.True(PlayerProfile.GetInstance().IsCutsceneFinished("CutsceneChapter2"));
 
             Assert.True(PlayerProfile.GetInstance().DoesGateHaveEnoughMapPieces(10001));
             Assert.True(MapRun.Unlocked(5));

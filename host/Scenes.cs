@@ -291,11 +291,16 @@ namespace Host
             var go = Obj("TutorialSystem", "TutorialSystem");
             var tutorials = Comp(go, "TutorialSystem");
             if (!inGame && tutorials != null) None(tutorials, "gameScene");
-            var parts = new[] { "dim", "speakerBubble", "textBubble", "handTapAnimation", "dragGO", "dragArrow" }.Select(n => Part(go, n)).ToArray();
-            Part(parts[1], "speakerName", true);
-            Part(parts[2], "text", true);
-            Add(parts[5], "TutorialDragAnimation");
-            foreach (var part in parts) part.SetActive(false);
+            var dim = Part(go, "dim");
+            var speakerBubble = Part(go, "speakerBubble");
+            var textBubble = Part(go, "textBubble");
+            var handTapAnimation = Part(go, "handTapAnimation");
+            var dragGO = Part(go, "dragGO");
+            var dragArrow = Part(go, "dragArrow");
+            Part(speakerBubble, "speakerName", true);
+            Part(textBubble, "text", true);
+            Add(dragArrow, "TutorialDragAnimation");
+            foreach (var part in new[] { dim, speakerBubble, textBubble, handTapAnimation, dragGO, dragArrow }) part.SetActive(false);
         }
 
         // The particle manager with one pool per particle type, in the type's order, and its cameras and trails.

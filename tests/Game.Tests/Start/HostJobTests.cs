@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -11,28 +10,18 @@ namespace Game.Tests
     // the start, achievements moved on the map, gold reports the server takes.
     public class HostJobTests
     {
-        // The game's log lines from now on.
-        static List<string> Log()
-        {
-            var lines = new List<string>();
-            EngineHost.LogSink = (type, text) => { lock (lines) lines.Add(text); };
-            return lines;
-        }
-
         static PlayerProfile Profile { get { return PlayerProfile.GetInstance(); } }
 
         [Fact]
         public void PauseSchedulesTheNotificationsAndResumeCancelsThem()
         {
             GameRun.Returning(3);
-            var log = Log();
-
-            Host.Program.Command("pause on");
-            int scheduled = log.Count(l => l.StartsWith("[Etcetera stand-in] notification"));
-            Host.Program.Command("pause off");
+            var paused = GameRun.CaptureLog(() => Host.Program.Command("pause on"));
+            int scheduled = paused.Count(l => l.StartsWith("[Etcetera stand-in] notification"));
+            var resumed = GameRun.CaptureLog(() => Host.Program.Command("pause off"));
 
             Assert.True(scheduled > 0);
-            Assert.Equal(scheduled, log.Count(l => l.StartsWith("[Etcetera stand-in] cancel notification")));
+            Assert.Equal(scheduled, resumed.Count(l => l.StartsWith("[Etcetera stand-in] cancel notification")));
         }
 
         [Fact]
@@ -61,9 +50,11 @@ namespace Game.Tests
             File.WriteAllText(Directory.GetFiles(folder, "DCPlayerSaveData.json", SearchOption.AllDirectories).Single(), "damaged{");
 
             GameRun.Fresh(folder);
-            var log = Log();
-            EngineHost.LoadScene("StartLoadingScreen");
-            EngineHost.RunFrames(600);
+            var log = GameRun.CaptureLog(() =>
+            {
+                EngineHost.LoadScene("StartLoadingScreen");
+                EngineHost.RunFrames(600);
+            });
 
             Assert.Equal("StartLoadingScreen", EngineHost.CurrentScene);
             Assert.Contains(log, l => l.StartsWith("[Raygun stand-in] crash report (" + BundleVerNum.GetVer() + ")"));

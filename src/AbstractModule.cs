@@ -138,6 +138,7 @@ public abstract class AbstractModule<T> : IModule
         if (result.Success)
         {
             pendingTransactionList.Remove(sendingTransaction);
+            sendingTransaction = null;
             saveLocally();
             if (!pendingTransactionList.IsEmpty())
                 sendChangeToServer();
@@ -149,10 +150,9 @@ public abstract class AbstractModule<T> : IModule
         }
         else
         {
+            sendingTransaction = null;
             saveLocally();
         }
-
-        sendingTransaction = null;
     }
 
     protected void loadRemotely()

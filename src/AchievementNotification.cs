@@ -64,9 +64,13 @@ public class AchievementNotification : MonoBehaviour {
 		if (sharedInstance != null)
 		{
 			sharedInstance.Hide();
-			// Clearing the flag ends the loop once its current wait finishes, with no further
-			// pass. Titles left in the queue stay there until the next notification restarts the
-			// loop.
+			// Stopping the coroutine ends the loop at once, with no further pass. Titles left in
+			// the queue stay there until the next notification restarts the loop.
+			if (sharedInstance.displayCoroutine != null)
+			{
+				IxrarexGameCenter.Instance.StopCoroutine(sharedInstance.displayCoroutine);
+				sharedInstance.displayCoroutine = null;
+			}
 			sharedInstance.hasStartedLoop = false;
 		}
 	}

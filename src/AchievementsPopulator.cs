@@ -54,6 +54,7 @@ public class AchievementsPopulator : MonoBehaviour, LoadAchievementReceiver {
 	public void OnLoadAchievement(LocalAchievement[] achievementList) {
 		Debug.Log("Achievement desc length: " + achievementList.Length);
 		ClearChildren();
+		uiContainerList.Clear();
 		loadingObject.SetActive(false);
 		for (int i = 0; i < achievementList.Length; i++) {
 			AchievementsUIContainer container = Instantiate(achievementsUI, Vector3.zero, Quaternion.identity) as AchievementsUIContainer;

@@ -35,6 +35,7 @@ public class AchievementsUIContainer : MonoBehaviour {
 	public void RefreshProgress() {
 		LocalAchievement localAchievement = IxrarexGameCenter.Instance.FindAchievementByLocalId(achievementLocalID);
 		progress.text = localAchievement.GetPercentCompleted().ToString() + " %";
+		achievementDesc.text = localAchievement.GetPercentCompleted() >= 100 ? achievedDescString : unachievedDescString;
 	}
 
 	public void OnReportProgressClicked() {

@@ -56,9 +56,11 @@ public class AlphanumComparatorFast : IComparer
             int result;
             if (char.IsDigit(firstChunk[0]) && char.IsDigit(secondChunk[0]))
             {
-                int firstNumber = int.Parse(firstText);
-                int secondNumber = int.Parse(secondText);
-                result = firstNumber.CompareTo(secondNumber);
+                string firstNumber = new string(firstChunk, 0, firstCount).TrimStart('0');
+                string secondNumber = new string(secondChunk, 0, secondCount).TrimStart('0');
+                result = firstNumber.Length.CompareTo(secondNumber.Length);
+                if (result == 0)
+                    result = string.CompareOrdinal(firstNumber, secondNumber);
             }
             else
             {

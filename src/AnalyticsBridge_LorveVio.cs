@@ -1,7 +1,7 @@
 /*
  * Collects the game's own analytics events and posts them to an events backend in batches. Logged
  * events first enter the in-memory newEvents queue. CacheEvents moves them into the events queue,
- * which is saved to cache.json under the streaming assets folder. ProcessEvents then checks
+ * which is saved to cache.json under the persistent data folder. ProcessEvents then checks
  * connectivity and posts everything cached on a coroutine hosted by a persistent LorveVioMono
  * object. startSession must run before events can be logged, cached or posted: it sets the session
  * flag, restores the cache and starts the mono. The eventPostingLocked flag keeps posts from
@@ -117,7 +117,7 @@ public class AnalyticsBridge_LorveVio : IAnalyticsBridge
         deviceID = SystemInfo.deviceUniqueIdentifier;
         deviceModel = SystemInfo.deviceModel;
         cacheName = "cache.json";
-        cacheDirectory = Application.streamingAssetsPath + "/LorveVio";
+        cacheDirectory = Application.persistentDataPath + "/LorveVio";
         newEvents = new PPLAnalyticEventQueue(string.Empty, string.Empty);
         events = new PPLAnalyticEventQueue(cacheDirectory, cacheName);
         // The GameObject is marked to survive scene loads, so coroutines it runs are not cut off
@@ -293,7 +293,7 @@ public class AnalyticsBridge_LorveVio : IAnalyticsBridge
                         }
                     }
                 }
-                catch (System.InvalidCastException)
+                catch (System.Exception)
                 {
                     Debug.LogWarning("AnalyticsBridge_LorveVio.ProcessEventsCoroutine | Something went wrong deserializing \"" + result.Body + "\"");
                 }
@@ -368,7 +368,7 @@ public class AnalyticsBridge_LorveVio : IAnalyticsBridge
 
             event_name = _eventName,
             extra = _customParameters,
-            timestamp = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds.ToString()
+            timestamp = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture)
         };
 
         return newEvent;

@@ -3,7 +3,11 @@ public class AppDetection {
 	private IAppDetection appDetection;
 
 	private AppDetection () {
+#if UNITY_ANDROID && !UNITY_EDITOR
         appDetection = new AppDetectionAndroid();
+#else
+        appDetection = new AppDetectionDefault();
+#endif
 	}
 
 	private static AppDetection instance = null;

@@ -17,7 +17,7 @@ public class BCAssetUtils
 	
 	public static T[] AddToArray<T>(T[] array, T toInsert, int index = -1)
 	{	
-		if ((toInsert is NullCheckable && toInsert == null) || 
+		if ((typeof(NullCheckable).IsAssignableFrom(typeof(T)) && toInsert == null) || 
 		    (array != null && index > array.Length)) 
 		{ 
 			return array;	
@@ -125,8 +125,9 @@ public class BCAssetUtils
 				localPath = filePath.Substring(index+1);
 				if (!includeExt) { 
 					int extIndex = localPath.LastIndexOf(".");
-					localPath = localPath.Remove(extIndex, 
-					                             localPath.Length-extIndex);
+					if (extIndex >= 0)
+						localPath = localPath.Remove(extIndex, 
+						                             localPath.Length-extIndex);
 				}
 				files.Add(localPath);	
 			}

@@ -434,6 +434,7 @@ public class BaseUIScreenManager : MonoBehaviour {
 			{
 				yield return null;
 			}
+			this.isExiting = false;
 			BaseUIScreenManager.Instance.Hide(ScreenName);
 		}
 		

@@ -71,7 +71,8 @@ public class CheatsWindow : uGUIScreen
     }
     public void SubtractPearls()
     {
-        PlayerProfile.GetInstance().Pearls -= 100;
+        PlayerProfile.GetInstance().Pearls = Mathf.Max(0, PlayerProfile.GetInstance().Pearls - 100);
+        UIDataManager.Instance.ChangeValue("PEARLS", PlayerProfile.GetInstance().Pearls.ToString());
     }
     public void OnResetTutorials()
     {

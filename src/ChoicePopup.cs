@@ -67,8 +67,8 @@ public class ChoicePopup : uGUIScreen
     }
 
     /// <summary>
-    /// A null or empty string blanks the Text and deactivates its GameObject. Nothing here
-    /// reactivates it, so a later non-empty value sets the text but leaves a hidden object hidden.
+    /// A null or empty string blanks the Text and deactivates its GameObject. A non-empty
+    /// value sets the text and reactivates the GameObject.
     /// </summary>
     private void SetString (Text text, string msg)
     {
@@ -80,6 +80,7 @@ public class ChoicePopup : uGUIScreen
         else
         {
             text.text = msg;
+            text.gameObject.SetActive(true);
         }
     }
 }

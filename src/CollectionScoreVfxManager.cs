@@ -59,6 +59,7 @@ public class CollectionScoreVfxManager : MonoBehaviour {
             scriptObj.transform.parent = transform;
             scriptObj.transform.localScale = new Vector3(0.015f, 0.015f, 1);
             scriptObj.transform.localPosition = Vector3.zero;
+            MapHud.SetLayerRecursively(scriptObj.gameObject, gameObject.layer);
             scriptObj.gameObject.SetActive(false);
             
             return scriptObj;

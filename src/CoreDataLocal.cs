@@ -41,6 +41,20 @@ public class CoreDataTester : MonoBehaviour
         Refresh();
     }
 
+    private void UnsubscribeDataCenter()
+    {
+        if (dataCenter != null)
+        {
+            dataCenter.OnPullFinishEvent -= HandleOnPullFinishEvent;
+            dataCenter.OnPushFinishEvent -= HandleOnPushFinishEvent;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        UnsubscribeDataCenter();
+    }
+
     // tester functions
     public void InitializeCYROTO()
     {
@@ -52,6 +66,7 @@ public class CoreDataTester : MonoBehaviour
             
             Action<bool> ppSDKInitCompleteCallback = delegate(bool success)
             {
+                UnsubscribeDataCenter();
                 dataCenter = Services.GetService<IDataCenter>();
                 dataCenter.OnPullFinishEvent += HandleOnPullFinishEvent;
                 dataCenter.OnPushFinishEvent += HandleOnPushFinishEvent;

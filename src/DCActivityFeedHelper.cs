@@ -29,7 +29,7 @@ public class DCActivityFeedHelper {
         Dictionary<string, string> variables =
             new Dictionary<string, string>();
         variables.Add("heart", baseUrl + "share_a_heart" + "?" +
-                                        "PlayerName=" + playerName);
+                                        "PlayerName=" + System.Uri.EscapeDataString(playerName));
 
         PPLSDK.SocialHelper.PostActivityFeed(
                                         actionName,
@@ -46,7 +46,7 @@ public class DCActivityFeedHelper {
         Dictionary<string, string> variables =
             new Dictionary<string, string>();
         variables.Add("new_pet", baseUrl + "obtain_new_pet" + "?" +
-                                        "PlayerName=" + playerName);
+                                        "PlayerName=" + System.Uri.EscapeDataString(playerName));
 
         PPLSDK.SocialHelper.PostActivityFeed(
                                         actionName,
@@ -68,7 +68,7 @@ public class DCActivityFeedHelper {
             new Dictionary<string, string>();
         variables.Add("level", baseUrl +
                                         "level_complete" + "?" +
-                                        "PlayerName=" + playerName +
+                                        "PlayerName=" + System.Uri.EscapeDataString(playerName) +
                                         "&LevelNumber=" + levelNumber +
                                         "&StarNumbers=" + starsCount);
 
@@ -88,7 +88,7 @@ public class DCActivityFeedHelper {
             new Dictionary<string, string>();
         variables.Add("pet", baseUrl +
                                         "level_up_gacha" + "?" +
-                                        "PlayerName=" + playerName);
+                                        "PlayerName=" + System.Uri.EscapeDataString(playerName));
 
         PPLSDK.SocialHelper.PostActivityFeed(
                                         actionName,
@@ -108,7 +108,7 @@ public class DCActivityFeedHelper {
                 new Dictionary<string, string>();
             variables.Add("new_pet", baseUrl +
                                             "use_gacha_for_the_1st_time" + "?" +
-                                            "PlayerName=" + playerName);
+                                            "PlayerName=" + System.Uri.EscapeDataString(playerName));
 
             PPLSDK.SocialHelper.PostActivityFeed(
                                             actionName,
@@ -125,7 +125,7 @@ public class DCActivityFeedHelper {
             new Dictionary<string, string>();
         variables.Add("new_world", baseUrl +
                                         "unlock_world" + "?" +
-                                        "PlayerName=" + playerName);
+                                        "PlayerName=" + System.Uri.EscapeDataString(playerName));
 
         PPLSDK.SocialHelper.PostActivityFeed(
                                         actionName,
@@ -153,8 +153,8 @@ public class DCActivityFeedHelper {
             new Dictionary<string, string>();
         variables.Add("profile", baseUrl +
                                         "surpass_a_profile" + "?" +
-                                        "playerName=" + playerName + "&" +
-                                        "friendName=" + friendName + "&" +
+                                        "playerName=" + System.Uri.EscapeDataString(playerName) + "&" +
+                                        "friendName=" + System.Uri.EscapeDataString(friendName) + "&" +
                                         "levelNo=" + levelstring + "&" +
                                         "friendFbId=" + userID);
 

@@ -45,7 +45,7 @@ public class DCAnalytics : Analytics
 		string levelType = DetermineLevelType(selectedLevel);
 		int scorebronze = rawDCLevelData.scoreBronze; //used to be rankTreasure2
 		bool isRetryingLevel = IsRetryingLevel(selectedLevel);
-        ScreenType screenType = ScreenType.MapScreen;
+        ScreenType screenType = this.lastScreenType;
 
 		// Very crude way of determining if this is the first time the user is playing this level.
 		bool isFirstTimePlayingLevel = PersistentStorage.SetStringIfNotExist("001_PlayLevel" + selectedLevel, string.Empty);
@@ -270,6 +270,7 @@ public class DCAnalytics : Analytics
 	{
 		Dictionary<string, string> eventParameters = getDefaultParameters();
 		eventParameters.Add("LevelNumber", padZeroes(this._lastLevelStarted));
+		eventParameters.Add("GetPlus5MovesForFree", getPlus5MovesForFree.ToString());
 		eventParameters.Add("GetPlus5MovesForGold", getPlus5MovesForGold.ToString());
 		AnalyticsCenter.getInstance().logEventWithParameters("012_Plus5Moves", eventParameters);
 	}
@@ -1101,6 +1102,10 @@ public class DCAnalytics : Analytics
 		else if(this._lastLevelType.CompareTo(COLLECT_TARGET_TILES) == 0)
 		{
 			percentCompletion = DeterminePercentCompleteTargetTiles(dcGameScene, dcLevelData, dcGameStats);
+		}
+		else if(this._lastLevelType.CompareTo(DROP_LITTER) == 0 || this._lastLevelType.CompareTo(RESCUE_FISH) == 0)
+		{
+			percentCompletion = (1f * dcGameStats.GetTotalNumberOfCollectedCubes()) / (1f * dcLevelData.GetTotalNumberOfObjectivesToCollect());
 		}
 
 		percentCompletion = Mathf.Clamp(percentCompletion, 0f, 1f);

@@ -50,7 +50,7 @@ public class DCBubblepediaPUBStats : MonoBehaviour {
 		//otherwise lets show this bad boy
 		textPUBLevel.text = "LEVEL "+currentLevel;
 
-		int bubbleArrayIdx = Mathf.Clamp(currentLevel-1, 0, data.chargeUpTime.Count);
+		int bubbleArrayIdx = Mathf.Clamp(currentLevel-1, 0, data.chargeUpTime.Count - 1);
 		int numOfBubbles = data.chargeUpTime[bubbleArrayIdx];
 
 		//turn on the bubbles
@@ -64,7 +64,7 @@ public class DCBubblepediaPUBStats : MonoBehaviour {
 		}
 
 		//determine AOE
-		int targetTypeIdx = Mathf.Clamp(currentLevel-1, 0, data.targetTypes.Count);
+		int targetTypeIdx = Mathf.Clamp(currentLevel-1, 0, data.targetTypes.Count - 1);
 		GachaponTargetType aoeType = (GachaponTargetType)data.targetTypes[targetTypeIdx];
 		textAoe.text = DCGachapon.PUBTargetTypeStringifier(aoeType);
 
@@ -72,11 +72,11 @@ public class DCBubblepediaPUBStats : MonoBehaviour {
 		float numOfDmgs = 0;
 		int numOfStun = 0;
 		if(data.dmgPerBossTile.Count > 0){
-			int level = Mathf.Clamp(currentLevel - 1, 0, data.dmgPerBossTile.Count);
+			int level = Mathf.Clamp(currentLevel - 1, 0, data.dmgPerBossTile.Count - 1);
 			numOfDmgs = (float)data.dmgPerBossTile[level];
 		}
 		if(data.numOfTurnsStun.Count > 0){
-			int level = Mathf.Clamp(currentLevel - 1, 0, data.dmgPerBossTile.Count);
+			int level = Mathf.Clamp(currentLevel - 1, 0, data.numOfTurnsStun.Count - 1);
 			numOfStun = (int)data.numOfTurnsStun[level];
 		}
 

@@ -422,7 +422,6 @@ public class DCClearRemovables : DCBaseState
                     if (gameScene.HasAPet)
                     {
                         totalCharges++;
-                        determiner.gachaponActivated = false;
                         ParticleManager.Instance.PlayGachaponChargeUpParticleFromTile(gameTile, gameScene, cube.Type);
                     }
                 }

@@ -35,7 +35,7 @@ public class DCCollectCubeCompensation : DCBaseState
         }
 
         //if there are no moves left or we have reached the maximum for conversions, determine removables
-        if(gameScene.GetRemainingMoves() == 0 || delayedCollection == GameConstants.MAX_CONVERSION_BEFORE_DETONATION)
+        if((gameScene.GetRemainingMoves() == 0 && delayedCollection == collectedSinceEnter) || delayedCollection == GameConstants.MAX_CONVERSION_BEFORE_DETONATION)
         {
             return GetGameFlow().GetState(DiggyCubesFlow.GameState.DetermineRemovables);
         }

@@ -14,11 +14,11 @@ public class DCConvertFloatToTimeText {
         }
 
         if (minutes > 0) {
-            resultTimeText += " " + minutes + "m";
+            resultTimeText += (resultTimeText.Length > 0 ? " " : string.Empty) + minutes + "m";
         }
 
         if (seconds > 0 && hours <= 0) {
-            resultTimeText += " " + seconds + "s";
+            resultTimeText += (resultTimeText.Length > 0 ? " " : string.Empty) + seconds + "s";
         }
 
         return resultTimeText;

@@ -43,6 +43,7 @@ public class DCCowgirlRopeAnim : DCGachaponAnimation
 		seq.Append(HOTween.To(fishViewObject.transform, 1.50f, new TweenParms().
 		                      Prop("localScale", fishViewObject.transform.localScale).OnStart(delegate() {
 			
+			int pendingRopes = 0;
 			for (int i = 0; i < gachapon.targets.Count; i++)
 			{
 				GameTile<Transform> tile = gachapon.targets[i];
@@ -66,6 +67,7 @@ public class DCCowgirlRopeAnim : DCGachaponAnimation
 				fxInstance.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, arctan + 90f));
 				
 				animFx.PlayTargetParticles(targetPosition);
+				pendingRopes++;
 				
 				
 				HOTween.To(fxInstance.transform, 1.0f, new TweenParms().
@@ -81,7 +83,7 @@ public class DCCowgirlRopeAnim : DCGachaponAnimation
 					animFx.PlayCollisionParticles();
 					animFx.DeactivateEffect();
 					
-					if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+					if (--pendingRopes == 0 && !isAnimationDone)
 						isAnimationDone = true;
 					
 					DCGameObjectUtils.CreateDelayedAction(1.0f, delegate() {

@@ -63,6 +63,8 @@ public class DCCube : Cube
     private Sequence throb = null;
     private Vector3 originalScale;
 
+    private bool isIdleFlipped = false;
+
     #endregion
 
     #region Properties
@@ -103,7 +105,7 @@ public class DCCube : Cube
     {
         GameSceneProperty.movingCubesCounter++;
         HOTween.To(transform, animationDuration, new TweenParms()
-            .Prop("localPosition", new Vector3(xPosition, yPosition, transform.position.z))
+            .Prop("localPosition", new Vector3(xPosition, yPosition, transform.localPosition.z))
             .Delay(pDelay)
             .Ease(pEaseType)
             .OnComplete(delegate
@@ -129,7 +131,7 @@ public class DCCube : Cube
 
         Vector3 target = new Vector3(0f, 0f, 360f);
         HOTween.To(transform, animationDuration, new TweenParms()
-               .Prop("localPosition", new Vector3(xPosition, yPosition, transform.position.z))
+               .Prop("localPosition", new Vector3(xPosition, yPosition, transform.localPosition.z))
                .Prop("localScale", Vector3.one)
                .Prop("localEulerAngles", target)
                .Delay(pDelay)
@@ -423,11 +425,11 @@ public class DCCube : Cube
     {
         if (delayVisuals)
         {
-            this.cubeStatus = CubeStatus.BombLineHorizontal;
+            this.cubeStatus = CubeStatus.BombColorLineBombHorizontal;
         }
         else
         {
-            this.CubeStatusProperty = CubeStatus.BombLineHorizontal;
+            this.CubeStatusProperty = CubeStatus.BombColorLineBombHorizontal;
         }
 
         AnimateTapAndHold();
@@ -438,11 +440,11 @@ public class DCCube : Cube
     {
         if (delayVisuals)
         {
-            this.cubeStatus = CubeStatus.BombLineVertical;
+            this.cubeStatus = CubeStatus.BombColorLineBombVertical;
         }
         else
         {
-            this.CubeStatusProperty = CubeStatus.BombLineVertical;
+            this.CubeStatusProperty = CubeStatus.BombColorLineBombVertical;
         }
 
         AnimateTapAndHold();
@@ -803,16 +805,32 @@ public class DCCube : Cube
         _scale.x = -_scale.x;
         _scale.z = -_scale.z;
         mainViewGameObject.transform.localScale = _scale;
+        isIdleFlipped = true;
         StartCoroutine(DelayScaleReturn());
     }
 
     private IEnumerator DelayScaleReturn()
     {
         yield return new WaitForSeconds(1f);
+        RestoreIdleFlip();
+    }
+
+    private void RestoreIdleFlip()
+    {
+        if (!isIdleFlipped)
+        {
+            return;
+        }
+        isIdleFlipped = false;
         Vector3 _scale = mainViewGameObject.transform.localScale;
         _scale.x = -_scale.x;
         _scale.z = -_scale.z;
         mainViewGameObject.transform.localScale = _scale;
+    }
+
+    private void OnDisable()
+    {
+        RestoreIdleFlip();
     }
     #endregion
 

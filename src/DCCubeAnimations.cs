@@ -138,6 +138,10 @@ public class DCCubeAnimations : MonoBehaviour
 			Trigger("FishToAreaBomb");
 			DiggyCubesGameScene.Instance.StartCoroutine(DelayTransitionToAnimation(0.75f, OnConversionComplete));
 		}
+		else
+		{
+			OnConversionComplete();
+		}
 	}
 
 	void ConvertToColorBomb()
@@ -150,6 +154,10 @@ public class DCCubeAnimations : MonoBehaviour
 			}
 			Trigger("FishToColorBomb");
 			DiggyCubesGameScene.Instance.StartCoroutine(DelayTransitionToAnimation(0.75f, OnConversionComplete));
+		}
+		else
+		{
+			OnConversionComplete();
 		}
 	}
 
@@ -164,6 +172,10 @@ public class DCCubeAnimations : MonoBehaviour
 			Trigger("FishToHLineBomb");
 			DiggyCubesGameScene.Instance.StartCoroutine(DelayTransitionToAnimation(0.75f, OnConversionComplete));
 		}
+		else
+		{
+			OnConversionComplete();
+		}
 	}
 
 	void ConvertToVLineBomb()
@@ -176,6 +188,10 @@ public class DCCubeAnimations : MonoBehaviour
 			}
 			Trigger("FishToVLineBomb");
 			DiggyCubesGameScene.Instance.StartCoroutine(DelayTransitionToAnimation(0.75f, OnConversionComplete));
+		}
+		else
+		{
+			OnConversionComplete();
 		}
 	}
 
@@ -199,7 +215,12 @@ public class DCCubeAnimations : MonoBehaviour
 	/// <param name="callback">Callback.</param>
 	IEnumerator CheckAnimationOnComplete(string stateName, System.Action callback)
 	{
-        while (cubeAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.95f)
+        yield return null;
+        while (!cubeAnimator.GetCurrentAnimatorStateInfo(0).IsName(stateName))
+        {
+            yield return null;
+        }
+        while (cubeAnimator.GetCurrentAnimatorStateInfo(0).IsName(stateName) && cubeAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.95f)
         {
             yield return null;
         }

@@ -454,7 +454,7 @@ public class DCDetermineRemovables : DCBaseState {
                 bombCreatedScore += bombBehaviour.BombGenerationScore();
                 GameTile<Transform> firstTarget = null;
                 DCCube baseCube = null;
-                if(pickedCube.CubeStatusProperty != CubeStatus.Normal) {
+                if(pickedCube.CubeStatusProperty != CubeStatus.BombColor) {
                     // the picked cube has the bomb
                     // explode the colors then get the affected cube and explode it.
                     ColorBombSingleExplosion(gameScene.TileToSwap);
@@ -518,6 +518,7 @@ public class DCDetermineRemovables : DCBaseState {
         // we need to keep track of the bombs explored in Bombs
         // because some bombs return their center in the explosion
         // area which might lead to a stack overflow
+        int start = index >= 0 && index < _bombSequence.Count ? _bombSequence[index].Count : 0;
 
         behaviour.DoBehavior(delegate(GameTile<Transform> gameTile) {            
             if(gameTile != null && !bombInBombs.Contains(gameTile)) {
@@ -537,7 +538,7 @@ public class DCDetermineRemovables : DCBaseState {
             // the behaviour is stored in the index 0 of bombSequence
             // this behaviour is the behaviour of the picked cube. We need to store
             // the behaviour of the cubes in the cluster also.
-            foreach(GameTile<Transform> gameTile in _bombSequence[index]) {                
+            foreach(GameTile<Transform> gameTile in _bombSequence[index].GetRange(start, _bombSequence[index].Count - start)) {                
                 DCCube item = GameScene.GetCubeFromGameTile(gameTile) as DCCube;
                 if(item.CubeStatusProperty == CubeStatus.BombColor) {
                     typeOfCubeToUseByColor = Random.Range(1, 6);

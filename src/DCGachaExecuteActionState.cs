@@ -31,9 +31,7 @@ public class DCGachaExecuteActionState : DCBaseState
             DCTile dcTile = GameScene.GetTileFromObject(tile.UserData) as DCTile;
             DCTile sample = dcTile;
             if (dcTile.IsBlank || dcTile.IsBlocked) {
-                if (sample == null) {
-                    indexesToRemove.Push(i);
-                }
+                indexesToRemove.Push(i);
             }
         }
         while (indexesToRemove.Count > 0) {
@@ -118,7 +116,8 @@ public class DCGachaExecuteActionState : DCBaseState
 				DCCube cube = GameScene.GetCubeFromGameTile(gameTile, Constants.Direction.NONE) as DCCube;
 			    if (cube != null &&
 				    sampleCube != null &&
-				    cube.Type == sampleCube.Type)
+				    cube.Type == sampleCube.Type &&
+				    gameSceneGachapon.targets.Contains(gameTile) == false)
 				{
 			        gameSceneGachapon.targets.Add(gameTile);
 			    }

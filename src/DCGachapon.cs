@@ -254,7 +254,7 @@ public class DCGachapon
 
         settings.TypeHintName = "__Type";
         settings.AllowNullValueTypes = true;
-        JsonReader jr = new JsonReader(gachaponJsonString);
+        JsonReader jr = new JsonReader(gachaponJsonString, settings);
         DCGachaponData dcGachaponData = jr.Deserialize<DCGachaponData>();
 
         this.gachaponId = dcGachaponData.gachaponId;

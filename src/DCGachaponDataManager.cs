@@ -65,7 +65,7 @@ public class DCGachaponDataManager
         string gachaponListArrayJson = FileManager.LoadAppFile(STREAMING_ASSETS_PATH +  "/GachaponList" + FILE_EXT);
         gachaponListArrayJson = gachaponListArrayJson.Trim();
 
-        JsonReader jrArray = new JsonReader(gachaponListArrayJson);
+        JsonReader jrArray = new JsonReader(gachaponListArrayJson, settings);
         string[] gachaponListArray = jrArray.Deserialize<string[]>();
 
         foreach(string s in gachaponListArray)
@@ -73,7 +73,7 @@ public class DCGachaponDataManager
             string gachaponJson = FileManager.LoadAppFile(STREAMING_ASSETS_PATH +  "/" + s + FILE_EXT);
             gachaponJson = gachaponJson.Trim();
 
-            JsonReader jr = new JsonReader(gachaponJson);
+            JsonReader jr = new JsonReader(gachaponJson, settings);
             DCGachaponData dcGachaponData = jr.Deserialize<DCGachaponData>();
             gachDataListing.Add(dcGachaponData.gachaponId, dcGachaponData);
         }

@@ -17,7 +17,7 @@ public class DCGachaponTripleColumnTargetting : DCGachaponTargettingSystem
             int index = xValues[i];
             int[] candidateColumns = new int[3] { index - 1, index, index + 1 };
             
-            for (int j = 0; j < candidateColumns.Length; j++)
+            for (int j = 0; j < candidateColumns.Length && gachapon.targets.Count < numberOfTargets; j++)
             {
                 if (candidateColumns[j] < 0
                     || candidateColumns[j] >= dcGameScene.BoardWidth)
@@ -35,7 +35,7 @@ public class DCGachaponTripleColumnTargetting : DCGachaponTargettingSystem
                     {
                         gachapon.targets.Add(candidateTarget);
                         
-                        if (gachapon.targets.Count > numberOfTargets)
+                        if (gachapon.targets.Count >= numberOfTargets)
                         {
                             break;
                         }

@@ -35,11 +35,16 @@ public class DCGachaponTripleRowTargetting : DCGachaponTargettingSystem
                     {
                         gachaponToUse.targets.Add(candidateTarget);
                         
-                        if (gachaponToUse.targets.Count > numberOfTargets)
+                        if (gachaponToUse.targets.Count >= numberOfTargets)
                         {
                             break;
                         }
                     }
+                }
+
+                if (gachaponToUse.targets.Count >= numberOfTargets)
+                {
+                    break;
                 }
             }
 

@@ -62,7 +62,7 @@ public class DCRouletteScreen : MonoBehaviour {
             {
                 if (isSpinning) {
                     rouletteTimerParent.SetActive (false);
-                } else {
+                } else if (!rouletteEndButton.activeSelf) {
                     SetDisplayFreeSpinMode ();
                 }
             }

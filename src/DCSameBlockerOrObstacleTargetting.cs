@@ -34,7 +34,7 @@ public class DCSameBlockerOrObstacleTargetting : DCPubTargetingSystem
 					isTargetTileCat2 = true;
 				}
 
-				if (isTargetTileCat1 || isTargetTileCat2)
+				if ((isTargetTileCat1 || isTargetTileCat2) && dcTile.ObjectiveIdProperty != ObjectiveId.Treasure_Chests)
 				{
 					IdentifyTargetsFromSelectedTile(tile);				
 					return;

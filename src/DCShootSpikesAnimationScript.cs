@@ -55,6 +55,7 @@ public class DCShootSpikesAnimationScript : DCGachaponAnimation
                     delegate
                     {
                         // main animation here
+                        int pendingSpikes = 0;
                         for (int i = 0; i < gachapon.targets.Count; i++)
                         {
                             GameTile<Transform> tile = gachapon.targets[i];
@@ -66,6 +67,7 @@ public class DCShootSpikesAnimationScript : DCGachaponAnimation
                             
                             GameObject spikeFx = animationFxPrefabs.Dequeue() as GameObject;
                             animationFxPrefabs.Enqueue(spikeFx);
+                            pendingSpikes++;
 
                             spikeFx.transform.localPosition = fishViewObject.transform.localPosition;
                             
@@ -94,7 +96,7 @@ public class DCShootSpikesAnimationScript : DCGachaponAnimation
                                         {
                                             animFx.DeactivateEffect();
 
-                                            if (i >= gachapon.targets.Count - 1 && 
+                                            if (--pendingSpikes <= 0 && 
                                                 !isAnimationDone)
                                             {
                                                 isAnimationDone = true;

@@ -38,12 +38,14 @@ public class DCShootStarsAnimationScript : DCGachaponAnimation
 		seq.Append(HOTween.To(fishViewObject.transform, 1.50f, new TweenParms().
 		                      Prop("localScale", fishViewObject.transform.localScale).OnStart(delegate() {
 			
+			int pendingStars = 0;
 			for (int i = 0; i < gachapon.targets.Count; i++)
 			{
 				GameTile<Transform> tile = gachapon.targets[i];
 				
 				if (IsTargetBlank(tile))
 					continue;
+				pendingStars++;
 				
 				Vector3 targetPosition = ConvertWorldPosToHudCamWorldPos(tile.UserData.position);
 				
@@ -68,7 +70,7 @@ public class DCShootStarsAnimationScript : DCGachaponAnimation
 					
 					animFx.DeactivateEffect();
 					
-					if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+					if (--pendingStars == 0 && !isAnimationDone)
 						isAnimationDone = true;
 				}));
 				

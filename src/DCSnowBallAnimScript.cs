@@ -46,12 +46,15 @@ public class DCSnowBallAnimScript : DCGachaponAnimation
 		                      Prop("localScale", fishViewObject.transform.localScale).OnStart(delegate() {
 			
 			
+			int remainingShots = 0;
 			for (int i = 0; i < gachapon.targets.Count; i++)
 			{
 				GameTile<Transform> tile = gachapon.targets[i];
 				
 				if (IsTargetBlank(tile))
 					continue;
+				
+				remainingShots++;
 				
 				Vector3 targetPosition = ConvertWorldPosToHudCamWorldPos(tile.UserData.position);
 				
@@ -87,7 +90,7 @@ public class DCSnowBallAnimScript : DCGachaponAnimation
 					animFx.PlayCollisionParticles();
 					animFx.DeactivateEffect();
 					
-					if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+					if (--remainingShots <= 0 && !isAnimationDone)
 						isAnimationDone = true;
 					
 					DCGameObjectUtils.CreateDelayedAction(1.0f, delegate() {

@@ -115,7 +115,7 @@ public class DCStatusLayer : MonoBehaviour
 
     public void OnGetHeartsClick()
     {
-        if (AdventureMapController.GetInstance().IsZooming == true ||
+        if ((AdventureMapController.GetInstance() != null && AdventureMapController.GetInstance().IsZooming == true) ||
             !enableButtons)
         {
             return;

@@ -176,6 +176,7 @@ public class DateTimeUtil:MonoBehaviour {
             if (request.error == null || request.error.Length <= 0) {
                 if (request.text != null && request.responseHeaders.Count > 0) {
                     received = true;
+                    retryCount = 0;
                     if (request.responseHeaders.ContainsKey("DATE")) {
                         lastRefresh = Time.time;
                         syncedToServer = true;
@@ -188,6 +189,7 @@ public class DateTimeUtil:MonoBehaviour {
         if (!received) {
             if (retryCount < retryLimit) {
                 retryCount++;
+                request.Dispose();
                 GetDate(timeStandard, returnDateFormat, onGetDateCallback);
                 yield break;
             } else {
@@ -199,6 +201,7 @@ public class DateTimeUtil:MonoBehaviour {
             }
         }
 
+        request.Dispose();
         serverDate = ConvertToDate(rawDateString, convertDateFormat).ToString(returnDateFormat);
 
         if (onGetDateCallback != null) {

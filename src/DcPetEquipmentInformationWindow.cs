@@ -26,6 +26,7 @@ public class DcPetEquipmentInformationWindow : MonoBehaviour
 			return;
 		}
 			
+		HOTween.Kill(viewGameObject.transform);
 		viewGameObject.transform.localScale = Vector3.zero;
 		HOTween.To(viewGameObject.transform, 0.25f, new TweenParms()
 			.Prop("localScale", Vector3.one)

@@ -52,6 +52,7 @@ public class DiggyCubesGameStats : GameStats
             this.objectivesCollected[i] = 0;
         }
 
+        this.noValidMoves = false;
         this.Reset();
     }
 

@@ -24,7 +24,7 @@ public class DontDestroyOnLoad : MonoBehaviour
 			}
 		}
 
-		if (count < 2)
+		if (count < 2 || !oneInstanceInGame)
 		{
 			GameObject.DontDestroyOnLoad(this);
 			return;

@@ -105,12 +105,18 @@ public class DropAISettings
         // Zero required items counts as fully complete, 1; otherwise 3 of 12 collected gives 0.25.
         float percentComplete = numRequired == 0 ? 1f : (float)numCollected / numRequired;
         
-        // All four heuristics are evaluated whatever the logic, each writing the out adjustment in
-        // turn.
+        // All four heuristics are evaluated whatever the logic; the out adjustment comes from the
+        // first optimal-ratio heuristic, if any.
+        float adjustmentB, adjustmentC, adjustmentD;
         bool heuristicAResult = CheckHeuristic(heuristicA, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
-        bool heuristicBResult = CheckHeuristic(heuristicB, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
-        bool heuristicCResult = CheckHeuristic(heuristicC, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
-        bool heuristicDResult = CheckHeuristic(heuristicD, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
+        bool heuristicBResult = CheckHeuristic(heuristicB, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustmentB);
+        bool heuristicCResult = CheckHeuristic(heuristicC, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustmentC);
+        bool heuristicDResult = CheckHeuristic(heuristicD, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustmentD);
+        if (heuristicA != Heuristic.CubeRatioOutsideOptimalLimit)
+        {
+            adjustment = heuristicB == Heuristic.CubeRatioOutsideOptimalLimit ? adjustmentB
+                       : heuristicC == Heuristic.CubeRatioOutsideOptimalLimit ? adjustmentC : adjustmentD;
+        }
 
         switch ( logic )
         {

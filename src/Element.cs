@@ -51,7 +51,7 @@ public class Element : MonoBehaviour {
 			}
 			if(SkipInit)
 				Initialize();
-			else
+			else if(legacyAnim != null)
 				legacyAnim.Play("button_hide");
 		}
 	}

@@ -221,6 +221,8 @@ public class FacebookHelper : ISocialHelper
 		bool isSuccess = isSessionValidByFBResult(result);
 		if(!isSuccess)
 		{
+			if(sendRequestDelegate != null)
+				sendRequestDelegate(false, null, null);
 			PPLSDK.Login(null);
 			return;
 		}
@@ -442,6 +444,7 @@ public class FacebookHelper : ISocialHelper
                 PPLSDK.StartCoroutine(UserProfilePicManager.SavePicture(dictKey + ".jpg", pic));
             }
         }
+        link.Dispose();
 	}
 
 	private Dictionary<string, object> parseString(string jsonString){

@@ -476,7 +476,7 @@ public class FacebookSharingBridge
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		
 		string objectPathKey = "guardian";
-		string objectUrl = baseUrl + "rescue_" + objectPathKey + "?playerName=" + playerName + "&guardianName=" + pubName;
+		string objectUrl = baseUrl + "rescue_" + objectPathKey + "?playerName=" + Uri.EscapeDataString(playerName) + "&guardianName=" + Uri.EscapeDataString(pubName);
 		// AbsoluteUri escapes characters such as spaces ("Sea Dragon" becomes "Sea%20Dragon"); the
 		// Uri constructor throws if baseUrl does not form an absolute URI.
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
@@ -492,7 +492,7 @@ public class FacebookSharingBridge
 		string objectPathKey = "boss";
 		// Reverses the icon naming: "BOSS_Dr_Kraken" becomes "Dr Kraken"; the dot removed when the
 		// icon name was built does not come back.
-		string objectUrl = baseUrl + "defeat_" + objectPathKey + "?playerName=" + playerName + "&bossName=" + bossName.Replace("BOSS_", string.Empty).Replace("_", " ");
+		string objectUrl = baseUrl + "defeat_" + objectPathKey + "?playerName=" + Uri.EscapeDataString(playerName) + "&bossName=" + Uri.EscapeDataString(bossName.Replace("BOSS_", string.Empty).Replace("_", " "));
 		
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
 		parameters.Add(objectPathKey, objectUrl);
@@ -505,7 +505,7 @@ public class FacebookSharingBridge
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		
 		string objectPathKey = "new_world";
-		string objectUrl = baseUrl + "unlock_" + objectPathKey + "?playerName=" + playerName + "&chapterName=" + chapterName;
+		string objectUrl = baseUrl + "unlock_" + objectPathKey + "?playerName=" + Uri.EscapeDataString(playerName) + "&chapterName=" + Uri.EscapeDataString(chapterName);
 		
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
 		parameters.Add(objectPathKey, objectUrl);
@@ -518,7 +518,7 @@ public class FacebookSharingBridge
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		
 		string objectPathKey = "guardian";
-		string objectUrl = baseUrl + "max_level_" + objectPathKey + "?playerName=" + playerName + "&guardianName=" + pubName;
+		string objectUrl = baseUrl + "max_level_" + objectPathKey + "?playerName=" + Uri.EscapeDataString(playerName) + "&guardianName=" + Uri.EscapeDataString(pubName);
 		
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
 		parameters.Add(objectPathKey, objectUrl);
@@ -531,7 +531,7 @@ public class FacebookSharingBridge
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		
 		string objectPathKey = "chapter";
-		string objectUrl = baseUrl + "perfect_" + objectPathKey + "?playerName=" + playerName + "&chapterName=" + chapterName;
+		string objectUrl = baseUrl + "perfect_" + objectPathKey + "?playerName=" + Uri.EscapeDataString(playerName) + "&chapterName=" + Uri.EscapeDataString(chapterName);
 		
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
 		parameters.Add(objectPathKey, objectUrl);
@@ -544,7 +544,7 @@ public class FacebookSharingBridge
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		
 		string objectPathKey = "score";
-		string objectUrl = baseUrl + "defeat_" + objectPathKey + "?playerName=" + playerName + "&friendName=" + friendName;
+		string objectUrl = baseUrl + "defeat_" + objectPathKey + "?playerName=" + Uri.EscapeDataString(playerName) + "&friendName=" + Uri.EscapeDataString(friendName);
 		
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
 		parameters.Add(objectPathKey, objectUrl);
@@ -560,7 +560,7 @@ public class FacebookSharingBridge
 		// Unlike the other builders, the path is "level_complete" and the query keys are
 		// capitalised: level 12 with 3 stars ends in
 		// "level_complete?PlayerName=Ana&LevelNumber=12&StarNumbers=3".
-		string objectUrl = baseUrl + objectPathKey + "_complete?PlayerName=" + playerName + "&LevelNumber=" + level + "&StarNumbers=" + stars;
+		string objectUrl = baseUrl + objectPathKey + "_complete?PlayerName=" + Uri.EscapeDataString(playerName) + "&LevelNumber=" + level + "&StarNumbers=" + stars;
 		
 		objectUrl = new Uri(objectUrl).AbsoluteUri;
 		parameters.Add(objectPathKey, objectUrl);

@@ -41,7 +41,7 @@ public class FetchOnlineAchievementProcess : AProcessChain
 			if (!retrievedAchievement.IsIncremental && retrievedAchievement.IsUnlocked) {
 				localAchievement.UpdateProgress (100);
 			}else {
-				double percent = ( (double)retrievedAchievement.CurrentSteps * 1.0d / (double)retrievedAchievement.TotalSteps ) * 1.0f * 100.0f;
+				double percent = (retrievedAchievement.TotalSteps > 0) ? ( (double)retrievedAchievement.CurrentSteps * 1.0d / (double)retrievedAchievement.TotalSteps ) * 1.0f * 100.0f : 0.0d;
 				Debug.Log("ACHIEVEMENT CURRENT STEPS: " + retrievedAchievement.CurrentSteps + " Total Steps: " + retrievedAchievement.TotalSteps );
 				localAchievement.UpdateProgress (percent);
 			}

@@ -29,18 +29,30 @@ public class FileUtility
         StreamWriter writer = new StreamWriter(path + fileName);
         ProgressCallback(progressCallback, 0.5f);
 
-        writer.Write(data);
-        ProgressCallback(progressCallback, 0.75f);
-
-        writer.Close();
+        try
+        {
+            writer.Write(data);
+            ProgressCallback(progressCallback, 0.75f);
+        }
+        finally
+        {
+            writer.Close();
+        }
         ProgressCallback(progressCallback, 1f);
     }
 
     public string Load(string path)
     {
         StreamReader reader     = new StreamReader (path);
-        string data             = reader.ReadToEnd();
-        reader.Close();
+        string data;
+        try
+        {
+            data                = reader.ReadToEnd();
+        }
+        finally
+        {
+            reader.Close();
+        }
         
         return data;
     }

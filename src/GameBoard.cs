@@ -2299,6 +2299,10 @@ public class GameBoard<T> : IGameBoard
             {
                 connectedTiles++;
             }
+            else
+            {
+                break;
+            }
         }
         
         return connectedTiles;
@@ -2320,6 +2324,10 @@ public class GameBoard<T> : IGameBoard
             if (canMerge(tiles[y][x], tiles[y2][x]))
             {
                 connectedTiles++;
+            }
+            else
+            {
+                break;
             }
         }
 

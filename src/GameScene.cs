@@ -220,7 +220,8 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 			Stats.Add(new VirtualPlayer.CollectedStat(VirtualPlayer.CollectedStat.c_StatisticNames[VirtualPlayer.CollectedStat.StatisticTypes.ST_Objective] + objective.sName, currentObj));
 			cumulativeScore += currentObj;
 		}
-		cumulativeScore /= OurObjectives.Count; //Average out the score to get the MPC
+		if (OurObjectives.Count > 0)
+			cumulativeScore /= OurObjectives.Count; //Average out the score to get the MPC
 		Stats.Add(new VirtualPlayer.CollectedStat(VirtualPlayer.CollectedStat.c_StatisticNames[VirtualPlayer.CollectedStat.StatisticTypes.ST_MPC], cumulativeScore));
 	}
 
@@ -390,8 +391,8 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 					if (bottomCubeNames[j] == cubePrefab.name) {
 						bottomCubesIndexData[i, j] = index;
 					}
-					if (cagesIndexData[i, j] == index ||
-						lowerCubesIndexData[i, j] == index ||
+					if (cagesIndexData[i, j] == index &&
+						lowerCubesIndexData[i, j] == index &&
 						bottomCubesIndexData[i, j] == index) {
 						break;
 					}
@@ -1138,7 +1139,7 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 		Blocker blocker = GetCubeFromGameTile(gameTile, TILE_LAYER_TOP) as Blocker;
 		if (blocker != null) {
 			if (blocker.IsCombining == false && blocker.IsDestroyed == false) {
-				blocker.Break(0f);
+				breakBlocker(blocker, 0f);
 			}
 			return true;
 		}
@@ -1308,8 +1309,12 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 			int x = (int) tile.X;
 			bool isDropQueueValid = cubeDropsQueue != null && cubeDropsQueue[x].Count > 0;
 			int cubeType = isDropQueueValid ? cubeDropsQueue[x].Dequeue() : getRandomCubeType();
+			if (cubeType < 0) {
+				cubeType = getRandomCubeType();
+			}
 			i++;
-			spawnCube(cubePrefabs[cubeType], tile, new Vector3(x, getDropHeightForRow(x) - i, 1f));
+			Transform prefab = cubeType < cubePrefabs.Length ? cubePrefabs[cubeType] : obstaclePrefabs[cubeType - cubePrefabs.Length];
+			spawnCube(prefab, tile, new Vector3(x, getDropHeightForRow(x) - i, 1f));
 		}
 	}
 
@@ -1985,11 +1990,11 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 			int inputX = 0;
 			int inputY = 0;
 
-			if (delta.x > SWIPE_THRESHOLD && delta.x > delta.y) {
-				inputX = Math.Sign(input.x - delta.x);
+			if (Mathf.Abs(delta.x) > SWIPE_THRESHOLD && Mathf.Abs(delta.x) > Mathf.Abs(delta.y)) {
+				inputX = Math.Sign(delta.x);
 			}
-			else if (delta.y > SWIPE_THRESHOLD && delta.y > delta.x) {
-				inputY = Math.Sign(-input.y + delta.y);
+			else if (Mathf.Abs(delta.y) > SWIPE_THRESHOLD && Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) {
+				inputY = Math.Sign(-delta.y);
 			}
 			else {
 				return Vector2.zero;
@@ -2622,6 +2627,8 @@ public class GameScene : M3BaseScene, VPlayerBridge {
 		screenShot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		byte[] bytes = screenShot.EncodeToPNG();
 		File.WriteAllBytes(fileName, bytes);
+		Destroy(tex);
+		Destroy(screenShot);
 		Debug.Log(String.Format("Took screenshot to: {0}", fileName));
 		if (!includeUI) {
 			EnableGUI();

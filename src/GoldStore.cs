@@ -156,15 +156,9 @@ public class GoldStore
 
   public void BuyItem(string itemId, BuyFinishDelegate buyCallback = null, MarketVerifiedDelegate verifiedCallback = null)
   {
-    if (buyCallback != null)
-    {
-      this.marketBuyCallback = buyCallback;
-    }
+    this.marketBuyCallback = buyCallback;
 
-    if (verifiedCallback != null)
-    {
-      this.marketVerifiedCallback = verifiedCallback;
-    }
+    this.marketVerifiedCallback = verifiedCallback;
 
     goldMarket.BuyItem(itemId);
   }

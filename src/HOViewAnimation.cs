@@ -122,9 +122,9 @@ public class HOViewAnimation : IViewAnimation {
 				break;
 
 			// NONE, or any value without a case, lands here: nothing moves, the view's
-			// OnShowCompleted is called at once, and a log line is written.
+			// OnHideCompleted is called at once, and a log line is written.
 			default:
-				view.OnShowCompleted();
+				view.OnHideCompleted();
 				Debug.Log(rectTransform.name + " does not have a defined default exit!");
 				break;
 		}

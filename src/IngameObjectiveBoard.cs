@@ -126,6 +126,7 @@ public class IngameObjectiveBoard : MonoBehaviour
     {
         if (isActive)
         {
+            HOTween.Kill(this.RescueLanternUi.gameObject.transform);
             this.RescueLanternUi.gameObject.transform.localScale = Vector3.zero;
             this.RescueLanternUi.gameObject.SetActive(true);
             this.panelRescue.SetActive(true);
@@ -135,13 +136,11 @@ public class IngameObjectiveBoard : MonoBehaviour
         }
         else
         {
-            this.panelRescue.SetActive(false);
-            this.RescueLanternUi.gameObject.SetActive(false);
-
             HOTween.To(this.RescueLanternUi.gameObject.transform,
                 1.0f, new TweenParms().
                 Prop("localScale", Vector3.zero).
                 OnComplete(() => {
+                    this.panelRescue.SetActive(false);
                     this.RescueLanternUi.gameObject.SetActive(false);
                 }));
         }

@@ -33,6 +33,7 @@ public class JsonFXSerializer : ISerializer
 
     public string Encode(object obj)
     {
+        stringBuilder.Length = 0;
         writer.Write(obj);
         return stringBuilder.ToString();
     }

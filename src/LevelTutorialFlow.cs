@@ -415,7 +415,7 @@ public class LevelTutorialFlow : ATutorialFlow
 	}
 
 	/// <summary>
-	/// Outside an active step, or with no board highlights, no tile is dimmed. Otherwise only tiles
+	/// Outside an active step, or with no board highlights or grids, no tile is dimmed. Otherwise only tiles
 	/// listed in grids count, matched by truncating the tile's X and Y to int.
 	/// </summary>
 	public bool IsTileHighlighted(GameTile<Transform> gameTile)
@@ -429,6 +429,8 @@ public class LevelTutorialFlow : ATutorialFlow
 			return true;
 
 		// NOTE: the grids are the only boardhighlights being dimmed
+		if(boardHighlights.grids == null)
+			return true;
 		foreach(GridPosition grid in boardHighlights.grids)
 		{
 			if(grid.x == (int)gameTile.X && grid.y == (int)gameTile.Y)

@@ -87,7 +87,7 @@ public class Localize:MonoBehaviour {
 		using (XmlReader reader = XmlReader.Create(fileStream)) {
 			reader.ReadStartElement(defaultResourcesFolder);
 			
-			while (reader.Read()) {
+			while (!reader.EOF) {
 				if (reader.NodeType == XmlNodeType.Element) {
 					string key = reader.Name;
 					string value = reader.ReadElementContentAsString();
@@ -97,6 +97,8 @@ public class Localize:MonoBehaviour {
 				} else if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == defaultResourcesFolder) {
 					Debug.Log ("Localize.Init | End element detected. Reading end element.");
 					reader.ReadEndElement();
+				} else {
+					reader.Read();
 				}
 			}
 		reader.Close();

@@ -81,7 +81,7 @@ public class M3SceneManager : MonoBehaviour {
 		if (sceneHolder) {
 			sceneHolder.name = "Prev" + SceneHolderName;
 		}
-		yield return StartCoroutine (instantiateMiniLoader (camera.transform.position));
+		yield return StartCoroutine (instantiateMiniLoader (camera ? camera.transform.position : Vector3.zero));
 
 		if (Application.HasProLicense ()) {
 			AsyncOperation async = Application.LoadLevelAdditiveAsync (targetSceneName);

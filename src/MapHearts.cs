@@ -54,7 +54,7 @@ public class MapHearts : MonoBehaviour
 		int n = this.heartsList.Count;
 		for (int i=0; i<n ;++i) 
 		{
-			this.heartsList[i].gameObject.SetActive(true);
+			this.heartsList[i].gameObject.SetActive(false);
 		}
 	}
 	

@@ -286,6 +286,7 @@ public class MapHud : DCUIComponent
 		}
 		
 		this.mailUpdateTimer.Reset();
+		this.mailUpdateTimer.Start();
 	}
 
 	public void UpdateGoldCount()

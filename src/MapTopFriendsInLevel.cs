@@ -58,6 +58,8 @@ public class MapTopFriendsInLevel : MonoBehaviour {
 		if(!willAcceptInput)
 			return;
 		
+		willAcceptInput = false;
+		
 		if(isRevealed)
 		{
 			AnimateHide();

@@ -142,7 +142,6 @@ public class MessageListController : ContinuousListAbstract<MessageItemData>
 			{
 				msgItemData.profilePic = tex;
 				UpdateData(msgItemData);
-				break;
 			}
 		}
 	}

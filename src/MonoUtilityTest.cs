@@ -31,7 +31,7 @@ public class CallbackAddSuccessTest : MonoBehaviour
     void Func1()
     {
         actualDelayFunc1 = Mathf.RoundToInt(Time.time - func1Timer);
-        func1Timer = 0;
+        func1Timer = Time.time;
     }
 
     void Func2()
@@ -40,7 +40,7 @@ public class CallbackAddSuccessTest : MonoBehaviour
 
         IntegrationTest.Assert(actualDelayFunc1 == func1Interval && actualDelayFunc2 == func2Interval);
 
-        func2Timer = 0;
+        func2Timer = Time.time;
     }
 }
 
@@ -71,7 +71,7 @@ public class CallbackRemoveSuccessTest : MonoBehaviour
         mono.RegisterForRepeatedCallback(Func2, func2Interval);
         
         mono.RegisterForRepeatedCallback(
-        () => { IntegrationTest.Assert(func1CallCounter == 0 && func2CallCounter == 0);
+        () => { IntegrationTest.Assert(func1CallCounter == func1Interval && func2CallCounter == func2Interval);
             }, 5f);
     }
 

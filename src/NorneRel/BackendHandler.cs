@@ -228,6 +228,11 @@ namespace NorneRel
                 OnUnauthorizedRequest();
             }
 
+            if (!result.Success && RequestStopped != null)
+            {
+                RequestStopped(www.Url, www.HTTPMethod);
+            }
+
             if (callback != null && !isReloginNeeded(www))
             {
                 callback(result);

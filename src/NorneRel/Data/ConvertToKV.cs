@@ -19,6 +19,7 @@ namespace NorneRel.Data
 			if(data == null)
 			{
 				Debug.LogWarning(string.Format("DataConverter<{0}> | data to flatten is null.", typeof(T).ToString()));
+				return;
 			}
 
 			foreach(FieldInfo field in fieldArr)
@@ -36,13 +37,14 @@ namespace NorneRel.Data
 		private string ArrayToString(object member)
 		{
 			string result = string.Empty;
+			bool isFirst = true;
 
 			foreach(var item in member as IEnumerable)
 			{
 				string val;
 				//Collections can only contain serializable items
 				//A List<string> counts as serializable
-				if (!ConverterUtility.IsPrimitive(item.GetType()))
+				if (item == null || !ConverterUtility.IsPrimitive(item.GetType()))
 				{
 					val = serializer.Serialize(item);
 				}
@@ -51,8 +53,11 @@ namespace NorneRel.Data
 					val = item.ToString();
 				}
 
-				if(string.IsNullOrEmpty(result))
+				if(isFirst)
+				{
 					result = val;
+					isFirst = false;
+				}
 				else
 					result = ConverterUtility.ConcatMember(result, val);
 			}

@@ -29,8 +29,9 @@ namespace NorneRel.Data
 
 				return hasChange ? localData : default(T);
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				Debug.LogException(e);
 				return default(T);
 			}
 		}

@@ -78,6 +78,10 @@ namespace NorneRel.Data
                                             .Build();
                                 onlineReq.Sync();
                             }
+                            else
+                            {
+                                module.OnSaveComplete(false);
+                            }
                         })
                         .Build();
             }
@@ -150,7 +154,7 @@ namespace NorneRel.Data
                             }
 
                             //NOTIFY MODULE OF LOAD COMPLETE
-                            module.OnLoadComplete(request.Successful);
+                            module.OnLoadComplete(request.Successful || this.dataCenter.GetRevision() != -1);
 
                         })
                         .Build();

@@ -23,6 +23,7 @@ namespace NorneRel
         
         public override void HandleSequence(SequenceInfo info)
         {
+            base.HandleSequence(info);
             IBackendHandler backendHandler = Services.GetService<IBackendHandler>();
             
             if (backendHandler != null)

@@ -71,7 +71,10 @@ namespace NorneRel.Request
 		public void AcceptSendRequest(List<RequestData> requestList, Action<bool> callback)
 		{
 			if(requestList.Where(m=>m.actionType == RequestData.RequestActionType.Send).Count() == 0)
+			{
+				callback(false);
 				return;
+			}
 			PostRequestData postRequestData = new PostRequestData();
 
 			foreach(RequestData data in requestList.Where(m=>m.actionType == RequestData.RequestActionType.Send))
@@ -201,6 +204,11 @@ namespace NorneRel.Request
 						    callback(result.Success);
 					}));
 				}
+				else 
+				{
+					if(callback != null)
+						callback(false);
+				}
 			}), string.Empty);
 		}
 
@@ -243,14 +251,22 @@ namespace NorneRel.Request
 
 		private void post(PostRequestData data, BackendCallback callback)
 		{
+			BackendCallback onDone = callback;
+			callback = new BackendCallback(delegate(BackendResult result) {
+				if(result.Success)
+				{
+					foreach(string acknowledgement in data.acknowledgements)
+					{
+						socialHelper.DeleteRequest(acknowledgement);
+					}
+				}
+				if(onDone != null)
+					onDone(result);
+			});
 			backendHandler.MakeBackendRequest(BackendURL.Messages, 
 			                            callback, data, 
 			                            IWWW2_HttpMethod.POST);
 			
-			foreach(string acknowledgement in data.acknowledgements)
-			{
-				socialHelper.DeleteRequest(acknowledgement);
-			}
 		}
 
 		#region private

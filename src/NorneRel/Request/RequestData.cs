@@ -46,6 +46,14 @@ namespace NorneRel.Request
             {
                 return ItemType.General;
             }
+            else if(data.Contains("Pearls"))
+            {
+                return ItemType.Pearls;
+            }
+            else if(data.Contains("Invite"))
+            {
+                return ItemType.Invite;
+            }
 
 			return ItemType.Heart;
 		}

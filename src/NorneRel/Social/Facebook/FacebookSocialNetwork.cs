@@ -111,22 +111,24 @@ namespace NorneRel.Social.Facebook
 			else if (picLink.isDone)
 			{
 				var cacheFileName = ConvertUrlToKey(url);
+				var texture = picLink.texture;
 
 				if (profilePicCache.ContainsKey(cacheFileName))
 				{
-					profilePicCache[cacheFileName] = picLink.texture;
+					profilePicCache[cacheFileName] = texture;
 				}
 				else
 				{
-					profilePicCache.Add(cacheFileName, picLink.texture);
+					profilePicCache.Add(cacheFileName, texture);
 				}
 
-				engine.StartCoroutine(UserProfilePicManager.SavePicture(cacheFileName, picLink.texture));
+				engine.StartCoroutine(UserProfilePicManager.SavePicture(cacheFileName, texture));
 				if (loadedTextureCallback != null)
 				{
-					loadedTextureCallback(picLink.texture);
+					loadedTextureCallback(texture);
 				}
 			}
+			picLink.Dispose();
 		}
 
 		private bool CheckCancelled(IDictionary dictionaryResult)

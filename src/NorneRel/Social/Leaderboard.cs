@@ -24,6 +24,7 @@ namespace NorneRel.Social
         public Leaderboard( int levelID ) : this()
         {
             attributes.level_id = levelID;
+            attributes.leaderboard = new List<Participant>();
         }
 
         public Leaderboard(int levelID, Participant[] participantsList) : this()

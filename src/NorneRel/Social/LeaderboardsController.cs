@@ -311,12 +311,13 @@ namespace NorneRel.Social
             // before it is checked.
             Collection = lUtil.ConvertToLeaderboardsList(leaderboardsAsList);
             
-            // dataUpdated is not set here, so GetCollectionAsTable keeps returning its previously
-            // built table after a cache load.
+            // dataUpdated is set only when boards were loaded, so the next GetCollectionAsTable
+            // call rebuilds its table from the cached boards.
             if(Collection != null && Collection.Count > 0)
             {
                 this.SortCollection();
                 this.RemoveNulls();
+                this.dataUpdated = true;
             }
         }
 

@@ -240,10 +240,11 @@ namespace NorneRel.Social
 			var jsonDataDict								= Decode<Dictionary<string, object>>(serializedData);
 			int boardLevelID								= -1;
 			List<RankData> dataList 						= null;
-			string dataString 								= Encode(jsonDataDict[leaderboardKey]);
+			string dataString 								= null;
 
 			try
 			{
+				dataString 									= Encode(jsonDataDict[leaderboardKey]);
 				boardLevelID								= int.Parse(jsonDataDict[levelIDKey].ToString());
 				dataList 									= DecodeRankDataList(dataString);
 			}

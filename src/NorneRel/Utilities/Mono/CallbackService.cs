@@ -146,7 +146,10 @@ namespace NorneRel.Utilities.Mono
 					}
 
 					//after callbacks are fired up, reset the timer
-					this.timerPool[resolvedInterval] = 0;
+					if (this.timerPool.ContainsKey(resolvedInterval))
+					{
+						this.timerPool[resolvedInterval] = 0;
+					}
 				}
 			}
 

@@ -126,7 +126,7 @@ namespace NorneRel
                     return request.isDone;
                 }
 
-                return false;
+                return customError != null;
             }
         }
 
@@ -209,10 +209,19 @@ namespace NorneRel
                 {
                     if(requestJson != null)
                     {
-                        return requestJson.Headers["Content-Type"];
+                        return requestJson.Headers.ContainsKey("Content-Type") ? requestJson.Headers["Content-Type"] : string.Empty;
                     }
 
-                    return request.responseHeaders["Content-Type"];
+                    if(request.responseHeaders != null)
+                    {
+                        foreach(var h in request.responseHeaders)
+                        {
+                            if(string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                            {
+                                return h.Value;
+                            }
+                        }
+                    }
                 }
 
                 return string.Empty;
@@ -227,6 +236,7 @@ namespace NorneRel
             } catch(Exception e)
             {
                 Debug.LogError("Unable to execute WWW request : " + e.ToString());
+                customError							= e.Message;
             }
         }
 

@@ -84,7 +84,7 @@ public class ObjectPool
 			// and then spawned to two callers.
 			if (instances.Contains(instance))
 			{
-				Debug.LogError("INSTANCE " + instance.name + " IS ALREADY IN POOL " + PoolParent.name);
+				Debug.LogError("INSTANCE " + instance.name + " IS ALREADY IN POOL " + (PoolParent != null ? PoolParent.name : Prefab.name));
 				return;				
 			}
 			setInactive(instance);

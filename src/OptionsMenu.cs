@@ -101,16 +101,16 @@ public class OptionsMenu : MonoBehaviour {
 		HOTween.To(musicButton.transform,0.1f,new TweenParms().Prop("localScale",new Vector3(0.9f,0.5f,0)));
 		HOTween.To(musicButton.transform,0.1f,new TweenParms().Prop("localScale",new Vector3(0.7f,0.7f,0)).Delay(0.1f));
 
-		// GetInt without a default returns 0 for a key that was never saved, so this branch is
-		// taken; a stored value other than 0 or 1 changes nothing except the bounce.
-		if(PlayerPrefs.GetInt("MusicBool")==0) {
+		// A key that was never saved counts as on, through the default of 1, as in Start; a
+		// stored value other than 0 or 1 changes nothing except the bounce.
+		if(PlayerPrefs.GetInt("MusicBool",1)==0) {
 
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 			PlayerPrefs.SetInt("MusicBool",1);
 			DCSoundManager.GetInstance().PlayInGameBGM();
 
 		}
-		else if(PlayerPrefs.GetInt("MusicBool")==1) {
+		else if(PlayerPrefs.GetInt("MusicBool",1)==1) {
 
 			musicBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
 			PlayerPrefs.SetInt("MusicBool",0);
@@ -124,12 +124,12 @@ public class OptionsMenu : MonoBehaviour {
 		HOTween.To(sfxButton.transform,0.1f,new TweenParms().Prop("localScale",new Vector3(0.7f,0.7f,0)).Delay(0.1f));
 
 		// Works like ToggleMusic, but only the flag and the sprite change here.
-		if(PlayerPrefs.GetInt("SfxBool")==0) {
+		if(PlayerPrefs.GetInt("SfxBool",1)==0) {
 			
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOnState";
 			PlayerPrefs.SetInt("SfxBool",1);
 		}
-		else if(PlayerPrefs.GetInt("SfxBool")==1) {
+		else if(PlayerPrefs.GetInt("SfxBool",1)==1) {
 			
 			sfxBtnState.GetComponent<UISprite>().spriteName = "btnOffState";
 			PlayerPrefs.SetInt("SfxBool",0);

@@ -44,6 +44,8 @@ public class PPLSDK
 
     static IBackendHandler backendHandler;
     static IAdvertisingHandler advertisingHandler;
+
+    private class PPLSDKEngine : MonoBehaviour { }
     
     #region Public Interface
     public static string GameVersion
@@ -190,7 +192,7 @@ public class PPLSDK
         if (engine == null)
         {
             GameObject go = new GameObject("PPLSDK");
-            engine = go.AddComponent<MonoBehaviour>();
+            engine = go.AddComponent<PPLSDKEngine>();
             GameObject.DontDestroyOnLoad(engine);
         }        
         PPLSDK.initCallback = initCallback;
@@ -416,6 +418,10 @@ public class PPLSDK
             {
                 friendStore = new FriendStore(localStorage, backendHandler, null);
             }
+            else
+            {
+                friendStore = null;
+            }
             
             goldStore = new GoldStore();
             // To ensure data is not deleted if user does login or logout that session
@@ -426,6 +432,8 @@ public class PPLSDK
             holidayRewardManager = new HolidayEventRewardManager(goldStore.RewardManager, giftManager);
             
             if (initModuleEvent != null) { initModuleEvent(localStorage, backendHandler, null); }
+            
+            isLoggingIn = false;
             
             onInitCallback(true);
             
@@ -506,7 +514,10 @@ public class PPLSDK
     
     static void onLoginCallback(bool success)
     {
-        isLoggingIn = false;
+        if (!success || (isUserDataInit && isGoldStoreInit && isFriendDataInit))
+        {
+            isLoggingIn = false;
+        }
         if (loginCallback != null)
         {
             if (!success) {

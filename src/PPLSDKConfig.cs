@@ -179,7 +179,7 @@ public class PPLSDKConfig : ScriptableObject
         }
         else if (_inst.Endpoints.Count < defaultEndpoints.Count)
         {
-            var missingEndpoints = defaultEndpoints.Except(_inst.Endpoints);
+            var missingEndpoints = defaultEndpoints.Where(d => !_inst.Endpoints.Contains(d)).ToList();
             _inst.Endpoints.AddRange(missingEndpoints);
         }
         

@@ -153,6 +153,7 @@ public class PUBDialog : MonoBehaviour
 
             if (npcData == null)
             {
+                isAPUBMonologuing = false;
                 MapElementFocus.OnPanComplete();
                 return;
             }
@@ -166,6 +167,7 @@ public class PUBDialog : MonoBehaviour
 
             if (data == null)
             {
+                isAPUBMonologuing = false;
                 MapElementFocus.OnPanComplete();
                 return;
             }

@@ -99,6 +99,7 @@ public class ParticleAttractor : MonoBehaviour {
 			targetAttractor = GameObject.FindGameObjectWithTag(attractorObjectTag).transform;
 		}
 		maxDistance = Vector2.Distance(transform.position, targetAttractor.position);
+		timer = 0.0f;
 		ChangeState(AttractorState.CREATE_PARTICLE);
 	}
 	void ChangeState(AttractorState state){

@@ -287,17 +287,19 @@ public class ParticleManager : MonoBehaviour
 
   public void UnfollowCube(DCCube cube)
   {
+    ParticleInstance unfollowed = null;
     foreach (ParticleInstance instance in this.particlesPlaying)
     {
       if (instance.IsFollowing(cube))
       {
         instance.StopParticle();
         this.particlePool[(int)instance.ParticleId].Return(instance);
+        unfollowed = instance;
         break;
       }
     }
 
-    this.particlesPlaying.RemoveAll(p => !p.Instance.isPlaying);
+    this.particlesPlaying.Remove(unfollowed);
   }
 
   public void UpdateFollowCube()
@@ -307,16 +309,18 @@ public class ParticleManager : MonoBehaviour
 
   public void UnfollowAllCubes()
   {
+    List<ParticleInstance> unfollowed = new List<ParticleInstance>();
     foreach (ParticleInstance instance in this.particlesPlaying)
     {
       if (instance.IsFollowingACube())
       {
         instance.StopParticle();
         this.particlePool[(int)instance.ParticleId].Return(instance);
+        unfollowed.Add(instance);
       }
     }
 
-    this.particlesPlaying.RemoveAll(p => !p.Instance.isPlaying);
+    this.particlesPlaying.RemoveAll(p => unfollowed.Contains(p));
   }
 
   private void CheckUpdateFollow(ParticleInstance p)
@@ -339,7 +343,7 @@ public class ParticleManager : MonoBehaviour
 
   public void Dispose()
   {
-    if (_instance == null)
+    if (_instance != this)
     {
       return;
     }
@@ -391,7 +395,7 @@ public class ParticleManager : MonoBehaviour
     PlugVector3Path pathPlug = new PlugVector3Path(path, PathType.Curved);
     try
     {
-      List<Tweener> twThingys = HOTween.GetTweenersByTarget(trRenderer, this.transform);
+      List<Tweener> twThingys = HOTween.GetTweenersByTarget(trRenderer.transform, this.transform);
       for (int i = 0; i < twThingys.Count; i++)
       {
         twThingys[i].Kill();

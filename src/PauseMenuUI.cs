@@ -27,7 +27,7 @@ public class PauseMenuUI : MapOptions
 		IS_DISPLAYED = false;
 	}
 	
-	protected virtual void	Initialize ()
+	protected override void	Initialize ()
 	{
 		base.Initialize();
 		

@@ -22,6 +22,7 @@ public class PlayerIndicator : MonoBehaviour {
 	private Vector3 iconStartPos;
 	
 	Sequence bobAnimSeq;
+	Sequence moveSeq;
 	
 	// Use this for initialization
 	void Awake()
@@ -41,6 +42,11 @@ public class PlayerIndicator : MonoBehaviour {
         {
             bobAnimSeq.Kill();
             bobAnimSeq = null;
+        }
+        if (moveSeq != null)
+        {
+            moveSeq.Kill();
+            moveSeq = null;
         }
         CancelInvoke();
 	}
@@ -72,7 +78,7 @@ public class PlayerIndicator : MonoBehaviour {
 	public void AnimateToNextMarker( Vector3 targetPos, System.Action moveFinishedCallback)
 	{
 		
-		Sequence moveSeq = new Sequence();
+		moveSeq = new Sequence();
 		
 		moveSeq.ApplyCallback(CallbackType.OnUpdate, delegate
 		{

@@ -1148,6 +1148,7 @@ public class PlayerProfile
                 pubList[i].upgradeEndDate = dateEnd.ToString(PlayerProfile.TimeFormat);
                 pubList[i].isAvailable = true;
                 pubList[i].pubLevel++;    // here we increment 
+                Save();
                 return;
             }
         }

@@ -135,7 +135,7 @@ public class PlayerProgress : IUserData
     {
       if (AllLevelsData.ContainsKey(entry.Key))
       {
-        AllLevelsData[entry.Key].Score = entry.Value.Score;
+        AllLevelsData[entry.Key].Score = Math.Max(AllLevelsData[entry.Key].Score, entry.Value.Score);
         AllLevelsData[entry.Key].PlayCount = entry.Value.PlayCount + AllLevelsData[entry.Key].PlayCount;
       }
       else

@@ -38,6 +38,7 @@ public class PushNotificationManager : MonoBehaviour
             {
                 return;
             }
+            sendDeviceTokenToBackend(registeredId);
         }
         else
         {

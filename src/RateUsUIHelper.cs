@@ -10,7 +10,7 @@ public class RateUsUIHelper : MonoBehaviour
 
 	public void RateUsPopout()
 	{
-		Application.OpenURL(MARKET_FOR_ANDROID);
+		Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? MARKET_FOR_IOS : MARKET_FOR_ANDROID);
 	}
 	#endregion
 }

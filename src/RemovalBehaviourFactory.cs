@@ -109,12 +109,12 @@ public class RemovalBehaviourFactory
 			if (cubeStatusProperty == CubeStatus.BombColor)
 			{
 				cubeType = swap.Type;
-				swap.SetCubeStatus(CubeStatus.BombArea, true);
+				swap.SetCubeStatus(CubeStatus.BombColorAreaBomb, true);
 			}
 			else
 			{
 				cubeType = picked.Type;
-				picked.SetCubeStatus(CubeStatus.BombArea, true);
+				picked.SetCubeStatus(CubeStatus.BombColorAreaBomb, true);
 			}
 			result = new ColorAreaBombBehaviour();
 		}

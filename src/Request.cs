@@ -48,6 +48,14 @@ public class Request
     {
       return ItemType.General;
     }
+    else if (data.Contains("Pearls"))
+    {
+      return ItemType.Pearls;
+    }
+    else if (data.Contains("Invite"))
+    {
+      return ItemType.Invite;
+    }
     return ItemType.Heart;
   }
 

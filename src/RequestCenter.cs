@@ -96,6 +96,7 @@ public class RequestCenter
 	public void AcceptSendRequest(List<Request> requestList, Action<bool> callback)
 	{
 		if (requestList.Count(m=>m.actionType == Request.RequestActionType.Send) == 0) {
+			callback(false);
 			return;
 		}
 
@@ -245,9 +246,12 @@ public class RequestCenter
 	{
 		string url = BackendURL.Messages;
 		
-		backendHandler.MakeBackendRequest(url, callback, data, IWWW2_HttpMethod.POST);
-		foreach(string s in data.acknowledgements)
+		backendHandler.MakeBackendRequest(url, new BackendCallback(result => {
+			if (result.Success)
+				foreach(string s in data.acknowledgements)
  socialHelper.DeleteRequest(s);
+			callback(result);
+		}), data, IWWW2_HttpMethod.POST);
 	}
 	
 	private List<Request> convertGetRequestDataToReqestList(GetRequestData requestData)

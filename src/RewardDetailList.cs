@@ -28,6 +28,7 @@ public class RewardDetailList{
 
     private List<BaseRewardDetail> convertToList(object[] objs) {
         List<BaseRewardDetail> list = new List<BaseRewardDetail>();
+        if (objs == null) return list;
         foreach(object obj in objs) {
             list.Add(obj as BaseRewardDetail);
         }

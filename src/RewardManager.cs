@@ -63,7 +63,7 @@ public class RewardManager
             {
                 return false;
             }
-            if (UserProgress.IsGateLevel(levelId))
+            if (!detail.IsGateNode && UserProgress.IsGateLevel(levelId))
             {
                 return false;
             }

@@ -118,14 +118,19 @@ namespace SettlersEngine
         public void Update(T item)
         {
             int count = InnerList.Count;
-            while (item.Index - 1 >= 0 && OnCompare(item.Index - 1, item.Index) > 0)
+            while (item.Index > 0 && OnCompare(item.Index, (item.Index - 1) / 2) < 0)
             {
-                SwitchElements(item.Index - 1, item.Index);
+                SwitchElements(item.Index, (item.Index - 1) / 2);
             }
 
-            while (item.Index + 1 < count && OnCompare(item.Index + 1, item.Index) < 0)
+            while (true)
             {
-                SwitchElements(item.Index + 1, item.Index);
+                int c = 2 * item.Index + 1;
+                if (c + 1 < count && OnCompare(c + 1, c) < 0)
+                    c++;
+                if (c >= count || OnCompare(c, item.Index) >= 0)
+                    break;
+                SwitchElements(c, item.Index);
             }
         }
 

@@ -9,6 +9,7 @@ public static class StringCipher {
 	                                     // This constant is used to determine the keysize of the encryption algorithm.
 	private const int keysize = 256;
 	static RijndaelManaged cachedSymmetricKeyDecrypt; static RijndaelManaged cachedSymmetricKeyEncrypt; static byte[] initVectorBytesForEncrypt; static byte[] keyBytesForEncrypt; static byte[] initVectorBytesForDecrypt; static byte[] keyBytesForDecrypt;
+	static string passPhraseForEncrypt; static string passPhraseForDecrypt;
 		                         //Encrypt
 	public static string Encrypt(string plainText, string passPhrase, bool optimizeEncryption=false) {
 		if(optimizeEncryption) {
@@ -71,8 +72,10 @@ public static class StringCipher {
 			initVectorBytesForEncrypt = Encoding.UTF8.GetBytes(initVector);
 		byte[] plainTextBytes = Encoding.UTF8.GetBytes(plainText);
 
-		if(keyBytesForEncrypt == null || keyBytesForEncrypt.Length <= 0) 
+		if(keyBytesForEncrypt == null || keyBytesForEncrypt.Length <= 0 || passPhraseForEncrypt != passPhrase) {
 			keyBytesForEncrypt = DeriveNewKey(passPhrase, initVectorBytesForEncrypt);
+			passPhraseForEncrypt = passPhrase;
+		}
 
 		// Cache Method: Resolve 
 		cachedSymmetricKeyEncrypt = ResolveRijndaelReference(cachedSymmetricKeyEncrypt);
@@ -97,8 +100,10 @@ public static class StringCipher {
 		if(initVectorBytesForDecrypt == null || initVectorBytesForDecrypt.Length <= 0) 
 			initVectorBytesForDecrypt = Encoding.ASCII.GetBytes(initVector);
 
-		if(keyBytesForDecrypt == null || keyBytesForDecrypt.Length <= 0) 
+		if(keyBytesForDecrypt == null || keyBytesForDecrypt.Length <= 0 || passPhraseForDecrypt != passPhrase) {
 			keyBytesForDecrypt = DeriveNewKey(passPhrase, initVectorBytesForDecrypt);
+			passPhraseForDecrypt = passPhrase;
+		}
 		
 		// Cache Method: Resolve 
 		cachedSymmetricKeyDecrypt = ResolveRijndaelReference(cachedSymmetricKeyDecrypt);

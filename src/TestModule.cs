@@ -31,7 +31,7 @@ public class TestModule : AbstractModule<TestGiftDataList>
 
     protected override TestGiftDataList mergeWithOldData(TestGiftDataList newData, TestGiftDataList oldData)
     {
-        newData.AddRange(oldData);
+        newData.MergeWith(oldData);
         return newData;
     }
 

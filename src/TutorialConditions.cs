@@ -182,7 +182,7 @@ public class TutorialConditions
             DCGachaponData gachaponData = DCGachaponDataManager.GetInstance().GetGachaponData(pubID);
 
             int pubLvl = PlayerProfile.GetInstance().GetGachaponLevel(pubID);        
-            pubLvl = Mathf.Clamp(pubLvl + 1, 0, gachaponData.chargeUpTime.Count - 1);
+            pubLvl = Mathf.Clamp(pubLvl, 0, gachaponData.chargeUpTime.Count - 1);
             int pubChargeTime = gachaponData.chargeUpTime[pubLvl];
 
             if (pubChargeTime > 4)

@@ -17,9 +17,18 @@ public class TutorialDragAnimation : MonoBehaviour
 
 	Sequence dragSequence;
 	Tweener trailTweener;
+	Vector3 trailStartPosition;
+	bool trailStartRecorded;
 
 	void AnimateTrail()
 	{
+		if(!trailStartRecorded)
+		{
+			trailStartPosition = trail.localPosition;
+			trailStartRecorded = true;
+		}
+		trail.localPosition = trailStartPosition;
+
 		TweenParms parms = new TweenParms();
 		parms.Prop("localPosition", new Vector3(0f, +0.75f));
 		parms.Ease(EaseType.Linear);

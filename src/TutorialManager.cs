@@ -156,6 +156,8 @@ public class TutorialManager : MonoBehaviour
         TutorialTrigger trigger = tutorialData.triggers[triggerIdx];
         if(trigger.exitBy != TRIGGER_EXIT_TYPE.TAP)
             return true;
+        if(trigger.maskPositions == null)
+            return false;
         foreach(MaskPosition pos in trigger.maskPositions)
         {
             if(Mathf.FloorToInt(pos.x) == tileX && Mathf.Abs(Mathf.FloorToInt(pos.y)) == tileY)
@@ -255,7 +257,7 @@ public class TutorialManager : MonoBehaviour
         JsonReaderSettings setting = new JsonReaderSettings();
         setting.TypeHintName = "__Type";
         setting.AllowNullValueTypes = true;
-        JsonReader reader = new JsonReader(textData);
+        JsonReader reader = new JsonReader(textData, setting);
         tutorialData = reader.Deserialize<TutorialData>();
         reader = null;
         setting = null;

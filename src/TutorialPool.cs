@@ -74,7 +74,7 @@ public class TutorialPool
 			string fileData = FileManager.LoadAppFile(fileName);
 			fileData = fileData.Trim();
 
-			JsonReader reader = new JsonReader(fileData);
+			JsonReader reader = new JsonReader(fileData, settings);
 			LevelTutorial tutorial = reader.Deserialize<LevelTutorial>();
 
 			levelTutorials.Add(tutorial);
@@ -107,7 +107,7 @@ public class TutorialPool
 			string fileData = FileManager.LoadAppFile(fileName);
 			fileData = fileData.Trim();
 			
-			JsonReader reader = new JsonReader(fileData);
+			JsonReader reader = new JsonReader(fileData, settings);
 			LevelTutorial tutorial = reader.Deserialize<LevelTutorial>();
 			
 			// Dictionary.Add throws on a duplicate key, so two event scripts with the same target
@@ -143,7 +143,7 @@ public class TutorialPool
 			string fileData = FileManager.LoadAppFile(fileName);
 			fileData = fileData.Trim();
 
-			JsonReader reader = new JsonReader(fileData);
+			JsonReader reader = new JsonReader(fileData, settings);
 			MapTutorialData tutorial = reader.Deserialize<MapTutorialData>();
 			
 			// Map ids must be unique for the same reason, since a repeated id throws from Add.

@@ -100,7 +100,10 @@ public class TutorialTrigger
 
 		if (maskPositions.Length == 1)
 		{
-			maskPositions = null;
+			if (IsGridHighlighted(gridX, gridY))
+			{
+				maskPositions = null;
+			}
 			return;
 		}
 

@@ -137,6 +137,11 @@ public class TweenCreator
     #region Sequence
     public void BeginSequence(TweenDelegate.TweenCallback onComplete = null)
     {
+        if (sequence != null)
+        {
+            sequence.Kill();
+        }
+
         sequence = new Sequence();
 
         onCompleteCallback = onComplete;

@@ -202,7 +202,8 @@ public class TweenTargets
 
     public string GetDetails()
     {
-        string name = ((Component)Target).name;
+        Component targetComponent = Target as Component;
+        string name = targetComponent != null ? targetComponent.name : "null";
         string from = useCurrent ? "current value" : floatFrom.ToString();
         string to = floatValue.ToString();
 

@@ -128,7 +128,7 @@ public class UIScreenManager : MonoBehaviour {
 			return null;
 		} else {
 			GameObject go = screen as GameObject;
-			loadedPrefabs.Add(go.name, go);
+			loadedPrefabs.Add(screenName, go);
 			return go;
 		}
 	}

@@ -10,7 +10,7 @@ namespace UnityEngine.UI
 		public override void OnPointerClick(PointerEventData eventData) { }
 		public override void OnPointerUp(PointerEventData eventData)
 		{
-			if(eventData.button == PointerEventData.InputButton.Left)
+			if(eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
 				onClick.Invoke();
 		}
 	}

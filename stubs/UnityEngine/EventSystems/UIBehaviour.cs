@@ -3,5 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
+        public virtual bool IsActive() => isActiveAndEnabled;
     }
 }

@@ -52,7 +52,7 @@ public class UserItemBackend
 		string url = System.String.Format(BackendURL.StartLevel, backendHandler.GetUserItemID());
 		StartLevelRequest request = new StartLevelRequest(levelNum, buyBoosters, consumeBoosters, gifts);
 		onBackendCallback = onStartLevel;
-		backendHandler.MakeBackendRequest(url, StartLevelCallback, request, IWWW2_HttpMethod.POST);
+		backendHandler.MakeBackendRequest(url, result => { onBackendCallback = onStartLevel; StartLevelCallback(result); }, request, IWWW2_HttpMethod.POST);
 	}
 	
 	private void StartLevelCallback(BackendResult result)

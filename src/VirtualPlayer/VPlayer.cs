@@ -249,6 +249,7 @@ namespace VirtualPlayer
             {
                 m_UsedAttempts++;
                 m_WinCount++;
+                m_WinRate  = (float)m_WinCount / (float)m_UsedAttempts;
 
                 if (m_CollectForWins)
                 {
@@ -267,6 +268,7 @@ namespace VirtualPlayer
             if (IsPlaying())
             {
                 m_UsedAttempts++;
+                m_WinRate  = (float)m_WinCount / (float)m_UsedAttempts;
 
                 if (m_CollectForLoses)
                 {

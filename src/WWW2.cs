@@ -14,6 +14,7 @@ public class WWW2 : IWWW2
 	HttpWebRequest request;
 	byte[] payload;
 	Action<IWWW2> callback;
+	int timeout = System.Threading.Timeout.Infinite;
 	
 	/// <summary>
 	/// Initializes a new instance of WWW for get operations
@@ -22,6 +23,7 @@ public class WWW2 : IWWW2
 	public WWW2 (string url, int timeout):this(url, null, null, IWWW2_HttpMethod.AUTO, null)
 	{
 		if(request != null) request.Timeout = timeout;
+		this.timeout = timeout;
 	}
 	
 	/// <summary>
@@ -59,6 +61,7 @@ public class WWW2 : IWWW2
 		
 		if(payload != null) request.ContentLength = payload.Length;
 		
+		Headers = readHeaders(request.Headers);
 		this.payload = payload;
 		
 		IsDone = false;
@@ -174,11 +177,11 @@ public class WWW2 : IWWW2
 		{
 			if(request.ContentLength > 0)
 			{
-				request.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), request);
+				registerTimeout(request.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), request));
 			}
 			else
 			{
-				request.BeginGetResponse(new AsyncCallback(GetResponseCallback), request);
+				registerTimeout(request.BeginGetResponse(new AsyncCallback(GetResponseCallback), request));
 			}
 		}
 		catch (Exception exception) 
@@ -207,7 +210,7 @@ public class WWW2 : IWWW2
 			postStream.Close();
 			
 			// Start the asynchronous operation to get the response
-			request.BeginGetResponse(new AsyncCallback(GetResponseCallback), request);
+			registerTimeout(request.BeginGetResponse(new AsyncCallback(GetResponseCallback), request));
 		}
 		catch (WebException webException) 
 		{
@@ -226,6 +229,25 @@ public class WWW2 : IWWW2
 			
 			markDoneAndRaiseCallBack();
 		}
+		catch (Exception exception)
+		{
+			Debug.LogError("GetRequestStreamCallback");
+			Error = exception.Message;
+			markDoneAndRaiseCallBack();
+		}
+	}
+
+	private void registerTimeout(IAsyncResult result)
+	{
+		if(timeout == System.Threading.Timeout.Infinite) return;
+		System.Threading.ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, (state, timedOut) => { if(timedOut) ((HttpWebRequest)state).Abort(); }, request, timeout, true);
+	}
+
+	private static Dictionary<string, string> readHeaders(WebHeaderCollection headers)
+	{
+		Dictionary<string, string> result = new Dictionary<string, string>();
+		foreach (string key in headers.AllKeys) result[key] = headers[key];
+		return result;
 	}
 
 	/// <summary>
@@ -273,6 +295,11 @@ public class WWW2 : IWWW2
 				
 				Text = data;
 			}
+		}
+		catch (Exception exception)
+		{
+			Debug.LogError("GetResponseCallback " + exception.ToString());
+			Error = exception.Message;
 		}
 		finally
 		{

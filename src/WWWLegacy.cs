@@ -271,8 +271,10 @@ public class WWWLegacy : IWWW2
 			if(request != null) 
             {
                 if (requestJson != null)
-                    return requestJson.Headers["Content-Type"];
-				return request.responseHeaders["Content-Type"];
+                    return requestJson.Headers.ContainsKey("Content-Type") ? requestJson.Headers["Content-Type"] : string.Empty;
+				if (request.responseHeaders != null && request.responseHeaders.ContainsKey("Content-Type"))
+					return request.responseHeaders["Content-Type"];
+				return string.Empty;
             }
 			return string.Empty;
 		}

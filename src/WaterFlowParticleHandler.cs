@@ -103,6 +103,7 @@ public class WaterFlowParticleHandler : MonoBehaviour {
 
     this.IsPlaying = true;
     this.anim = 0;
+    this.particle.Play();
   }
 
   public void Stop()

@@ -90,7 +90,8 @@ public class XML  {
 
 		try{
 			return (T)(xs.Deserialize(memoryStream));
-		}catch{
+		}catch(Exception e){
+			Debug.LogException(e);
 			return default(T);	
 		}
 

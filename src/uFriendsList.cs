@@ -14,6 +14,7 @@ public class uFriendsList : MonoBehaviour {
         }
 
 		friendsGroup.Clear();
+        originalList = new List<FriendRankData>();
 
         GameObject userInviteButton = friendsGroup.AddElement();
         FriendRankData userInvite = new FriendRankData();
@@ -56,9 +57,9 @@ public class uFriendsList : MonoBehaviour {
 
             ProcessScoresOnLevel(tmpValue);
 
-        } catch (System.Exception) {
-            Debug.LogError("Error setting up score. It seems that this level is beyond the tmpScoreList which only has " + 
-                _tmpScores.Count + " elements.");
+        } catch (System.Exception e) {
+            Debug.LogError("Error setting up score for level " + selectedLevel + " (tmpScoreList has " + 
+                _tmpScores.Count + " elements): " + e);
         }
     }
 
@@ -75,6 +76,9 @@ public class uFriendsList : MonoBehaviour {
 
             FriendRankData rankData = new FriendRankData();
             FriendData frndData = PPLSDK.FriendStore.GetFriendDataBySocialId(rankScore.SocialId);
+            if (frndData == null) {
+                continue;
+            }
 
             rankData.name = frndData.Name;
             rankData.id = rankScore.SocialId;

@@ -517,7 +517,7 @@ public class uGetGoldScreen: uGUIScreen {
 			Debug.Log("Purchase of max heart cap success!");
 			PlayerSaveDataModule savedData = PlayerProfile.GetInstance().GetPlayerSavedData();
 			PlayerProfile.GetInstance().AddHearts(1);
-			DCMapCanvas.GetInstance().StatusLayer.UpdateHearts();
+			(isInGame ? statusLayer : DCMapCanvas.GetInstance().StatusLayer).UpdateHearts();
 			UpdatePlayerGold();
 			UpdateDisplayedItems();
 			AnalyticsManager.GetInstance().GetAnalytics().BuyMoreHeartSlots(25);

@@ -78,7 +78,7 @@ public class uGetHeartScreen : uGUIScreen {
 			return;
 		}
 		
-		isAnimating = false;
+		isAnimating = true;
 		
 		//slide it out of view
 		TweenParms parms = new TweenParms();

@@ -45,9 +45,16 @@ public class uGridGroupUtil: MonoBehaviour
         // remove its own rect transform
         children.Remove(gridRect);
 
-        // no need to update the size if there are no children
+        // shrink the expanding axes if there are no children
         int count = activeChildrenCount;
-        if (count == 0) {return;}
+        if (count == 0)
+        {
+            gridRect.sizeDelta = new Vector2(
+                expandHorizontal ? 0f : gridGroup.cellSize.x + gridGroup.spacing.x,
+                expandVertical   ? 0f : gridGroup.cellSize.y + gridGroup.spacing.y
+            );
+            return;
+        }
 
         // compute for the total size to have its arrangement properly
         float deltaX = gridGroup.cellSize.x + gridGroup.spacing.x;

@@ -133,7 +133,7 @@ public class uInGameBriefingRibbon : MonoBehaviour {
 			case 13:
 				return "resourcesShell";
 			default:
-				return "cube_0" + index;
+				return "cube_" + index.ToString("00");
 		}
 	}
 

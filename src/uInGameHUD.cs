@@ -383,7 +383,7 @@ public class uInGameHUD : uGUIScreen {
 		});
 
 		TweenParms shrinkParm = new TweenParms();
-		shrinkParm.Prop("localScale", dup.transform.localScale);
+		shrinkParm.Prop("localScale", Vector3.zero);
 		shrinkParm.Ease(EaseType.EaseInQuad);
 		shrinkParm.OnComplete(delegate () {
 			OnSwimmerSwimComplete(dup, targetWorldPosition, true);
@@ -416,7 +416,7 @@ public class uInGameHUD : uGUIScreen {
 
 	public void HideDuplicateSwimmers() {
 		try {
-			swimmerInstances.ForEach(delegate(GameObject dup) {
+			new List<GameObject>(swimmerInstances).ForEach(delegate(GameObject dup) {
 				HideDuplicateAnimation(dup);
 			});
 		} catch (Exception e) {

@@ -238,6 +238,7 @@ public class uMapBriefing : uGUIScreen
 	
     public void OnPlayClicked()
     {
+        bool isEnteringLevel = true;
         if (pubsInInventory.Length > 0)
         {
             screenToOpen = "PubEquipmentScreen";
@@ -245,6 +246,7 @@ public class uMapBriefing : uGUIScreen
         }
         else if (UserItemHandler.GetInstance().Controller.Hearts <= 0)
         {
+            isEnteringLevel = false;
 			uGetHeartScreen getMoreHeartScr = uGUIScreenManager.GetInstance().GetLoadedScreenInstance("GetMoreHearts") as uGetHeartScreen;
 			if (getMoreHeartScr != null)
 			{
@@ -268,6 +270,7 @@ public class uMapBriefing : uGUIScreen
         }
         PlayerProfile.GetInstance().Save();
 		
+        if (isEnteringLevel)
         switch (selectedLevel)
         {
         case 1:

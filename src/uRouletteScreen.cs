@@ -337,6 +337,10 @@ public class uRouletteScreen : uGUIScreen
         {
             targetAngle -= 360;
         }
+        else if( targetAngle < 0 )
+        {
+            targetAngle += 360;
+        }
         int nearestIndex = Mathf.FloorToInt(targetAngle / anglePerItem);
         
         nearestIndex = Mathf.Clamp(nearestIndex, 0, prizeIcons.Count);

@@ -90,17 +90,17 @@ public class uStarsAndScore : MonoBehaviour {
             float star1ScaleTo = DiggyCubesGameScene.Instance.DCLevelDataProperty.scoreObjective * 1f / (DiggyCubesGameScene.Instance.DCLevelDataProperty.scoreGold * 1f);
             float star2ScaleTo = DiggyCubesGameScene.Instance.DCLevelDataProperty.scoreSilver * 1f / (DiggyCubesGameScene.Instance.DCLevelDataProperty.scoreGold * 1f);
 
-            if (scoreFiller.localScale.x >= star1ScaleTo && scoreFiller.localScale.x < star2ScaleTo && starsActivated == 0)
+            if (scoreFiller.localScale.x >= star1ScaleTo && starsActivated == 0)
             {
                 AnimateStarAchieved(0);
                 starsActivated = 1;
             }
-            else if (scoreFiller.localScale.x >= star2ScaleTo && scoreFiller.localScale.x < 1f && starsActivated == 1)
+            if (scoreFiller.localScale.x >= star2ScaleTo && starsActivated == 1)
             {
                 AnimateStarAchieved(1);
                 starsActivated = 2;
             }
-            else if (scoreFiller.localScale.x >= 1f && starsActivated == 2)
+            if (scoreFiller.localScale.x >= 1f && starsActivated == 2)
             {
                 AnimateStarAchieved(2);
                 starsActivated = 3;

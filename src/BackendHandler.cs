@@ -149,6 +149,9 @@ public class BackendHandler : IBackendHandler {
             result.Success = false;
         }
 
+        if (!result.Success && RequestStopped != null)
+            RequestStopped(www.Url, www.HTTPMethod);
+
         if (callback != null && !isReloginNeeded(www))
         {
             callback(result);

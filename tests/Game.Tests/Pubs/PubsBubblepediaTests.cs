@@ -74,6 +74,23 @@ namespace Game.Tests
             Assert.True(PubRun.Profile.IsPubAvailable(Pub));
         }
 
+        // The evolution is saved as it is made: a game stopped on the evolution screen starts again with the PUB at
+        // level 2, not at level 1 with its evolution to make again.
+        [Fact]
+        public void AnEvolvedPubIsAtLevel2InTheNextRunEvenIfTheGameStopsOnTheEvolutionScreen()
+        {
+            string folder = PubRun.OnMap(Pub);
+            SetPlayer(5, 0, 0, DateTime.Now.AddSeconds(-30));
+            OpenBubblepedia();
+
+            GameRun.Click("Canvas", "Evolve", 0);
+            Host.Scenes.RunUntil(() => EngineHost.CurrentScene == "EvolutionScreen", 600);
+            GameRun.Boot(folder);
+
+            Assert.Equal(2, PubRun.Profile.GetGachaponLevel(Pub));
+            Assert.True(PubRun.Profile.IsPubAvailable(Pub));
+        }
+
         // Short of pearls the upgrade does not start: the "not enough pearls" screen offers the rest for gold.
         [Fact]
         public void AnUpgradeShortOfPearlsOpensTheNotEnoughPearlsScreen()

@@ -36,6 +36,7 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
 
     public override void PlayAnimation()
     {
+        int pendingBubbles = 0;
         for (int i = 0; i < gachapon.targets.Count; i++)
         {
             GameTile<Transform> targetTile = gachapon.targets[i];
@@ -43,6 +44,7 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
             // avoid blank tiles
             if (IsTargetBlank(targetTile))
                 continue;
+            pendingBubbles++;
 
             Vector3 toObjPos = ConvertWorldPosToHudCamWorldPos(targetTile.UserData.position);
 
@@ -67,7 +69,7 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
 
                 animFxScript.DeactivateEffect();
 
-                if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+                if (--pendingBubbles == 0 && !isAnimationDone)
                 {
                     isAnimationDone = true;
                 }

@@ -47,6 +47,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
         Sequence combinedSequenceAnimation = new Sequence();
         combinedSequenceAnimation.Append(HOTween.To(fishViewObject.transform, 1.5f, new TweenParms().Prop("localScale", fishViewObject.transform.localScale).OnStart(() =>
         {
+            int pendingPlungers = 0;
             for (int i = 0; i < gachapon.targets.Count; i++)
             {
                 GameTile<Transform> targetTile = gachapon.targets[i];
@@ -54,6 +55,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
                 // avoid blank tiles
                 if (IsTargetBlank(targetTile))
                     continue;
+                pendingPlungers++;
 
                 Vector3 toObjPos = ConvertWorldPosToHudCamWorldPos(targetTile.UserData.position);
 
@@ -79,7 +81,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
                 {
                         animFxScript.DeactivateEffect();
 
-                    if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+                    if (--pendingPlungers == 0 && !isAnimationDone)
                     {
                         isAnimationDone = true;
                     }

@@ -110,6 +110,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
 
         combinedSequenceAnimation.Append(HOTween.To(fishViewObject.transform, 1.5f, new TweenParms().Prop("rotation", fishViewObject.transform.rotation).OnStart(() =>
         {
+            int pendingOrbs = 0;
             for (int i = 0; i < gachapon.targets.Count; i++)
             {
                 GameTile<Transform> targetTile = gachapon.targets[i];
@@ -117,6 +118,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
                 // avoid blank tiles
                 if (IsTargetBlank(targetTile))
                     continue;
+                pendingOrbs++;
 
                 Vector3 startObjPos = fishViewObject.transform.position;
                 Vector3 toObjPos = ConvertWorldPosToHudCamWorldPos(targetTile.UserData.position);
@@ -144,7 +146,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
                     animFxScript.DeactivateEffect();
                     animFxScript.PlayCollisionParticles();
 
-                    if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+                    if (--pendingOrbs == 0 && !isAnimationDone)
                     {
                         isAnimationDone = true;
                         TweenUndim();

@@ -45,6 +45,19 @@ namespace Game.Tests
             Assert.DoesNotContain(log, e => e.Contains("Exception"));
         }
 
+        // The spikes fly off 0.05 s apart; the board goes on only once the last has landed, none is still in flight.
+        // (Fails without the mend in DCShootSpikesAnimationScript.cs: the first spike to land ended the animation.)
+        [Fact]
+        public void TheBoardGoesOnOnlyWhenTheLastSpikeHasLanded()
+        {
+            PubRun.SetMana(4);
+            PubsFlight.DragAndWaitForTheBoard(0, PubRun.ScreenOf(2, 2));
+
+            var inFlight = PubsFlight.InFlight(PubRun.View(0), "ShootSpikes");
+            PubRun.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
+            Assert.Empty(inFlight);
+        }
+
         // Short of its mana cost the PUB cannot be picked up: nothing is used, spent or collected.
         [Fact]
         public void APubShortOfManaCannotBeDragged()
@@ -137,6 +150,45 @@ namespace Game.Tests
                 Assert.Equal(3, gacha.targets.Distinct().Count());
                 Assert.All(gacha.targets, t => Assert.InRange((int)t.Y, 0, PubRun.Scene.BoardHeight - 1));
             }
+        }
+    }
+
+    // BUBBLE_FISH (level 1: 4 cubes of a row) shoots its bubbles 0.05 s apart; the board goes on only once the last
+    // has landed. (Fails without the mend in DCShootBubblesAnimationScript.cs: the first bubble to land ended it.)
+    public class PubsBubbleFishTests
+    {
+        [Fact]
+        public void TheBoardGoesOnOnlyWhenTheLastBubbleHasLanded()
+        {
+            PubRun.OnMap("BUBBLE_FISH");
+            PubRun.IntoLevel2();
+            PubRun.SetMana(4);
+            PubsFlight.DragAndWaitForTheBoard(0, PubRun.ScreenOf(2, 2));
+
+            Assert.Equal(4, PubRun.View(0).Gachapon.targets.Count);
+            var inFlight = PubsFlight.InFlight(PubRun.View(0), "ShootBubbles");
+            PubRun.RunUntilState(DiggyCubesFlow.GameState.WaitForUserInput);
+            Assert.Empty(inFlight);
+        }
+    }
+
+    static class PubsFlight
+    {
+        // Drags the PUB onto the board and runs until its animation is reported done (the board leaves the action).
+        public static void DragAndWaitForTheBoard(int slot, Vector2 to)
+        {
+            var from = PubRun.Scene.UGuiHUD.UGuiCamera.WorldToScreenPoint(PubRun.View(slot).transform.position);
+            Host.Commands.Drag(from.x, from.y, to.x, to.y, 6);
+            Assert.True(PubRun.RunUntilState(DiggyCubesFlow.GameState.GachaExecuteAction, 120));
+            Assert.True(Host.Scenes.RunUntil(() => PubRun.State != DiggyCubesFlow.GameState.GachaExecuteAction, 600));
+        }
+
+        // The PUB's projectiles (named after their effect) still tweening towards their targets.
+        public static System.Collections.Generic.List<string> InFlight(uGachaponView view, string effect)
+        {
+            return view.transform.Cast<Transform>()
+                .Where(t => t.name.Contains(effect) && Holoville.HOTween.HOTween.IsTweening(t))
+                .Select(t => t.name).ToList();
         }
     }
 }

@@ -124,7 +124,7 @@ public class uLevelObjectivesGrid : MonoBehaviour
 			case 11: return "resourcesCoral"; 
 			case 12: return "resourcesPearl";
 			case 13: return "key";
-			default: return "cube_0" + index;
+			default: return "cube_" + index.ToString("00");
 		}
 	}
 }

@@ -76,7 +76,7 @@ public class LevelObjectiveGridUI : MonoBehaviour {
 				LevelObjectiveItem actualObjective = this.objItems[cubeIdx];
 				actualObjective.gameObject.SetActive(true);
 				
-				actualObjective.ChangeSpriteIcon2D("cube_0" + (itemIndex + 1));
+				actualObjective.ChangeSpriteIcon2D("cube_" + (itemIndex + 1).ToString("00"));
 				actualObjective.UpdateCount(localTargetCount);
 				
 				cubeIdx++;

@@ -93,6 +93,8 @@ public class FriendListController : ContinuousListAbstract<FriendRankData>
             FriendRankData rankData = new FriendRankData();
 	        
 	        FriendData friendData = PPLSDK.FriendStore.GetFriendDataBySocialId(fs.SocialId);
+            if (friendData == null)
+                continue;
 	        
             rankData.name = friendData.Name;
             rankData.id = fs.SocialId;

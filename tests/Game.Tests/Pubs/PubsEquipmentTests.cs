@@ -41,6 +41,18 @@ namespace Game.Tests
             Assert.Equal(new[] { "PUFFER_FISH", "NINJA_SQUID" }, inLevel);
         }
 
+        // The information is opened again while its window is still closing: the window stays shown.
+        [Fact]
+        public void PubInfoReopenedWhileClosingStaysShown()
+        {
+            OpenEquipment();
+            GameRun.Click("pets/NINJA_SQUID", "ShowInfo");
+            GameRun.Click("pets/NINJA_SQUID", "UnshowInfo", 2);
+            GameRun.Click("pets/NINJA_SQUID", "ShowInfo");
+
+            Assert.True(PubRun.Shows("Throws stars at random cubes."));
+        }
+
         // Taken off its slot, a PUB stays home: the choice is saved when the screen is closed.
         [Fact]
         public void APubTakenOffItsSlotIsSavedUnequipped()

@@ -23,6 +23,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnalyticsCacheIsSavedInThePlayersSaveFolder()
+        {
+            string folder = GameRun.Boot();
+            EngineHost.Pause(true);
+            EngineHost.RunFrames(2);
+            EngineHost.Pause(false);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(folder, "LorveVio", "cache.json")));
+        }
+
+        [Fact]
         public void CrashReportingSendsLoggedExceptionsOnlyWhenSwitchedOnInTheEditor()
         {
             GameRun.Fresh();

@@ -32,6 +32,40 @@ namespace Game.Tests
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(folder, "LorveVio", "cache.json")));
         }
 
+        class RecordingBridge : IAnalyticsBridge
+        {
+            public readonly List<KeyValuePair<string, Dictionary<string, string>>> Events = new List<KeyValuePair<string, Dictionary<string, string>>>();
+            public void startSession() { }
+            public void endSession() { }
+            public void logEvent(string eventName, bool isTimed) { }
+            public void logEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed, bool isDynamic = false)
+            {
+                Events.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, new Dictionary<string, string>(parameters)));
+            }
+            public void endTimedEvent(string eventName) { }
+            public void endTimedEvent(string eventName, Dictionary<string, string> parameters) { }
+        }
+
+        // DCAnalytics.cs:48 always said the retry came from the map screen.
+        [Fact]
+        public void ARetryFromTheLoseScreenLogsThatScreen()
+        {
+            BoardPlay.StartLevel(1);
+            BoardPlay.Scene.CheatTakeMeDownToOne();
+            BoardPlay.PlayOneMove();
+            Assert.True(BoardPlay.RunUntilShown("Pre-Roulette Screen"));
+            Host.Scenes.Run(90);
+            Host.Commands.Click("Pre-Roulette Screen", "CloseButtonAction");
+            Assert.True(BoardPlay.RunUntilShown("LoseScreen"));
+            var bridge = new RecordingBridge();
+            AnalyticsCenter.getInstance().addAnalyticsBridge(bridge);
+
+            GameRun.Click("LoseScreen", "OnReplay");
+
+            var retry = Assert.Single(bridge.Events, e => e.Key == "002_RetryLevel");
+            Assert.Equal("LevelEndScreen", retry.Value["FromScreen"]);
+        }
+
         [Fact]
         public void CrashReportingSendsLoggedExceptionsOnlyWhenSwitchedOnInTheEditor()
         {

@@ -96,6 +96,40 @@ namespace Game.Tests
             Assert.True(cleared == Cells(targets), bomb + ": " + Cells(targets));
             Assert.Equal(score, BoardPlay.Scene.DCGameStats.Score);
         }
+        static string Bombs(DCDetermineRemovables determiner)
+        {
+            return string.Join(" ", determiner.bombs.OrderBy(b => b.Focus.Y).ThenBy(b => b.Focus.X).Select(b => b.GetType().Name + "@" + b.Focus.X + "," + b.Focus.Y));
+        }
+        // A colour bomb dragged onto a line bomb (they swap places): the colour bomb goes off where it lands, the
+        // line bomb clears its row, and the cubes of the line bomb's colour turn into line bombs that go off too.
+        [Fact]
+        public void AColourBombSwappedWithALineBombFiresTheColourAndTheLine()
+        {
+            BoardPlay.StartLevel(1);
+            Lay("12340", "23041", "00123", "12340", "34012");
+            ((DCCube)GameScene.GetCubeFromGameTile(Tile(2, 1))).SetCubeStatus(CubeStatus.BombColor, false);
+            ((DCCube)GameScene.GetCubeFromGameTile(Tile(2, 2))).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
+
+            var determiner = SwapUntilCleared(2, 1, 2, 2);
+
+            var bombs = determiner.bombs.Select(b => b.GetType().Name + "@" + b.Focus.X + "," + b.Focus.Y).ToList();
+            Assert.True(bombs.Contains("ColorBombBehaviour@2,2") && bombs.Contains("HorizontalBombBehaviour@2,1"), string.Join(" ", bombs));
+        }
+        // Two line bombs in the match each set off another line bomb: every bomb of the chain goes off once.
+        [Fact]
+        public void EachBombOfAChainGoesOffOnce()
+        {
+            BoardPlay.StartLevel(1);
+            Lay("12340", "23041", "00123", "12340", "34012");
+            ((DCCube)GameScene.GetCubeFromGameTile(Tile(0, 2))).SetCubeStatus(CubeStatus.BombLineVertical, false);
+            ((DCCube)GameScene.GetCubeFromGameTile(Tile(1, 2))).SetCubeStatus(CubeStatus.BombLineVertical, false);
+            ((DCCube)GameScene.GetCubeFromGameTile(Tile(0, 4))).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
+            ((DCCube)GameScene.GetCubeFromGameTile(Tile(1, 0))).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
+
+            var determiner = SwapUntilCleared(2, 1, 2, 2);
+
+            Assert.Equal("HorizontalBombBehaviour@1,0 VerticalBombBehaviour@0,2 VerticalBombBehaviour@1,2 HorizontalBombBehaviour@0,4", Bombs(determiner));
+        }
         [Fact]
         public void ClearedCellsTakeTheCubesAboveAndNewCubesFillFromTheTop()
         {

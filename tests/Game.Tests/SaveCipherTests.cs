@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 2 (save and load player data): the save files' cipher gives back what was written, long or short,
+    // Saving and loading player data: the save files' cipher gives back what was written, long or short,
     // with or without the cached keys.
     public class SaveCipherTests
     {

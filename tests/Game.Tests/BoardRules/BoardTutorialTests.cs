@@ -5,7 +5,7 @@ using State = DiggyCubesFlow.GameState;
 
 namespace Game.Tests
 {
-    // Issue 15: a level's tutorial runs its actions and is stored as complete once the level is won.
+    // A level's tutorial runs its actions and is stored as complete once the level is won.
     public class BoardTutorialTests
     {
         [Fact]

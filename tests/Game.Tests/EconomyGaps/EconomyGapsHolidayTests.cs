@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 25, holiday events, as far as the program joins it: the start (PPLSDK.Init) builds the holiday reward
+    // Holiday events, as far as the program joins it: the start (PPLSDK.Init) builds the holiday reward
     // manager over the shipped campaigns (StreamingAssets/HolidayEventData.json). Nothing in the game asks it for a
     // reward and nothing syncs the server date, so no campaign is active and a redeem grants nothing.
     public class EconomyGapsHolidayTests

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 3: the adventure map of a returning player: open markers with their stars, locked ones, a tapped level's
+    // The adventure map of a returning player: open markers with their stars, locked ones, a tapped level's
     // briefing and play; the map moving the player on past a chapter gate that already has its map pieces, and on to
     // the coming-soon node after the last level.
     public class MapAdventureTests

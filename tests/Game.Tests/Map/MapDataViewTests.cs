@@ -27,7 +27,7 @@ namespace Game.Tests
             EngineHost.RunFrames(600);
         }
 
-        // Job 3: an open marker's button briefs its level; a locked marker hides its button, so a tap there opens
+        // An open marker's button briefs its level; a locked marker hides its button, so a tap there opens
         // nothing, and it shows no stars or other views.
         [Fact]
         public void ALockedMarkerOpensNothingAndAnOpenOneIsBriefed()
@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.True(GameRun.IsActive("MapLevelBriefingScreen"));
         }
 
-        // Job 3: the briefing shows the level's stars and, to a player not signed in, the best score; a score level's
+        // The briefing shows the level's stars and, to a player not signed in, the best score; a score level's
         // briefing shows its target score in the score panel, and another level's briefing after it does not.
         [Fact]
         public void TheBriefingShowsTheStarsAndTheSignedOutScore()
@@ -70,7 +70,7 @@ namespace Game.Tests
             Assert.False(GameRun.IsActive("targetScore"));
         }
 
-        // Job 3: a collect level's briefing lists its objectives; the rescue level's briefing after it lists none and
+        // A collect level's briefing lists its objectives; the rescue level's briefing after it lists none and
         // shows its message and its fish in the rescue panel; another collect level's briefing after that shows
         // neither and lists its own objectives.
         [Fact]
@@ -99,7 +99,7 @@ namespace Game.Tests
                 .Select(g => g.GetComponent<Text>().text).ToArray();
         }
 
-        // Jobs 3 and 28: winning level 9 unlocks level 10, and at the next start the map asks for a rating; the
+        // Winning level 9 unlocks level 10, and at the next start the map asks for a rating; the
         // chapter's last marker is the coming-soon node after level 10, and tapping it opens nothing.
         [Fact]
         public void PastLevelNineTheRatingBoxComesAndTheLastMarkerIsComingSoon()
@@ -116,7 +116,7 @@ namespace Game.Tests
             Assert.False(GameRun.IsActive("MapLevelBriefingScreen"));
         }
 
-        // Jobs 4 and 5: chapter select has a button per chapter; back in chapter 1 past level 7, the shipwreck offers
+        // Chapter select has a button per chapter; back in chapter 1 past level 7, the shipwreck offers
         // its build button and not its construction timer.
         [Fact]
         public void ChapterSelectGoesBackToTheShipwrecksBuildButton()
@@ -134,7 +134,7 @@ namespace Game.Tests
             Assert.False(GameRun.IsActive("SHIPWRECK_AREA_ConstructionView"));
         }
 
-        // Jobs 19 and 33: the gold store lists the packs; the cheats window's tutorial resets list the tutorials.
+        // The gold store lists the packs; the cheats window's tutorial resets list the tutorials.
         [Fact]
         public void GoldStoreAndTutorialResets()
         {
@@ -152,7 +152,7 @@ namespace Game.Tests
             GameRun.Click("TutorialControlWindow", "CloseWindow");
         }
 
-        // Job 17: buying a PUB slot short of gold says how much is missing; with the gold, it asks to confirm.
+        // Buying a PUB slot short of gold says how much is missing; with the gold, it asks to confirm.
         [Fact]
         public void TheBubbleShopsDialogsOpen()
         {
@@ -210,7 +210,7 @@ namespace Game.Tests
             Assert.Equal("7", Find("GetMoreHearts/statusLayer/pearlText").GetComponent<Text>().text);
         }
 
-        // Job 14: at level 6 the map introduces the chest with its own tutorial, which shows the chest on the map of
+        // At level 6 the map introduces the chest with its own tutorial, which shows the chest on the map of
         // level 6; and each map tutorial the map starts by id ships.
         [Fact]
         public void TheMapsTutorialsShip()
@@ -226,7 +226,7 @@ namespace Game.Tests
                 Assert.NotNull(TutorialPool.Instance.GetMapTutorial(id));
         }
 
-        // Jobs 22 and 25: the shipped levels' stars reach the last star goal; the holiday campaign's gold reward gives
+        // The shipped levels' stars reach the last star goal; the holiday campaign's gold reward gives
         // gold.
         [Fact]
         public void StarGoalsAreReachableAndTheHolidayGoldGivesGold()
@@ -243,7 +243,7 @@ namespace Game.Tests
             Assert.Equal(gold + given, PlayerProfile.GetInstance().GetGold());
         }
 
-        // Job 13: the ninja squid's shuriken flies "+1" to the moves, and the level gives that move.
+        // The ninja squid's shuriken flies "+1" to the moves, and the level gives that move.
         [Fact]
         public void TheNinjaSquidGivesTheMoveItShows()
         {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 4: a chapter gate that asks for map pieces, paid with pearls or gold, opens the next chapter's first
+    // A chapter gate that asks for map pieces, paid with pearls or gold, opens the next chapter's first
     // level and takes the player to that chapter's map, after that chapter's cutscene.
     public class MapGateTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 6: the chest on chapter 2's map, beside level 6 (where the map introduces it): once level 5 is passed it
+    // The chest on chapter 2's map, beside level 6 (where the map introduces it): once level 5 is passed it
     // gives its gold and pearls and is gone; at a start the map first pans to an open chest it has not shown yet.
     public class MapMysteryBoxTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 5, 13 and 17: the PUBs the map frees. Chapter 2's map holds the ninja squid's dojo and the bubble fish's
+    // The PUBs the map frees. Chapter 2's map holds the ninja squid's dojo and the bubble fish's
     // reef; the bubble fish hits a row, which no other PUB does; the cheats' UnlockAll gives every PUB level 3.
     public class MapPubTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 2: what one run saves (progress files, the player's save, key/value settings) the next run on the
+    // What one run saves (progress files, the player's save, key/value settings) the next run on the
     // same save folder reads back; another folder is another, new player.
     public class MapSaveLoadTests
     {

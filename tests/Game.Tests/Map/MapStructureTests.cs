@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 5: a map structure built with pearls counts down its build time, is sped up with gold and, once built,
+    // A map structure built with pearls counts down its build time, is sped up with gold and, once built,
     // gives its PUB; the quest screen's structure goals follow. Structure rules: a build finishes once.
     public class MapStructureTests
     {

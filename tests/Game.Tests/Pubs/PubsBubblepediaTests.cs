@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 16: the Bubblepedia. A returning player who owns PUFFER_FISH (level 1 of 3: the upgrade costs 10 pearls,
+    // The Bubblepedia. A returning player who owns PUFFER_FISH (level 1 of 3: the upgrade costs 10 pearls,
     // takes 60 s and needs 5 mana bubbles) opens it from the map, upgrades it, speeds the upgrade up and evolves it;
     // then the rules each step rests on.
     public class PubsBubblepediaTests

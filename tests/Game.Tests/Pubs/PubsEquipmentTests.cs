@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 17: PUB equipment before a level, and buying a slot. A returning player owns PUFFER_FISH (equipped) and
+    // PUB equipment before a level, and buying a slot. A returning player owns PUFFER_FISH (equipped) and
     // NINJA_SQUID (not), with the first 2 slots; Play on a level's briefing opens the equipment screen.
     public class PubsEquipmentTests
     {

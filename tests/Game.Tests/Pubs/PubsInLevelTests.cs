@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 13: PUBs in a level. A player who owns PUFFER_FISH (level 1: costs 4 mana, hits a 3x3 area) plays level 2
+    // PUBs in a level. A player who owns PUFFER_FISH (level 1: costs 4 mana, hits a 3x3 area) plays level 2
     // with it equipped; one boot for the class, each test sets the mana it needs.
     public class PubsInLevelFixture
     {

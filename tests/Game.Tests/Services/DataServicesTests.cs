@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 6 (JSON through the game's own serializer) and the rules the start rests on: the data center's
+    // JSON through the game's own serializer and the rules the start rests on: the data center's
     // revision (-1 offline, the server's after a pull, pushes raise it) and the init sequence chain.
     public class DataServicesTests
     {

@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 22: the joins the jobs reach. The inbox (job 26), sharing (26), analytics (30), the Facebook login
-    // from the win screen (26), the gate bought with gold (4).
+    // The joins the jobs reach: the inbox, sharing, analytics, the Facebook login from the win screen, the gate
+    // bought with gold.
     public class JoinsTests
     {
         // A player signed in to Facebook, as the game holds one after a social login: the server stand-in refuses

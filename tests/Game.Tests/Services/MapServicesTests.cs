@@ -11,7 +11,7 @@ namespace Game.Tests
         public OnTheMap() { GameRun.Returning(3); }
     }
 
-    // Jobs 28 (map options), 29 (ads), 31 (notifications), 33 (cheats) from the map a returning player lands on.
+    // Map options, ads, notifications and cheats from the map a returning player lands on.
     public class MapServicesTests : IClassFixture<OnTheMap>
     {
         static object Screen(string name) { return uGUIScreenManager.GetInstance().GetLoadedScreenInstance(name); }

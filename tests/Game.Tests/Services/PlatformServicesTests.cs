@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs 30 (analytics), 32 (crash reporting), 34 (localization).
+    // Analytics, crash reporting and localization.
     public class PlatformServicesTests
     {
         [Fact]

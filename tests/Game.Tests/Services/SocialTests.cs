@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 8 (a message from one account to another), job 26 (Facebook without a sign-in: a refused login leads back),
-    // job 27 (leaderboards).
+    // A message from one account to another, Facebook without a sign-in (a refused login leads back) and
+    // leaderboards.
     public class SocialTests
     {
         static IAccountManager Account { get { return NorneRel.Services.GetService<IAccountManager>(); } }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 1 (start) and issue 8 (device login and progress sync through the game's own code and the server stand-in).
+    // The start (device login and progress sync through the game's own code and the server stand-in).
     public class StartTests
     {
         static IAccountManager Account { get { return NorneRel.Services.GetService<IAccountManager>(); } }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 14 (tutorials): a map tutorial starts by itself, shows its action, ends on a tap and is stored as complete;
+    // Tutorials: a map tutorial starts by itself, shows its action, ends on a tap and is stored as complete;
     // the puffer home's tutorial leads the build and its speed-up, and the bubblepedia's shows when its rule holds.
     public class TutorialTests
     {

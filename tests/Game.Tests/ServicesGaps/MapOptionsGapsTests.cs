@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 28 (map options): logout and rate us on the map a returning player lands on.
+    // Map options: logout and rate us on the map a returning player lands on.
     public class MapOptionsGapsTests : IClassFixture<OnTheMap>
     {
         static uGUIScreen Screen(string name) { return (uGUIScreen)uGUIScreenManager.GetInstance().GetLoadedScreenInstance(name); }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 20: what the host's commands and scenes give the jobs: pausing, the map's status layer, crash reporting at
+    // What the host's commands and scenes give the jobs: pausing, the map's status layer, crash reporting at
     // the start, achievements moved on the map, gold reports the server takes.
     public class HostJobTests
     {

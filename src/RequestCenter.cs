@@ -257,7 +257,7 @@ public class RequestCenter
 	private List<Request> convertGetRequestDataToReqestList(GetRequestData requestData)
 	{
 		var reqList = new List<Request>();
-		var group = requestData.messages.GroupBy(m=> new mm<string,int,string>(m.from,m.levelID,m.type)).Select(n => n.First()).ToList();
+		var group = requestData.messages.GroupBy(m=> new Tuple<string,int,string>(m.from,m.levelID,m.type)).Select(n => n.First()).ToList();
 		foreach(GetRequest gr in group)
 		{
 			Request r = new Request();

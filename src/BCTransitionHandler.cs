@@ -90,7 +90,7 @@ public class BCTransitionHandler : MonoBehaviour {
 	}
 
 	private IEnumerator PlayCutscene(GameObject cutscenePrefab, string title, Action serverCallBack) {
-		GameObject cutscene = Instantiate(cutscenePrefab) as GameObject;
+		GameObject cutscene = Instantiate(cutscenePrefab);
 		cutscene.transform.SetParent(transform, false);
 
 		yield return new WaitForSeconds(cutsceneDuration);

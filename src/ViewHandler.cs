@@ -142,7 +142,7 @@ public class ViewHandler : MonoBehaviour {
 			return null;
 		}
 
-		GameObject viewObject = Instantiate(prefab) as GameObject;
+		GameObject viewObject = Instantiate(prefab);
 		viewObject.name = viewName;
 		viewObject.transform.SetParent(GetUIRoot(), false);
 		viewObject.SetActive(false);

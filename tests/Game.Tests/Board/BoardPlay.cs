@@ -81,7 +81,6 @@ namespace Game.Tests
         // then each override (x, y, kind). Cube kinds are the indexes of the level's cube prefabs; items keep their place.
         public static void Arrange(params int[][] overrides)
         {
-            var board = Scene.DCGameBoardProperty;
             for (uint y = 0; y < (uint)Scene.BoardHeight; y++)
                 for (uint x = 0; x < (uint)Scene.BoardWidth; x++)
                 {

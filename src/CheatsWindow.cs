@@ -34,7 +34,7 @@ public class CheatsWindow : uGUIScreen
     }
     public void OnGoldAdd()
     {
-        PlayerProfile.GetInstance().AddGold(100, "Cheat");
+        PlayerProfile.GetInstance().AddGold(GameConstants.CHEATS_PLUS_GOLD, "Cheat");
         if (hud != null)
         {
             hud.UpdateGoldCount();

@@ -59,7 +59,7 @@ namespace Game.Tests
 
             Assert.True(BoardPlay.RunUntilState(State.WaitForUserInput));
             Assert.Equal(5, BoardPlay.Scene.GetRemainingMoves());
-            Assert.Equal(gold - 12, PlayerProfile.GetInstance().GetGold());
+            Assert.Equal(gold - GameConstants.COST_MOVES_PLUS_5, PlayerProfile.GetInstance().GetGold());
             Host.Scenes.Run(60);
             Assert.False(BoardPlay.IsShown("Pre-Roulette Screen"));
             Assert.True(BoardPlay.Scene.UGuiHUD.IsDisplayed);
@@ -82,7 +82,7 @@ namespace Game.Tests
         {
             BoardPlay.RunOutOfMoves();
             int gold = PlayerProfile.GetInstance().GetGold();
-            Assert.True(gold < 12);
+            Assert.True(gold < GameConstants.COST_MOVES_PLUS_5);
 
             Host.Commands.Click("Pre-Roulette Screen", "PlusFiveMovesButtonActioin");
             Assert.True(BoardPlay.RunUntilShown("GetGold", 300));

@@ -71,7 +71,7 @@ namespace Game.Tests
         [Fact]
         public void HeartCapBoosterRaisesTheCap()
         {
-            Profile.AddGold(25, "test");
+            Profile.AddGold(GameConstants.COST_HEART_CAP_INCREASE_4, "test");
             EngineHost.RunFrames(30);
             int gold = Profile.GetGold();
             bool bought = false;
@@ -79,7 +79,7 @@ namespace Game.Tests
             DCPurchasingHelper.BuyBoostHeartMaxForMoreLovin(ok => bought = ok);
 
             Assert.True(bought);
-            Assert.Equal(gold - 25, Profile.GetGold());
+            Assert.Equal(gold - GameConstants.COST_HEART_CAP_INCREASE_4, Profile.GetGold());
             Assert.Equal(PPLSDKConfig.inst.ExtraHeartSlot, Profile.GetMaxHearts());
         }
 

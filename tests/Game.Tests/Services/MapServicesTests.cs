@@ -55,7 +55,7 @@ namespace Game.Tests
             var cheats = (CheatsWindow)Screen("CheatsScreen");
             int gold = PlayerProfile.GetInstance().GetGold();
             cheats.OnGoldAdd();
-            Assert.Equal(gold + 100, PlayerProfile.GetInstance().GetGold());
+            Assert.Equal(gold + GameConstants.CHEATS_PLUS_GOLD, PlayerProfile.GetInstance().GetGold());
         }
 
         [Fact]

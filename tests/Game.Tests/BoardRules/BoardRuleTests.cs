@@ -107,12 +107,12 @@ namespace Game.Tests
         {
             BoardPlay.StartLevel(1);
             Lay("12340", "23041", "00123", "12340", "34012");
-            ((DCCube)GameScene.GetCubeFromGameTile(Tile(2, 1))).SetCubeStatus(CubeStatus.BombColor, false);
-            ((DCCube)GameScene.GetCubeFromGameTile(Tile(2, 2))).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
+            BoardPlay.CubeAt(2, 1).SetCubeStatus(CubeStatus.BombColor, false);
+            BoardPlay.CubeAt(2, 2).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
 
             var determiner = SwapUntilCleared(2, 1, 2, 2);
 
-            var bombs = determiner.bombs.Select(b => b.GetType().Name + "@" + b.Focus.X + "," + b.Focus.Y).ToList();
+            var bombs = Bombs(determiner).Split(' ');
             Assert.True(bombs.Contains("ColorBombBehaviour@2,2") && bombs.Contains("HorizontalBombBehaviour@2,1"), string.Join(" ", bombs));
         }
         // Two line bombs in the match each set off another line bomb: every bomb of the chain goes off once.
@@ -121,10 +121,10 @@ namespace Game.Tests
         {
             BoardPlay.StartLevel(1);
             Lay("12340", "23041", "00123", "12340", "34012");
-            ((DCCube)GameScene.GetCubeFromGameTile(Tile(0, 2))).SetCubeStatus(CubeStatus.BombLineVertical, false);
-            ((DCCube)GameScene.GetCubeFromGameTile(Tile(1, 2))).SetCubeStatus(CubeStatus.BombLineVertical, false);
-            ((DCCube)GameScene.GetCubeFromGameTile(Tile(0, 4))).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
-            ((DCCube)GameScene.GetCubeFromGameTile(Tile(1, 0))).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
+            BoardPlay.CubeAt(0, 2).SetCubeStatus(CubeStatus.BombLineVertical, false);
+            BoardPlay.CubeAt(1, 2).SetCubeStatus(CubeStatus.BombLineVertical, false);
+            BoardPlay.CubeAt(0, 4).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
+            BoardPlay.CubeAt(1, 0).SetCubeStatus(CubeStatus.BombLineHorizontal, false);
 
             var determiner = SwapUntilCleared(2, 1, 2, 2);
 

@@ -29,7 +29,6 @@ public class DCGachaExecuteActionState : DCBaseState
         for (int i=0; i<gameScene.usedGachaponView.Gachapon.targets.Count; i++) {
             GameTile<Transform> tile = gameScene.usedGachaponView.Gachapon.targets[i];
             DCTile dcTile = GameScene.GetTileFromObject(tile.UserData) as DCTile;
-            DCTile sample = dcTile;
             if (dcTile.IsBlank || dcTile.IsBlocked) {
                 indexesToRemove.Push(i);
             }

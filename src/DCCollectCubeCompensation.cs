@@ -59,6 +59,19 @@ public class DCCollectCubeCompensation : DCBaseState
     {
         GameTile<Transform> randomTile = null;
 
+        // with no unselected cube left outside a blocker, the batch ends with the collections already under way
+        bool cubeLeft = false;
+        foreach(GameTile<Transform> tile in gameScene.DCGameBoardProperty.AllTilesByRow())
+        {
+            cubeLeft |= !cubesToCollect.Contains(tile) && GameScene.GetCubeFromGameTile(tile, GameTileLayer.Cube) as DCCube != null && DiggyCubesGameScene.GetBlockerFromGameTile(tile) == null;
+        }
+        if(!cubeLeft)
+        {
+            delayedCollection += GameConstants.MAX_CONVERSION_BEFORE_DETONATION - collectedSinceEnter;
+            collectedSinceEnter = GameConstants.MAX_CONVERSION_BEFORE_DETONATION;
+            yield break;
+        }
+
         while(randomTile == null)
         {
             randomTile = gameScene.DCGameBoardProperty.GetRandomTile();

@@ -9,7 +9,7 @@ namespace Game.Tests
     // The rules the board rests on, played in a level as the player plays it (mostly level 1: 5 x 5, every bomb
     // enabled): the bomb each shape earns and its score, bombs the level turns off, a cascade's bomb, the tiles each
     // bomb clears and their score, gravity and refill, the valid-move search, the PUB shuffle kept to its target
-    // area, and the moves left at a win turned into bombs.
+    // area, and the moves left at a win turned into bombs or spent collecting cubes.
     public class BoardRuleTests
     {
         // Lays the cubes out row by row (row 0 at the top): each digit is the index of one of the level's cube prefabs.
@@ -253,6 +253,35 @@ namespace Game.Tests
             Assert.Equal(movesLeft * GameConstants.CONVERT_MOVE_PTS, converted);
             Assert.Equal(0, BoardPlay.Scene.GetRemainingMoves());
             Assert.Empty(BombsOnBoard());
+        }
+
+        // With area bombs off, the moves left at a win collect cubes instead, five to a batch: a board holding fewer
+        // cubes than that ends the batch with the ones it has, and the moves go on until the level ends.
+        [Fact]
+        public void MovesLeftAtAWinCollectCubesFromABoardWithFewerCubesThanABatch()
+        {
+            BoardPlay.StartLevel(2);
+            Host.Commands.Tap(400, 300);
+            Host.Scenes.Run(30);
+            BoardPlay.Scene.DCLevelDataProperty.isAreaBombEnabled = false;
+            UnityEngine.Random.InitState(3);
+            for (int i = 0; i < 8 && BoardPlay.State == State.WaitForUserInput; i++)
+            {
+                BoardPlay.Arrange(new[] { 1, 2, i % 2 });
+                BoardPlay.CubeAt(2, 2).SetCubeStatus(CubeStatus.BombColor, false);
+                BoardPlay.SwapAndSettle(2, 2, 1, 2);
+            }
+            Assert.True(BoardPlay.RunUntilState(State.CubeCollectCompensation, 3600));
+            int movesLeft = BoardPlay.Scene.GetRemainingMoves();
+            Assert.True(movesLeft > 2);
+            // All but two cubes leave the board.
+            foreach (var tile in BoardPlay.Scene.DCGameBoardProperty.AllTilesByRow().Where(t => GameScene.GetCubeFromGameTile(t) != null).Skip(2))
+                GameScene.GetTileFromObject(tile.UserData).SetObject(null, GameTileLayer.Cube);
+
+            Assert.True(BoardPlay.RunUntilState(State.SpawnCubes, 600));
+            Assert.Equal(movesLeft - 2, BoardPlay.Scene.GetRemainingMoves());
+            Assert.True(BoardPlay.RunUntilState(State.EndGame, 3600));
+            Assert.Equal(0, BoardPlay.Scene.GetRemainingMoves());
         }
     }
 }

@@ -56,10 +56,10 @@ public class BackendHandler : IBackendHandler {
     
 	public void MakeBackendRequest(string url, BackendCallback callback, IJsonSerializable body, [Optional] [DefaultParameterValue(IWWW2_HttpMethod.AUTO)] IWWW2_HttpMethod httpMethod, Hashtable customHeaders = null)
 	{
-		engine.StartCoroutine(SendBackendRequest(url, callback, body != null ? body.ToJson() : null, httpMethod));
+		engine.StartCoroutine(SendBackendRequest(url, callback, body != null ? body.ToJson() : null, httpMethod, customHeaders));
 	}
 
-	IEnumerator SendBackendRequest(string url, BackendCallback callback, string body, IWWW2_HttpMethod httpMethod)
+	IEnumerator SendBackendRequest(string url, BackendCallback callback, string body, IWWW2_HttpMethod httpMethod, Hashtable customHeaders = null)
 	{
 		if (simulateFailure)
 		{
@@ -78,7 +78,7 @@ public class BackendHandler : IBackendHandler {
 		{
 			payload = body != null ? Encoding.UTF8.GetBytes(body) : null;
 
-			www = createWWW2(url, payload, httpMethod);
+			www = createWWW2(url, payload, httpMethod, customHeaders);
 		}
 		catch (FormatException e)
 		{
@@ -158,7 +158,7 @@ public class BackendHandler : IBackendHandler {
         }
 	}
 
-	public virtual IWWW2 createWWW2(string url, byte[] payload, IWWW2_HttpMethod httpMethod)
+	public virtual IWWW2 createWWW2(string url, byte[] payload, IWWW2_HttpMethod httpMethod, Hashtable customHeaders = null)
 	{
 		url = addUserIdToUrl(url);
 
@@ -182,6 +182,10 @@ public class BackendHandler : IBackendHandler {
 			string tokenString = String.Format("Token token=\"{0}\"", accessToken);
 			headers.Add("Authorization", tokenString);
 		}
+
+		if(customHeaders != null)
+			foreach(DictionaryEntry entry in customHeaders)
+				headers.Add(entry.Key.ToString(), entry.Value.ToString());
 
 		return new WWWLegacy(url, payload, headers, httpMethod, contentType);
 	}

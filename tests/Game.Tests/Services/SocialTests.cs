@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // A message from one account to another, Facebook without a sign-in (a refused login leads back) and
-    // leaderboards.
+    // A message from one account to another, Facebook without a sign-in (a refused login leads back),
+    // leaderboards and the headers their passport query adds.
     public class SocialTests
     {
         static IAccountManager Account { get { return NorneRel.Services.GetService<IAccountManager>(); } }
@@ -135,6 +135,22 @@ namespace Game.Tests
             bool? refreshed = null;
             leaderboards.RefreshLevelRanking(1, 10, ok => refreshed = ok);
             Assert.False(refreshed);
+        }
+
+        // The headers a caller adds (the passport query's method override) go out with the request, as the
+        // handler's own request log shows.
+        [Fact]
+        public void TheHeadersACallerAddsGoOutWithTheRequest()
+        {
+            GameRun.Boot();
+            BackendResult result = null;
+            var log = GameRun.CaptureLog(() =>
+            {
+                PPLSDK.BackendHandler.MakeBackendRequest(BackendURL.MessageCount, r => result = r, (IJsonSerializable)null, IWWW2_HttpMethod.AUTO,
+                    new System.Collections.Hashtable { { "X-HTTP-Method-Override", "GET" } });
+                Assert.True(EngineHost.RunUntil(() => result != null, 600));
+            });
+            Assert.Contains(log, l => l.StartsWith("url ") && l.Contains("X-HTTP-Method-Override:GET"));
         }
     }
 }

@@ -1596,7 +1596,7 @@ public class DiggyCubesGameScene : GameScene
 				(tile as DCTile).ResetTile();
 			}
 			
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; tile as DCTile != null && i < 4; i++)
 			{
 				Transform cubeObject = (tile as DCTile).GetObject (i);
 				

@@ -875,7 +875,7 @@ public class TutorialSystem : MonoBehaviour
 	{
 		gameScene.DCGameBoardProperty.ForEachGameTile((GameTile<Transform> gameTile) => {
 			DCTile t = GameScene.GetTileFromObject(gameTile.UserData) as DCTile;
-			bool isTile = t.ObjectiveIdProperty.ToString() == target;
+			bool isTile = t != null && t.ObjectiveIdProperty.ToString() == target;
 
 			DCBlocker bl = DiggyCubesGameScene.GetBlockerFromGameTile(gameTile);
 			bool isBlocker = bl != null && bl.ObjectiveIdProperty.ToString() == target;
@@ -893,7 +893,7 @@ public class TutorialSystem : MonoBehaviour
 	{
 		gameScene.DCGameBoardProperty.ForEachGameTile((GameTile<Transform> gameTile) => {
 			DCTile t = GameScene.GetTileFromObject(gameTile.UserData) as DCTile;
-			if(t.ObjectiveIdProperty.ToString() == target)
+			if(t != null && t.ObjectiveIdProperty.ToString() == target)
 			{
 				t.ThrobMe();
 				if (throbbingTiles == null)
@@ -957,7 +957,7 @@ public class TutorialSystem : MonoBehaviour
 				this.cameraCenterMovement = null;
 			});
 
-			HOTween.To (cam.transform, 1.0f, cameraMoveParameters);
+			this.cameraCenterMovement = HOTween.To (cam.transform, 1.0f, cameraMoveParameters);
 		}
 	}
 

@@ -193,7 +193,7 @@ public class MapCentralFB : DCUIComponent		   {
 			
 			this.loginAndLogoutCloseButton.SetActive(false);
 			
-			this.labelForLogInToRestoreSession.SetActive(true);
+			this.loginToRestoreSessionCloseButton.SetActive(true);
 		}
 		else if(!PPLSDK.IsLoggedIn && !(PPLSDK.IsLoggedInWithValidSession))
 		{

@@ -25,9 +25,7 @@ namespace PhysicsPuzzle
 		
 		public static PhysicsPuzzleLimitsData LoadData(string limitsFileName)
 		{
-			StreamReader file = new StreamReader(BASE_PATH + limitsFileName + FILE_EXT);
-			string myStr = file.ReadToEnd();
-			file.Close();
+			string myStr = FileManager.LoadAppFile("LimitsData/" + limitsFileName + FILE_EXT);
 			
 			JsonReaderSettings settings = new JsonReaderSettings();
 			settings.TypeHintName = "__Type";

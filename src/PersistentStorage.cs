@@ -49,6 +49,7 @@ public sealed class PersistentStorage {
 		if (currentValue < 0) {
 			// zero is the minimum cap
 			currentValue = 0;
+			PlayerPrefs.SetInt(key, currentValue);
 			return false;
 		}
 

@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     // JSON through the game's own serializer and the rules the start rests on: the data center's
-    // revision (-1 offline, the server's after a pull, pushes raise it) and the init sequence chain.
+    // revision (-1 offline, the server's after a pull, pushes raise it) and the init sequence chain; stored counts
+    // bottom out at zero.
     public class DataServicesTests
     {
         [Fact]
@@ -39,6 +40,15 @@ namespace Game.Tests
             Assert.Empty(back.redeemedMysteryBoxes);
             Assert.Equal((17, 1, 5, "ünï 01/02/2031"), (back.pearls, back.extraPUBSlot, back.maxMana, back.timeStamp));
             Assert.Equal(json, serializer.Serialize(back));
+        }
+
+        [Fact]
+        public void DecreasingAStoredCountBelowZeroStoresZeroAndSaysSo()
+        {
+            GameRun.Fresh();
+            PersistentStorage.SetInt("StoredCount", 3);
+            Assert.False(PersistentStorage.DecreaseIntMinZero("StoredCount", 5));
+            Assert.Equal(0, PersistentStorage.GetInt("StoredCount"));
         }
 
         [Fact]

@@ -24,7 +24,11 @@ public class AchievementDirectory {
 
 	public ConcreteAchievementDescription CreateNewAchievementDescription() {
 		ConcreteAchievementDescription achievementDesc = new ConcreteAchievementDescription();
-		string localID = "ACHIEVEMENT_" + achievementDescList.Count.ToString("000");
+		int index = achievementDescList.Count;
+		while (achievementDescList.Exists(desc => desc.GetLocalID() == "ACHIEVEMENT_" + index.ToString("000"))) {
+			index++;
+		}
+		string localID = "ACHIEVEMENT_" + index.ToString("000");
 		achievementDesc.SetLocalID(localID);
 		achievementDesc.InitializeCustomReward();
 		achievementDescList.Add(achievementDesc);

@@ -154,6 +154,19 @@ namespace Game.Tests
             Assert.False(unknown);
         }
 
+        [Fact]
+        public void AnAchievementMadeAfterADeleteGetsALocalIdNoOtherHolds()
+        {
+            var directory = AchievementDirectory.Instance;
+            var first = directory.CreateNewAchievementDescription();
+            directory.CreateNewAchievementDescription();
+            directory.DeleteAchievementDescription(first);
+            directory.CreateNewAchievementDescription();
+
+            var ids = Enumerable.Range(0, directory.GetCount()).Select(i => directory.GetDescriptionAt(i).GetLocalID()).ToList();
+            Assert.Equal(ids.Distinct(), ids);
+        }
+
         // ---- quests ----
 
         [Fact]

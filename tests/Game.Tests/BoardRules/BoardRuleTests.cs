@@ -220,14 +220,14 @@ namespace Game.Tests
             Assert.Empty(BombsOnBoard());
             Assert.Equal(500, BoardPlay.Scene.DCGameStats.Score);
         }
-        // Level 2 won with moves to spare: each move left becomes an area bomb on a cube for CONVERT_MOVE_PTS and is
-        // used up, and the bombs go off before the level ends.
-        [Fact]
-        public void MovesLeftAtAWinBecomeAreaBombsForPoints()
+        // Level 2 (past its tutorial tap), with area bombs on or off, played with colour bombs until its objectives are
+        // met, which leaves moves to spare.
+        static void WinLevel2WithMovesToSpare(bool areaBombs)
         {
             BoardPlay.StartLevel(2);
             Host.Commands.Tap(400, 300);
             Host.Scenes.Run(30);
+            BoardPlay.Scene.DCLevelDataProperty.isAreaBombEnabled = areaBombs;
             UnityEngine.Random.InitState(3);
             for (int i = 0; i < 8 && BoardPlay.State == State.WaitForUserInput; i++)
             {
@@ -235,6 +235,14 @@ namespace Game.Tests
                 BoardPlay.CubeAt(2, 2).SetCubeStatus(CubeStatus.BombColor, false);
                 BoardPlay.SwapAndSettle(2, 2, 1, 2);
             }
+        }
+
+        // Level 2 won with moves to spare: each move left becomes an area bomb on a cube for CONVERT_MOVE_PTS and is
+        // used up, and the bombs go off before the level ends.
+        [Fact]
+        public void MovesLeftAtAWinBecomeAreaBombsForPoints()
+        {
+            WinLevel2WithMovesToSpare(true);
             Assert.True(BoardPlay.Scene.HasAchievedAllObjectives());
             int movesLeft = BoardPlay.Scene.GetRemainingMoves();
             int score = BoardPlay.Scene.DCGameStats.Score;
@@ -260,17 +268,7 @@ namespace Game.Tests
         [Fact]
         public void MovesLeftAtAWinCollectCubesFromABoardWithFewerCubesThanABatch()
         {
-            BoardPlay.StartLevel(2);
-            Host.Commands.Tap(400, 300);
-            Host.Scenes.Run(30);
-            BoardPlay.Scene.DCLevelDataProperty.isAreaBombEnabled = false;
-            UnityEngine.Random.InitState(3);
-            for (int i = 0; i < 8 && BoardPlay.State == State.WaitForUserInput; i++)
-            {
-                BoardPlay.Arrange(new[] { 1, 2, i % 2 });
-                BoardPlay.CubeAt(2, 2).SetCubeStatus(CubeStatus.BombColor, false);
-                BoardPlay.SwapAndSettle(2, 2, 1, 2);
-            }
+            WinLevel2WithMovesToSpare(false);
             Assert.True(BoardPlay.RunUntilState(State.CubeCollectCompensation, 3600));
             int movesLeft = BoardPlay.Scene.GetRemainingMoves();
             Assert.True(movesLeft > 2);
